@@ -1,0 +1,15 @@
+namespace Seltalia.Crazytv.GameState
+{
+    /// <summary>
+    /// Employee attributes that can be raised.
+    /// </summary>
+    public enum EmployeeAttribute
+    {
+        Creativity,
+        Intellect,
+        Ego,
+        Charisma,
+        Humor,
+        Respectability
+    }
+}

@@ -1,0 +1,10 @@
+namespace Seltalia.Crazytv.GameState
+{
+    /// <summary>
+    /// Anything that provides the game time.
+    /// </summary>
+    public interface ITime
+    {
+        Time Time { get; }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Seltalia.Crazytv.GameState
+{
+    /// <summary>
+    /// Reasons money is taken away.
+    /// </summary>
+    public enum MoneyDecreaseReason
+    {
+        PersonellCosts,
+        BuildingCosts,
+        BankCosts,
+        AdvertisementFailed,
+        BuyMedia,
+        Research,
+        Sabotage,
+        ForbiddenFormat
+    }
+}

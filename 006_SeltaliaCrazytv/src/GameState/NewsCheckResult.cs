@@ -1,0 +1,12 @@
+namespace Seltalia.Crazytv.GameState
+{
+    /// <summary>
+    /// Possible outcomes of a news check.
+    /// </summary>
+    public enum NewsCheckResult
+    {
+        Success,
+        Fail,
+        RepeteadTarget
+    }
+}

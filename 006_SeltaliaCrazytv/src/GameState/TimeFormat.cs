@@ -1,0 +1,11 @@
+namespace Seltalia.Crazytv.GameState
+{
+    /// <summary>
+    /// How times are formatted for display.
+    /// </summary>
+    public enum TimeFormat
+    {
+        European,
+        American
+    }
+}

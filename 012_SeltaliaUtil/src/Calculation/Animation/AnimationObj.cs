@@ -1,0 +1,27 @@
+namespace Seltalia.Util.Calculation.Animation
+{
+	public enum AnimationRepeatLogic
+	{
+		Pause,
+		Stop,
+		Repeat,
+		RepeatAppended,
+		Flip
+	}
+
+	public enum ValueCombinationMode
+	{
+		Combine,
+		Shift,
+		Scale
+	}
+
+	/// <summary>
+	/// An updatable that also exposes a current float Value.
+	/// </summary>
+	public interface IUpdatableValue
+		: Updater.IUpdatable
+	{
+		float Value { get; }
+	}
+}

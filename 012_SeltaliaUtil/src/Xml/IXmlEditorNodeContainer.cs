@@ -1,0 +1,7 @@
+namespace Seltalia.Util.Xml
+{
+	public interface IXmlEditorNodeContainer
+	{
+		XmlEditorNode AppendChildNode(XmlEditorNode node);
+	}
+}
