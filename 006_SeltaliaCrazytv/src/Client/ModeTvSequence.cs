@@ -371,17 +371,17 @@ namespace Seltalia.Crazytv.Client
             aniDuration.EndOfAnimation += DefectPicture_EndOfAnimation;
 
             aniPosY = new AnimatableValueComposition(new LinearSingleAnimator(20, 0, 1000));
-            aniPosY.Add(new NoiseSingleAnimator(0.01f, 0.15f, 1000, AnimationRepeatLogic.OscillateRepeat), ValueCombinationMode.Slowest);
+            aniPosY.Add(new NoiseSingleAnimator(0.01f, 0.15f, 1000, AnimationRepeatLogic.Flip), ValueCombinationMode.Slowest);
             aniScaleY = new AnimatableValueComposition(new SinusSingleAnimator(0, (float)System.Math.PI / 2, 1, 1000));
 
             // The six jitter sources use different periods in ms, so the colour channels drift
             // apart independently.
-            aniNoise1 = new NoiseSingleAnimator(0.001f, 0.05f, 3541, AnimationRepeatLogic.OscillateRepeat);
-            aniNoise2 = new NoiseSingleAnimator(0.001f, 0.05f, 543, AnimationRepeatLogic.OscillateRepeat);
-            aniNoise3 = new NoiseSingleAnimator(0.001f, 0.05f, 8974, AnimationRepeatLogic.OscillateRepeat);
-            aniNoise4 = new NoiseSingleAnimator(0.001f, 0.05f, 8437, AnimationRepeatLogic.OscillateRepeat);
-            aniNoise5 = new NoiseSingleAnimator(0.001f, 0.05f, 4572, AnimationRepeatLogic.OscillateRepeat);
-            aniNoise6 = new NoiseSingleAnimator(0.001f, 0.05f, 637, AnimationRepeatLogic.OscillateRepeat);
+            aniNoise1 = new NoiseSingleAnimator(0.001f, 0.05f, 3541, AnimationRepeatLogic.Flip);
+            aniNoise2 = new NoiseSingleAnimator(0.001f, 0.05f, 543, AnimationRepeatLogic.Flip);
+            aniNoise3 = new NoiseSingleAnimator(0.001f, 0.05f, 8974, AnimationRepeatLogic.Flip);
+            aniNoise4 = new NoiseSingleAnimator(0.001f, 0.05f, 8437, AnimationRepeatLogic.Flip);
+            aniNoise5 = new NoiseSingleAnimator(0.001f, 0.05f, 4572, AnimationRepeatLogic.Flip);
+            aniNoise6 = new NoiseSingleAnimator(0.001f, 0.05f, 637, AnimationRepeatLogic.Flip);
 
             // Noise amplitude shrinks from 0.2 to 0.002 over the same 3000 ms as aniDuration.
             aniMaxNoise = new LinearSingleAnimator(0.2f, 0.002f, aniDuration.Duration);

@@ -9,6 +9,8 @@ namespace Seltalia.Util.LogSystem
 		Error = 1,
 		Warn = 2,
 		Info = 3,
-		Debug = 4
+		Debug = 4,
+		Default = Warn,
+		NOTICE_LEVEL = Info
 	}
 }

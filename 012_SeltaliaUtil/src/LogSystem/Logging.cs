@@ -489,7 +489,7 @@ public const LogLevel DEFAULT_LOG_LEVEL = LogLevel.Warn;
 			}
 
 			internal void Log(LogLevel logLevel, String message,
-				Object param1, Object param2, Object param3, Object param4, Object[] parameters)
+				Object param1 = null, Object param2 = null, Object param3 = null, Object param4 = null, Object[] parameters = null)
 			{
 				ringBuffer[writeIndex].Set(logLevel, message, param1, param2, param3, param4, parameters);
 				// Makes the entry's fields visible before writeIndex publishes it to a Flush

@@ -120,7 +120,7 @@ namespace Seltalia.Util.Text
                     // newline at end of file therefore adds no entry.
                     if (!lineDone || (id != null && id.Length != 0) || (text != null && text.Length != 0) || col != 1)
                     {
-                        if (id == null || id.Length == 0 || text == null || id.Length == 0)
+                        if (id == null || id.Length == 0 || text == null || text.Length == 0)
                         {
                             LogSystem.Logging.Warn("Incorrect format in csv localization stream, line {0}: Both key ('{1}') and value ('{2}') must be given", lineNumber, id, text);
                         }

@@ -30,6 +30,11 @@ namespace Seltalia.Util.Xml
             }
         }
 
+        public XmlEditorNode(string nodeName)
+            : this(nodeName, null)
+        {
+        }
+
         public XmlEditorNode(string nodeName, string innerText) 
         {
             NodeName = nodeName;

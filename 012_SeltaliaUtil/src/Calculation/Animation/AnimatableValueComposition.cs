@@ -97,6 +97,11 @@ namespace Seltalia.Util.Calculation.Animation
                         // after it are not scaled.
                         value = value * animator.Key.Value;
                         break;
+                    case ValueCombinationMode.Slowest:
+                        // Keeps the larger value, so a falling value gives way to the other only
+                        // once it has dropped below it.
+                        value = System.Math.Max(value, animator.Key.Value);
+                        break;
                     default:
                         // An unknown combination mode stops the update and leaves the value partly
                         // computed.

@@ -13,7 +13,8 @@ namespace Seltalia.Util.Calculation.Animation
 	{
 		Combine,
 		Shift,
-		Scale
+		Scale,
+		Slowest
 	}
 
 	/// <summary>

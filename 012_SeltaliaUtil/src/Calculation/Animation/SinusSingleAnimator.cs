@@ -27,6 +27,11 @@ namespace Seltalia.Util.Calculation.Animation
             set { scale = value; }
         }
 
+        public SinusSingleAnimator(float offset, float radians, float scale, long duration)
+            : this(offset, radians, scale, duration, AnimationRepeatLogic.Pause)
+        {
+        }
+
         public SinusSingleAnimator(float offset, float radians, float scale, long duration, AnimationRepeatLogic repeatLogic)
             :base(duration, repeatLogic)
         {
