@@ -10,7 +10,7 @@ namespace Seltalia.Serialization
     {
         public static Type GetSerializerType(Type toSerialize)
         {
-            return typeof(GenericSerializer<>);
+            return typeof(GenericSerializer<>).MakeGenericType(toSerialize);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Seltalia.Util.Xml;
-using Mogre.PhysX;
 
 namespace Seltalia.Serialization
 {

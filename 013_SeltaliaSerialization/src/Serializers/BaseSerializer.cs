@@ -120,7 +120,11 @@ namespace Seltalia.Serialization.Serializers
         /// <param name="obj"></param>
         /// <param name="outStream"></param>
         /// <param name="context"></param>
-        public abstract void SerializeComplete(T obj, BinaryWriter outStream, SerializationContext context);
+        public virtual void SerializeComplete(T obj, BinaryWriter outStream, SerializationContext context)
+        {
+            // Serializers that only save and load XML (the game's save-game serializers) leave the binary form out.
+            throw new NotSupportedException(GetType().Name + " has no binary form");
+        }
 
         /// <summary>
         /// Deserializes an object
@@ -141,7 +145,10 @@ namespace Seltalia.Serialization.Serializers
         /// <param name="inoutValue"></param>
         /// <param name="inStream"></param>
         /// <param name="context"></param>
-        public abstract void Deserialize(ref T inoutValue, BinaryReader inStream, SerializationContext context);
+        public virtual void Deserialize(ref T inoutValue, BinaryReader inStream, SerializationContext context)
+        {
+            throw new NotSupportedException(GetType().Name + " has no binary form");
+        }
 
         /// <summary>
         /// Serializes an object as xml
@@ -221,6 +228,56 @@ namespace Seltalia.Serialization.Serializers
             // With tracking inactive no id is written and the caller writes the full object every
             // time, so shared objects come out as separate copies.
             return false;
+        }
+
+        /// <summary>
+        /// Binary form of SerializeRefXml: writes the ref id (REFID_ISNULL, REFID_NOTRACK_NOTNULL or the id).
+        /// </summary>
+        /// <returns>True if the object is null or was written before, so no data follows</returns>
+        protected bool SerializeRef(T obj, BinaryWriter outStream, SerializationContext context)
+        {
+            uint refid = REFID_NOTRACK_NOTNULL;
+            bool wasRef = false;
+            if (obj == null)
+            {
+                refid = REFID_ISNULL;
+                wasRef = true;
+            }
+            else if (TrackReferences && context.ReferenceAwareness.IsActive)
+                wasRef = context.ReferenceAwareness.LookupInstance(obj, out refid);
+            outStream.Write(refid);
+            return wasRef;
+        }
+
+        /// <summary>
+        /// Binary form of DeserializeRefXml: reads the ref id and resolves null and known ids.
+        /// Otherwise returns false; the caller reads the data and registers the new instance with RegisterInstance.
+        /// </summary>
+        protected bool DeserializeRef(ref T inoutValue, BinaryReader inStream, out uint refid, SerializationContext context)
+        {
+            refid = inStream.ReadUInt32();
+            if (refid == REFID_ISNULL)
+            {
+                inoutValue = default(T);
+                return true;
+            }
+            object value = null;
+            if (refid != REFID_NOTRACK_NOTNULL && context.ReferenceAwareness.IsActive && context.ReferenceAwareness.LookupId(refid, out value))
+            {
+                inoutValue = (T)value;
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Creates the instance if it is still null and registers it under the ref id read by DeserializeRef.
+        /// </summary>
+        protected void RegisterInstance(ref T inoutValue, Type actualType, uint refid, SerializationContext context)
+        {
+            InitObject(ref inoutValue, actualType);
+            if (inoutValue != null && refid != REFID_ISNULL && refid != REFID_NOTRACK_NOTNULL)
+                context.ReferenceAwareness.AddInstance(inoutValue, refid);
         }
 
         /// <summary>

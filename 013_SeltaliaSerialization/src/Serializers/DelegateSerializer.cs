@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using Seltalia.Util.Xml;
 
@@ -25,6 +26,47 @@ namespace Seltalia.Serialization.Serializers
 
         protected override bool TrackReferences { get { return false; } }
         protected override bool AutoRegisterRefs { get { return false; } }
+
+        //<editor-fold desc="Binary">
+        public override void SerializeComplete(T obj, BinaryWriter outStream, SerializationContext context)
+        {
+            if (SerializeRef(obj, outStream, context))
+                return;
+
+            // Same parts as the xml form: multicast flag (then the invocation list), or type, target and method.
+            Delegate del = obj as Delegate;
+            Delegate[] invocList = del.GetInvocationList();
+            outStream.Write(invocList.Length > 1);
+            if (invocList.Length > 1)
+            {
+                Factory<Delegate[]>.Get().SerializeComplete(invocList, outStream, context);
+                return;
+            }
+
+            Factory<Type>.Get().SerializeComplete(del.GetType(), outStream, context);
+            Factory<object>.Get().SerializeComplete(del.Target, outStream, context);
+            Factory<MethodInfo>.Get().SerializeComplete(del.Method, outStream, context);
+        }
+
+        public override void Deserialize(ref T inoutValue, BinaryReader inStream, SerializationContext context)
+        {
+            uint refid;
+            if (DeserializeRef(ref inoutValue, inStream, out refid, context))
+                return;
+
+            if (inStream.ReadBoolean())
+            {
+                Delegate[] invocList = Factory<Delegate[]>.Get().Deserialize(inStream, context);
+                inoutValue = Delegate.Combine(invocList) as T;
+                return;
+            }
+
+            Type type = Factory<Type>.Get().Deserialize(inStream, context);
+            object target = Factory<object>.Get().Deserialize(inStream, context);
+            MethodInfo method = Factory<MethodInfo>.Get().Deserialize(inStream, context);
+            inoutValue = CreateDelegate(type, target, method) as T;
+        }
+        //</editor-fold>
 
         //<editor-fold desc="Xml">
         public override void SerializeCompleteXml(T obj, XmlEditorNode rootNode, SerializationContext context)

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using Seltalia.Util.Xml;
 
@@ -66,6 +67,46 @@ namespace Seltalia.Serialization.Serializers
                 fieldData.serializers[i] = new UnknownSerializer(fieldType);
             }
         }
+
+        //<editor-fold desc="Binary">
+        public override void SerializeComplete(T obj, BinaryWriter outStream, SerializationContext context)
+        {
+            // Same depth rule as the xml form; the flag tells the reader whether data follows.
+            bool required = !context.ReferenceAwareness.IsActive || ReferenceLookup<T>.CheckDepthRequired(obj, this.inheritanceDepth, context);
+            outStream.Write(required);
+            if (!required)
+                return;
+
+            for (int i = 0; i < fieldData.fieldCount; i++)
+            {
+                object fieldObject = fieldData.fields[i].GetValue(obj);
+                fieldData.serializers[i].SerializeComplete(fieldObject, outStream, context);
+            }
+
+            if (baseSerializer != null) //serialize base class data
+                baseSerializer.SerializeComplete(obj, outStream, context);
+        }
+
+        public override void Deserialize(ref T inoutValue, BinaryReader inStream, SerializationContext context)
+        {
+            if (!inStream.ReadBoolean())
+                return;
+
+            for (int i = 0; i < fieldData.fieldCount; i++)
+            {
+                FieldInfo finfo = fieldData.fields[i];
+                object objRef = finfo.GetValue(inoutValue);
+                fieldData.serializers[i].Deserialize(ref objRef, inStream, context);
+                finfo.SetValue(inoutValue, objRef);
+            }
+
+            if (baseSerializer != null) //deserialize base class
+            {
+                object obj = inoutValue;
+                baseSerializer.Deserialize(ref obj, inStream, context);
+            }
+        }
+        //</editor-fold>
 
         //<editor-fold desc="Xml">
         public override void SerializeCompleteXml(T obj, XmlEditorNode rootNode, SerializationContext context)

@@ -29,5 +29,29 @@ namespace Seltalia.Serialization.Serializers
 
             inoutValue = (T)formatter.Deserialize(memoryStream);
         }
+
+        public override void SerializeCompleteXml(T obj, XmlEditorNode rootNode, SerializationContext context)
+        {
+            // The xml form keeps the binary formatter's bytes as base64 in the "V" attribute.
+            BinaryFormatter formatter = new BinaryFormatter();
+            MemoryStream memoryStream = new MemoryStream();
+            formatter.Serialize(memoryStream, obj);
+            rootNode.AppendAttribute(new XmlEditorAttribute("V", System.Convert.ToBase64String(memoryStream.ToArray())));
+            memoryStream.Dispose();
+        }
+
+        public override void DeserializeXml(ref T inoutValue, XmlEditorNode rootNode, SerializationContext context)
+        {
+            string value = rootNode.GetAttributeValue("V", "");
+            // A missing value gives the default, like the other value serializers.
+            if (value.Length == 0)
+            {
+                inoutValue = default(T);
+                return;
+            }
+            BinaryFormatter formatter = new BinaryFormatter();
+            MemoryStream memoryStream = new MemoryStream(System.Convert.FromBase64String(value));
+            inoutValue = (T)formatter.Deserialize(memoryStream);
+        }
     }
 }

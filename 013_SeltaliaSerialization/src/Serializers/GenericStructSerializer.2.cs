@@ -38,6 +38,19 @@ namespace Seltalia.Serialization.Serializers
                 serializers[i].SerializeComplete(fieldObject, outStream, context);
             }
         }
+
+        public override void Deserialize(ref T inoutValue, BinaryReader inStream, SerializationContext context)
+        {
+            // The fields are set on one boxed copy, which is unboxed into inoutValue at the end.
+            object boxed = inoutValue;
+            for (int i = 0; i < fieldCount; i++)
+            {
+                object fieldObject = fields[i].GetValue(boxed);
+                serializers[i].Deserialize(ref fieldObject, inStream, context);
+                fields[i].SetValue(boxed, fieldObject);
+            }
+            inoutValue = (T)boxed;
+        }
         #endregion
         #region Xml
         public override void SerializeCompleteXml(T obj, XmlEditorNode rootNode, SerializationContext context)
@@ -48,6 +61,24 @@ namespace Seltalia.Serialization.Serializers
                 XmlEditorNode fieldChild = GenericStructSerializer<T>.GetFieldNode(fields[i]);
                 serializers[i].SerializeCompleteXml(fieldObject, rootNode.AppendChildNode(fieldChild), context);
             }
+        }
+
+        public override void DeserializeXml(ref T inoutValue, XmlEditorNode rootNode, SerializationContext context)
+        {
+            object boxed = inoutValue;
+            int i = 0;
+            foreach (XmlEditorNode fieldChild in rootNode.Children)
+            {
+                i = GetFieldIndex(fieldChild, i);
+                if (i >= 0)
+                {
+                    object fieldObject = fields[i].GetValue(boxed);
+                    serializers[i].DeserializeXml(ref fieldObject, fieldChild, context);
+                    fields[i].SetValue(boxed, fieldObject);
+                }
+                i++;
+            }
+            inoutValue = (T)boxed;
         }
         #endregion
 

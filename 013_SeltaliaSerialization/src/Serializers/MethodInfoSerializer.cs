@@ -22,12 +22,31 @@ namespace Seltalia.Serialization.Serializers
 
         public override void SerializeComplete(MethodInfo obj, BinaryWriter outStream, SerializationContext context)
         {
-            throw new NotImplementedException();
+            if(SerializeRef(obj, outStream, context))
+                return;
+
+            Factory<Type>.Get().SerializeComplete(obj.DeclaringType, outStream, context);
+            Factory<string>.Get().SerializeComplete(obj.Name, outStream, context);
+            ParameterInfo[] parameters = obj.GetParameters();
+            Factory<int>.Get().SerializeComplete(parameters.Length, outStream, context);
+            foreach(ParameterInfo parameter in parameters)
+                Factory<Type>.Get().SerializeComplete(parameter.ParameterType, outStream, context);
         }
 
         public override void Deserialize(ref MethodInfo inoutValue, BinaryReader inStream, SerializationContext context)
         {
-            throw new NotImplementedException();
+            uint refid;
+            if(DeserializeRef(ref inoutValue, inStream, out refid, context))
+                return;
+
+            Type declType = Factory<Type>.Get().Deserialize(inStream, context);
+            string name = Factory<string>.Get().Deserialize(inStream, context);
+            Type[] paramTypes = new Type[Factory<int>.Get().Deserialize(inStream, context)];
+            for(int i = 0; i < paramTypes.Length; i++)
+                paramTypes[i] = Factory<Type>.Get().Deserialize(inStream, context);
+
+            inoutValue = GetMethod(declType, name, paramTypes);
+            RegisterInstance(ref inoutValue, null, refid, context);
         }
         #endregion
 

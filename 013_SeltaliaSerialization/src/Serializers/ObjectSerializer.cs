@@ -28,12 +28,62 @@ namespace Seltalia.Serialization.Serializers
 
         public override void SerializeComplete(T obj, BinaryWriter outStream, SerializationContext context)
         {
-            throw new NotImplementedException();
+            if(SerializeRef(obj, outStream, context))
+                return;
+
+            Type actualType = obj.GetType();
+            ISerializationEvents serEvents = obj as ISerializationEvents;
+            if(serEvents!=null)
+                serEvents.OnPreSerialization(context);
+            try
+            {
+                // Like the OS_T node of the xml form: a flag, then the actual type when it differs.
+                outStream.Write(actualType != thisType);
+                if(actualType == thisType)
+                    directSerializer.SerializeComplete(obj, outStream, context);
+                else
+                {
+                    Factory<Type>.Get().SerializeComplete(actualType, outStream, context);
+                    new UnknownSerializer(false, actualType).SerializeComplete(obj, outStream, context);
+                }
+            }
+            finally
+            {
+                if(serEvents!=null)
+                    serEvents.OnPostSerialization(context);
+            }
         }
 
         public override void Deserialize(ref T inoutValue, BinaryReader inStream, SerializationContext context)
         {
-            throw new NotImplementedException();
+            uint refid;
+            if(DeserializeRef(ref inoutValue, inStream, out refid, context))
+                return;
+
+            Type actualType = inStream.ReadBoolean() ? Factory<Type>.Get().Deserialize(inStream, context) : thisType;
+            UnknownSerializer unknownSerializer = actualType == thisType ? null : new UnknownSerializer(false, actualType);
+            // A type with its own serializer creates its instance itself; it is registered once read.
+            if(unknownSerializer == null || !unknownSerializer.IsCustomSerializer)
+                RegisterInstance(ref inoutValue, actualType, refid, context);
+
+            OnPreDeserialization(ref inoutValue, actualType, context);
+            try
+            {
+                if(unknownSerializer == null)
+                    directSerializer.Deserialize(ref inoutValue, inStream, context);
+                else
+                {
+                    object obj = inoutValue;
+                    unknownSerializer.Deserialize(ref obj, inStream, context);
+                    inoutValue = (T)obj;
+                    if(unknownSerializer.IsCustomSerializer)
+                        RegisterInstance(ref inoutValue, actualType, refid, context);
+                }
+            }
+            finally
+            {
+                OnPostDeserialization(ref inoutValue, actualType, context);
+            }
         }
         #endregion
 

@@ -34,5 +34,19 @@ namespace Seltalia.Serialization.Serializers
             }
             inoutValue.Deserialize(inStream);
         }
+
+        public override void SerializeCompleteXml(T obj, XmlEditorNode rootNode, SerializationContext context)
+        {
+            // The xml form keeps the object's own binary data as base64 in the "V" attribute.
+            MemoryStream memoryStream = new MemoryStream();
+            obj.Serialize(new BinaryWriter(memoryStream));
+            rootNode.AppendAttribute(new XmlEditorAttribute("V", System.Convert.ToBase64String(memoryStream.ToArray())));
+        }
+
+        public override void DeserializeXml(ref T inoutValue, XmlEditorNode rootNode, SerializationContext context)
+        {
+            byte[] data = System.Convert.FromBase64String(rootNode.GetAttributeValue("V", ""));
+            Deserialize(ref inoutValue, new BinaryReader(new MemoryStream(data)), context);
+        }
     }
 }

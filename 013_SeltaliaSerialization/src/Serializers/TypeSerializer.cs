@@ -28,12 +28,30 @@ namespace Seltalia.Serialization.Serializers
 
         public override void SerializeComplete(Type obj, BinaryWriter outStream, SerializationContext context)
         {
-            throw new NotImplementedException();
+            if(SerializeRef(obj, outStream, context))
+                return;
+
+            // Same data as the xml form: assembly, type name, then the generic arguments.
+            Factory<string>.Get().SerializeComplete(obj.Assembly.GlobalAssemblyCache ? obj.Assembly.FullName : obj.Assembly.GetName().Name, outStream, context);
+            Type[] genericArguments = obj.IsGenericType ? obj.GetGenericArguments() : new Type[0];
+            Factory<string>.Get().SerializeComplete(obj.IsGenericType ? obj.GetGenericTypeDefinition().FullName : obj.FullName, outStream, context);
+            Factory<Type[]>.Get().SerializeComplete(genericArguments, outStream, context);
         }
 
         public override void Deserialize(ref Type inoutValue, BinaryReader inStream, SerializationContext context)
         {
-            throw new NotImplementedException();
+            uint refid;
+            if(DeserializeRef(ref inoutValue, inStream, out refid, context))
+                return;
+
+            string assemblyName = Factory<string>.Get().Deserialize(inStream, context);
+            string typeName = Factory<string>.Get().Deserialize(inStream, context);
+            Type[] genericArguments = Factory<Type[]>.Get().Deserialize(inStream, context);
+            Type objType = Assembly.Load(assemblyName).GetType(typeName);
+            if(objType.IsGenericType)
+                objType = objType.MakeGenericType(genericArguments);
+            inoutValue = objType;
+            RegisterInstance(ref inoutValue, null, refid, context);
         }
         #endregion
 

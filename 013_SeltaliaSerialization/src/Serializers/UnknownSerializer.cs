@@ -173,7 +173,7 @@ namespace Seltalia.Serialization.Serializers
 
         public override void Deserialize(ref object inoutValue, BinaryReader inStream, SerializationContext context)
         {
-            T realInoutValue = (T)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(thisType);
+            T realInoutValue = (T)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(T));
             realSerializer.Deserialize(ref realInoutValue, inStream, context);
             inoutValue = realInoutValue;
         }

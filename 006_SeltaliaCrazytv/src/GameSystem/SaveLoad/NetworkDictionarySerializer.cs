@@ -1,6 +1,5 @@
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameSystem.Types;
-using Seltalia.Serialization.MemberSerializers.SerializeComplete;
 using System.Collections.Generic;
 using System.Reflection;
 using Seltalia.Util.Xml;

@@ -1,4 +1,3 @@
-using Seltalia.Serialization.MemberSerializers.SerializeComplete;
 using Seltalia.Crazytv.GameSystem.Types;
 using System.Reflection;
 using System;

@@ -1,5 +1,4 @@
 using Seltalia.Crazytv.GameSystem.Types;
-using Seltalia.Serialization.MemberSerializers.SerializeComplete;
 using Seltalia.Util.Xml;
 using System.Reflection;
 using Seltalia.Serialization;

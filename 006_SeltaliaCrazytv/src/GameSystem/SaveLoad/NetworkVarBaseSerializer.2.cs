@@ -1,5 +1,3 @@
-using Seltalia.Serialization.MemberSerializers;
-using Seltalia.Serialization.MemberSerializers.SerializeComplete;
 using Seltalia.Crazytv.GameSystem.Network;
 using System.Reflection;
 using System;

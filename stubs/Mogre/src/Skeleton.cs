@@ -1,0 +1,68 @@
+// Stand-in for the Mogre renderer (not the real library): skeletons, bones and tag points; bones asked for by name are made on demand (blank art has none).
+using System;
+using System.Collections.Generic;
+namespace Mogre
+{
+    public partial class Bone : Node
+    {
+        public Bone(string name, ushort handle, Skeleton creator) : base(name) { Handle = handle; Creator = creator; }
+        public ushort Handle { get; private set; }
+        public Skeleton Creator { get; private set; }
+        public bool IsManuallyControlled { get; set; }
+        public void SetManuallyControlled(bool b) { IsManuallyControlled = b; }
+        public Bone CreateChild(ushort handle, Vector3? translate = null, Quaternion? rotate = null)
+        {
+            var b = Creator.CreateBone(handle);
+            b.Position = translate ?? Vector3.ZERO; b.Orientation = rotate ?? Quaternion.IDENTITY;
+            AddChild(b);
+            return b;
+        }
+    }
+    public partial class Skeleton : Resource
+    {
+        internal readonly List<Bone> bones = new List<Bone>();
+        public ushort NumBones { get { return (ushort)bones.Count; } }
+        public Bone CreateBone() { return CreateBone("Bone" + bones.Count, (ushort)bones.Count); }
+        public Bone CreateBone(ushort handle) { return CreateBone("Bone" + handle, handle); }
+        public Bone CreateBone(string name) { return CreateBone(name, (ushort)bones.Count); }
+        public Bone CreateBone(string name, ushort handle) { var b = new Bone(name, handle, this); bones.Add(b); return b; }
+        public bool HasBone(string name) { return bones.Exists(b => b.Name == name); }
+        public Bone GetBone(ushort handle) { return bones.Find(b => b.Handle == handle) ?? CreateBone(handle); }
+        public Bone GetBone(string name) { return bones.Find(b => b.Name == name) ?? CreateBone(name); }
+        public Bone RootBone { get { return bones.Find(b => b.Parent == null); } }
+        public BoneIterator GetBoneIterator() { return new BoneIterator(bones); }
+        public BoneIterator GetRootBoneIterator() { return new BoneIterator(bones.FindAll(b => b.Parent == null)); }
+        public partial class BoneIterator : MapIterator<Bone> { internal BoneIterator(IEnumerable<Bone> s) : base(s) { } }
+        public void Reset(bool resetManualBones = false) { foreach (var b in bones) if (resetManualBones || !b.IsManuallyControlled) b.ResetToInitialState(); }
+        public void SetBindingPose() { foreach (var b in bones) b.SetInitialState(); }
+        public bool HasAnimation(string name) { return false; }
+        public ushort NumAnimations { get { return 0; } }
+    }
+    public partial class SkeletonInstance : Skeleton
+    {
+        public SkeletonInstance(string name) { Name = name; }
+    }
+    public partial class TagPoint : Bone
+    {
+        public TagPoint(Entity parentEntity, string boneName) : base(boneName + "_tag", 0, null) { ParentEntity = parentEntity; }
+        public Entity ParentEntity { get; private set; }
+        public Bone Bone { get; internal set; }
+        public MovableObject ChildObject { get { foreach (var o in ParentEntity.boneObjects) if (o.ParentNode == this) return o; return null; } }
+        Node EntityNode { get { return ParentEntity == null ? null : ParentEntity.ParentNode; } }
+        public override Quaternion _getDerivedOrientation()
+        {
+            Quaternion q = Bone != null ? Bone._getDerivedOrientation() * Orientation : Orientation;
+            return EntityNode != null ? EntityNode._getDerivedOrientation() * q : q;
+        }
+        public override Vector3 _getDerivedScale()
+        {
+            Vector3 s = Bone != null ? Bone._getDerivedScale() * GetScale() : GetScale();
+            return EntityNode != null ? EntityNode._getDerivedScale() * s : s;
+        }
+        public override Vector3 _getDerivedPosition()
+        {
+            Vector3 p = Bone != null ? Bone._getDerivedOrientation() * (Bone._getDerivedScale() * Position) + Bone._getDerivedPosition() : Position;
+            return EntityNode != null ? EntityNode.ConvertLocalToWorldPosition(p) : p;
+        }
+    }
+}
