@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Seltalia.Util.LogSystem;
+using LogSystem=Seltalia.Util.LogSystem;
 
 using Mogre;
 

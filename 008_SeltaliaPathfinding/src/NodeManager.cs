@@ -637,6 +637,32 @@ namespace Seltalia.Pathfinding
 			}
 		}
 
+		public static void FindDuplicateEntries(Vector3[] vertices, List<uint[]> indices, out Vector3[] uniqueVertices)
+		{
+			// Vertices at the same position are merged into one entry, and the index lists are
+			// rewritten in place to point into the merged array.
+			List<Vector3> unique = new List<Vector3>();
+			Dictionary<Vector3, uint> lookup = new Dictionary<Vector3, uint>();
+			uint[] remap = new uint[vertices.Length];
+			for (int i = 0; i < vertices.Length; i++)
+			{
+				uint index;
+				if (!lookup.TryGetValue(vertices[i], out index))
+				{
+					index = (uint)unique.Count;
+					lookup.Add(vertices[i], index);
+					unique.Add(vertices[i]);
+				}
+				remap[i] = index;
+			}
+			foreach (uint[] ind_array in indices)
+			{
+				for (int i = 0; i < ind_array.Length; i++)
+					ind_array[i] = remap[ind_array[i]];
+			}
+			uniqueVertices = unique.ToArray();
+		}
+
 		private void AddNode(LogicNode an)
 		{
 			NodeMap.AddNode(an);

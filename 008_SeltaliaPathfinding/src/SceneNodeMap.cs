@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using Mogre;
+using Math = System.Math;
 
 namespace Seltalia.Pathfinding
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using Seltalia.Pathfinding.FlowField;
 using Seltalia.Util.LogSystem;
 
 namespace Seltalia.Pathfinding {

@@ -40,9 +40,9 @@ clr.AddReference(""mscorlib"")
 import System
 clr.AddReference(""Mogre"")
 import Mogre
-clr.AddReference(""Seltalia.Util"")
+clr.AddReference(""SeltaliaUtil"")
 import Seltalia.Util
-clr.AddReference(""Seltalia.DevTools"")
+clr.AddReference(""SeltaliaDevTools"")
 from Seltalia.DevTools import *
 clr.AddReference(""System.Data.Linq"")
 import System.Data.Linq
@@ -585,7 +585,7 @@ import System.Data.Linq
 
                     // The prefix is evaluated as Python code, and the compiled dir call is cached
                     // per prefix text.
-                    var result = Python.Instance.EvaluateCached<IronPython.Runtime.List>("dir(" + prefix + ")");
+                    var result = Python.Instance.EvaluateCached<IronPython.Runtime.PythonList>("dir(" + prefix + ")");
 
                     foreach (string func in result)
                     {

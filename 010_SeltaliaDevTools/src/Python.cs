@@ -18,7 +18,7 @@ namespace Seltalia.DevTools
         /// </summary>
         private static Python INSTANCE;
 
-        public static Microsoft.Scripting.Runtime.CodeContext CODE_CONTEXT
+        public static IronPython.Runtime.CodeContext CODE_CONTEXT
         {
             get { return INSTANCE.codeContext; }
         }
@@ -29,7 +29,8 @@ namespace Seltalia.DevTools
         }
 
         public ScriptEngine python;
-        Microsoft.Scripting.Runtime.CodeContext codeContext;
+        IronPython.Runtime.CodeContext codeContext;
+        IronPython.Compiler.PythonCompilerOptions compilerOptions;
         public ScriptScope scope;
         private Dictionary<string, KeyValuePair<CompiledCode, DateTime>> compiledFiles = new Dictionary<string, KeyValuePair<CompiledCode, DateTime>>();
 
@@ -48,7 +49,8 @@ namespace Seltalia.DevTools
             python.SetSearchPaths(new[] { Environment.CurrentDirectory });
 
             scope = python.CreateScope();
-            codeContext = python.GetCodeContext(scope);
+            codeContext = new IronPython.Runtime.ModuleContext(new IronPython.Runtime.PythonDictionary(), (IronPython.Runtime.PythonContext)Microsoft.Scripting.Hosting.Providers.HostingHelpers.GetLanguageContext(python)).GlobalContext;
+            compilerOptions = (IronPython.Compiler.PythonCompilerOptions)python.GetCompilerOptions(scope);
 
             // Standard output and error both go through a log writer named "Python", so print
             // output ends up in the log.
@@ -95,7 +97,7 @@ namespace Seltalia.DevTools
             }
 
             var source = python.CreateScriptSourceFromFile(filename, Encoding.UTF8);
-            var compiled = source.Compile();
+            var compiled = source.Compile(compilerOptions);
             compiledFiles[filename] = new KeyValuePair<CompiledCode, DateTime>(compiled, lastWrite);
             return compiled;
         }
@@ -107,7 +109,7 @@ namespace Seltalia.DevTools
         {
             // Scripts loaded from files are compiled in non-interpreted mode. The finally block
             // restores interpreted mode even when loading fails.
-            python.Setup.InterpretedMode = false;
+            compilerOptions.Interpreted = false;
             
             // Every failure is logged with the file name and then rethrown to the caller.
             try
@@ -138,7 +140,7 @@ namespace Seltalia.DevTools
             }
             finally
             {
-                python.Setup.InterpretedMode = true;
+                compilerOptions.Interpreted = true;
             }
         }
 
@@ -202,9 +204,9 @@ namespace Seltalia.DevTools
         {
             if (variableModule != null)
             {
-                Microsoft.Scripting.Runtime.Scope module = scope.GetVariable<Microsoft.Scripting.Runtime.Scope>(variableModule);
-                var modscope = (IDictionary<Microsoft.Scripting.SymbolId, object>)module.Dict.SymbolAttributes;
-                return (T)modscope[Microsoft.Scripting.SymbolTable.StringToId(variableName)];
+                IronPython.Runtime.PythonModule module = scope.GetVariable<IronPython.Runtime.PythonModule>(variableModule);
+                var modscope = (IDictionary<object, object>)module.Get__dict__();
+                return (T)modscope[variableName];
             }
             return scope.GetVariable<T>(variableName);
 

@@ -12,7 +12,7 @@ namespace Mogre
     }
     public partial class Root
     {
-        // Singleton and constructor are here only until the Root stand-in provides them.
+        // Singleton and constructor of the Root stand-in (Root.cs holds the rest).
         public static Root Singleton { get; private set; }
         public Root(string pluginFileName, string configFileName, string logFileName) { Singleton = this; }
         public event FrameListener.FrameStartedHandler FrameStarted;
