@@ -10,6 +10,7 @@ using Mogre;
 
 using ParticleEditor.CustomControls;
 using Op = Mogre.MovableObject;
+using StringConverter = Mogre.StringConverter;
 
 namespace ParticleEditor
 {
@@ -647,22 +648,22 @@ namespace ParticleEditor
         private void UpdateColourInterpolatorTab(ColourInterpolatorAffectorTab ciat, ParticleAffector ap)
         {
             ciat.setTime0(ap.GetParameter("time0"));
-            ciat.setTime0(ap.GetParameter("colour0"));
+            ciat.SetColor0(ap.GetParameter("colour0"));
 
             ciat.setTime1(ap.GetParameter("time1"));
-            ciat.setTime1(ap.GetParameter("colour1"));
+            ciat.SetColor1(ap.GetParameter("colour1"));
 
             ciat.setTime2(ap.GetParameter("time2"));
-            ciat.setTime2(ap.GetParameter("colour2"));
+            ciat.SetColor2(ap.GetParameter("colour2"));
 
             ciat.setTime3(ap.GetParameter("time3"));
-            ciat.setTime3(ap.GetParameter("colour3"));
+            ciat.SetColor3(ap.GetParameter("colour3"));
 
             ciat.setTime4(ap.GetParameter("time4"));
-            ciat.setTime4(ap.GetParameter("colour4"));
+            ciat.SetColor4(ap.GetParameter("colour4"));
 
             ciat.setTime5(ap.GetParameter("time5"));
-            ciat.setTime5(ap.GetParameter("colour5"));
+            ciat.SetColor5(ap.GetParameter("colour5"));
         }
         private void UpdateRotatorTab(RotatorAffectorTab rat, ParticleAffector ap)
         {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Mogre;
+using Math = System.Math;
 
 namespace ParticleEditor.Tabs
 {

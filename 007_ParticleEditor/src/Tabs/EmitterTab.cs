@@ -14,7 +14,7 @@ namespace ParticleEditor.Tabs
             // InitializeComponent declares normalizeButton1 but never creates or adds it, so it is
             // built and placed by hand here. AttachTextBoxes needs DirX, DirY and DirZ, which
             // exist only after InitializeComponent has run.
-            normalizeButton1 = new ParticleEditor.CustomControls.NormalizeButton();
+            normalizeButton1 = new global::ParticleEditor.CustomControls.NormalizeButton();
             InitializeComponent();
             
             this.Controls.Add(normalizeButton1);
