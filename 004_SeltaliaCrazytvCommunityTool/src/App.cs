@@ -192,8 +192,8 @@ namespace Seltalia.Crazytv.CommunityTool
 
             // Game settings and data are created for their side effects on the editor; the local
             // variables are not used further.
-            GameSettings gameSettings = new GameSettings("misson_1", GameSettings.DifficultyEnum.SUPER_HARD);
-            GameData gameData = GameData.CreateInstance(true);
+            GameSettings gameSettings = new GameSettings("misson_1", GameSettings.DifficultyEnum.Hard);
+            GameData.CreateInstance(true);
 
             sceneManager = MogreHelper.CreateGenericSceneManager("main scene manager");
 
@@ -234,7 +234,7 @@ namespace Seltalia.Crazytv.CommunityTool
             AttributePanel.Init();
 
             charEditor = new CharacterEditorPopup("CharacterEditor", CommunityTool.MainClass.AppData.FullUserApplicationDataPath, CommunityTool.MainClass.AppData.Misc_language);
-            charEditor.DisplayMode = DisplayMode.KEEPER;
+            charEditor.DisplayMode = DisplayMode.Standalone;
             // Position is computed after DisplayMode is set and before the popup is added, so
             // centering uses the popup's own size against the screen resolution set above.
             charEditor.Position = Client.ModeGui.CalculateCenteredPopupPosition(charEditor);

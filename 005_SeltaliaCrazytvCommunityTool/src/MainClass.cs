@@ -126,7 +126,7 @@ namespace Seltalia.Crazytv.CommunityTool
         {
             // These constructors are called for their side effects; the new objects are not kept.
             new Seltalia.MudTV.AseParser.PersonManager("shared\\meshes", "shared\\textures", "", ".dds", MainClass.Loc);
-            new GameSettings("misson_1", GameSettings.DifficultyEnum.normal);
+            new GameSettings("misson_1", GameSettings.DifficultyEnum.Medium);
             // Game data must exist before the GUI is created, because the film editor depends on
             // it.
             GameData.CreateInstance(true);
@@ -165,7 +165,7 @@ namespace Seltalia.Crazytv.CommunityTool
             AttributePanel.Init();
 
             filmEditor = new FilmEditorPopup("FilmEditor", MainClass.AppData.FullUserApplicationDataPath, MainClass.AppData.Misc_language);
-            filmEditor.DisplayMode = DisplayMode.Editor;
+            filmEditor.DisplayMode = DisplayMode.Standalone;
             // The position is calculated after the display mode is set, so centering uses the
             // editor's final layout.
             filmEditor.Position = Client.ModeGui.CalculateCenteredPopupPosition(filmEditor);
