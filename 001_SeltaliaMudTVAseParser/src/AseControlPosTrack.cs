@@ -5,6 +5,7 @@ using System.IO;
 using System.Collections.Generic;
 
 using Seltalia.Util;
+using LogSystem=Seltalia.Util.LogSystem;
 
 namespace Seltalia.MudTV.AseParser
 {

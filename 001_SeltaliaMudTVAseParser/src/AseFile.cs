@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Seltalia.Util;
+using LogSystem=Seltalia.Util.LogSystem;
 
 namespace Seltalia.MudTV.AseParser
 {

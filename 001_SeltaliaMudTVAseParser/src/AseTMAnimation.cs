@@ -1,5 +1,6 @@
 using System;
 using Seltalia.Util;
+using LogSystem=Seltalia.Util.LogSystem;
 using System.Linq;
 
 using System.IO;

@@ -4,6 +4,7 @@ using System.Linq;
 using Mogre;
 using System.IO;
 using Seltalia.Util;
+using LogSystem=Seltalia.Util.LogSystem;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Seltalia.MudTV.AseParser

@@ -2,19 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Mogre;
-using System.Resources.Tools;
 using System.Windows.Forms;
 using Seltalia.Util;
 using Seltalia.Util.Calculation;
-using Seltalia.Util.Input;
 using Seltalia.Util.LogSystem;
-using Seltalia.Util.Model;
-using Seltalia.Util.Movie;
-using Seltalia.Util.Movie.Codec;
 using System.Runtime.CompilerServices;
-using Seltalia.Util.BinaryParser;
 using Seltalia.MogreUtil;
-using Seltalia.MogreUtil.BinaryFilm;
+using Math = System.Math;
 
 namespace Seltalia.MudTV.AseParser
 {
@@ -24,7 +18,7 @@ namespace Seltalia.MudTV.AseParser
 		const string LIGHT_LIGHTNING = "lighting_light";
 		const string LIGHT_SHADOWING = "shadow_light";
 		
-		private Random randomNumber = new Random();
+		private System.Random randomNumber = new System.Random();
         public const bool DISABLEEFFECTS = false;
 
 		internal enum EdgeChange : int

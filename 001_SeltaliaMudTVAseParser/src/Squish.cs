@@ -1,4 +1,3 @@
-using Seltalia.Util.MemLeakDetect;
 
 namespace Seltalia.MudTV.AseParser
 {

@@ -574,7 +574,6 @@ namespace Seltalia.MudTV.AseParser
             writer.Write( 0 ); // unused
             writer.Write( 0 ); // unused
             writer.Write( 0 ); // unused
-            writer.Write( 0 ); // unused
 
             for( int i = 0; i < dataSize; i++ )
             {

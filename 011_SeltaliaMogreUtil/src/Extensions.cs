@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using Mogre;
 using Seltalia.Util.Data;
 using Seltalia.Util.LogSystem;
-using Seltalia.Util.Math;
 namespace Seltalia.MogreUtil
 {
   public static class Extensions
@@ -60,6 +59,15 @@ namespace Seltalia.MogreUtil
     }
     #endregion Material
     #region Other
+
+    /// <summary>
+    /// Sorts the array in place (default order) and returns it, e.g. a directory listing.
+    /// </summary>
+    public static T[] Sort<T>(T[] array)
+    {
+      Array.Sort(array);
+      return array;
+    }
 
     /// <summary>
     /// Ordered like EightWayDirection, East through SouthEast, with each rotation about the Y axis.

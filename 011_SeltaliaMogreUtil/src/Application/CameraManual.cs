@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Mogre;
-using Seltalia.MogreUtil.Input;
 using Seltalia.Util.LogSystem;
-using Seltalia.Util.Math;
 
 namespace Seltalia.MogreUtil.Application
 {

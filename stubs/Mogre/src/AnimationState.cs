@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 namespace Mogre
 {
-    public partial class AnimationState
+    public partial class AnimationState : IDisposable
     {
         float time;
         public AnimationState(string name, AnimationStateSet parent, float timePos, float length, float weight = 1, bool enabled = false)
@@ -30,6 +30,7 @@ namespace Mogre
         public void SetEnabled(bool e) { Enabled = e; }
         public void SetTimePosition(float t) { TimePosition = t; }
         public void SetWeight(float w) { Weight = w; }
+        public void Dispose() { }
     }
     public partial class AnimationStateSet
     {

@@ -109,6 +109,5 @@ namespace Mogre
             Vector3 dir = mid - near; dir.Normalise();
             return new Ray(near, dir);
         }
-        public void GetCameraToViewportRay(float screenX, float screenY, Ray outRay) { var r = GetCameraToViewportRay(screenX, screenY); outRay.Origin = r.Origin; outRay.Direction = r.Direction; }
     }
 }

@@ -12,10 +12,11 @@ namespace Mogre
         {
             Mesh = mesh;
             for (ushort i = 0; i < mesh.NumSubMeshes; i++) subEntities.Add(new SubEntity(this, mesh.GetSubMesh(i)));
-            if (mesh.HasSkeleton) Skeleton = new SkeletonInstance(mesh.SkeletonName);
+            Skeleton = new SkeletonInstance(mesh.GetSkeleton());
         }
         public override string MovableType { get { return "Entity"; } }
-        public MeshPtr Mesh { get; private set; }
+        MeshPtr Mesh;
+        public MeshPtr GetMesh() { return Mesh; }
         public override AxisAlignedBox BoundingBox { get { return Mesh.Bounds; } }
         public uint NumSubEntities { get { return (uint)subEntities.Count; } }
         public SubEntity GetSubEntity(uint i) { return subEntities[(int)i]; }
@@ -23,7 +24,7 @@ namespace Mogre
         public SubEntity GetSubEntity(string name) { var i = -1; for (int k = 0; k < subEntities.Count; k++) if (subEntities[k].SubMesh.Name == name) i = k; if (i < 0) throw new OgreException("No SubEntity named " + name + " found."); return subEntities[i]; }
         public void SetMaterialName(string name, string group = ResourceGroupManager.AUTODETECT_RESOURCE_GROUP_NAME) { foreach (var s in subEntities) s.SetMaterialName(name, group); }
         public void SetMaterial(MaterialPtr m) { foreach (var s in subEntities) s.SetMaterial(m); }
-        public bool HasSkeleton { get { return Skeleton != null; } }
+        public bool HasSkeleton { get { return Mesh.HasSkeleton; } }
         public SkeletonInstance Skeleton { get; private set; }
         public AnimationStateSet AllAnimationStates { get { return animStates ?? (animStates = new AnimationStateSet()); } }
         public bool HasAnimationState(string name) { return AllAnimationStates.HasAnimationState(name); }
@@ -61,7 +62,7 @@ namespace Mogre
         internal SubEntity(Entity parent, SubMesh sub) { Parent = parent; SubMesh = sub; MaterialName = sub.MaterialName; Visible = true; }
         public Entity Parent { get; private set; }
         public SubMesh SubMesh { get; private set; }
-        public string MaterialName { get; private set; }
+        public string MaterialName { get; set; }
         public bool Visible { get; set; }
         public bool IsVisible { get { return Visible; } }
         public void SetVisible(bool v) { Visible = v; }

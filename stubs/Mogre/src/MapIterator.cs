@@ -7,7 +7,7 @@ namespace Mogre
     public partial class MapIterator<T> : IEnumerator<T>, IEnumerable<T>
     {
         readonly List<T> items;
-        int pos = -1;
+        protected int pos = -1;
         public MapIterator(IEnumerable<T> source) { items = new List<T>(source); }
         public T Current { get { return items[pos]; } }
         object IEnumerator.Current { get { return Current; } }

@@ -34,6 +34,7 @@ namespace Mogre
         public string SkeletonName { get; set; }
         public bool HasSkeleton { get { return !string.IsNullOrEmpty(SkeletonName); } }
         public void SetSkeletonName(string name) { SkeletonName = name; }
+        public SkeletonPtr GetSkeleton() { return SkeletonManager.Singleton.Load(HasSkeleton ? SkeletonName : Name + ".skeleton", Group); }
         internal static VertexData NewVertexData(int count)
         {
             var vd = new VertexData { vertexCount = (uint)count };

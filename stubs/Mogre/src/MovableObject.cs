@@ -9,6 +9,21 @@ namespace Mogre
         public MovableObject(string name) { Name = name ?? ("Unnamed_" + (++unnamed)); Visible = true; CastShadows = true; QueryFlags = DefaultQueryFlags; VisibilityFlags = DefaultVisibilityFlags; RenderQueueGroup = 50; }
         public string Name { get; private set; }
         public virtual string MovableType { get { return "MovableObject"; } }
+        public virtual uint TypeFlags
+        {
+            get
+            {
+                switch (MovableType)
+                {
+                    case "Entity": return SceneManager.ENTITY_TYPE_MASK;
+                    case "ParticleSystem": case "BillboardSet": case "BillboardChain": case "RibbonTrail": return SceneManager.FX_TYPE_MASK;
+                    case "Light": return SceneManager.LIGHT_TYPE_MASK;
+                    case "Camera": case "Frustum": return SceneManager.FRUSTUM_TYPE_MASK;
+                    case "StaticGeometry": return SceneManager.STATICGEOMETRY_TYPE_MASK;
+                    default: return 0xFFFFFFFF;
+                }
+            }
+        }
         public SceneManager Creator { get; internal set; }
         public Node ParentNode { get { return parentNode; } internal set { parentNode = value; } }
         public SceneNode ParentSceneNode { get { var tp = parentNode as TagPoint; return tp != null ? tp.ParentEntity?.ParentSceneNode : parentNode as SceneNode; } }

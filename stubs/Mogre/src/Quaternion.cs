@@ -10,6 +10,7 @@ namespace Mogre
         public static readonly Quaternion ZERO = new Quaternion(0, 0, 0, 0);
         public Quaternion(float w, float x, float y, float z) { this.w = w; this.x = x; this.y = y; this.z = z; }
         public Quaternion(Radian angle, Vector3 axis) { w = x = y = z = 0; FromAngleAxis(angle, axis); }
+        public Quaternion(float[] wxyz) { w = wxyz[0]; x = wxyz[1]; y = wxyz[2]; z = wxyz[3]; }
         public Quaternion(Matrix3 rot) { w = x = y = z = 0; FromRotationMatrix(rot); }
         public Quaternion(Vector3 xAxis, Vector3 yAxis, Vector3 zAxis) { w = x = y = z = 0; FromAxes(xAxis, yAxis, zAxis); }
         public void FromAngleAxis(Radian angle, Vector3 axis)

@@ -3,10 +3,9 @@ using System;
 namespace Mogre
 {
     [Serializable]
-    public partial class Ray
+    public partial struct Ray
     {
-        public Vector3 Origin = Vector3.ZERO, Direction = Vector3.UNIT_Z;
-        public Ray() { }
+        public Vector3 Origin, Direction;
         public Ray(Vector3 origin, Vector3 direction) { Origin = origin; Direction = direction; }
         public Vector3 GetPoint(float t) { return Origin + Direction * t; }
         public Pair<bool, float> Intersects(Plane p) { return Math.Intersects(this, p); }

@@ -6,6 +6,7 @@ namespace Mogre
     public partial class SceneQuery : IDisposable
     {
         public uint QueryMask { get; set; }
+        public uint QueryTypeMask { get; set; } = 0xFFFFFFFF;
         public void Dispose() { }
     }
     public partial class RaySceneQueryResultEntry
@@ -27,7 +28,7 @@ namespace Mogre
             var r = new RaySceneQueryResult();
             foreach (var o in mgr.AllObjects())
             {
-                if (!o.IsAttached || !o.Visible || (o.QueryFlags & QueryMask) == 0) continue;
+                if (!o.IsAttached || !o.Visible || (o.QueryFlags & QueryMask) == 0 || (o.TypeFlags & QueryTypeMask) == 0) continue;
                 var hit = Ray.Intersects(o.GetWorldBoundingBox(true));
                 if (hit.first) r.Add(new RaySceneQueryResultEntry { distance = hit.second, movable = o });
             }

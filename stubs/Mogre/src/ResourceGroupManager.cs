@@ -30,12 +30,18 @@ namespace Mogre
         { Get(resGroup, true).Locations.Add(new Location { Path = name, Type = locType, Recursive = recursive }); }
         public void RemoveResourceLocation(string name, string resGroup = DEFAULT_RESOURCE_GROUP_NAME)
         { var g = Get(resGroup, false); if (g != null) g.Locations.RemoveAll(l => l.Path == name); }
-        public void InitialiseResourceGroup(string name) { var g = Get(name, true); g.Initialised = true; }
-        public void InitialiseAllResourceGroups() { foreach (var g in groups) g.Initialised = true; }
-        public void LoadResourceGroup(string name, bool loadMainResources = true, bool loadWorldGeom = true) { Get(name, true).Initialised = true; }
+        void Initialise(Group g)
+        {
+            if (g.Initialised) return;
+            g.Initialised = true;
+            foreach (var l in g.Locations) ParticleSystemManager.Singleton.LoadScripts(Files(l, "*.particle"), g.Name);
+        }
+        public void InitialiseResourceGroup(string name) { Initialise(Get(name, true)); }
+        public void InitialiseAllResourceGroups() { foreach (var g in groups.ToArray()) Initialise(g); }
+        public void LoadResourceGroup(string name, bool loadMainResources = true, bool loadWorldGeom = true) { Initialise(Get(name, true)); }
         public bool IsResourceGroupInitialised(string name) { var g = Get(name, false); return g != null && g.Initialised; }
         public bool IsResourceGroupLoaded(string name) { return IsResourceGroupInitialised(name); }
-        public void ClearResourceGroup(string name) { foreach (var m in AllManagers()) m.RemoveGroup(name); }
+        public void ClearResourceGroup(string name) { foreach (var m in AllManagers()) m.RemoveGroup(name); ParticleSystemManager.Singleton.RemoveTemplatesByResourceGroup(name); var g = Get(name, false); if (g != null) g.Initialised = false; }
         public void UnloadResourceGroup(string name, bool reloadableOnly = true) { }
         public void DestroyResourceGroup(string name) { ClearResourceGroup(name); groups.RemoveAll(g => g.Name == name); }
         public StringVector GetResourceGroups() { var v = new StringVector(); foreach (var g in groups) v.Add(g.Name); return v; }

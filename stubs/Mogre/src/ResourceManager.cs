@@ -7,6 +7,8 @@ namespace Mogre
     {
         protected readonly Dictionary<string, Resource> resources = new Dictionary<string, Resource>(StringComparer.Ordinal);
         public string ResourceType { get; protected set; }
+        public ulong MemoryBudget { get; set; } = ulong.MaxValue;
+        public ulong MemoryUsage { get { ulong u = 0; foreach (var r in resources.Values) u += r.Size; return u; } }
         public virtual Resource CreateResource(string name, string group) { throw new NotSupportedException(); }
         internal T Register<T>(T r, string name, string group) where T : Resource
         {

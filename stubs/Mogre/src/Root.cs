@@ -23,7 +23,6 @@ namespace Mogre
         public void SaveConfig() { }
         public bool IsInitialised { get; private set; }
         public RenderWindow AutoCreatedWindow { get; private set; }
-        public Timer Timer { get; } = new Timer();
         public uint NextFrameNumber { get; private set; }
         public RenderWindow Initialise(bool autoCreateWindow, string windowTitle = "OGRE Render Window", string customCapabilitiesConfig = "")
         {
@@ -71,6 +70,7 @@ namespace Mogre
             lastFrame = now;
             var evt = new FrameEvent { timeSinceLastFrame = dt, timeSinceLastEvent = dt };
             bool go = RaiseFrameStarted(evt);
+            foreach (var sm in new List<SceneManager>(sceneManagers.Values)) sm.UpdateParticles(dt);
             foreach (var w in windows.ToArray()) w.Update();
             NextFrameNumber++;
             return go;
@@ -86,15 +86,6 @@ namespace Mogre
     public partial class SceneManagerEnumerator
     {
         public partial class SceneManagerIterator : MapIterator<SceneManager> { internal SceneManagerIterator(IEnumerable<SceneManager> s) : base(s) { } }
-    }
-    public partial class Timer
-    {
-        readonly Stopwatch sw = Stopwatch.StartNew();
-        public void Reset() { sw.Restart(); }
-        public ulong Milliseconds { get { return (ulong)sw.ElapsedMilliseconds; } }
-        public ulong Microseconds { get { return (ulong)(sw.ElapsedTicks * 1000000.0 / Stopwatch.Frequency); } }
-        public ulong MillisecondsCPU { get { return Milliseconds; } }
-        public ulong MicrosecondsCPU { get { return Microseconds; } }
     }
     public partial class NameValuePairList : Dictionary<string, string>, IDisposable
     {

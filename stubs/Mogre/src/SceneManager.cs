@@ -9,6 +9,7 @@ namespace Mogre
     public partial class SceneManager : IDisposable
     {
         public enum PrefabType { PT_PLANE, PT_CUBE, PT_SPHERE }
+        public const uint WORLD_GEOMETRY_TYPE_MASK = 0x80000000, ENTITY_TYPE_MASK = 0x40000000, FX_TYPE_MASK = 0x20000000, STATICGEOMETRY_TYPE_MASK = 0x10000000, LIGHT_TYPE_MASK = 0x08000000, FRUSTUM_TYPE_MASK = 0x04000000, USER_TYPE_MASK_LIMIT = FRUSTUM_TYPE_MASK;
         readonly Dictionary<string, SceneNode> nodes = new Dictionary<string, SceneNode>();
         readonly Dictionary<string, Dictionary<string, MovableObject>> objects = new Dictionary<string, Dictionary<string, MovableObject>>();
         static int entityCounter;
@@ -109,6 +110,16 @@ namespace Mogre
         public void DestroyLight(Light l) { Remove("Light", l); }
         public void DestroyLight(string name) { if (HasLight(name)) DestroyLight(GetLight(name)); }
         public void DestroyAllLights() { foreach (var l in new List<MovableObject>(Of("Light").Values)) Remove("Light", l); }
+        // particle systems
+        public ParticleSystem CreateParticleSystem(string name, string templateName) { return Add("ParticleSystem", ParticleSystemManager.Singleton.CreateSystem(name, templateName)); }
+        public ParticleSystem CreateParticleSystem(string name, uint quota = 500, string resourceGroup = ResourceGroupManager.DEFAULT_RESOURCE_GROUP_NAME)
+        { var ps = new ParticleSystem(name, resourceGroup); ps.ParticleQuota = quota; return Add("ParticleSystem", ps); }
+        public ParticleSystem GetParticleSystem(string name) { return Get<ParticleSystem>("ParticleSystem", name); }
+        public bool HasParticleSystem(string name) { return Has("ParticleSystem", name); }
+        public void DestroyParticleSystem(ParticleSystem ps) { Remove("ParticleSystem", ps); }
+        public void DestroyParticleSystem(string name) { if (HasParticleSystem(name)) DestroyParticleSystem(GetParticleSystem(name)); }
+        public void DestroyAllParticleSystems() { foreach (var o in new List<MovableObject>(Of("ParticleSystem").Values)) Remove("ParticleSystem", o); }
+        internal void UpdateParticles(float dt) { foreach (var o in new List<MovableObject>(Of("ParticleSystem").Values)) if (o.IsAttached) ((ParticleSystem)o)._update(dt); }
         // generic
         public void DestroyMovableObject(MovableObject o) { if (o != null) Remove(o.MovableType, o); }
         public void DestroyMovableObject(string name, string typeName) { if (Has(typeName, name)) Remove(typeName, Of(typeName)[name]); }
@@ -125,9 +136,20 @@ namespace Mogre
             nodes.Clear();
         }
         public void _updateSceneGraph(Camera cam) { }
+        public IntPtr NativePtr { get { return disposed ? IntPtr.Zero : new IntPtr(1); } }
+        void DestroyAllOfType(string type) { foreach (var o in new List<MovableObject>(Of(type).Values)) Remove(type, o); }
+        public void DestroyAllBillboardSets() { DestroyAllOfType("BillboardSet"); }
+        public void DestroyAllBillboardChains() { DestroyAllOfType("BillboardChain"); }
+        public void DestroyAllRibbonTrails() { DestroyAllOfType("RibbonTrail"); }
+        public void DestroyAllManualObjects() { DestroyAllOfType("ManualObject"); }
+        public void DestroyAllStaticGeometry() { DestroyAllOfType("StaticGeometry"); }
+        public void DestroyAllInstancedGeometry() { DestroyAllOfType("InstancedGeometry"); }
+        public void DestroyAllAnimations() { }
+        public void DestroyAllAnimationStates() { }
         public RaySceneQuery CreateRayQuery(Ray ray, uint mask = 0xFFFFFFFF) { return new RaySceneQuery(this, ray, mask); }
         public void DestroyQuery(SceneQuery q) { }
         internal IEnumerable<MovableObject> AllObjects() { foreach (var d in objects.Values) foreach (var o in d.Values) yield return o; }
-        public void Dispose() { }
+        bool disposed;
+        public void Dispose() { disposed = true; }
     }
 }

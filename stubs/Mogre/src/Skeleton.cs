@@ -35,12 +35,42 @@ namespace Mogre
         public partial class BoneIterator : MapIterator<Bone> { internal BoneIterator(IEnumerable<Bone> s) : base(s) { } }
         public void Reset(bool resetManualBones = false) { foreach (var b in bones) if (resetManualBones || !b.IsManuallyControlled) b.ResetToInitialState(); }
         public void SetBindingPose() { foreach (var b in bones) b.SetInitialState(); }
-        public bool HasAnimation(string name) { return false; }
-        public ushort NumAnimations { get { return 0; } }
+        readonly Dictionary<string, Animation> animations = new Dictionary<string, Animation>();
+        public SkeletonAnimationBlendMode BlendMode { get; set; }
+        public bool HasAnimation(string name) { return animations.ContainsKey(name); }
+        public ushort NumAnimations { get { return (ushort)animations.Count; } }
+        public Animation CreateAnimation(string name, float length)
+        {
+            if (animations.ContainsKey(name)) throw new OgreException("An animation with the name " + name + " already exists");
+            return animations[name] = new Animation(name, length);
+        }
+        public Animation GetAnimation(string name) { Animation a; return animations.TryGetValue(name, out a) ? a : CreateAnimation(name, 1); }
+        public Animation GetAnimation(ushort index) { int i = 0; foreach (var a in animations.Values) if (i++ == index) return a; return null; }
+        public void RemoveAnimation(string name) { animations.Remove(name); }
+    }
+    public partial class SkeletonPtr : Skeleton
+    {
+        public Skeleton Target { get { return this; } }
+        public new bool IsNull { get { return false; } }
+        public static explicit operator SkeletonPtr(ResourcePtr r) { return r == null ? null : r.Target as SkeletonPtr; }
+        public static implicit operator ResourcePtr(SkeletonPtr p) { return p == null ? null : new ResourcePtr(p); }
+    }
+    public partial class SkeletonManager : ResourceManager
+    {
+        static SkeletonManager instance = new SkeletonManager();
+        public static SkeletonManager Singleton { get { return instance; } }
+        public SkeletonManager() { ResourceType = "Skeleton"; }
+        public SkeletonPtr Load(string name, string group) { var s = Find(name) as SkeletonPtr; if (s == null) { s = Register(new SkeletonPtr(), name, group ?? ResourceGroupManager.DEFAULT_RESOURCE_GROUP_NAME); s.IsLoaded = true; } return s; }
     }
     public partial class SkeletonInstance : Skeleton
     {
-        public SkeletonInstance(string name) { Name = name; }
+        public SkeletonInstance(Skeleton master)
+        {
+            Master = master; Name = master.Name;
+            foreach (var b in master.bones) { var c = CreateBone(b.Name, b.Handle); c.Position = b.Position; c.Orientation = b.Orientation; c.SetScale(b.GetScale()); c.SetInitialState(); }
+            foreach (var b in master.bones) if (b.Parent is Bone) GetBone(((Bone)b.Parent).Name).AddChild(GetBone(b.Name));
+        }
+        public Skeleton Master { get; private set; }
     }
     public partial class TagPoint : Bone
     {

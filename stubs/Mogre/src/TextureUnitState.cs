@@ -2,7 +2,7 @@
 using System;
 namespace Mogre
 {
-    public partial class TextureUnitState
+    public partial class TextureUnitState : IDisposable
     {
         public enum TextureAddressingMode { TAM_WRAP, TAM_MIRROR, TAM_CLAMP, TAM_BORDER }
         internal TextureUnitState(Pass parent) { Parent = parent; TextureName = ""; TextureUScale = TextureVScale = 1; }
@@ -31,6 +31,7 @@ namespace Mogre
         public void SetAlphaOperation(LayerBlendOperationEx op, LayerBlendSource s1 = LayerBlendSource.LBS_TEXTURE, LayerBlendSource s2 = LayerBlendSource.LBS_CURRENT, float arg1 = 1, float arg2 = 1, float manualBlend = 0) { }
         public void SetScrollAnimation(float u, float v) { }
         public void SetRotateAnimation(float speed) { }
+        public void Dispose() { }
         internal TextureUnitState CloneFor(Pass p) { var u = (TextureUnitState)MemberwiseClone(); u.Parent = p; return u; }
     }
 }

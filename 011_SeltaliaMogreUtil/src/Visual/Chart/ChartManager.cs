@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Mogre;
-using Seltalia.Util.Patterns;
 using System.Drawing;
 
 namespace Seltalia.MogreUtil.Visual.Chart

@@ -1,8 +1,5 @@
 using Mogre;
-using Seltalia.Util.Attributes;
 using Seltalia.Util.Data;
-using Seltalia.Util.Math;
-using Seltalia.Util.Serialization;
 using Seltalia.Util.Xml;
 
 namespace Seltalia.Util.Xml
