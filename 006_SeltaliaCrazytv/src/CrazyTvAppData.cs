@@ -1,44 +1,24 @@
 using System;
 using System.Windows.Forms;
-using Seltalia.Miyagi.Events;
-using Seltalia.Miyagi.Themes;
 using Seltalia.Util;
 using Seltalia.Util.Calculation;
 using Seltalia.Util.Configuration;
-using Seltalia.Util.Locale;
 using Seltalia.Util.LogSystem;
-using Seltalia.Util.Persistance;
-using Seltalia.Util.Profiling;
 using Seltalia.Util.Reflection;
-using Seltalia.Util.Reporting;
-using Seltalia.Util.Settings;
 using Seltalia.Util.Threading;
-using Seltalia.Miyagi.Controls;
-using Seltalia.Miyagi.Controls.Dialogs;
 using Seltalia.Crazytv.Client;
 using Mogre;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.Server;
-using Seltalia.Crazytv.GameSystem.Serialization;
-using Seltalia.Serialization.Binary;
-using Seltalia.Crazytv.Client.States;
 using Seltalia.Network;
 using System.Reflection;
 using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.GameSystem.SaveLoad;
-using Seltalia.Crazytv.UI.Elements;
 using Seltalia.Crazytv.Client.Visualization;
-using Seltalia.Util.Threading.SimulatedFramerate;
-using Seltalia.Crazytv.GameUtil;
-using Miyagi.Common.Resources;
-using Mogre.PhysX;
 using Seltalia.Audio;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.GameActions;
 using Seltalia.Crazytv.GameState.Campaign;
-using Seltalia.Lobbyback;
-using Seltalia.Crazytv.Common;
-using Seltalia.MudTV.AseParser.Film;
 using System.Runtime.InteropServices;
 
 namespace Seltalia.Crazytv
@@ -142,7 +122,7 @@ namespace Seltalia.Crazytv
                 // Example: with a base volume of 0.8 and a value of 0.5, the new volume is 0.4.
                 float newVol = base.Audio_Volume_music * value;
                 musicModifier = value;
-                AudioManager.UpdateCategoryVolumes("Audio.Volume.music", oldVol.ToString(), newVol.ToString());
+                Seltalia.Audio.AudioManager.UpdateCategoryVolumes("Audio.Volume.music", oldVol.ToString(), newVol.ToString());
             }
         }
 

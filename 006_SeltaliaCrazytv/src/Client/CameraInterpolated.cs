@@ -45,7 +45,7 @@ namespace Seltalia.Crazytv.Client {
 			float aspect = 0;
 			// Reuses the current camera pose if there is one, so the switch is seamless; otherwise
 			// a fixed pose is used.
-			if (ogre.Viewport != null && ogre.GetCurrentCamera(ref position, ref orientation, ref fov, ref aspect)) {
+			if (ogre.Viewport != null && ogre.GetCurrentCamera(out position, out orientation, out fov, out aspect)) {
 			}
 			else {
 				position = new Vector3(32.5468f, 100, -116.4174f);

@@ -1,4 +1,3 @@
-using Seltalia.Miyagi.Types;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.Server;
 

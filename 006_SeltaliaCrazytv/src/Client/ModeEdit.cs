@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using Seltalia.Crazytv.Client.UI;
 using Mogre;
 using Seltalia.MogreUtil.Application;
 using Seltalia.Util.LogSystem;
@@ -9,7 +8,6 @@ using Keys = System.Windows.Forms.Keys;
 using MouseButtons = System.Windows.Forms.MouseButtons;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
-using Seltalia.Crazytv.Client.Mogre;
 using Seltalia.Crazytv.GameState;
 
 namespace Seltalia.Crazytv.Client

@@ -18,6 +18,7 @@ using Miyagi.Events;
 using Miyagi.Controls;
 using Miyagi.Collections;
 using DragEventArgs = Miyagi.Events.DragEventArgs;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using Math = System.Math;
 using Orientation = Seltalia.Crazytv.GameState.Orientation;
 using Point = System.Drawing.Point;

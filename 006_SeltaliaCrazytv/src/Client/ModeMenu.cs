@@ -19,6 +19,8 @@ using Miyagi.Events;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 using Keys = System.Windows.Forms.Keys;
+using Player = Seltalia.Network.Player;
+using LogSystem = Seltalia.Util.LogSystem;
 
 
 namespace Seltalia.Crazytv.Client

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Miyagi.Controls;
 using Miyagi.Core;
-using Miyagi.Core.SkinEngines;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.MadGui.Controls;
 using Seltalia.MogreUtil;

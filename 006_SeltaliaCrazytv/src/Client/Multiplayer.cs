@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using Seltalia.Network;
 using Miyagi.Controls;
 using Seltalia.Crazytv.MadGui;
-using Seltalia.Crazytv.Client.GUI;
 using Seltalia.Util.LogSystem;
 using Miyagi.Core;
-using Seltalia.Crazytv.Client.Camera;
 using Seltalia.Crazytv.GameState;
-using Miyagi.BaseControls;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Player = Seltalia.Network.Player;
 namespace Seltalia.Crazytv.Client {
@@ -572,6 +569,12 @@ namespace Seltalia.Crazytv.Client {
 			Form owner = ClientMain.App.ModeProxy.CurrentMode is ModeGame ? 
 				( ClientMain.ModeGame.Pda == null ? ClientMain.ModeGame.CurrentPopup : ClientMain.ModeGame.Pda ) : null;
 			if ( owner == null ) {
+				// In game without a form to own the dialog (no PDA yet), the disconnect popup
+				// tells the player instead.
+				if ( ClientMain.App.ModeProxy.CurrentMode is ModeGame ) {
+					ClientMain.ModeGame.ShowPopup(DisconnectedPopup.CreatePopup("disconnected popup", key == "disconnect_connection_lost"));
+					return;
+				}
 				action();
 				return;
 			}

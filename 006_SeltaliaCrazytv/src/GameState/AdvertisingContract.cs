@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Seltalia.Crazytv.Client;
-using Seltalia.Crazytv.GameState.CharacterData;
 using Seltalia.Crazytv.GameState.GameEvents;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
-using Seltalia.Crazytv.GameState.GameEvents.Triggers;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Network;
@@ -97,6 +95,11 @@ namespace Seltalia.Crazytv.GameState
         public Advertisement Advertisement
         {
             get { return advertisement; }
+        }
+
+        private Player Signee
+        {
+            get { return signee; }
         }
 
         public int DayOfContract
@@ -221,7 +224,7 @@ namespace Seltalia.Crazytv.GameState
             // check all channels
             var time = Game.Instance.Time.GetCurrentTimeData();
 
-            foreach (Channel channel in this.signee.Station.Channels)
+            foreach (Channel channel in Signee.Station.Channels)
             {
                 // are we still having a channel to broadcast in?
                 if (!channel.ScheduleOfToday.TimeInSchedule(time))
@@ -300,14 +303,14 @@ namespace Seltalia.Crazytv.GameState
             Logging.Info("Advertisement Contract " + ObjectId + " for " + Advertisement.AdvertisingCompany.Id +
                          " finished successfully");
 
-            this.signee.Station.Stats.AdvertisementSucceeded();
-            this.signee.Station.IncreaseMoney(Advertisement.Value, MoneyIncreaseReason.AdvertisementSigned);
+            Signee.Station.Stats.AdvertisementSucceeded();
+            Signee.Station.IncreaseMoney(Advertisement.Value, MoneyIncreaseReason.AdvertisementSigned);
 
-            AudioManager.PlayEffect("adwin", this.signee.Station);
+            AudioManager.PlayEffect("adwin", Signee.Station);
 
             GameEventManager.ServerInstance.CallGameEvent(
                 new ConditionArgs(
-                    this.signee.Station, new Condition_Done(this, true, true)));
+                    Signee.Station, new Condition_Done(this, true, true)));
             _DeleteContract();
         }
 
@@ -316,20 +319,20 @@ namespace Seltalia.Crazytv.GameState
             Logging.Info("Advertisement Contract " + ObjectId + " for " + Advertisement.AdvertisingCompany.Id +
                          " FAILED; penalty applied");
 
-            this.signee.Station.DecreaseMoney(Advertisement.Penalty, MoneyDecreaseReason.AdvertisementFailed);
+            Signee.Station.DecreaseMoney(Advertisement.Penalty, MoneyDecreaseReason.AdvertisementFailed);
 
-            AudioManager.PlayEffect("adlose", this.signee.Station);
+            AudioManager.PlayEffect("adlose", Signee.Station);
 
             GameEventManager.ServerInstance.CallGameEvent(
                 new ConditionArgs(
-                    this.signee.Station, new Condition_Done(this, false, true)));
+                    Signee.Station, new Condition_Done(this, false, true)));
             _DeleteContract();
         }
 
         private void _DeleteContract()
         {
             // delete it from the birfcase (inventory) and archive
-            var player = signee;
+            Player player = signee;
 
             // Loops until no copy is left, in case the same contract was added more than once.
             while (player.Avatar.Inventory.Contains(this))
@@ -339,12 +342,12 @@ namespace Seltalia.Crazytv.GameState
                 player.Station.ArchiveAdvertisingContracts.Remove(this);
 
             // and make it disappear from all channels
-            foreach (Channel channel in this.signee.Station.Channels)
+            foreach (Channel channel in Signee.Station.Channels)
                 channel.RemoveAdvertisement(this.Advertisement);
 
             // AI players get notified so they can pick a new contract.
-            if (this.signee is AiPlayerCustom)
-                (this.signee as AiPlayerCustom).OnAdContractEnded();
+            if (Signee is AiPlayerCustom)
+                (Signee as AiPlayerCustom).OnAdContractEnded();
 
             _RemoveCheck();
         }

@@ -1,5 +1,4 @@
 using Seltalia.MudTV.AseParser;
-using Seltalia.Crazytv.GameSystem.State;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Util.Calculation;
 using Seltalia.Util;
@@ -244,7 +243,7 @@ namespace Seltalia.Crazytv.GameState
 
             result.Rating.SetRating((int)quality);
             // Film info is built from the genre and rating, so it must come after SetRating.
-            result.FilmInfo = new Film(GameData.Instance.GenreData.GetFilmletMeta(result), true).getFilmInfo();
+            result.FilmInfo = new Film(GameData.Instance.GenreData.GetFilmletMeta(result), true, false).getFilmInfo();
 
             return result;
         }
@@ -275,7 +274,7 @@ namespace Seltalia.Crazytv.GameState
 
             TelecastType? result = null;
             // If nothing was added, result stays null and the caller leaves the slot empty.
-            tlcRand.TryNext(out result);
+            tlcRand.TryNext(ref result);
             return result;
         }
 
@@ -361,7 +360,7 @@ namespace Seltalia.Crazytv.GameState
             }
 
             int? result = null;
-            quaRand.TryNext(out result);
+            quaRand.TryNext(ref result);
             return result;
         }
 
@@ -383,7 +382,7 @@ namespace Seltalia.Crazytv.GameState
             }
 
             AudienceCategory? result = null;
-            audRandomizer.TryNext(out result);
+            audRandomizer.TryNext(ref result);
             return result;
         }
 

@@ -2,7 +2,6 @@ namespace Seltalia.Crazytv.GameState
 {
    using System;
    using System.Collections.Generic;
-   using Files;
    using GameSystem.Network;
    using Util.IO;
    using RandomInt = Seltalia.Util.Random;

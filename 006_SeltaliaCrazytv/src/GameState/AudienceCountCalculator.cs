@@ -273,7 +273,7 @@ namespace Seltalia.Crazytv.GameState
 			{
 				if (chan == null)
 				{
-					LogSystem.Logging.Warn("AudienceCountCalculator::CacheTelecasts: c was null");
+					Seltalia.Util.LogSystem.Logging.Warn("AudienceCountCalculator::CacheTelecasts: c was null");
 					continue;
 				}
 
@@ -285,7 +285,7 @@ namespace Seltalia.Crazytv.GameState
 				Schedule schedule = chan.ScheduleOf(Game.Instance.Time.WorkDay);
 				if (schedule == null)
 				{
-					LogSystem.Logging.Warn("AudienceCountCalculator::CacheTelecasts: schedule was null");
+					Seltalia.Util.LogSystem.Logging.Warn("AudienceCountCalculator::CacheTelecasts: schedule was null");
 					continue;
 				}
 

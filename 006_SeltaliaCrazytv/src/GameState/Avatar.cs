@@ -4,17 +4,12 @@ using Seltalia.Crazytv.Client.Visualization;
 using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameSystem.Types;
-using Seltalia.Crazytv.GameState.GameObjectMaker;
 using Seltalia.Crazytv.GameState.JobFramework;
 using Seltalia.Crazytv.GameState.JobFramework.SceneData;
 using Seltalia.Crazytv.GameState.Objects;
-using Seltalia.Crazytv.GameState.Production;
 using Seltalia.Crazytv.GameState.Pathfinding;
-using Seltalia.Crazytv.GameState.Types;
 using Seltalia.Crazytv.MadGui;
 using Seltalia.Util.Threading;
-using Seltalia.Crazytv.UI;
-using Seltalia.Crazytv.Util;
 using Mogre;
 using Core = Mogre.Root;
 using Math = System.Math;
@@ -141,7 +136,7 @@ namespace Seltalia.Crazytv.GameState
 			get
 			{
                 // Walking speed comes from the impatience modifier of the station's tech tree.
-                return Station.TechTree.modifyValue(TechData.Modifier.impatience);
+                return Station.TechTree.modifyValue(TechData.Modifier.max_speed);
 			}
 		}
 
@@ -194,7 +189,7 @@ namespace Seltalia.Crazytv.GameState
 		internal void SetPersonInfo(MudTV.AseParser.Person.PersonInfo personInfo)
 		{
 		    // Gender is read from bit 0x0010 of the clothes data.
-		    female.Set((personInfo.clothes.first & 0x0010) == 0x0010);
+		    female.Set((personInfo.clothes.first & Seltalia.MudTV.AseParser.PersonManager.Clothes.female) == Seltalia.MudTV.AseParser.PersonManager.Clothes.female);
 			this.personInfo.Set(personInfo);
             // Names from the person info are used only when the avatar has no first and no last
             // name yet, so a name already set is kept.

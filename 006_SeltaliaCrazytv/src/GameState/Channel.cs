@@ -381,7 +381,7 @@ namespace Seltalia.Crazytv.GameState
         /// </summary>
         public void CreateAndDisposeSchedules(int firstDay)
         {
-            int cnt = (int)Math.Round(Station.TechTree.modifyValue(TechData.Modifier.schedule_days));
+            int cnt = (int)Math.Round(Station.TechTree.modifyValue(TechData.Modifier.scheduler_daycount));
             int lastDay = firstDay + cnt - 1;
 
             // This is a copy of the old list, made before Clear, so that schedules for kept days

@@ -233,7 +233,7 @@ namespace Seltalia.Crazytv.GameState
             // The cost grows linearly with the level and the telecast duration before the tech
             // tree adjusts it. Example: level 2 at duration 30 with modifier 1 gives 3*30 = 90
             // before the tech tree changes it.
-            return (int)Room.ElevatorStation.TechTree.modifyValue(TechData.Modifier.development_speed, modifier * (qual + 1) * Concept.Telecast.Duration);
+            return (int)Room.ElevatorStation.TechTree.modifyValue(TechData.Modifier.writersroom_speed, modifier * (qual + 1) * Concept.Telecast.Duration);
         }
 
         /// <summary>

@@ -417,7 +417,7 @@ namespace Seltalia.Crazytv.GameState
 				else {
 					errorDescription = e.ToString();
 				}
-				LogSystem.Logging.Warn("Exception when loading walkable mesh {0}: {1}", meshName, errorDescription);
+				Seltalia.Util.LogSystem.Logging.Warn("Exception when loading walkable mesh {0}: {1}", meshName, errorDescription);
 			}
 		}
 

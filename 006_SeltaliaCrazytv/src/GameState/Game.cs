@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
-using Seltalia.Crazytv.ClientMain;
+using static Seltalia.Crazytv.ClientMain;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.GameActions.ServerToClient;
 using Seltalia.Crazytv.GameState.Campaign;
-using Seltalia.Crazytv.GameState.DayEndEvents;
-using Seltalia.Crazytv.GameState.ExchangeProvider;
 using Seltalia.Crazytv.GameState.GameEvents;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.GameState.JobFramework.ServerJobs;
-using Seltalia.Crazytv.GameState.SpotAds;
 using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameSystem.Types;
@@ -329,7 +326,7 @@ namespace Seltalia.Crazytv.GameState
 				if (autosaveInterval > 0 && Instance.Time.WorkDay%autosaveInterval == 0)
 				{
 					Logging.Info("Autosaving day {0}", Instance.Time.WorkDay);
-					App.ModeGame.AutoSave();
+					ClientMain.ModeGame.AutoSave();
 				}
 			}
 		}
@@ -525,9 +522,9 @@ namespace Seltalia.Crazytv.GameState
             Updater.AddCurrentDayEnding(null, ClientDayEnds);
 
             // Balance History für die Vortage initialisieren
-            if (App.ModeGame.BalanceSheet != null)
+            if (ClientMain.ModeGame.BalanceSheet != null)
             {
-                App.ModeGame.BalanceSheet.FillWithData(this.Time.WorkDay - 1, false);
+                ClientMain.ModeGame.BalanceSheet.FillWithData(this.Time.WorkDay - 1, false);
             }
         }
 

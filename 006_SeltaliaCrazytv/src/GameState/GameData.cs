@@ -1,10 +1,8 @@
 using Seltalia.Serialization;
 using Seltalia.Crazytv.GameSystem;
-using Seltalia.Crazytv.GameState.NewsState;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Util.IO;
 using Seltalia.Util.LogSystem;
-using Seltalia.Crazytv.GameSystem.Native;
 using Seltalia.Crazytv.GameState.GameEvents;
 
 namespace Seltalia.Crazytv.GameState
@@ -162,7 +160,7 @@ namespace Seltalia.Crazytv.GameState
             TechData.SetModifier(TechData.Modifier.start_hour, gameSettings.OnAirHour - 1);
             TechData.SetModifier(TechData.Modifier.on_air_start, gameSettings.OnAirHour);
             TechData.SetModifier(TechData.Modifier.end_hour, gameSettings.OnAirHour + gameSettings.OnAirDuration);
-            TechData.SetModifier(TechData.Modifier.daily_news_events_enabled, gameSettings.DailyEventsEnabled ? 1 : 0);
+            TechData.SetModifier(TechData.Modifier.daily_events_enabled, gameSettings.DailyEventsEnabled ? 1 : 0);
             TechData.SetModifier(TechData.Modifier.sabotage_allowed,        gameSettings.IsSabotageAllowed ? 1 : 0);
             // Counts program slots between on-air start and end, e.g. on air at 18 for 6 hours
             // with 30-minute slots gives (24 - 18) * 60 / 30 = 12.

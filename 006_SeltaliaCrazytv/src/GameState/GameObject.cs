@@ -4,6 +4,7 @@ namespace Seltalia.Crazytv.GameState
     using System.Collections.Generic;
     using Seltalia.Crazytv.GameSystem.Network;
     using Seltalia.Crazytv.GameSystem.SaveLoad;
+    using Seltalia.Crazytv.GameSystem.Types;
     using Seltalia.Util.LogSystem;
     using Seltalia.Util.Threading;
     using Seltalia.Util.Xml;
@@ -550,7 +551,7 @@ namespace Seltalia.Crazytv.GameState
         /// <summary>
         /// Give a list of advertisement offers of the day
         /// </summary>
-        protected readonly GameObjectList<AdvertisingOffer> offeredAdvertisements = new GameObjectList<AdvertisingOffer>();
+        protected readonly GameObjectList<AdvertisingOffer> offeredAdvertisements;
 
         public GameObjectList<AdvertisingOffer> OfferedAdvertisements
         {
@@ -914,7 +915,7 @@ namespace Seltalia.Crazytv.GameState
                 // Targets are drawn without replacement. Drawing Nothing ends the selection, so
                 // the tour can stop with any number of rooms chosen.
                 AILobbyTourTarget rnd = targets[Seltalia.Util.Random.Next(0, targets.Count)];
-                if (rnd == AILobbyTourTarget.Nothing)
+                if (rnd == AILobbyTourTarget.None)
                     break;
                 switch (rnd)
                 {
@@ -939,7 +940,7 @@ namespace Seltalia.Crazytv.GameState
             {
                 // Each stop wraps the previous task, building the chain from the stops and the
                 // lobby elevator.
-                lobbyTour = new JobFramework.Tasks.AIOpenRoom(room, GameData.Instance.AIData.GetRandomWaitingTime(), false, 0, OnLobbyTourStopOver, lobbyTour);
+                lobbyTour = new JobFramework.Tasks.AIOpenRoom(room, GameData.Instance.AIData.GetRandomWaitingTime(int.MaxValue), false, 0, OnLobbyTourStopOver, lobbyTour);
             }
             this.Avatar.ActiveJobManager.SetTask(this.Avatar, lobbyTour);
         }

@@ -4,9 +4,9 @@ using System.Linq;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Crazytv.GameState.GameEvents;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameSystem.Dataloader;
 using Seltalia.Util;
 using Seltalia.Util.Calculation;
+using Random = Seltalia.Util.Random;
 
 namespace Seltalia.Crazytv.GameState
 {
@@ -157,7 +157,7 @@ namespace Seltalia.Crazytv.GameState
                 // Uses yesterday's category because DefineCategories has already moved today's
                 // award into it.
                 awardRanking[0].Stats.AwardSammy(YesterdaysAwardCategory.topLevelCategory);
-                GameEventManager.ServerInstance.CallGameEvent(new ConditionArgs(awardRanking[0], new Conditions.Condition_Event((byte)Conditions.StationConditions.Awards, AwardPrice)));
+                GameEventManager.ServerInstance.CallGameEvent(new ConditionArgs(awardRanking[0], new GameEvents.Conditions.Condition_Event(GameEvents.Parameters.Param_Custom.EVENT_AWARD_WON, AwardPrice, null)));
             }
         }
 

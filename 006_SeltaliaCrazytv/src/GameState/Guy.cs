@@ -12,7 +12,6 @@ namespace Seltalia.Crazytv.GameState
     using Objects;
     using Pathfinding;
     using Seltalia.Util;
-    using UI;
     using Util;
 
     /// <summary>

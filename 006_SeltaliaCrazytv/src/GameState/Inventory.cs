@@ -3,7 +3,6 @@ using System.Linq;
 using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameState.Types;
 using Seltalia.Crazytv.MadGui;
 using Seltalia.Util;
 using Seltalia.Util.Threading;

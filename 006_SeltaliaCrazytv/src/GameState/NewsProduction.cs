@@ -134,7 +134,7 @@ namespace Seltalia.Crazytv.GameState
             // Example: level 1 with a duration of 10 gives 20 points before the tech tree changes
             // it.
             return (int)Room.ElevatorStation.TechTree.modifyValue(
-                TechData.Modifier.news_production_speed,
+                TechData.Modifier.newsroom_speed,
                 ((qual + 1) * News.Duration));
         }
 
@@ -195,7 +195,7 @@ namespace Seltalia.Crazytv.GameState
         {
             // The tech tree modifier is applied to the rating every time the result slot is
             // requested, so repeated calls apply it again.
-            News.Rating.SetRating((int)Math.Round(Room.ElevatorStation.TechTree.modifyValue(TechData.Modifier.news_rating, News.Rating.Value) ) ); //News_quality_cap is in quality points but UI derives them from rating points, so there's no need for further conversion
+            News.Rating.SetRating((int)Math.Round(Room.ElevatorStation.TechTree.modifyValue(TechData.Modifier.news_quality, News.Rating.Value) ) ); //News_quality_cap is in quality points but UI derives them from rating points, so there's no need for further conversion
             return new NewsSlot(RESULT_NAME, ObjectId) {Object = this.News};
         }
 

@@ -1,6 +1,5 @@
 using System;
 using Seltalia.Crazytv.Client;
-using Seltalia.Crazytv.GameState.Newspaper;
 using Seltalia.Crazytv.MadGui;
 using Seltalia.MudTV.AseParser;
 using Seltalia.Crazytv.GameSystem;
@@ -72,9 +71,9 @@ namespace Seltalia.Crazytv.GameState
 			{
 				// Bit 32 of a character's clothes marks the slot that the worker replaces. The
 				// gender comes from bit 3 of the worker's clothes.
-				if ((news.getCharacter(i).clothes.first & 1L << 32) == 1L << 32)
+				if ((news.getCharacter(i).clothes.first & PersonManager.Clothes.show_host) == PersonManager.Clothes.show_host)
 				{
-					news.getCharacter(i).setGender((worker.PersonInfo.clothes.first & 1 << 3) == 1 << 3);
+					news.getCharacter(i).setGender((worker.PersonInfo.clothes.first & PersonManager.Clothes.male) == PersonManager.Clothes.male);
 					news.setCharacter(i, worker.PersonInfo, false);
 				}
 			}

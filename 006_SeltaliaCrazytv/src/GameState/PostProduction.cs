@@ -45,7 +45,7 @@ namespace Seltalia.Crazytv.GameState {
         protected override int GetQualityPoints(int qual) {
             // Points ignore the passed quality and scale with the target rating times duration,
             // e.g. target 4 and duration 30 give 120 before the tech modifier.
-            return (int)this.Room.ElevatorStation.TechTree.modifyValue(TechData.Modifier.TECH_POST_PRODUCTION_RATE, (int)this.maxRating * this.Telecast.Duration);
+            return (int)this.Room.ElevatorStation.TechTree.modifyValue(TechData.Modifier.postproduction_speed, (int)this.maxRating * this.Telecast.Duration);
         }
 
         protected override bool IsQualityAttributeHighEnough(int qualityAttribute, int quality) {

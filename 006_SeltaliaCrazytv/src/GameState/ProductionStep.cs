@@ -297,7 +297,7 @@ namespace Seltalia.Crazytv.GameState
         {
             GameActions.ClientToServer.Message message = new ProductionJobAssignmentMessage(arg2, Room);
 
-            Dispatcher.Dispatch(message);
+            GameActions.ClientToServer.Dispatcher.Dispatch(message);
         }
         #endregion
 
@@ -637,7 +637,7 @@ namespace Seltalia.Crazytv.GameState
             workerCount.Set(workerCount + 1);
             EvaluateHighestPossibleQuality();
             OnGuiUpdateRequired();
-            Game.Instance.SendMultipleAddressMessage(Room.ElevatorStation.Players, new WorkerChangedMessage(Room.GetPopupType(), Room)); //can't do it client-side because all clients have updated anyways before the server was able to send something
+            Game.Instance.SendMultipleAddressMessage((Room.ElevatorStation as Station).Players, new WorkerChangedMessage(Room.GetPopupType(), Room)); //can't do it client-side because all clients have updated anyways before the server was able to send something
         }
 
         public void StartWork(Worker worker)

@@ -5,7 +5,6 @@ namespace Seltalia.Crazytv.GameState {
 
     using Seltalia.Crazytv.GameSystem.Network;
 
-    using GameObject = Seltalia.Crazytv.GameSystem.GameObject;
 
     /// <summary>
     /// A room that runs one timed technology research and a separate sabotage countdown, both
@@ -136,13 +135,13 @@ namespace Seltalia.Crazytv.GameState {
                                     Orientation orientation) : base(station, "research", position, orientation) {
             Game.Instance.Time.UpdaterSimulation.Add(this);
             // The sabotage countdown length comes from the tech tree, rounded to whole ticks.
-            this.sabotageBuyTimerMax.Set((int)Math.Round(station.TechTree.modifyValue(TechData.Modifier.TECH_REPUTATION_NEEDED)));
+            this.sabotageBuyTimerMax.Set((int)Math.Round(station.TechTree.modifyValue(TechData.Modifier.sabotage_timer)));
             this.SabotageBuyTimer = 0;
             // Starting with the flag set keeps the finish event from firing before the first
             // reset.
             this.sabotageTimerAtZero.Set(true);
 
-            OnInitObject();
+            OnInitObject(false);
         }
 
         public void StartResearch(Tech tech) {
@@ -168,7 +167,7 @@ namespace Seltalia.Crazytv.GameState {
                     this.sabotageTimerFinished();
                 }
 
-                GameEventManager.ServerInstance.CallGameEvent(new ConditionArgs(ElevatorStation, new GameEvents.Conditions.Condition_Sabotage(this, (byte)Sabotage.Type.SABOTAGE_TIMER, string.Empty)));
+                GameEventManager.ServerInstance.CallGameEvent(new ConditionArgs(ElevatorStation as Station, new GameEvents.Conditions.Condition_Sabotage(this, GameEvents.Parameters.Param_Custom.SABOTAGE_TIMER, string.Empty)));
 
                 this.sabotageTimerAtZero.Set(true);
             }
@@ -200,7 +199,7 @@ namespace Seltalia.Crazytv.GameState {
 
         public void ResetSabotageTimer() {
             // Restarts the countdown and arms the one-shot finish event.
-            this.SabotageBuyTimer = (int)Math.Round(this.Station.TechTree.modifyValue(TechData.Modifier.TECH_REPUTATION_NEEDED));
+            this.SabotageBuyTimer = (int)Math.Round(this.Station.TechTree.modifyValue(TechData.Modifier.sabotage_timer));
             this.sabotageTimerAtZero.Set(false);
         }
 

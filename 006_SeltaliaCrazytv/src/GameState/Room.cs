@@ -62,7 +62,7 @@ namespace Seltalia.Crazytv.GameState
                 // The base build cost is scaled by the station's tech price modifier, rounded to
                 // an int, then rounded again to GameData's significant digits. GetBuildingCosts
                 // repeats this for the local player's station.
-                int value = (int)System.Math.Round(ElevatorStation.TechTree.modifyValue(TechData.Modifier.price_modifier, GameData.Instance.RoomData.GetBuildCost(RoomTypeId)));
+                int value = (int)System.Math.Round(ElevatorStation.TechTree.modifyValue(TechData.Modifier.rooms_price, GameData.Instance.RoomData.GetBuildCost(RoomTypeId)));
                 return MathHelper.Round(value, GameData.Instance.SignificantDigits);
             }
         }
@@ -311,7 +311,7 @@ namespace Seltalia.Crazytv.GameState
             if (string.IsNullOrEmpty(personFile))
             {
                 var tempPerson = new Person("tempPerson");
-                tempPerson.clothes = new Pair<PersonManager.Clothes, PersonManager.Clothes>(PersonManager.Clothes.Pants, PersonManager.Clothes.Mantle);
+                tempPerson.clothes = new Pair<PersonManager.Clothes, PersonManager.Clothes>(PersonManager.Clothes.standard, 0);
                 tempPerson.SetRandomAppearance(male);
                 var personInfo = tempPerson.getPersonInfo();
                 tempPerson.Dispose();
@@ -542,7 +542,7 @@ namespace Seltalia.Crazytv.GameState
 
         public static int GetBuildingCosts(string roomTypeId)
         {
-            int value = (int)System.Math.Round(ClientMain.App.Player.Station.TechTree.modifyValue(TechData.Modifier.price_modifier, GameData.Instance.RoomData.GetBuildCost(roomTypeId)));
+            int value = (int)System.Math.Round(ClientMain.App.Player.Station.TechTree.modifyValue(TechData.Modifier.rooms_price, GameData.Instance.RoomData.GetBuildCost(roomTypeId)));
             return MathHelper.Round(value, GameData.Instance.SignificantDigits);
         }
     }

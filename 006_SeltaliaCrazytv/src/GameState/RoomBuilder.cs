@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Mogre;
 using Seltalia.Crazytv.Client;
-using Seltalia.Crazytv.Client.Entity;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.GameSystem.Network;
@@ -385,13 +384,13 @@ namespace Seltalia.Crazytv.GameState
             if (!CouldBuildRoom())
                 return false;
 
-            ElevatorStation elevator = null;
+            Station elevator = null;
             int price = 0;
 
             foreach (Room room in buildRooms)
             {
                 //original info
-                elevator = room.ElevatorStation;
+                elevator = room.ElevatorStation as Station;
                 Orientation orientation = room.CellOrientation;
                 Point position = room.CellPosition;
                 string roomType = room.RoomTypeId;
@@ -415,7 +414,7 @@ namespace Seltalia.Crazytv.GameState
                 else
                     roomToBuildNow = new Room(elevator, roomType, position, orientation);
 
-                int price2 = (int)Math.Round((elevator.TechTree.modifyValue(TechData.Modifier.ROOM_PRICE, GameData.Instance.RoomData.GetBuildCost(roomType))));
+                int price2 = (int)System.Math.Round((elevator.TechTree.modifyValue(TechData.Modifier.rooms_price, GameData.Instance.RoomData.GetBuildCost(roomType))));
                 // correct rounding might get lost due to high digita delimiter
                 price += price2;
 

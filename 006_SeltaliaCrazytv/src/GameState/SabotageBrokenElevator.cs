@@ -19,7 +19,7 @@ namespace Seltalia.Crazytv.GameState
         internal SabotageBrokenElevator(TechTree techTree, TechData.TechType techType)
             : base(techTree, techType)
         {
-            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_broken_elevator_defuse_time_in_minutes));
+            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_broken_elevator_defuse_time));
             EffectDuration = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_broken_elevator_effect_duration));
             ParticleTrigger = "brokenElevator";
         }

@@ -17,7 +17,7 @@ namespace Seltalia.Crazytv.GameState
         internal SabotageCaliper(TechTree techTree, TechData.TechType techType)
             : base(techTree, techType)
         {
-            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_caliper_defuse_time_in_minutes));
+            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_caliper_defuse_time));
             EffectDuration = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_caliper_effect_duration));
         }
 

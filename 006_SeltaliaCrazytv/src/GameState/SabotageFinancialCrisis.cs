@@ -18,7 +18,7 @@ namespace Seltalia.Crazytv.GameState
         internal SabotageFinancialCrisis(TechTree techTree, TechData.TechType techType)
             : base(techTree, techType)
         {
-            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_financial_crisis_defuse_in_minuts));
+            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_financial_crisis_defuse_time));
             EffectDuration = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_financial_crisis_effect_duration));
             ParticleTrigger = "financialCrisis";
         }

@@ -1,4 +1,3 @@
-using Seltalia.Crazytv.GameSystem.Sim;
 using System;
 using Math = System.Math;
 using Random = Seltalia.Util.Random;
@@ -18,8 +17,8 @@ namespace Seltalia.Crazytv.GameState
         internal SabotageFireAlarm(TechTree techTree, TechData.TechType techType)
             : base(techTree, techType)
         {
-            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_fire_alarm_defuse_time_in_minutes));
-            EffectDuration = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_fire_alarm_effect_duration));
+            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_firealarm_defuse_time));
+            EffectDuration = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_firealarm_effect_duration));
             ParticleTrigger = "fireAlarm";
         }
 

@@ -1,4 +1,3 @@
-using Seltalia.Crazytv.GameSystem.Sim;
 using System;
 using Math = System.Math;
 using Random = Seltalia.Util.Random;
@@ -18,10 +17,10 @@ namespace Seltalia.Crazytv.GameState
         internal SabotageHeavyMetalRadio(TechTree techTree, TechData.TechType techType)
             : base(techTree, techType)
         {
-            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_heavy_metal_radio_defuse_time_in_minutes));
+            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_heavy_metal_radio_defuse_time));
             EffectDuration = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_heavy_metal_radio_effect_duration));
-            ProductionTimeMultiplicator = techTree.modifyValue(TechData.Modifier.sabotage_heavy_metal_radio_production_time_multiplicator);
-            ProductionEmployeeAttributeModifier = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_heavy_metal_radio_production_employee_attribute_modifier));
+            ProductionTimeMultiplicator = techTree.modifyValue(TechData.Modifier.sabotage_heavy_metal_radio_production_time);
+            ProductionEmployeeAttributeModifier = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_heavy_metal_radio_zak_mckraken_hum));
             ParticleTrigger = "heavyMetalRadio";
         }
 

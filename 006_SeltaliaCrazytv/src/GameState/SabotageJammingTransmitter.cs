@@ -1,4 +1,3 @@
-using Seltalia.Crazytv.GameSystem.Sim;
 using System;
 using System.Collections.Generic;
 using Math = System.Math;
@@ -18,7 +17,7 @@ namespace Seltalia.Crazytv.GameState
         internal SabotageJammingTransmitter(TechTree techTree, TechData.TechType techType)
             : base(techTree, techType)
         {
-            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_jamming_transmitter_defuse_time_in_minutes));
+            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_jamming_transmitter_defuse_time));
             EffectDuration = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_jamming_transmitter_effect_duration));
         }
 

@@ -18,7 +18,7 @@ namespace Seltalia.Crazytv.GameState
         internal SabotageSpyingTool(TechTree techTree, TechData.TechType techType)
             : base(techTree, techType)
         {
-            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_spying_tool_defuse_time_in_minutes));
+            DefuseTimeInMinutes = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_spying_tool_defuse_time));
             EffectDuration = (int)Math.Round(techTree.modifyValue(TechData.Modifier.sabotage_spying_tool_effect_duration));
             ParticleTrigger = "sypingTool";
         }

@@ -114,12 +114,12 @@ namespace Seltalia.Crazytv.GameState
             // truncates the result. For example, 3 episodes averaging 60 plus a rating of 80 give
             // (180+80)/4 = 65.
             OverAllQuality = ((EpisodeCount*OverAllQuality) + Rating.Value)/(EpisodeCount + 1);
-            DayTimeData now = new DayTimeData(Seltalia.Crazytv.GameSystem.Game.Instance.Time.WorkDay, Seltalia.Crazytv.GameSystem.Game.Instance.Time.CurrentSlotStartTime);
+            DayTimeData now = new DayTimeData(Game.Instance.Time.WorkDay, Game.Instance.Time.CurrentSlotStartTime);
             // Fanbase growth is only calculated on the client and only from the second episode
             // onward.
-            if(Seltalia.Crazytv.GameSystem.Game.Instance.IsClient && EpisodeCount > 1)
+            if(Game.Instance.IsClient && EpisodeCount > 1)
             {
-                Seltalia.Crazytv.GameSystem.Game.Instance.AudienceCalculator.Calculate(now, FanbaseCalculation);
+                Game.Instance.AudienceCalculator.Calculate(now, FanbaseCalculation);
             }
             base.StartTelecast(station);
         }
@@ -133,9 +133,9 @@ namespace Seltalia.Crazytv.GameState
                 if(channel.CurrentProgram.Telecast != this)
                     continue;
 
-                float fanbaseExp = Seltalia.Crazytv.GameSystem.Game.Instance.TechData.getModifierDefaultValue(TechData.Modifier.audience_calculation_exponent);
+                float fanbaseExp = Game.Instance.TechData.getModifierDefaultValue(TechData.Modifier.audience_calculation_exponent);
                 float fanbaseBase = GameData.Instance.GenreData.GetSeriesInterest(Genre, audience) *
-                                    Seltalia.Crazytv.GameSystem.Game.Instance.TechData.getModifierDefaultValue(TechData.Modifier.fanbase_percentage);
+                                    Game.Instance.TechData.getModifierDefaultValue(TechData.Modifier.fanbase_percentage);
                 // Quality divided by quality raised to the exponent gives quality^(1-exp). An
                 // OverAllQuality of 0 produces 0/0, which is NaN before the int cast.
                 int fanAmount = (int)(factor*fanbaseBase*(OverAllQuality/(float)Math.Pow((double)OverAllQuality, (double)fanbaseExp)));

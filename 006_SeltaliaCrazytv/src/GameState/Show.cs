@@ -64,7 +64,7 @@ namespace Seltalia.Crazytv.GameState
             var startTime = GameData.Instance.OnAirDayCalculator.Subtract(endTime, DayTimeData.CreateFromMinutes(Duration));
 
             int averageWatchCount = chan.Station.Stats.WatchStats[chan].GetAverageCount(startTime, endTime);
-            chan.Station.IncreaseMoney((int)(averageWatchCount*chan.Station.TechTree.modifyValue(TechData.Modifier.gameshow_factor)),
+            chan.Station.IncreaseMoney((int)(averageWatchCount*chan.Station.TechTree.modifyValue(TechData.Modifier.show_money)),
                                        MoneyIncreaseReason.Gameshow);
             base.BroadcastEnds(chan);
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using Seltalia.Crazytv.GameActions.ServerToClient;
-using Seltalia.Crazytv.GameMode;
 using Seltalia.Crazytv.GameState.GameEvents;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.GameState.JobFramework;
@@ -908,33 +907,33 @@ namespace Seltalia.Crazytv.GameState {
     private void PopulateSabotageItems()
     {
       sabotageList.Clear();
-      if ( this.TechTree.modifyValue(TechData.Modifier.option_sabotage_heavymetalradio) > 0 )
+      if ( this.TechTree.modifyValue(TechData.Modifier.sabotage_heavy_metal_radio_enabled) > 0 )
       {
-        sabotageList.Add(new SabotageHeavyMetalRadio(this.TechTree,TechData.TechType.tech_sabotage_heavymetalradio));
+        sabotageList.Add(new SabotageHeavyMetalRadio(this.TechTree,TechData.TechType.heavy_metal_radio));
       }
-      if ( this.TechTree.modifyValue(TechData.Modifier.option_sabotage_brokenelevator) > 0 )
+      if ( this.TechTree.modifyValue(TechData.Modifier.sabotage_broken_elevator_enabled) > 0 )
       {
-        sabotageList.Add(new SabotageBrokenElevator(this.TechTree,TechData.TechType.tech_sabotage_brokenelevator));
+        sabotageList.Add(new SabotageBrokenElevator(this.TechTree,TechData.TechType.broken_elevator));
       }
-      if ( this.TechTree.modifyValue(TechData.Modifier.option_sabotage_jamtransmitter) > 0 )
+      if ( this.TechTree.modifyValue(TechData.Modifier.sabotage_jamming_transmitter_enabled) > 0 )
       {
-        sabotageList.Add(new SabotageJammingTransmitter(this.TechTree,TechData.TechType.tech_sabotage_jamtransmitter));
+        sabotageList.Add(new SabotageJammingTransmitter(this.TechTree,TechData.TechType.jamming_transmitter));
       }
-      if ( this.TechTree.modifyValue(TechData.Modifier.option_sabotage_firealarm) > 0 )
+      if ( this.TechTree.modifyValue(TechData.Modifier.sabotage_firealarm_enabled) > 0 )
       {
-        sabotageList.Add(new SabotageFireAlarm(this.TechTree,TechData.TechType.tech_sabotage_firealarm));
+        sabotageList.Add(new SabotageFireAlarm(this.TechTree,TechData.TechType.fire_alarm));
       }
-      if ( this.TechTree.modifyValue(TechData.Modifier.option_sabotage_financialcrisis) > 0 )
+      if ( this.TechTree.modifyValue(TechData.Modifier.sabotage_financial_crisis_enabled) > 0 )
       {
-        sabotageList.Add(new SabotageFinancialCrisis(this.TechTree,TechData.TechType.tech_sabotage_financialcrisis));
+        sabotageList.Add(new SabotageFinancialCrisis(this.TechTree,TechData.TechType.financial_crisis));
       }
-      if ( this.TechTree.modifyValue(TechData.Modifier.option_sabotage_spyingtool) > 0 )
+      if ( this.TechTree.modifyValue(TechData.Modifier.sabotage_spying_tool_enabled) > 0 )
       {
-        sabotageList.Add(new SabotageSpyingTool(this.TechTree,TechData.TechType.tech_sabotage_spying));
+        sabotageList.Add(new SabotageSpyingTool(this.TechTree,TechData.TechType.spying));
       }
-      if ( this.TechTree.modifyValue(TechData.Modifier.option_sabotage_calipers) > 0 )
+      if ( this.TechTree.modifyValue(TechData.Modifier.sabotage_caliper_enabled) > 0 )
       {
-        sabotageList.Add(new SabotageCaliper(this.TechTree,TechData.TechType.tech_sabotage_caliper));
+        sabotageList.Add(new SabotageCaliper(this.TechTree,TechData.TechType.caliper));
       }
     }
 
@@ -953,11 +952,11 @@ namespace Seltalia.Crazytv.GameState {
           {
             if (Players[i].Avatar.PersonVisuals != null)
             {
-              Players[i].Avatar.PersonVisuals.setBriefcase(this.TechTree.modifyValue(TechData.Modifier.option_briefcase) > 0);
+              Players[i].Avatar.PersonVisuals.setBriefcase(this.TechTree.modifyValue(TechData.Modifier.briefcase) > 0);
             }
             if (Players[i].Avatar.PersonVisuals != null)
             {
-              Players[i].Avatar.PersonVisuals.setSegway(this.TechTree.modifyValue(TechData.Modifier.option_segway) > 0);
+              Players[i].Avatar.PersonVisuals.setSegway(this.TechTree.modifyValue(TechData.Modifier.segway) > 0);
             }
           }
         }
@@ -982,7 +981,7 @@ namespace Seltalia.Crazytv.GameState {
       }
 
       // The research value is truncated, not rounded.
-      AllowedEmployeesCount += (int)this.TechTree.modifyValue(TechData.Modifier.research_hr_nwcount);
+      AllowedEmployeesCount += (int)this.TechTree.modifyValue(TechData.Modifier.workers_count);
 
       Game.Instance.SendMultipleAddressMessage(this, new PdaUpdateMessage());
     }

@@ -11,7 +11,6 @@ namespace Seltalia.Crazytv.GameState
   using Seltalia.Crazytv.GameState.GameEvents;
   using Seltalia.Util.Calculation;
 
-  using Seltalia.Crazytv.GameState.Schedule;
 
   using Enum = Seltalia.Util.Enum<AudienceCategory>;
 
@@ -102,7 +101,7 @@ namespace Seltalia.Crazytv.GameState
     internal void IncreaseMoney(int value, MoneyIncreaseReason reason)
     {
       StatsOfToday.Income[reason] += value;
-      if (reason == MoneyIncreaseReason.Advertisement)
+      if (reason == MoneyIncreaseReason.AdvertisementSigned)
       {
         StatsOfToday.AdvertisementCount++;
       }
@@ -163,8 +162,8 @@ namespace Seltalia.Crazytv.GameState
             {
               // Averages each scheduled telecast's audience over its slot range, from its start
               // slot to start plus length.
-              int count = WatchStats[chan].GetAverageCount(new DayTimeData(workDay, SlotStepper.SetStep(sched.StartSlot).Position),
-                new DayTimeData(workDay, SlotStepper.SetStep(sched.StartSlot + sched.Slots).Position), ac);
+              int count = WatchStats[chan].GetAverageCount(new DayTimeData(workDay, Schedule.SlotStepper.SetStep(sched.StartSlot).Position),
+                new DayTimeData(workDay, Schedule.SlotStepper.SetStep(sched.StartSlot + sched.Slots).Position), ac);
               sl[ac] += count;
               DayWatchAmount[workDay] += count;
 

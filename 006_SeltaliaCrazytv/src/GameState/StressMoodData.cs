@@ -65,7 +65,7 @@ namespace Seltalia.Crazytv.GameState
                 }
             }
             // Used for stress above every threshold, or when the table loaded no rows.
-            return new Pair<PersonManager.EyesMood, PersonManager.MouthMood>(PersonManager.EyesMood.EMOTES_EYES_STARING, PersonManager.MouthMood.EMOTES_MOUTH_ANGRY);
+            return new Pair<PersonManager.EyesMood, PersonManager.MouthMood>(PersonManager.EyesMood.surprised01, PersonManager.MouthMood.angry01);
         }
     }
 }

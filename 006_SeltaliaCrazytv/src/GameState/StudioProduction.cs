@@ -104,7 +104,7 @@ namespace Seltalia.Crazytv.GameState {
         protected override int GetQualityPoints(int qual) {
             // Example: quality 2, duration 30, scale factor 2 gives (2+1)*30*2 = 180 points before
             // the tech modifier.
-            return (int)this.Room.ElevatorStation.TechTree.modifyValue(TechData.Modifier.TECH_STUDIO_RATE,
+            return (int)this.Room.ElevatorStation.TechTree.modifyValue(TechData.Modifier.studio_speed,
                             (qual + 1) *
                             this.Concept.Telecast.Duration *
                             GameData.Instance.GenreData.GetProductionScaleFactor(Concept.Telecast));
@@ -158,7 +158,7 @@ namespace Seltalia.Crazytv.GameState {
         }
 
         protected override IGameObjectContainer GetSource() {
-            return this.concept;
+            return (ConceptSlot)this.concept;
         }
 
         protected override Telecast GetTelecast() {

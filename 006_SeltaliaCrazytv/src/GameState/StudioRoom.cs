@@ -147,7 +147,7 @@ namespace Seltalia.Crazytv.GameState {
                 BindWorkerToScene(characterInfo.Value, characterInfo.Key);
             }
 
-            this.filmScene.init(ClientMain.App.Scene.SceneManager, this.child);
+            this.filmScene.init(ClientMain.App.Scene.SceneManager, this.child, null);
 
             Game.Instance.Time.UpdaterRenderFrame.Add(this);
 
@@ -277,9 +277,9 @@ namespace Seltalia.Crazytv.GameState {
                     continue;
                 }
 
-                if (!((jobType == JobType.Actor_Male && (this.filmInfo.getCharacter(i).clothes.first & (long)Film.CharacterCategories_em.TYPE_MALE) == (long)Film.CharacterCategories_em.TYPE_MALE) ||
-                      (jobType == JobType.Actor_Female && (this.filmInfo.getCharacter(i).clothes.first & (long)Film.CharacterCategories_em.TYPE_FEMALE) == (long)Film.CharacterCategories_em.TYPE_FEMALE) ||
-                      (jobType == JobType.Showhost && (this.filmInfo.getCharacter(i).clothes.first & (long)Film.CharacterCategories_em.TYPE_PRESENTER) == (long)Film.CharacterCategories_em.TYPE_PRESENTER) ||
+                if (!((jobType == JobType.Actor_Male && (this.filmInfo.getCharacter(i).clothes.first & PersonManager.Clothes.male) == PersonManager.Clothes.male) ||
+                      (jobType == JobType.Actor_Female && (this.filmInfo.getCharacter(i).clothes.first & PersonManager.Clothes.female) == PersonManager.Clothes.female) ||
+                      (jobType == JobType.Showhost && (this.filmInfo.getCharacter(i).clothes.first & PersonManager.Clothes.show_host) == PersonManager.Clothes.show_host) ||
                       jobType == 0)) {
 
                     continue;

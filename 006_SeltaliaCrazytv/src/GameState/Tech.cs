@@ -1,5 +1,4 @@
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameSystem.PersistenceLevel;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameState.GameEvents;

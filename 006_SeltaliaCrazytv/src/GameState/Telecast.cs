@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameSystem.Types;
-using Seltalia.MudTV.AseParser.Film;
+using static Seltalia.MudTV.AseParser.Film;
 using Seltalia.Util;
 using Seltalia.Crazytv.GameState.GameEvents;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
@@ -295,7 +295,7 @@ namespace Seltalia.Crazytv.GameState
       {
         int fine = (int)Game.Instance.TechData.getModifierDefaultValue(TechData.Modifier.forbidden_format_fine);
         station.DecreaseMoney(fine, MoneyDecreaseReason.ForbiddenFormat);
-        GameEventManager.ServerInstance.CallGameEvent(new ConditionArgs(station, new Condition_Event((byte)EventList.Forbidden, fine, this)));
+        GameEventManager.ServerInstance.CallGameEvent(new ConditionArgs(station, new Condition_Event(GameEvents.Parameters.Param_Custom.EVENT_BAN_IGNORED, fine, this)));
       }
     }
 

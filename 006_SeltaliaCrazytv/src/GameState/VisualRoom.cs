@@ -8,7 +8,6 @@ using Seltalia.Crazytv.Client;
 using Seltalia.Crazytv.GameState.Objects;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Crazytv.Rendering;
-using Seltalia.Crazytv.Resources;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.MogreUtil;
 using Seltalia.Util.Threading;

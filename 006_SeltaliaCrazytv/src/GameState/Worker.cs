@@ -1,21 +1,14 @@
 using System;
-using Seltalia.MudTV.AseParser.Person;
+using static Seltalia.MudTV.AseParser.Person;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using Seltalia.Crazytv.Client.Data;
-using Seltalia.Crazytv.CompoundMeshSystem;
 using Seltalia.Crazytv.GameActions.ServerToClient;
-using Seltalia.Crazytv.GameState.Assets;
-using Seltalia.Crazytv.GameState.Assets.Materials;
 using Seltalia.Crazytv.GameState.GameEvents;
-using Seltalia.Crazytv.GameSystem.Geo;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Crazytv.Rendering;
-using Seltalia.Crazytv.Utils;
 using Mogre;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameSystem.Direction;
 
 namespace Seltalia.Crazytv.GameState
 {
@@ -86,7 +79,7 @@ namespace Seltalia.Crazytv.GameState
 
         //first used by Persondata
         public Worker(String id, PersonInfo personInfo, ElevatorStation station, Point cellPosition, PointF cellPrecisePosition, float yaw)
-            : base(id, (personInfo.clothes.first & 0x10) == 0x10, personInfo.firstName, personInfo.lastName, station, cellPosition, cellPrecisePosition, yaw)
+            : base(id, (personInfo.clothes.first & Seltalia.MudTV.AseParser.PersonManager.Clothes.female) == Seltalia.MudTV.AseParser.PersonManager.Clothes.female, personInfo.firstName, personInfo.lastName, station, cellPosition, cellPrecisePosition, yaw)
         {
             CommonInit();
             InitPersonInfo(personInfo);
@@ -237,7 +230,7 @@ namespace Seltalia.Crazytv.GameState
 
         public override float Speed
         {
-            get { return this.Station.TechTree.modifyValue(TechData.Modifier.speed_employees); }
+            get { return this.Station.TechTree.modifyValue(TechData.Modifier.workers_velocity); }
         }
 
         public byte this[EmployeeAttribute attribute]
@@ -300,17 +293,17 @@ namespace Seltalia.Crazytv.GameState
                 }
 
                 // notify clients about fee change
-                Game.Instance.SendMultipleAddressMessage(Station.Players, new AttributeRaisedMessage(null, ObjectId));
+                Game.Instance.SendMultipleAddressMessage((Station as Station).Players, new AttributeRaisedMessage(null, ObjectId));
 
                 if (WorkRoom != null && WorkRoom.RoomTypeId == "cubefarm")
                 {
                     GameEventManager.ServerInstance.CallGameEvent(new ConditionArgs(
-                        Station, new GameEvents.Conditions.Condition_Train(
+                        (Station as Station), new GameEvents.Conditions.Condition_Train(
                             this, employeeAttribute, attributes[employeeAttribute])));
                 }
                 else
                 {
-                    GameEventManager.ServerInstance.CallGameEvent(new ConditionArgs(Station,
+                    GameEventManager.ServerInstance.CallGameEvent(new ConditionArgs(Station as Station,
                     GameEvents.Conditions.Condition_Rise_Fall.CreateForSkill(this, attributes[employeeAttribute], employeeAttribute, true)));
                 }
               }
@@ -341,8 +334,8 @@ namespace Seltalia.Crazytv.GameState
                     }
 
                     // notify clients about fee change
-                    Game.Instance.SendMultipleAddressMessage(Station.Players, new AttributeRaisedMessage(null, ObjectId));
-                    GameEventManager.ServerInstance.CallGameEvent(new ConditionArgs(Station,
+                    Game.Instance.SendMultipleAddressMessage((Station as Station).Players, new AttributeRaisedMessage(null, ObjectId));
+                    GameEventManager.ServerInstance.CallGameEvent(new ConditionArgs(Station as Station,
                     GameEvents.Conditions.Condition_Rise_Fall.CreateForSkill(this, attributes[employeeAttribute], employeeAttribute, false)));
                 }
                 else

@@ -166,7 +166,7 @@ namespace Seltalia.Crazytv.GameState
 			if (Worker[attribute] == 5)
 				return 0;
 			int cost = GameData.Instance.AttributeData.GetCosts(Worker[attribute], Worker.GetAttributePoints(attribute));
-			return (int)Worker.Station.TechTree.modifyValue(TechData.Modifier.attribute_price, cost);
+			return (int)Worker.Station.TechTree.modifyValue(TechData.Modifier.training_price, cost);
 		}
 
 		internal int SetRemainingDuration(EmployeeAttribute attr)
@@ -181,7 +181,7 @@ namespace Seltalia.Crazytv.GameState
 			// Remaining ticks = missing points / ATTRIBUTE_INCREASE, scaled by the tech tree.
 			// Example: 100 needed, 40 held gives 60 / 10 = 6 ticks before the modifier; integer
 			// division drops any remainder.
-			return (int)Worker.Station.TechTree.modifyValue(TechData.Modifier.attribute_training_time_factor,
+			return (int)Worker.Station.TechTree.modifyValue(TechData.Modifier.training_time,
 				(Worker.GetLevelUpPoints(attr) - Worker.GetAttributePoints(attr)) / ATTRIBUTE_INCREASE); 
 		}
 

@@ -5,7 +5,6 @@ using Seltalia.Crazytv.Client.Visualization;
 using Seltalia.Crazytv.GameState.Objects;
 using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.MadGui;
-using Seltalia.Crazytv.MadGui.Screens;
 
 namespace Seltalia.Crazytv.GameState
 {

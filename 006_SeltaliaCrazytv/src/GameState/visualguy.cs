@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using Mogre;
 using Seltalia.Crazytv.Client;
-using Seltalia.Crazytv.Client.Animation.SkeletalAnimation.Predefined;
-using Seltalia.Crazytv.Client.Resource;
 using Seltalia.Crazytv.Client.Visualization;
 using Seltalia.Crazytv.Client.Visualization.Animation;
 using Seltalia.Crazytv.GameState.JobFramework;
@@ -11,9 +9,8 @@ using Seltalia.Crazytv.GameState.Objects;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.Client.Visualization.Animation;
 using Seltalia.Pathfinding;
-using Seltalia.MudTV.AseParser.Person;
+using static Seltalia.MudTV.AseParser.Person;
 using Seltalia.MudTV.AseParser;
-using Seltalia.Util.Math;
 using Seltalia.Util.LogSystem;
 
 namespace Seltalia.Crazytv.GameState
@@ -271,7 +268,7 @@ namespace Seltalia.Crazytv.GameState
                 if(string.IsNullOrEmpty(this.PersonInfo.bodyMesh))
                 {
                     // create full random person
-                    person.clothes = new Pair<PersonManager.Clothes, PersonManager.Clothes>(person.clothes.first | PersonManager.Clothes.NONE, person.clothes.second);
+                    person.clothes = new Pair<PersonManager.Clothes, PersonManager.Clothes>(person.clothes.first, person.clothes.second);
                     person.setRandomClothesMatchingOnly();
                     this.personInfo.Set(person.getPersonInfo());
                 }

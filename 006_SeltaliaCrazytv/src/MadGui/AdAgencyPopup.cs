@@ -4,7 +4,6 @@ using Seltalia.Crazytv.GameState;
 using Miyagi.Core;
 using Miyagi.Controls;
 using Seltalia.Crazytv.GameSystem.Types;
-using Seltalia.Crazytv.GameSystem.Manager;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Util;
 

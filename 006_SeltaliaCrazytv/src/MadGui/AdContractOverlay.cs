@@ -1,7 +1,6 @@
 using System;
 using Miyagi.Controls;
 using Miyagi.Core;
-using AudioManagement;
 using Seltalia.Crazytv.GameState;
 
 namespace Seltalia.Crazytv.MadGui

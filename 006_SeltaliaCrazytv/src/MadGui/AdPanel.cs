@@ -2,7 +2,6 @@ using Miyagi.Controls;
 using Miyagi.Core;
 using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameSystem.Resource;
 using Seltalia.Crazytv.GameState;
 
 namespace Seltalia.Crazytv.MadGui

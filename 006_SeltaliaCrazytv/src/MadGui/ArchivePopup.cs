@@ -5,7 +5,6 @@ using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Miyagi.Controls;
-using Miyagi.Util;
 using Miyagi.Core;
 using System.Linq;
 

@@ -3,11 +3,8 @@ namespace Seltalia.Crazytv.MadGui
     #region Namespace
     using System;
     using System.Collections.Generic;
-    using Events;
     using GameState;
-    using Miyagi.Common.Data;
     using Miyagi.Core;
-    using Miyagi.Core.Data;
     using Seltalia.Crazytv;
     using Seltalia.Crazytv.MadGui;
     using Miyagi.Controls;

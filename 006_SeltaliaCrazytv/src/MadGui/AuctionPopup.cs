@@ -4,7 +4,6 @@ using System.Linq;
 
 using Miyagi.Collections;
 using Miyagi.Controls;
-using Miyagi.Controls.Animation;
 using Miyagi.Core;
 
 using Seltalia.Crazytv.GameState;

@@ -5,7 +5,6 @@ namespace Seltalia.Crazytv.MadGui
     using System.Collections.Generic;
     using GameState;
     using Miyagi.Core;
-    using Miyagi.Core.Data;
     using Seltalia.Crazytv;
     using Miyagi.Controls;
     #endregion

@@ -5,7 +5,6 @@ using Miyagi.Events;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameState;
-using Miyagi.Core.Rendering;
 using Seltalia.Crazytv;
 
 namespace Seltalia.Crazytv.MadGui

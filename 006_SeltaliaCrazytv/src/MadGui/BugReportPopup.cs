@@ -1,5 +1,4 @@
 using System;
-using Seltalia.Crazytv.Types;
 using Miyagi.Core;
 using Miyagi.Events;
 using Miyagi.Collections;
@@ -11,7 +10,7 @@ namespace Seltalia.Crazytv.MadGui
     /// Popup where the player files a bug report: a summary, a description and one severity picked
     /// from a fixed list. Build it only through CreatePopup.
     /// </summary>
-    public class BugReportPopup : Miyagi.Controls.Popup
+    public class BugReportPopup : Popup
     {
         /// <summary>
         /// Private so that every instance comes from CreatePopup, which runs InitializePopup right

@@ -4,13 +4,10 @@ using Miyagi.Controls;
 using Mogre;
 using Miyagi.Collections;
 using Seltalia.Crazytv.GameSystem.Network;
-using Miyagi.UI.Animating;
-using Seltalia.Crazytv.GameSystem.GameScreens;
-using Miyagi.Util;
 using Seltalia.Crazytv.GameState;
+using static Seltalia.Crazytv.GameState.TechData;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.GameState.GameEvents;
-using Seltalia.Crazytv.GameState.Talents;
 
 namespace Seltalia.Crazytv.MadGui {
     /// <summary>
@@ -144,12 +141,12 @@ namespace Seltalia.Crazytv.MadGui {
             };
 
             //---- update available contents
-            if (ClientMain.App.Player.Station.TechTree.modifyValue(Modifier.MAX_MOVIES) <= 0 && concept.Telecast is Movie) {
+            if (ClientMain.App.Player.Station.TechTree.modifyValue(Modifier.make_movie_concept) <= 0 && concept.Telecast is Movie) {
                 statusLabel.Text = GuiManager.Singleton.Loc["no_movies"];
             }
             // Only one check can match, because the telecast is tested against Movie in the first
             // and Show in the second.
-            if (ClientMain.App.Player.Station.TechTree.modifyValue(Modifier.MAX_SHOWS) <= 0 && concept.Telecast is Show) {
+            if (ClientMain.App.Player.Station.TechTree.modifyValue(Modifier.make_show_concept) <= 0 && concept.Telecast is Show) {
                 statusLabel.Text = GuiManager.Singleton.Loc["no_shows"];
             }
 

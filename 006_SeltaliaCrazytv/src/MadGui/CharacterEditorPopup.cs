@@ -181,6 +181,50 @@ namespace Seltalia.Crazytv.MadGui
 
         #region Constructor & Initialization
 
+        /// <summary>
+        /// Builds the editor around a random person; persons are saved to and loaded from the
+        /// "content/persons" folder of <paramref name="appDataDirectory"/>.
+        /// </summary>
+        public CharacterEditorPopup(string name, string appDataDirectory, string language)
+            : base(name, "CharEditor", SIZE)
+        {
+            this.appDataDirectory = appDataDirectory;
+            this.language = language;
+            specialClothes = new List<string>();
+            eyesTypeDictionary = new Dictionary<string, AseParser.PersonManager.EyesType>();
+            mouthTypeDictionary = new Dictionary<string, AseParser.PersonManager.MouthType>();
+            hairTypeDictionary = new Dictionary<string, Pair<AseParser.PersonManager.HairType, Pair<AseParser.PersonManager.Clothes, AseParser.PersonManager.Clothes>>>();
+            torsosDictionary = new Dictionary<string, Pair<string, Pair<AseParser.PersonManager.Clothes, AseParser.PersonManager.Clothes>>>();
+            legsDictionary = new Dictionary<string, Pair<string, Pair<AseParser.PersonManager.Clothes, AseParser.PersonManager.Clothes>>>();
+            feetDictionary = new Dictionary<string, Pair<string, Pair<AseParser.PersonManager.Clothes, AseParser.PersonManager.Clothes>>>();
+            handsDictionary = new Dictionary<string, Pair<string, Pair<AseParser.PersonManager.Clothes, AseParser.PersonManager.Clothes>>>();
+            accessoiresDictionary = new Dictionary<string, Pair<AseParser.PersonManager.Accessoires, Pair<AseParser.PersonManager.Clothes, AseParser.PersonManager.Clothes>>>();
+
+            Border.Size = BORDERSIZE;
+            Padding = PADDING;
+            SuspendLayout();
+            InitializeMenubarUp();
+            InitializeMainPanel();
+            InitializeMenubarDown();
+            InitViews();
+
+            Controls.Add(main_panel);
+            Controls.Add(menubar_up);
+            Controls.Add(menubar_down);
+            ResumeLayout();
+
+            ChangeView(CharacterEditorView.Character);
+
+            sceneDisplay = new SceneDisplay("SceneManager_CharacterEditor", previewArea, previewArea.Width,
+                previewArea.Height, "character rendering texture");
+            sceneDisplay.Init();
+
+            person = new Person(name + "_person");
+            sceneDisplay.Run(person);
+            OnGenderChanged();
+            OnRandomPerson();
+        }
+
         void InitializeMenubarUp()
         {
             List<float> relWidthRatioList = new List<float>()
@@ -232,8 +276,8 @@ namespace Seltalia.Crazytv.MadGui
 
             Button closeButton = LayoutUtils.CreateCloseButton(this, closeAction);
 
-            Action leftAction = () => View = this.View.PreviousView();
-            Action rightAction = () => View = this.View.NextView();
+            Action leftAction = () => View = ViewUtils.PreviousView<CharacterEditorView>(this.View);
+            Action rightAction = () => View = ViewUtils.NextView<CharacterEditorView>(this.View);
 
             Button leftArrow;
             Button rightArrow;
@@ -1168,16 +1212,16 @@ namespace Seltalia.Crazytv.MadGui
             switch (HairColor)
             {
                 case CharacterHairColor.Black:
-                    person.setHairColorRaw(PersonManager.HairColorRaw.BLACK);
+                    person.setHairColorRaw(PersonManager.HairColorRaw.black);
                     break;
                 case CharacterHairColor.Blond:
-                    person.setHairColorRaw(PersonManager.HairColorRaw.BLOND);
+                    person.setHairColorRaw(PersonManager.HairColorRaw.blonde);
                     break;
                 case CharacterHairColor.Brown:
-                    person.setHairColorRaw(PersonManager.HairColorRaw.BROWN);
+                    person.setHairColorRaw(PersonManager.HairColorRaw.brown);
                     break;
                 case CharacterHairColor.Red:
-                    person.setHairColorRaw(PersonManager.HairColorRaw.RED);
+                    person.setHairColorRaw(PersonManager.HairColorRaw.red);
                     break;
             }
         }
@@ -1192,16 +1236,16 @@ namespace Seltalia.Crazytv.MadGui
             switch (SkinColor)
             {
                 case CharacterSkinColor.Brown:
-                    person.setSkinColorRaw(PersonManager.SkinColorRaw.BROWN);
+                    person.setSkinColorRaw(PersonManager.SkinColorRaw.brown);
                     break;
                 case CharacterSkinColor.Red:
-                    person.setSkinColorRaw(PersonManager.SkinColorRaw.RED);
+                    person.setSkinColorRaw(PersonManager.SkinColorRaw.red);
                     break;
                 case CharacterSkinColor.White:
-                    person.setSkinColorRaw(PersonManager.SkinColorRaw.WHITE);
+                    person.setSkinColorRaw(PersonManager.SkinColorRaw.pink);
                     break;
                 case CharacterSkinColor.Yellow:
-                    person.setSkinColorRaw(PersonManager.SkinColorRaw.YELLOW);
+                    person.setSkinColorRaw(PersonManager.SkinColorRaw.yellow);
                     break;
             }
         }
@@ -1428,31 +1472,31 @@ namespace Seltalia.Crazytv.MadGui
 
             switch (person.hairColorRaw)
             {
-                case PersonManager.HairColorRaw.BLACK:
+                case PersonManager.HairColorRaw.black:
                     HairColor = CharacterHairColor.Black;
                     break;
-                case PersonManager.HairColorRaw.BLOND:
+                case PersonManager.HairColorRaw.blonde:
                     HairColor = CharacterHairColor.Blond;
                     break;
-                case PersonManager.HairColorRaw.BROWN:
+                case PersonManager.HairColorRaw.brown:
                     HairColor = CharacterHairColor.Brown;
                     break;
-                case PersonManager.HairColorRaw.RED:
+                case PersonManager.HairColorRaw.red:
                     HairColor = CharacterHairColor.Red;
                     break;
             }
             switch (person.skinColorRaw)
             {
-                case PersonManager.SkinColorRaw.BROWN:
+                case PersonManager.SkinColorRaw.brown:
                     SkinColor = CharacterSkinColor.Brown;
                     break;
-                case PersonManager.SkinColorRaw.WHITE:
+                case PersonManager.SkinColorRaw.pink:
                     SkinColor = CharacterSkinColor.White;
                     break;
-                case PersonManager.SkinColorRaw.RED:
+                case PersonManager.SkinColorRaw.red:
                     SkinColor = CharacterSkinColor.Red;
                     break;
-                case PersonManager.SkinColorRaw.YELLOW:
+                case PersonManager.SkinColorRaw.yellow:
                     SkinColor = CharacterSkinColor.Yellow;
                     break;
             }
@@ -1828,7 +1872,7 @@ namespace Seltalia.Crazytv.MadGui
 
                 if (!File.Exists(result))
                 {
-                    LogSystem.Logging.Warn("File not found: {0}", result);
+                    Seltalia.Util.LogSystem.Logging.Warn("File not found: {0}", result);
                     return null;
                 }                
             }

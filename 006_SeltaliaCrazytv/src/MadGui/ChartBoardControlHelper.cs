@@ -620,10 +620,10 @@ namespace Seltalia.Crazytv.MadGui
             // right +5, up +10 and down fixed at 30, goes into the snapshot size. The right value
             // is also used later to shift the horizontal captions.
             SortedList<FourWayDirection, uint> border = board.Border;
-            border[FourWayDirection.Right] = border[FourWayDirection.Right] + 5;
+            border[FourWayDirection.East] = border[FourWayDirection.East] + 5;
             SortedList<FourWayDirection, uint> border1 = board.Border;
-            border1[FourWayDirection.Up] = border1[FourWayDirection.Up] + 10;
-            board.Border[FourWayDirection.Down] = 30;
+            border1[FourWayDirection.North] = border1[FourWayDirection.North] + 10;
+            board.Border[FourWayDirection.South] = 30;
             ChartManager.Instance.TakeSnapshot(name + TEXTURE_APPENDIX, board.GetSize(), board,
                 boardVisual, backTextureInRam, charts.ToArray());
 
@@ -646,7 +646,7 @@ namespace Seltalia.Crazytv.MadGui
             {
                 // The captions are moved into the control's own coordinates. X is shifted by the
                 // right padding, and Y goes below the whole value range plus two label heights.
-                l.Position = new Position(l.Position.X + (int)border[FourWayDirection.Right],
+                l.Position = new Position(l.Position.X + (int)border[FourWayDirection.East],
                     (int)(System.Math.Abs(board.Max.y) + System.Math.Abs(board.Min.y)) + 2 * l.Height);
                 chartControl.Controls.Add(l);
             }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Mogre;
 using Miyagi.Core;
-using Miyagi.Core.TextScheme;
 using Miyagi.Controls;
 
 namespace Seltalia.Crazytv.MadGui
@@ -44,7 +43,7 @@ namespace Seltalia.Crazytv.MadGui
                     TextSchemeName = fontName,
                     Text = span
                 };
-                label.TextElement.Colour = new ColourDefinition(color);
+                label.TextElement.Colour = color;
                 AddControl(label);
             }
 

@@ -1,4 +1,3 @@
-using GameSystem.Resource;
 using Miyagi.Collections;
 using Miyagi.Controls;
 using Miyagi.Core;

@@ -150,7 +150,7 @@ namespace Seltalia.Crazytv.MadGui
             ConfirmationDialog.ShowDialog(dialog, confirmYes, confirmNo);
         }
 
-        public static void ShowDialog(ConfirmationDialog dialog, Action confirmYes, Action confirmNo)
+        public static void ShowDialog(ConfirmationDialog dialog, Action confirmYes, Action confirmNo = null)
         {
             // When confirmations are switched off, the dialog is never shown; it is detached from
             // the orphan list and confirmYes runs at once, so here it must not be null.

@@ -4,7 +4,7 @@ using Miyagi.Core;
 using Miyagi.Controls;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameState.TechData;
+using static Seltalia.Crazytv.GameState.TechData;
 using System.Diagnostics;
 using Seltalia.Crazytv.Client;
 
@@ -65,7 +65,7 @@ namespace Seltalia.Crazytv.MadGui
         {
             centerPanel = new Panel(Name + "_CenterPanel");
 
-            Panel menubar = LayoutUtils.CreateMenubar(centerPanel.Name + "_menubarUp", DockStyle.Top);
+            Panel menubar = LayoutUtils.CreateMenubar(centerPanel.Name + "_menubarUp", DockStyle.Top, true);
 
             Button cmdClose = LayoutUtils.CreateCloseButton(this);
             menubar.Controls.Add(cmdClose);
@@ -74,7 +74,7 @@ namespace Seltalia.Crazytv.MadGui
 
             menubar_playswitch = new StartStopButton(centerPanel.Name + "_PlaySwitch") { Anchor = AnchorStyles.Top | AnchorStyles.Left };
 
-            Panel menubarDown = LayoutUtils.CreateMenubar(centerPanel.Name + "_menubarDown", DockStyle.Bottom);
+            Panel menubarDown = LayoutUtils.CreateMenubar(centerPanel.Name + "_menubarDown", DockStyle.Bottom, true);
             menubarDown.Controls.Add(menubar_playswitch);
 
             Controls.Add(ecPanel);
@@ -120,7 +120,7 @@ namespace Seltalia.Crazytv.MadGui
 
             // Dragging the photo away and releasing it hands the worker back through the room's
             // release delegation.
-            DragDropData.EnableDrag(ecPanel.Photo, ecPanel.Worker.Object, null, DragDropEffects.Move, null, null, c => ReleaseWorker());
+            DragDropData.EnableDrag(ecPanel.Photo, ecPanel.Worker.Object, null, DragDropEffects.Move, null, null, c => ReleaseWorker(), false, null);
 
             ecPanel.Worker.PreAdd += Worker_PreAdd;
             ecPanel.EduCheckChanged += AttributeSelected;

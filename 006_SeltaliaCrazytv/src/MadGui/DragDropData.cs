@@ -374,7 +374,7 @@ namespace Seltalia.Crazytv.MadGui
 		/// Makes the source start a drag when the grab mouse button is pressed. Enabling the same
 		/// source again replaces the earlier handler instead of stacking it.
 		/// </summary>
-		public static void EnableDrag(BaseControl source, GameObject data, DragDropId fromId, DragDropEffects allowedEffects, Action<BaseControl> success, Action<BaseControl> failure, Action<BaseControl> delete, bool confirmDelete, Func<bool> allowDrag)
+		public static void EnableDrag(BaseControl source, GameObject data, DragDropId fromId, DragDropEffects allowedEffects, Action<BaseControl> success, Action<BaseControl> failure, Action<BaseControl> delete, bool confirmDelete, Func<bool> allowDrag = null)
 		{
 			if (dragRegistry.ContainsKey(source))
 				ClearDrag(source);

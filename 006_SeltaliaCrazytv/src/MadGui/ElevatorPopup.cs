@@ -4,10 +4,10 @@ using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Miyagi.Core;
 using Miyagi.Controls;
+using Miyagi.Events;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.Client;
-using CrazyEngine;
-using Seltalia.Crazytv.GameState.TechData;
+using static Seltalia.Crazytv.GameState.TechData;
 using System.Linq;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 
@@ -241,7 +241,7 @@ namespace Seltalia.Crazytv.MadGui
 				return;
 			}
             // Without the enemy-job modifier no rival floor can be visited.
-            if (ClientMain.App.Player.Station.TechTree.modifyValue(Modifier.TURN_ENEMY_JOB) == 0)
+            if (ClientMain.App.Player.Station.TechTree.modifyValue(Modifier.sabotage_allowed) == 0)
             {
                 foreach (ElevatorPanel item in enemyFloors.Keys)
                 {

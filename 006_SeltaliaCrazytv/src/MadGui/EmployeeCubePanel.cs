@@ -311,7 +311,7 @@ namespace Seltalia.Crazytv.MadGui
                 moneyLabel[(int)attr].Text = NumberUtils.FormatMoney(room.Process.GetPrice(attr));
                 // A button starts active only while the tech-tree training cap is above the
                 // worker's current level. UpdateButtons may then disable it further.
-                EduButtons[(int)attr].Active = (Game.Instance.GetLocalPlayer().Station.TechTree.modifyValue(TechData.Modifier.EmployeeTrainingCap) > Worker.Object[attr]);
+                EduButtons[(int)attr].Active = (Game.Instance.GetLocalPlayer().Station.TechTree.modifyValue(TechData.Modifier.max_employees_skill_level) > Worker.Object[attr]);
             }
 
             OverlayToolTip tooltip = GuiManager.Singleton.DefaultGui.ToolTip as OverlayToolTip;

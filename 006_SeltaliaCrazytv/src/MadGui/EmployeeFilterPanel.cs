@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Seltalia.Crazytv.GameState.Employees;
 using Miyagi.Controls;
 using Miyagi.Core;
 

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Seltalia.Crazytv.ClientEvents;
-using Seltalia.Crazytv.Core;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.MadGui;
-using Seltalia.Crazytv.Types;
 using Miyagi.Controls;
 using Miyagi.Core;
 

@@ -6,7 +6,6 @@ using System.Linq;
 using Miyagi.Core;
 using Miyagi.Controls;
 using Seltalia.Crazytv.MadGui.Controls;
-using Seltalia.Crazytv.SpriteSystem;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Crazytv.GameSystem.Network;

@@ -1,6 +1,5 @@
 using System;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.GameSystem.Localization;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameSystem.Types;
 using Miyagi.Collections;

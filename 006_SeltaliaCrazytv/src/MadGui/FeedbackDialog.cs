@@ -97,7 +97,7 @@ namespace Seltalia.Crazytv.MadGui
             ResumeLayout();
         }
 
-        public static void Show(Form owner, string name, string key, Action confirm)
+        public static void Show(Form owner, string name, string key, Action confirm = null)
         {
             FeedbackDialog dialog = new FeedbackDialog(name, 452, GuiManager.Singleton.Loc[key]);
             dialog.Owner = owner;

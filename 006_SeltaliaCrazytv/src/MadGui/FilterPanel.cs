@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Miyagi.Controls;
 using Seltalia.Crazytv.GameSystem.Network;
 using Miyagi.Core;
-using Seltalia.Crazytv.GameState.Employees;
 
 namespace Seltalia.Crazytv.MadGui
 {

@@ -7,12 +7,10 @@ using Seltalia.Util;
 using System.Collections.Generic;
 using System.Timers;
 
-using Constants = Seltalia.Crazytv.Client.Constants;
 using MouseEventArgs = Miyagi.Events.MouseEventArgs;
 using Random = Seltalia.Util.Random;
 using System;
 using Miyagi.Events;
-using Miyagi.Core.ExtensionMethods;
 
 namespace Seltalia.Crazytv.MadGui
 {
@@ -524,7 +522,7 @@ namespace Seltalia.Crazytv.MadGui
                     Seltalia.Crazytv.GameState.AudienceCategory.Intellectual, 
                     Seltalia.Crazytv.GameState.AudienceCategory.Pensionist, 
                     Seltalia.Crazytv.GameState.AudienceCategory.Housewife, 
-                    Seltalia.Crazytv.GameState.AudienceCategory.Casual, 
+                    Seltalia.Crazytv.GameState.AudienceCategory.Nerd, 
                     Seltalia.Crazytv.GameState.AudienceCategory.Emo
             };
 

@@ -85,9 +85,9 @@ namespace Seltalia.Crazytv.MadGui
                 TextElement =
                 {
                     Alignment = TextAlignment.TopLeft
-                },
-                Focused = true
+                }
             };
+            TextBox.Focus();
             TextBox.KeyPressed += TextBox_KeyPressed;
             // Focusing the text box counts as focusing the window, which stops the auto-close
             // timer in OnGotFocus.

@@ -51,7 +51,7 @@ namespace Seltalia.Crazytv.MadGui {
             ResumeLayout();
             // The frame update is only scheduled for the next frame, after the layout above is
             // done.
-            LocalUpdater.Updater.AddNextFrame(this, FrameUpdate);
+            GameState.LocalUpdater.Updater.AddNextFrame(this, FrameUpdate);
             
             OverlayUtils.SetDescriptionOverlay(capacity_display, "overlay_pda_available");
             

@@ -1,7 +1,6 @@
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
-using Seltalia.Crazytv.MadGui.GameObjects;
 
 using Miyagi.Collections;
 using Miyagi.Core;

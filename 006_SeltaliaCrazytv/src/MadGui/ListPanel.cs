@@ -314,7 +314,7 @@ namespace Seltalia.Crazytv.MadGui
             control.Controls.ForEach(child => RemoveMouseWheel(child));
         }
 
-        private void Control_MouseWheel(object sender, Miyagi.Events.SubmitEventArgs e)
+        private void Control_MouseWheel(object sender, Miyagi.Events.MouseEventArgs e)
         {
             if (slider.Visible)
             {

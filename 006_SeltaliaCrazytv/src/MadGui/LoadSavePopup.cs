@@ -274,7 +274,7 @@ namespace Seltalia.Crazytv.MadGui
 
             Panel moneyInfo = new Panel(Name + "_moneyPanel")
             {
-                Height = Math.Max(moneyLabel.Height, moneyIconControl.Height),
+                Height = System.Math.Max(moneyLabel.Height, moneyIconControl.Height),
                 Dock = DockStyle.Top
             };
 
@@ -292,7 +292,7 @@ namespace Seltalia.Crazytv.MadGui
 
             Panel timeInfo = new Panel(Name + "_timePanel")
             {
-                Height = Math.Max(timeLabel.Height, timeIconControl.Height),
+                Height = System.Math.Max(timeLabel.Height, timeIconControl.Height),
                 Dock = DockStyle.Top
             };
 

@@ -4,8 +4,6 @@ using System.Xml.XPath;
 using Miyagi.Core;
 using Seltalia.Util;
 using Seltalia.Util.LogSystem;
-using Seltalia.Util.Extensions;
-using Seltalia.Crazytv.GameLanguage;
 using Localization = Seltalia.Util.Text.Localization;
 
 namespace Seltalia.Crazytv.MadGui

@@ -8,7 +8,7 @@ using Miyagi.Controls;
 using Miyagi.Core;
 using Miyagi.Events;
 using Seltalia.Util.LogSystem;
-using ClientMain=ClientMain;
+using ClientMain=Seltalia.Crazytv.ClientMain;
 using Math=System.Math;
 
 namespace Seltalia.Crazytv.MadGui

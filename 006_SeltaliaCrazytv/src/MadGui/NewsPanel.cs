@@ -3,7 +3,7 @@
 using System;
 using Miyagi.Controls;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.GameLogic;
+using Miyagi.Core;
 using Seltalia.Crazytv.GameSystem.Network;
 
 #endregion

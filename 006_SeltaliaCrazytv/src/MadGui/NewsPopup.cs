@@ -5,7 +5,6 @@ using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Miyagi.Core;
-using Miyagi.Common;
 using Miyagi.Controls;
 using Seltalia.Crazytv.GameSystem.Types;
 

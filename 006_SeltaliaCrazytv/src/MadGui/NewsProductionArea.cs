@@ -1,4 +1,4 @@
-using Miyagi.Common;
+using Miyagi.Core;
 using Miyagi.Controls;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem;

@@ -1,6 +1,5 @@
 namespace Seltalia.Crazytv.MadGui
 {
-    using Mogre;
     using Miyagi.Controls;
     using Miyagi.Core;
 

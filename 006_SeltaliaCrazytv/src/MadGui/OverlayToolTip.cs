@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Miyagi.Core;
 using Miyagi.Controls;
-using Miyagi.Rendering;
 
 namespace Seltalia.Crazytv.MadGui
 {

@@ -6,7 +6,7 @@ using Miyagi.Controls;
 using Miyagi.Core;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameActions.ClientToServer;
-using Seltalia.Crazytv.GameState.TechData;
+using static Seltalia.Crazytv.GameState.TechData;
 using Seltalia.Crazytv.Client;
 using Miyagi.Events;
 using Seltalia.Util;
@@ -14,6 +14,7 @@ using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.GameState.GameEvents;
+using Seltalia.Crazytv.GameState.GameEvents.Parameters;
 
 
 namespace Seltalia.Crazytv.MadGui
@@ -900,15 +901,15 @@ namespace Seltalia.Crazytv.MadGui
             // condition. Other objects raise nothing.
             if (e.AffectedGameObject is Telecast)
             {
-                condEvent = new CallConditionEventMessage(new Condition_Add(e.AffectedGameObject as Telecast, Condition.PDA_1_new_content));
+                condEvent = new CallConditionEventMessage(new Condition_Add(e.AffectedGameObject as Telecast, Param_Custom.TARGET_INVENTORY));
             }
             else if (e.AffectedGameObject is Concept)
             {
-                condEvent = new CallConditionEventMessage(new Condition_Add((e.AffectedGameObject as Concept).Telecast, Condition.PDA_1_new_content));
+                condEvent = new CallConditionEventMessage(new Condition_Add((e.AffectedGameObject as Concept).Telecast, Param_Custom.TARGET_INVENTORY));
             }
             else if (e.AffectedGameObject is AdvertisingContract)
             {
-                condEvent = new CallConditionEventMessage(new Condition_Add((e.AffectedGameObject as AdvertisingContract).Advertisement, Condition.PDA_1_new_content));
+                condEvent = new CallConditionEventMessage(new Condition_Add((e.AffectedGameObject as AdvertisingContract).Advertisement, Param_Custom.TARGET_INVENTORY));
             }
 
             if (condEvent != null)
@@ -985,19 +986,19 @@ namespace Seltalia.Crazytv.MadGui
             {
                 case PDAView.Employees:
                     activeView = employees;
-                    condEvent = new CallConditionEventMessage(new Condition_PDA(Condition.show_PDA_employees));
+                    condEvent = new CallConditionEventMessage(new Condition_PDA(Param_Custom.PDA_TAB_EMPLOYEES));
                     break;
                 case PDAView.Rooms:
                     activeView = roomsPanel;
-                    condEvent = new CallConditionEventMessage(new Condition_PDA(Condition.show_PDA_builds));
+                    condEvent = new CallConditionEventMessage(new Condition_PDA(Param_Custom.PDA_TAB_BUILD));
                     break;
                 case PDAView.Inventory:
                     activeView = inventory;
-                    condEvent = new CallConditionEventMessage(new Condition_PDA(Condition.show_PDA_items));
+                    condEvent = new CallConditionEventMessage(new Condition_PDA(Param_Custom.PDA_TAB_INVENTORY));
                     break;
                 case PDAView.Statistic:
                     activeView = statisticPanel;
-                    condEvent = new CallConditionEventMessage(new Condition_PDA(Condition.show_PDA_statistic));
+                    condEvent = new CallConditionEventMessage(new Condition_PDA(Param_Custom.PDA_TAB_STATISTICS));
                     break;
                 case PDAView.Events:
                     activeView = eventsPanel;

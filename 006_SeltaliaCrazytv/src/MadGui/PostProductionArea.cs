@@ -1,10 +1,6 @@
 using System;
-using Miyagi.Common;
-using Miyagi.Common.Data;
-using Miyagi.Common.Resources;
 using Miyagi.Controls;
 using Miyagi.Core;
-using Seltalia.Crazytv.GameAssets;
 using Seltalia.Crazytv.GameState;
 
 namespace Seltalia.Crazytv.MadGui

@@ -1,7 +1,4 @@
-using Miyagi.Common.Data;
-using Miyagi.Common.Resources;
 using Miyagi.Controls;
-using Seltalia.Crazytv.GameAssets;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Util.Data;

@@ -1,4 +1,3 @@
-using Miyagi.Common;
 using Miyagi.Controls;
 using Miyagi.Core;
 using Seltalia.Crazytv.GameState;

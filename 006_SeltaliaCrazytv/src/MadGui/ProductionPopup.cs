@@ -1,4 +1,3 @@
-using Miyagi.Common;
 using Miyagi.Controls;
 using Miyagi.Core;
 using Seltalia.Crazytv.Client;
@@ -43,7 +42,7 @@ namespace Seltalia.Crazytv.MadGui
         private int lastProductionId;
 
         private ProductionRoom room;
-        public ProductionRoom Room {get { return room; }}
+        public ProductionRoom Room {get { return room; } protected set { room = value; }}
         
         protected ProductionPopup(string name, string material, Size size)
             : base(name, material, size)

@@ -3,7 +3,6 @@
 using System;
 using Miyagi.Controls;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.GameState.Programs;
 using Seltalia.Crazytv.GameSystem.Network;
 
 #endregion

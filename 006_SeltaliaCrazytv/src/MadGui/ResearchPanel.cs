@@ -4,7 +4,6 @@ using Miyagi.Core;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.Utility;
 using Size = Miyagi.Core.Size;
 using Point = Miyagi.Core.Position;
 

@@ -11,12 +11,7 @@ using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameActions;
 using Seltalia.Crazytv.GameActions.ClientToServer;
-using Seltalia.Crazytv.GameState.Custom;
-using Seltalia.Crazytv.MadGui.Views;
-using Seltalia.Crazytv.GameState.Network;
 using Seltalia.Crazytv.Client;
-using Seltalia.Crazytv.GameState.Network.Custom;
-using Seltalia.Crazytv.GameEvents;
 
 #endregion
 

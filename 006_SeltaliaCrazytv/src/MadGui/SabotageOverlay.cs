@@ -4,8 +4,6 @@ using Miyagi.Controls;
 using Mogre;
 using Miyagi.Collections;
 using Seltalia.Crazytv.GameState;
-using Miyagi.Util;
-using Seltalia.Crazytv.GameSystem.GameScreens;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Util;

@@ -5,7 +5,6 @@ using Miyagi.Events;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.Utility;
 using Rectangle = System.Drawing.Rectangle;
 using Point = Miyagi.Core.Position;
 

@@ -8,8 +8,7 @@ using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameState.TechData;
-using Seltalia.Util.Util;
+using static Seltalia.Crazytv.GameState.TechData;
 
 namespace Seltalia.Crazytv.MadGui
 {

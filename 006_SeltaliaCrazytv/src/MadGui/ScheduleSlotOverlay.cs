@@ -5,8 +5,6 @@ namespace Seltalia.Crazytv.MadGui
     using Miyagi.Controls;
     using Miyagi.Collections;
     using Miyagi.Core;
-    using Miyagi.Handlers;
-    using Miyagi.Managers;
     using Seltalia.Crazytv.GameState;
     using Seltalia.Crazytv.GameSystem;
     using Seltalia.Crazytv.GameSystem.Network;

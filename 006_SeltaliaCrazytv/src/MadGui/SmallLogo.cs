@@ -1,11 +1,8 @@
 using Miyagi;
-using Miyagi.Common.Data;
 using Miyagi.Controls;
 using Miyagi.Core;
-using Seltalia.Crazytv.GameBehavior;
 using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.Strategy;
 using Seltalia.Util;
 
 namespace Seltalia.Crazytv.MadGui

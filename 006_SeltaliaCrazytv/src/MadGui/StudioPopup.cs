@@ -1,9 +1,7 @@
 using Miyagi.Core;
 using Miyagi.Controls;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.MadGui.Game;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.GameSystem.Cache;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.MadGui.Chart;
 

@@ -4,7 +4,6 @@ using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.GameSystem.Network;
 using Miyagi.Controls;
 using Miyagi.Core;
-using Miyagi.Rendering;
 
 namespace Seltalia.Crazytv.MadGui
 {

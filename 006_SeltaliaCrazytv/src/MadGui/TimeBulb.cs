@@ -1,6 +1,5 @@
 using System;
 using Seltalia.Crazytv.GameState;
-using Mogre;
 using Miyagi.Controls;
 using Miyagi.Core;
 using Seltalia.Crazytv.GameSystem.Network;

@@ -1,6 +1,5 @@
 using Miyagi.Controls;
 using Miyagi.Core;
-using Miyagi.Resources;
 
 
 namespace Seltalia.Crazytv.MadGui

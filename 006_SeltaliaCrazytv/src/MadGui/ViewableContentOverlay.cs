@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GameData;
 using Miyagi.Controls;
 using Miyagi.Core;
 using Seltalia.Crazytv.GameState;

@@ -1,5 +1,4 @@
 using System;
-using GameSystem.Resource;
 using Miyagi.Collections;
 using Miyagi.Controls;
 using Miyagi.Core;

@@ -3,7 +3,6 @@ using System.Linq;
 using Miyagi.Core;
 using Miyagi.Controls;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.GameSystem.Cache;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.MadGui.Chart;
 using Mogre;

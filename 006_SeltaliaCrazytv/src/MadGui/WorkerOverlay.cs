@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.MadGui.GameObjects;
 using Seltalia.Util;
 
 using Miyagi.Collections;

@@ -7,7 +7,7 @@ using Miyagi.Events;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.GameState.TechData;
+using static Seltalia.Crazytv.GameState.TechData;
 
 namespace Seltalia.Crazytv.MadGui
 {

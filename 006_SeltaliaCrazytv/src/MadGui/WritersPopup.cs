@@ -8,7 +8,7 @@ using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.GameState.TechData;
+using static Seltalia.Crazytv.GameState.TechData;
 using Seltalia.Network;
 
 namespace Seltalia.Crazytv.MadGui

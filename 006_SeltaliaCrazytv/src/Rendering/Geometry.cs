@@ -1254,7 +1254,7 @@ namespace Seltalia.Crazytv.Rendering
 
                     //Since we are doing an evil hack, we have to clean up afterwards (there is no direct access)
                     Entity tempEntity = CreateEntityCopy();
-                    AnimationStateIterator its = tempEntity.AllAnimationStates.GetAnimationStateIterator();
+                    var its = tempEntity.AllAnimationStates.GetAnimationStateIterator();
                     while (its.MoveNext())
                     {
                         AnimationState animationState = instancedEntity.GetAnimationState(its.Current.AnimationName);

@@ -253,8 +253,8 @@ namespace Seltalia.Crazytv.Rendering
             // The result is the center of the cell. With size 1500, x = 2000 gives floor(1.333) +
             // 0.5 = 1.5, so the cell x is 2250. A negative x = -10 gives -0.5, so the cell x is
             // -750.
-            float p1 = (float)Math.Floor(position.x * ONE_OVER_SPACEPARTITION_SIZE) + 0.5f;
-            float p2 = (float)Math.Floor(position.z * ONE_OVER_SPACEPARTITION_SIZE) + 0.5f;
+            float p1 = (float)System.Math.Floor(position.x * ONE_OVER_SPACEPARTITION_SIZE) + 0.5f;
+            float p2 = (float)System.Math.Floor(position.z * ONE_OVER_SPACEPARTITION_SIZE) + 0.5f;
             return new Vector2(p1 * SPACEPARTITION_SIZE, p2 * SPACEPARTITION_SIZE);
         }
 

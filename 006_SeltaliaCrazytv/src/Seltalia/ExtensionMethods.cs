@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using Mogre;
 using Seltalia.Crazytv.GameState;
-using Seltalia.MudTV.AseParser.Film;
+using static Seltalia.MudTV.AseParser.Film;
 
 namespace Seltalia
 {

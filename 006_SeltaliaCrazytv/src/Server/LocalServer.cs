@@ -2,9 +2,6 @@ using System;
 using System.Threading;
 using Seltalia.Crazytv;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Util.DBC;
-using Seltalia.Crazytv.GameSystem.Commands;
-using Seltalia.Util.Statistics;
 using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.GameActions;
@@ -12,16 +9,11 @@ using Seltalia.Crazytv.GameActions.ServerToClient;
 using Seltalia.Util.LogSystem;
 using Seltalia.Util.Calculation;
 using Seltalia.Util.Threading;
-using Seltalia.Util.Threading.SimulatedFramerate;
 using Seltalia.Util;
-using Seltalia.Crazytv.GameSystem.Serialization;
-using Seltalia.Serialization.Binary;
 using Seltalia.Crazytv.Client;
-using Seltalia.Crazytv.GameActions.LobbyToClient;
 using System.IO;
 using System.Drawing;
 using Seltalia.Crazytv.GameState.Campaign;
-using Seltalia.Crazytv.Common;
 using Seltalia.Crazytv.GameSystem.SaveLoad;
 
 namespace Seltalia.Crazytv.Server

@@ -2,9 +2,6 @@ using System;
 using System.Threading;
 using Seltalia.Crazytv;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Util.DBC;
-using Seltalia.Crazytv.GameSystem.Commands;
-using Seltalia.Util.Statistics;
 using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.GameActions;
@@ -13,19 +10,11 @@ using Seltalia.Network;
 using Seltalia.Util.LogSystem;
 using Seltalia.Util.Calculation;
 using Seltalia.Util.Threading;
-using Seltalia.Util.Threading.SimulatedFramerate;
 using Seltalia.Util;
-using Seltalia.Crazytv.GameSystem.Serialization;
-using Seltalia.Serialization.Binary;
-using Seltalia.Crazytv.Campaign;
-using Seltalia.Crazytv.GameActions.LobbyToClient;
 using System.Collections.Generic;
 using System.Drawing;
 using Seltalia.Crazytv.GameState.Campaign;
 using Seltalia.Crazytv.Client;
-using Seltalia.Crazytv.Common;
-using Seltalia.Crazytv.GameState.Search;
-using Seltalia.Lobbyback;
 
 namespace Seltalia.Crazytv.Server
 {

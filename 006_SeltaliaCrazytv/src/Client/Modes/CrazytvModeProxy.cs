@@ -87,6 +87,17 @@ namespace Seltalia.Crazytv.Client.Modes
                 e.Handled = true;
             }
 
+            // F9 opens the bug report with a screenshot of the current picture; sending or
+            // cancelling returns to the mode the player came from.
+            else if (e.KeyData == Keys.F9 && !(CurrentMode is ModeBugReport) && !(CurrentMode is ModeTvSequence))
+            {
+                ModeBugReport modeBugReport = GetMode<ModeBugReport>();
+                modeBugReport.ScreenshotEx = BugReportRequest.EncodeScreenshot(ClientMain.Ogre.GetScreenShot());
+                modeBugReport.ReturnMode = CurrentMode.GetType();
+                SetMode<ModeBugReport>();
+                e.Handled = true;
+            }
+
             // The shortcuts for game/editmode and the particle editor are useful for debug builds
             // if you want to mess around with the map or particle system etc.
             else if (ClientMain.AppData.Bool.Get("Development.enabled", false))

@@ -148,7 +148,7 @@ namespace Seltalia.Crazytv.Client.Modes
     {
         private HttpWebRequest req;
         public event Action RequestFinished;
-        private string URL = "http://bugtracker.example/mudtv/bugreport.php";
+        private string URL = ClientMain.AppData.Config.Get("BugReport.url", "http://bugtracker.example/mudtv/bugreport.php");
         private Dictionary<string, byte[]> postData = new Dictionary<string, byte[]>();
 
         /// <summary>
@@ -169,14 +169,14 @@ namespace Seltalia.Crazytv.Client.Modes
                 using (var target = screenshot.Encode("png"))
                 {
                     var pngDataStream = target.Target;
-                    var output = new byte[pngDataStream.Size()];
+                    var output = new byte[pngDataStream.Size];
                     unsafe
                     {
                         // This fails on an empty encoded stream, because output[0] does not exist.
                         // The exception is caught below and null is returned.
                         fixed (byte* output2 = &output[0])
                         {
-                            pngDataStream.Read((void*)output2, pngDataStream.Size());
+                            pngDataStream.Read((void*)output2, pngDataStream.Size);
                         }
                     }
 

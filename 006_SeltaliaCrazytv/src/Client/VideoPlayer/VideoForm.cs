@@ -285,7 +285,7 @@ namespace Seltalia.Crazytv.Client.VideoPlayer {
           this.frameStep = null;
 
         if (this.graphBuilder != null)
-          Marshal.ReleaseComObject(this.graphBuilder);
+          if (Marshal.IsComObject(this.graphBuilder)) Marshal.ReleaseComObject(this.graphBuilder);
         this.graphBuilder = null;
 
         GC.Collect();

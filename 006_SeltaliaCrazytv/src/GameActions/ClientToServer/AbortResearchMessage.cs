@@ -1,6 +1,6 @@
 using System;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.GameState.TechData;
+using static Seltalia.Crazytv.GameState.TechData;
 using Seltalia.Crazytv.GameSystem.Network.Serializers;
 
 namespace Seltalia.Crazytv.GameActions.ClientToServer

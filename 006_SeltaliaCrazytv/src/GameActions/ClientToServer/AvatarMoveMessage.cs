@@ -2,11 +2,9 @@ using System;
 using System.Drawing;
 using Seltalia.Util.LogSystem;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.GameSystem.CrazyEvents.Network;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Crazytv.GameState.JobFramework.Tasks;
 using Mogre;
-using Seltalia.Crazytv.GameState.GO;
 
 namespace Seltalia.Crazytv.GameActions.ClientToServer
 {

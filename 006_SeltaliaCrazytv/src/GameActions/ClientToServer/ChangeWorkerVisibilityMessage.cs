@@ -1,8 +1,6 @@
 using System;
 using Seltalia.Util.LogSystem;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.GameSystem.CrazyEvents.Network;
-using Seltalia.Crazytv.GameState.Communication;
 
 namespace Seltalia.Crazytv.GameActions.ClientToServer
 {

@@ -1,9 +1,6 @@
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
-using Seltalia.Crazytv.GameActions.Server;
 using Seltalia.Crazytv.GameSystem.Network.Serializers;
-using Seltalia.Crazytv.GameWorld;
-using Seltalia.Util.Extensions;
 
 namespace Seltalia.Crazytv.GameActions.ClientToServer
 {

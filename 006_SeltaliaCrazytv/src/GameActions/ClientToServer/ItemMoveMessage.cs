@@ -90,7 +90,7 @@ namespace Seltalia.Crazytv.GameActions.ClientToServer
             }
             catch (Exception ex)
             {
-                LogSystem.Logging.Error(ex);
+                Seltalia.Util.LogSystem.Logging.Error(ex);
             }
         }
 

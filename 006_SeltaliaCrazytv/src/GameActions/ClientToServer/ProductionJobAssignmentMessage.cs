@@ -1,7 +1,6 @@
 using System;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameState.JobFramework.Tasks;
-using Seltalia.Crazytv.GameState.States;
 
 namespace Seltalia.Crazytv.GameActions.ClientToServer
 {

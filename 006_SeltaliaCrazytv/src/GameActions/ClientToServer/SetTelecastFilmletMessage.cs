@@ -2,7 +2,7 @@ using System;
 using Seltalia.Crazytv.GameActions.ServerToClient;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network.Serializers;
-using Seltalia.MudTV.AseParser.Film;
+using static Seltalia.MudTV.AseParser.Film;
 
 namespace Seltalia.Crazytv.GameActions.ClientToServer
 {

@@ -2,7 +2,7 @@ using System;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network.Serializers;
 using Seltalia.Util.LogSystem;
-using Seltalia.Crazytv.GameState.TechData;
+using static Seltalia.Crazytv.GameState.TechData;
 
 namespace Seltalia.Crazytv.GameActions.ClientToServer
 {

@@ -3,6 +3,7 @@ using System.IO;
 using Seltalia.Crazytv.Client;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network;
+using Serializers = Seltalia.Crazytv.GameSystem.Network.Serializers;
 
 namespace Seltalia.Crazytv.GameActions.ServerToClient
 {

@@ -5,6 +5,7 @@ using Seltalia.Crazytv.Client;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Util.LogSystem;
+using Serializers = Seltalia.Crazytv.GameSystem.Network.Serializers;
 
 namespace Seltalia.Crazytv.GameActions.ServerToClient
 {

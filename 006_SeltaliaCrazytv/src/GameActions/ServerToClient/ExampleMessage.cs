@@ -3,6 +3,7 @@ using System.IO;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Util.LogSystem;
+using Serializers = Seltalia.Crazytv.GameSystem.Network.Serializers;
 
 namespace Seltalia.Crazytv.GameActions.ServerToClient
 {

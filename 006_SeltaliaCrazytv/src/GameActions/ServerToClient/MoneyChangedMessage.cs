@@ -5,9 +5,9 @@ using Miyagi.Core;
 using Seltalia.Crazytv.Client;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GraphicSystem.Gui;
 using Seltalia.Crazytv.MadGui;
 using Seltalia.Util.LogSystem;
+using Serializers = Seltalia.Crazytv.GameSystem.Network.Serializers;
 
 namespace Seltalia.Crazytv.GameActions.ServerToClient
 {

@@ -1,6 +1,7 @@
 using System.IO;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network;
+using Serializers = Seltalia.Crazytv.GameSystem.Network.Serializers;
 
 namespace Seltalia.Crazytv.GameActions.ServerToClient
 {

@@ -2,14 +2,11 @@ using System;
 using System.IO;
 using Mogre;
 using Seltalia.Crazytv.Client;
-using Seltalia.Crazytv.Client.Tutorial.Objectives;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameSystem.Network.Serializers;
 using Seltalia.Crazytv.MadGui;
 using Seltalia.Crazytv.MadGui.InGame;
-using Seltalia.Crazytv.Resources.Localizations;
-using Seltalia.Crazytv.ServerCommandMessages;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Util.LogSystem;
 
@@ -350,7 +347,7 @@ namespace Seltalia.Crazytv.GameActions.ServerToClient
         public override void Handle(GameObject receiver)
         {
             ClientMain.ModeGame.InGameChat.AddChatMessage(message, ColourValue.White);
-            ClientMain.ModeGame.InGameChat.ShowWindow(false);
+            ClientMain.ModeGame.InGameChat.ShowWindow(false, 0);
         }
 
         public override void Serialize(BinaryWriter outStream)

@@ -4,6 +4,7 @@ using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameState.GameEvents;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.GameSystem.Network;
+using Serializers = Seltalia.Crazytv.GameSystem.Network.Serializers;
 
 namespace Seltalia.Crazytv.GameActions.ServerToClient
 {

@@ -3,7 +3,6 @@ namespace Seltalia.Crazytv.GameState.Auction
    using System;
    using System.Collections.Generic;
    using Seltalia.MudTV.AseParser;
-   using Files;
    using GameSystem;
    using GameSystem.Network;
    using GameSystem.Types;

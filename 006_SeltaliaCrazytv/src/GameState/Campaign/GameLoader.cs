@@ -11,11 +11,8 @@ using Seltalia.Util;
 using Seltalia.Util.IO;
 using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.GameActions.ServerToClient;
-using Seltalia.Crazytv.GameSystem.States;
-using Seltalia.Crazytv.GameSystem.Camera;
 using Seltalia.MudTV;
 using Seltalia.MudTV.AseParser;
-using Seltalia.Crazytv.Gui;
 using Seltalia.Crazytv.GameState.GameEvents;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.GameSystem.Network;
@@ -117,11 +114,10 @@ namespace Seltalia.Crazytv.GameState.Campaign
 		/// </summary>
 		private void LoadGameSettings(GameSettings settings)
         {
-            Station station;
             // create stations
             foreach (GameSettings.StationSettings stationSettings in settings.Stations)
             {
-                station = Station.Create(game, stationSettings.FloorLevel, stationSettings.Material, 1);
+                Station station = Station.Create(game, stationSettings.FloorLevel, stationSettings.Material, 1);
                 station.IsPublic = stationSettings.IsPublicStation;
                 station.NameId = stationSettings.NameId;
                 station.StationIndex = stationSettings.StationIndex;

@@ -4,6 +4,7 @@ using Seltalia.Crazytv.MadGui;
 using System;
 using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.GameState.GameEvents.Parameters;
+using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.Util.Threading;
 using Seltalia.Crazytv.GameActions.ServerToClient;

@@ -8,7 +8,6 @@ using Seltalia.Crazytv.GameState.JobFramework.Tasks.Methods;
 using Seltalia.Util;
 using Seltalia.Crazytv.GameSystem;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameState.Production;
 using Seltalia.Util.Threading;
 using Seltalia.Util.LogSystem;
 using Seltalia.Crazytv.GameState.LocalUpdater;
@@ -182,12 +181,12 @@ namespace Seltalia.Crazytv.GameState.JobFramework
             Game.Instance.NetworkedJobManager.RemoveJobsOfGuy(guy);
         }
 
-        public void SetTask(Guy guy, Task task, bool force)
+        public void SetTask(Guy guy, Task task, bool modifyTime = false)
         {
             GuyJobData jobData = GetGuyData(guy);
             // Without force, a running job sequence is not interrupted and the task waits in
             // NextTask.
-            if (force || jobData.CurrentJobs == null)
+            if (modifyTime || jobData.CurrentJobs == null)
             {
                 jobData.CurrentTask = task;
                 if (jobData.CurrentJobs != null)

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using Mogre;
 using Seltalia.Crazytv.Client;
-using Seltalia.Crazytv.Client.Resource;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameState.ParticleEffects;
-using Seltalia.Util.Math;
 
 
 namespace Seltalia.Crazytv.GameState.Objects

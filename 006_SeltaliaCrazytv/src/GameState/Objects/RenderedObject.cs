@@ -1,7 +1,5 @@
 using System;
 using Mogre;
-using Seltalia.Crazytv.Aspects;
-using Seltalia.Crazytv.Aspects.Synchronization;
 using Seltalia.Crazytv.Client.Visualization;
 using Seltalia.Crazytv.Client.Visualization.Animation;
 using Seltalia.Crazytv.GameState.JobFramework;
@@ -9,13 +7,8 @@ using Seltalia.Crazytv.GameState.JobFramework.Jobs;
 using Seltalia.Crazytv.GameState.JobFramework.Tasks;
 using Seltalia.Crazytv.GameState.Pathfinding;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameSystem.Serialization;
 using Seltalia.Crazytv.GameSystem.Types;
-using Seltalia.Crazytv.TechDemo.Effects;
-using Seltalia.Crazytv.TechDemo.Effects.GraphicsPack;
 using Seltalia.Util;
-using Seltalia.Util.Exceptions;
-using Seltalia.Util.Graphic.Loading;
 using Seltalia.Util.Threading;
 
 namespace Seltalia.Crazytv.GameState.Objects

@@ -111,7 +111,7 @@ namespace Seltalia.Crazytv.GameState.Pathfinding
                 // loading.
                 Waypoint wp = AgentPath.Waypoints.Last.Value;
                 saveDestination = wp.Position;
-                saveIsOutOfGrid = wp.Node_type == NodeType.LastWPOutSideGrid;
+                saveIsOutOfGrid = wp.Node_type == NodeType.OUT_OF_GRID;
             }
             base.OnPreSaveGame();
         }

@@ -7,7 +7,7 @@ using Seltalia.Crazytv.GameSystem.Network.Serializers;
 using Seltalia.Crazytv.GameState.Objects;
 using Mogre;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Serialization;
+using SerializationContext = Seltalia.Serialization.SerializationContext;
 
 namespace Seltalia.Crazytv.GameState.Pathfinding
 {

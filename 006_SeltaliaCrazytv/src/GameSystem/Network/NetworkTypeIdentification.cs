@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Util.Extensions;
 
 namespace Seltalia.Crazytv.GameSystem.Network
 {

@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.IO;
 using Seltalia.Crazytv.GameSystem.Network.Serializers;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Util.Extensions;
 
 namespace Seltalia.Crazytv.GameSystem.Network
 {
@@ -43,6 +42,11 @@ namespace Seltalia.Crazytv.GameSystem.Network
         [NonSerialized]
         protected ISerializer<T> serializer;
 
+
+        /// <summary>
+        /// For field initializers; a networked class replaces the field with its numbered variable.
+        /// </summary>
+        public NetworkVar() : this(NETWORKVAR_LASTINDEX) { }
 
         protected NetworkVar(byte propertyIdx) : base(propertyIdx)
         {

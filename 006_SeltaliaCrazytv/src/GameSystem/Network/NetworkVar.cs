@@ -10,10 +10,14 @@ namespace Seltalia.Crazytv.GameSystem.Network
 {
     /// <summary>
     /// Members start with an underscore to keep them apart from game-facing members of networked
-    /// types.
+    /// types. Contract for a networked object: a complete snapshot, an incremental update and
+    /// reading either back, plus dirty marking that can travel up to the owner and down to children.
     /// </summary>
     public interface INetworkVarSys
     {
+        /// <summary>
+        /// A single byte, so at most 256 distinct ids.
+        /// </summary>
         byte _NetworkId { get; set; }
         bool _NeedsUpdate { get; }
         bool _WasUpdated { get; }

@@ -6,7 +6,6 @@ using Seltalia.Crazytv.GameState;
 using Seltalia.Serialization;
 using Seltalia.Util.Configuration;
 using Seltalia.Util.LogSystem;
-using Seltalia.Crazytv.GameSystem.Native;
 using Seltalia.Util.Xml;
 using Seltalia.Crazytv.GameState.GameEvents;
 using Seltalia.Crazytv.GameSystem.Network;

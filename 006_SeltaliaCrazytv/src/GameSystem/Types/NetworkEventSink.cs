@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Util.Math;
 using Seltalia.Util.Threading;
 
 namespace Seltalia.Crazytv.GameSystem.Types

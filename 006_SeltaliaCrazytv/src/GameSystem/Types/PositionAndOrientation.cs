@@ -1,9 +1,6 @@
 using System;
-using Seltalia.Crazytv.Client.Util;
 using Seltalia.Crazytv.Client.Visualization;
-using Seltalia.Crazytv.GameSystem.ClassGeneration;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameSystem.Direction;
 using Seltalia.Crazytv.Rendering;
 using Mogre;
 using Matrix4 = Mogre.Matrix4;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Seltalia.MogreUtil.Visual.Chart;
 using Seltalia.Crazytv.GameState;
 using Miyagi.Controls;
-using Seltalia.Util.Maths.Helpers;
 using Seltalia.Util.Data;
 using Seltalia.Util.Calculation;
 using Seltalia.MogreUtil.Materials;

@@ -2,13 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameSystem.Serialization;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.MogreUtil;
 using Seltalia.MogreUtil.Materials;
 using Seltalia.MogreUtil.Visual.Chart;
 using Seltalia.Util.Calculation;
-using TimeManager = Seltalia.Crazytv.GameState.TimeManager;
 
 namespace Seltalia.Crazytv.MadGui.Chart
 {

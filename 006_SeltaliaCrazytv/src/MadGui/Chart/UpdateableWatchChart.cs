@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.GameSystem.Serialization;
 using Seltalia.Crazytv.GameSystem.Types;
 using Seltalia.MogreUtil;
 using Seltalia.MogreUtil.Materials;
@@ -35,10 +34,10 @@ namespace Seltalia.Crazytv.MadGui.Chart
             switch (timeSpan)
             {
                 case ChartTimeSpan.OneDay:
-                    LocalUpdater.Updater.AddNextMinute(this, SimulationUpdate);
+                    GameState.LocalUpdater.Updater.AddNextMinute(this, SimulationUpdate);
                     break;
                 default:
-                    LocalUpdater.Updater.AddNextSlot(this, SimulationUpdate);
+                    GameState.LocalUpdater.Updater.AddNextSlot(this, SimulationUpdate);
                     break;
             }
         }
@@ -205,7 +204,7 @@ namespace Seltalia.Crazytv.MadGui.Chart
         {
             if (disposing)
             {
-                LocalUpdater.Updater.RemoveCall(this, SimulationUpdate);
+                GameState.LocalUpdater.Updater.RemoveCall(this, SimulationUpdate);
             }
             base.Dispose(disposing);
         }

@@ -124,7 +124,7 @@ namespace Seltalia.Crazytv.MadGui.InGame
 				productionRoom = null;
 			if (productionRoom == null)
 				return JobType.Unemployed;
-			return productionRoom.Production.GetGenderRoleOf(guy).Job;
+			return productionRoom.Production.GetGenderRoleOf(guy as Worker).Job;
 		}
 
 		public override void Update()

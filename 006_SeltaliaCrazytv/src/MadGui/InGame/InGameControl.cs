@@ -87,7 +87,7 @@ namespace Seltalia.Crazytv.MadGui.InGame
         private float ResolutionScale
         {
             // The smaller inverse aspect keeps scaled controls inside both screen axes.
-            get { return Math.Min(aspectXOneOver, aspectYOneOver); }
+            get { return System.Math.Min(aspectXOneOver, aspectYOneOver); }
         }
         #endregion
 

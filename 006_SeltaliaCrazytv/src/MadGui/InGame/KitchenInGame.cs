@@ -4,10 +4,8 @@ using Miyagi.Core;
 using Miyagi.Controls;
 using Miyagi.Collections;
 using Seltalia.Crazytv.Client;
-using Seltalia.Crazytv.GameAssets;
 using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameState;
-using Seltalia.Crazytv.GameActions.Money;
 using Seltalia.Crazytv.Client.Visualization;
 
 namespace Seltalia.Crazytv.MadGui.InGame

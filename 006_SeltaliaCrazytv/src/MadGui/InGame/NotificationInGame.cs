@@ -2,6 +2,7 @@ using System;
 using Mogre;
 using Miyagi.Core;
 using Seltalia.Crazytv.GameState;
+using Seltalia.Crazytv.Client.Visualization;
 using Seltalia.Crazytv.GameSystem.Network;
 
 namespace Seltalia.Crazytv.MadGui.InGame
@@ -20,6 +21,19 @@ namespace Seltalia.Crazytv.MadGui.InGame
 		private Vector2 orgOffset2D;
 
 		private long creationTime;
+
+		/// <summary>
+		/// Floats up from the bound position and fades out in two seconds; the name gets a running
+		/// number so several notifications can show at once.
+		/// </summary>
+		public NotificationInGame(string name, Size size, ILocatable boundObject)
+			: base(name + "_notification_" + notificationCounter++, string.Empty, size, boundObject)
+		{
+			moveYPerSecond = -20;
+			fadePerSecond = 0.5f;
+			orgOffset2D = Offset2D;
+			creationTime = Game.Instance.Time.GameTime;
+		}
 
 		public float MoveXPerSecond
 		{

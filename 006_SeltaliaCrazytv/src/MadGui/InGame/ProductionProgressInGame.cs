@@ -1,6 +1,5 @@
 using System;
 using Miyagi.Core;
-using Miyagi.Core.TreeNodes;
 using Miyagi.Controls;
 using Mogre;
 using Seltalia.Crazytv.GameSystem.Network;

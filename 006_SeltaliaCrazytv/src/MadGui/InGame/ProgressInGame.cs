@@ -1,6 +1,5 @@
 using System;
 using Miyagi.Core;
-using Miyagi.Core.TreeNodes;
 using Miyagi.Controls;
 using Mogre;
 using Seltalia.Crazytv.Client;
@@ -400,7 +399,7 @@ namespace Seltalia.Crazytv.MadGui.InGame
 
             if( !sabotageCooldownLocked ) {
                 // Cooldown length comes from the tech tree modifier, rounded to whole minutes.
-                CDStartTime=(int)System.Math.Round(room.ElevatorStation.TechTree.modifyValue(TechData.Modifier.ResearchSabotagePreventionTimeReduction));
+                CDStartTime=(int)System.Math.Round(room.ElevatorStation.TechTree.modifyValue(TechData.Modifier.sabotage_timer));
                 CDUpdateTime=( CDStartTime ) / ( CDbarSegmentsleft );
                 sabotageCooldownLocked=true;
             }

@@ -7,6 +7,8 @@ namespace Seltalia.Crazytv.Client.Visualization.Animation {
 	using Seltalia.Crazytv.GameSystem.Network;
 	using Seltalia.Crazytv.GameSystem.Network.Serializers;
 	using Seltalia.Util;
+	using Animation = Mogre.Animation;
+	using LogSystem = Seltalia.Util.LogSystem;
 
 	/// <summary>
 	/// Holds one active skeletal animation per object, blends between animations with short

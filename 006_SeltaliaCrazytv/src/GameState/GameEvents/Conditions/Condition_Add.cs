@@ -27,14 +27,14 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		}
 
 		public Condition_Add( Telecast telecast, byte target )
-			: base( ConditionType.Add, new ConditionFullfillInfo( telecastTemplate: telecast ) )
+			: base( ConditionType.Add, new ConditionFullfillInfo( null, null, telecast, null, null, GameEventActionType.undefined ) )
 		{
-			obj = new Param_Telecast( telecast );
+			obj = new Param_Telecast( telecast, false );
 			this.target = new Param_Custom( target );
 		}
 
 		public Condition_Add( Advertisement ad, byte target )
-			: base( ConditionType.Add, new ConditionFullfillInfo( advertisement: ad ) )
+			: base( ConditionType.Add, new ConditionFullfillInfo( null, null, null, ad, null, GameEventActionType.undefined ) )
 		{
 			obj = new Param_Advertisement( ad );
 			this.target = new Param_Custom( target );

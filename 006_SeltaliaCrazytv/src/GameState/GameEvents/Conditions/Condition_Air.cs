@@ -29,13 +29,13 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		/// novelty.
 		/// </summary>
 		public Condition_Air( Telecast telecast )
-			: base( ConditionType.Air, new ConditionFullfillInfo( novelty: telecast.Rating.Novelty, telecastTemplate: telecast ) )
+			: base( ConditionType.Air, new ConditionFullfillInfo( telecast.Rating.Novelty, null, telecast, null, null, GameEventActionType.undefined ) )
 		{
-			obj = new Param_Telecast( telecast );
+			obj = new Param_Telecast( telecast, false );
 		}
 
 		public Condition_Air( Advertisement ad )
-			: base( ConditionType.Air, new ConditionFullfillInfo( advertisement: ad ) )
+			: base( ConditionType.Air, new ConditionFullfillInfo( null, null, null, ad, null, GameEventActionType.undefined ) )
 		{
 			obj = new Param_Advertisement( ad );
 		}

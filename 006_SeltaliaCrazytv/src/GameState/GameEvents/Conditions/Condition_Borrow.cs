@@ -24,7 +24,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		}
 
 		public Condition_Borrow( int money, bool payBack )
-			: base( ConditionType.Borrow, new ConditionFullfillInfo( money, actionType: GameEventActionType.ShowMoneyStats ), money )
+			: base( ConditionType.Borrow, new ConditionFullfillInfo( money, null, null, null, null, GameEventActionType.ShowMoneyStats ), money )
 		{
 			this.payBack = payBack;
 		}

@@ -14,7 +14,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		}
 
 		public Condition_Buy( int telecastAmount )
-			: base( ConditionType.Buy, new ConditionFullfillInfo( telecastAmount ), telecastAmount )
+			: base( ConditionType.Buy, new ConditionFullfillInfo( telecastAmount, null, null, null, null, GameEventActionType.undefined ), telecastAmount )
 		{
 		}
 	}

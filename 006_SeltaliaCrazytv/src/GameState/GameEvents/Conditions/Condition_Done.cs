@@ -32,7 +32,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		/// Reported amount is the ad value on success and the penalty on failure.
 		/// </summary>
 		public Condition_Done( AdvertisingContract ad, bool succeeded, bool complete )
-			: base( ConditionType.Done, new ConditionFullfillInfo( succeeded ? ad.Advertisement.Value : ad.Advertisement.Penalty, advertisement: ad.Advertisement ) )
+			: base( ConditionType.Done, new ConditionFullfillInfo( succeeded ? ad.Advertisement.Value : ad.Advertisement.Penalty, null, null, ad.Advertisement, null, GameEventActionType.undefined ) )
 		{
 			this.ad = new Param_Advertisement( ad );
 			if ( succeeded ) {

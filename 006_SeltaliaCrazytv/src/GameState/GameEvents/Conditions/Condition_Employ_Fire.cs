@@ -14,7 +14,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		protected Param_Worker workerSkills;
 
 		protected Condition_Employ_Fire( ConditionType type, Worker worker )
-			: base( type, new ConditionFullfillInfo( fee: worker.Fee, worker: worker ) )
+			: base( type, new ConditionFullfillInfo( worker.Fee, null, null, null, worker, GameEventActionType.undefined ) )
 		{
 		}
 

@@ -15,7 +15,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		/// The value and telecast only feed the day-stats display, not the match.
 		/// </summary>
 		public Condition_Event( byte eventType, int value, Telecast telecast )
-			: base( ConditionType.Event, new ConditionFullfillInfo( value, telecastTemplate: telecast, actionType: GameEventActionType.ShowDayStats ), eventType )
+			: base( ConditionType.Event, new ConditionFullfillInfo( value, null, telecast, null, null, GameEventActionType.ShowDayStats ), eventType )
 		{
 		}
 

@@ -22,7 +22,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		#region ctor
 
 		public Condition_Floor( byte floorLevel, bool isEnemyStation )
-			: base( ConditionType.Floor, new ConditionFullfillInfo( floorLevel ) )
+			: base( ConditionType.Floor, new ConditionFullfillInfo( floorLevel, null, null, null, null, GameEventActionType.undefined ) )
 		{
 			this.floorLevel = floorLevel;
 			if ( isEnemyStation && floorLevel > 0 ) {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Seltalia.Crazytv.GameState.GameEvents.Parameters;
-using Seltalia.Crazytv.GameState.GameEvents.Visualisation;
 using Seltalia.Crazytv.GameSystem.Network.Serializers;
 
 namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
@@ -49,7 +48,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		public Condition_Info( Telecast telecast )
 			: base( ConditionType.Info, ConditionFullfillInfo.Empty )
 		{
-			param = new Param_Telecast( telecast );
+			param = new Param_Telecast( telecast, false );
 		}
 
 		public Condition_Info( TechData.TechType tech )

@@ -26,7 +26,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		}
 
 		public Condition_Interest( int amount, bool receive )
-			: base( ConditionType.Interest, new ConditionFullfillInfo( amount, actionType: GameEventActionType.ShowMoneyStats ), amount )
+			: base( ConditionType.Interest, new ConditionFullfillInfo( amount, null, null, null, null, GameEventActionType.ShowMoneyStats ), amount )
 		{
 			type = receive ? RECEIVE : PAY;
 		}

@@ -14,7 +14,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		}
 
 		public Condition_Invest( int amount )
-			: base( ConditionType.Invest, new ConditionFullfillInfo( amount, actionType: GameEventActionType.ShowMoneyStats ), amount )
+			: base( ConditionType.Invest, new ConditionFullfillInfo( amount, null, null, null, null, GameEventActionType.ShowMoneyStats ), amount )
 		{
 		}
 	}

@@ -20,7 +20,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		#region ctor
 
 		public Condition_NoMoneyEndOfDay( int money )
-			: base( ConditionType.NoMoneyEndOfDay, new ConditionFullfillInfo( actionType: GameEventActionType.ShowMoneyStats ) )
+			: base( ConditionType.NoMoneyEndOfDay, new ConditionFullfillInfo( null, null, null, null, null, GameEventActionType.ShowMoneyStats ) )
 		{
 			this.money = money;
 		}

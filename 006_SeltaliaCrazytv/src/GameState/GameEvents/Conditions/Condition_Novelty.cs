@@ -24,7 +24,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		}
 
 		public Condition_Novelty( Telecast telecast )
-			: base( ConditionType.Novelty, new ConditionFullfillInfo( telecast.Rating.Novelty, telecastTemplate: telecast ) )
+			: base( ConditionType.Novelty, new ConditionFullfillInfo( telecast.Rating.Novelty, null, telecast, null, null, GameEventActionType.undefined ) )
 		{
 			// True when novelty has reached the rating value.
 			this.maxQuality = telecast.Rating.Novelty == telecast.Rating.Value;

@@ -35,7 +35,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		}
 
 		public Condition_Produce( ProductionRoom room, Telecast product, bool maxQuality )
-			: base( ConditionType.Produce, new ConditionFullfillInfo( product.Rating.Value, room, product, actionType: GameEventActionType.FocusRoom ) )
+			: base( ConditionType.Produce, new ConditionFullfillInfo( product.Rating.Value, room, product, null, null, GameEventActionType.FocusRoom ) )
 		{
 			productionRoom = new Param_Room( room );
 			production = new Param_Telecast( product, maxQuality );

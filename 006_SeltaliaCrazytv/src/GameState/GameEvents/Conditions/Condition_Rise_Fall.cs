@@ -88,7 +88,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
         public static Condition_Rise_Fall CreateForSkill(Worker worker, int amount, EmployeeAttribute attribute, bool rise)
         {
             // Skill conditions get their own condition types, not Rise_Fall.
-            return new Condition_Rise_Fall(rise ? ConditionType.MoneySkillRise : ConditionType.MoneySkillFall)
+            return new Condition_Rise_Fall(rise ? ConditionType.Rise_Skill : ConditionType.Fall_Skill)
             {
                 changeType = new Param_SkillChange(attribute, amount),
                 Info = new ConditionFullfillInfo(amount, null, null, null, worker, GameEventActionType.FocusWorker)
@@ -139,7 +139,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
                 changeType = new Param_SkillChange(parameters, ref counter);
                 // The condition type depends on the runtime subclass, and this overrides the type
                 // given to the constructor.
-                ConditionType = this is Condition_Train ? ConditionType.MoneySkillTrainings_Dates : this is Condition_Rise ? ConditionType.MoneySkillRise : ConditionType.MoneySkillFall;
+                ConditionType = this is Condition_Train ? ConditionType.Train : this is Condition_Rise ? ConditionType.Rise_Skill : ConditionType.Fall_Skill;
             }
             return true;
         }

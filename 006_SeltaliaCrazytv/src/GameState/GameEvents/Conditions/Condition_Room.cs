@@ -19,7 +19,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		}
 
 		public Condition_Room( ConditionType type, Room room )
-			: base( type, new ConditionFullfillInfo( roomTemplate: room, actionType: GameEventActionType.FocusRoom ) )
+			: base( type, new ConditionFullfillInfo( null, room, null, null, null, GameEventActionType.FocusRoom ) )
 		{
 			this.room = new Param_Room( room );
 		}

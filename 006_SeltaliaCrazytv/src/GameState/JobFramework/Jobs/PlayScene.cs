@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Seltalia.Crazytv.GameState.Events;
 using Seltalia.Crazytv.GameState.JobFramework.ClientJobs;
 using Seltalia.Crazytv.GameState.JobFramework.SceneData;
 using Seltalia.Crazytv.GameState.Objects;

@@ -6,7 +6,7 @@ namespace Seltalia.Crazytv.GameState.JobFramework.SceneData
 {
     public static class SceneDataLoader
     {
-        private const string PATH_SCENEDATA = "metavisuals\\scenedata";
+        private static readonly string PATH_SCENEDATA = Path.Combine("metavisuals", "scenedata");
 
         private static bool initialized = false;
 
@@ -75,7 +75,7 @@ namespace Seltalia.Crazytv.GameState.JobFramework.SceneData
             return result;
         }
 
-        public static Dictionary<string, ScenePoint> GetRoomScenePoints(GameState.Objects.Room room)
+        public static Dictionary<string, ScenePoint> GetRoomScenePoints(Room room)
         {
             Init();
             Dictionary<string, ScenePointData> scenePointsDataForRoom;
@@ -94,7 +94,7 @@ namespace Seltalia.Crazytv.GameState.JobFramework.SceneData
             return scenePoints;
         }
 
-        public static List<ScenePerson> GetRoomPersons(GameState.Objects.Room room)
+        public static List<ScenePerson> GetRoomPersons(Room room)
         {
             Init();
             List<ScenePerson> persons;

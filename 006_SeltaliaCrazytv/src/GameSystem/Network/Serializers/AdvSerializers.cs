@@ -1,9 +1,6 @@
 using System;
 using System.IO;
-using Seltalia.Crazytv.GameSystem.Geo;
 using Seltalia.Crazytv.GameSystem.Types;
-using Seltalia.MogreUtil.Functions;
-using Seltalia.Util.Collection;
 using Mogre;
 
 namespace Seltalia.Crazytv.GameSystem.Network.Serializers

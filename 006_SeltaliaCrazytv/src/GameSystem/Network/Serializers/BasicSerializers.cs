@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using Seltalia.Crazytv.GameSystem.ClassGeneration;
-using Seltalia.Crazytv.GameSystem.Geo;
 using Seltalia.Crazytv.GameSystem.Types;
 using Mogre;
 using V = Mogre.Vector2;
@@ -46,10 +44,6 @@ namespace Seltalia.Crazytv.GameSystem.Network.Serializers
 
         public override void Deserialize(ref Pair<U, V> inoutValue, BinaryReader inStream)
         {
-            if (inoutValue == null)
-            {
-                inoutValue = new Pair<U, V>();
-            }
             inoutValue.first = Factory<U>.Get().Deserialize(inStream);
             inoutValue.second = Factory<V>.Get().Deserialize(inStream);
         }

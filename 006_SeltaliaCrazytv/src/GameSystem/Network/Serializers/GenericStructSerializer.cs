@@ -39,5 +39,20 @@ namespace Seltalia.Crazytv.GameSystem.Network.Serializers
                 serializers[i].SerializeComplete(value, outStream);
             }
         }
+
+        /// <summary>
+        /// Reads the fields in the order SerializeComplete wrote them into a boxed copy.
+        /// </summary>
+        public override void Deserialize(ref T inoutValue, BinaryReader inStream)
+        {
+            object boxed = inoutValue;
+            for (int i = 0; i < fieldCount; i++)
+            {
+                object value = null;
+                serializers[i].Deserialize(ref value, inStream);
+                fields[i].SetValue(boxed, value);
+            }
+            inoutValue = (T)boxed;
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Seltalia.Crazytv.GameState.Events;
 using Seltalia.Crazytv.GameState.JobFramework.Jobs;
 
 namespace Seltalia.Crazytv.GameState.JobFramework.Tasks.Methods

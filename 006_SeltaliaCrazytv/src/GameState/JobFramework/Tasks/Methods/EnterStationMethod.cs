@@ -30,7 +30,7 @@ namespace Seltalia.Crazytv.GameState.JobFramework.Tasks.Methods
                 p.Position = Pathfinding.Helpers.GetLocationOfNearestDoor(guy.Location.Position, guy.WorkRoom, guy.Speed);
 
                 seq.Append(new MoveTo(guy, p, false, false));
-                seq.Append(new StartWork(guy, true));
+                seq.Append(new Jobs.StartWork(guy, true));
             }
 
             seq.Append(new ResumeSuspendedTask(guy));

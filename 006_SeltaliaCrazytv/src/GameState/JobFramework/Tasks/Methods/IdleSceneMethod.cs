@@ -1,7 +1,6 @@
 using Seltalia.Crazytv.GameState.JobFramework.Jobs;
 using Seltalia.Crazytv.GameState.JobFramework.SceneData;
 using Seltalia.Crazytv.GameState.Objects;
-using Seltalia.Crazytv.GameState.Events;
 using System;
 
 namespace Seltalia.Crazytv.GameState.JobFramework.Tasks.Methods

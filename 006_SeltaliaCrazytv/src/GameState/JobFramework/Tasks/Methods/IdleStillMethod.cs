@@ -1,5 +1,4 @@
 using System;
-using Seltalia.Crazytv.GameState.Events;
 using Seltalia.Crazytv.GameState.JobFramework.Jobs;
 using Seltalia.Crazytv.GameState.JobFramework.SceneData;
 

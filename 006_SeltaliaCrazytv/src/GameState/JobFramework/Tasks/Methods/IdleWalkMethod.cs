@@ -1,7 +1,6 @@
 using System;
 using Mogre;
 using Seltalia.Crazytv.Client;
-using Seltalia.Crazytv.GameState.Events;
 using Seltalia.Crazytv.GameState.JobFramework.Jobs;
 using Seltalia.Crazytv.GameState.Objects;
 using Seltalia.Crazytv.GameSystem.Types;

@@ -213,7 +213,7 @@ namespace Seltalia.Crazytv.GameState.JobFramework.Tasks
         protected Action callback;
         public Task FollowingTask;
 
-        public AIOpenRoom(Room room, long firstDelay, bool changeVisibility, long secondDelay, Action callback, Task followingTask)
+        public AIOpenRoom(Room room, long firstDelay = 0, bool changeVisibility = false, long secondDelay = 0, Action callback = null, Task followingTask = null)
         {
             Room = room;
             Destination = null;
@@ -224,7 +224,7 @@ namespace Seltalia.Crazytv.GameState.JobFramework.Tasks
             FollowingTask = followingTask;
         }
 
-        public AIOpenRoom(PositionAndOrientation destination, long firstDelay, bool changeVisibility, long secondDelay, Action callback, Task followingTask)
+        public AIOpenRoom(PositionAndOrientation destination, long firstDelay, bool changeVisibility, long secondDelay = 0, Action callback = null, Task followingTask = null)
         {
             Room = null;
             Destination = destination;
