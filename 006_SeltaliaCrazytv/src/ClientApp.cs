@@ -148,6 +148,8 @@ namespace Seltalia.Crazytv
             guiManager.DefaultTextScheme = guiManager.TextSchemes["mediumWhiteFont"];
 
             new PersonManager(Path.Combine("shared", "meshes"), Path.Combine("shared", "textures"), string.Empty, ".dds", Loc);
+            // The game data is read through the settings of a default game until a game is set up.
+            new GameSettings("default", GameSettings.DifficultyEnum.Medium);
             GameData.CreateInstance();
             SaveGameManager = new SaveGameManager();
             Scene = new Scene();
@@ -392,7 +394,6 @@ namespace Seltalia.Crazytv
         private void WaitForGameState()
         {
             clientInitialized = false;
-            GameUpdateStreamer.Reset();
             int waited = 0;
             while (!clientInitialized)
             {

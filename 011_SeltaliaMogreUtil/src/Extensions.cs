@@ -61,15 +61,6 @@ namespace Seltalia.MogreUtil
     #region Other
 
     /// <summary>
-    /// Sorts the array in place (default order) and returns it, e.g. a directory listing.
-    /// </summary>
-    public static T[] Sort<T>(T[] array)
-    {
-      Array.Sort(array);
-      return array;
-    }
-
-    /// <summary>
     /// Ordered like EightWayDirection, East through SouthEast, with each rotation about the Y axis.
     /// </summary>
     private static Quaternion[] EIGHT_WAY_QUATERNIONS =

@@ -1672,7 +1672,7 @@ namespace Seltalia.Crazytv.Client
                     {
                         // Any station having the loan-interest upgrade is enough to change the
                         // bank popup's flag.
-                        if (station.TechTree.modifyValue(Seltalia.Crazytv.GameState.TechData.Modifier.loan_interest) > 0)
+                        if (station.TechTree.modifyValue(Seltalia.Crazytv.GameState.TechData.Modifier.credit_interest_rate) > 0)
                         {
                             hasUpgrade = true;
                             break;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Seltalia.Crazytv.GameSystem.Network;
-using Seltalia.Crazytv.GameState.JobFramework.Events;
 using Seltalia.Crazytv.GameState.JobFramework;
 using Seltalia.Crazytv.GameState.JobFramework.Tasks;
 using Seltalia.Crazytv.GameSystem;

@@ -220,7 +220,7 @@ namespace Seltalia.Crazytv.MadGui
             // Unsubscribed in Dispose. Any handler added here needs a matching removal there, or
             // the tech tree keeps the disposed panel alive.
             ClientMain.App.Player.Station.TechTree.OnTechTreeChanged += OnTechTreeChanged;
-            LocalUpdater.Updater.AddNextFrame(this, FrameUpdate);
+            GameState.LocalUpdater.Updater.AddNextFrame(this, FrameUpdate);
 
             #endregion listening to events from global model
 
@@ -524,11 +524,11 @@ namespace Seltalia.Crazytv.MadGui
 
             // Overlays are set after ResumeLayout. They are removed in Dispose through
             // button_container and minimize.
-            employees_button.SetSingleLineOverlay("pda_employees");
-            items.SetSingleLineOverlay("pda_items");
-            rooms_button.SetSingleLineOverlay("pda_build");
-            stats_button.SetSingleLineOverlay("pda_statistic");
-            minimize.SetSingleLineOverlay("minimize_pda");
+            OverlayUtils.SetSingleLineOverlay(employees_button, "pda_employees");
+            OverlayUtils.SetSingleLineOverlay(items, "pda_items");
+            OverlayUtils.SetSingleLineOverlay(rooms_button, "pda_build");
+            OverlayUtils.SetSingleLineOverlay(stats_button, "pda_statistic");
+            OverlayUtils.SetSingleLineOverlay(minimize, "minimize_pda");
         }
 
         private void InitializeMainPanel()
@@ -802,7 +802,7 @@ namespace Seltalia.Crazytv.MadGui
                 panel.Controls.Add(label);
                 list.AddControl(panel);
                 statistic_buttons.Add(button);
-                button.SetDescriptionOverlay(overlayLocId);
+                OverlayUtils.SetDescriptionOverlay(button, overlayLocId);
             }
 
             return list;
@@ -942,7 +942,7 @@ namespace Seltalia.Crazytv.MadGui
                 eventsPanel.Dispose();
 
                 ClientMain.App.Player.Station.TechTree.OnTechTreeChanged -= OnTechTreeChanged;
-                LocalUpdater.Updater.AddNextFrame(this, FrameUpdate);
+                GameState.LocalUpdater.Updater.RemoveCall(this, FrameUpdate);
 
                 Button[] delete = new Button[room_buttons.Keys.Count];
                 room_buttons.Keys.CopyTo(delete, 0);
@@ -1027,7 +1027,7 @@ namespace Seltalia.Crazytv.MadGui
 
             main_panel.ResumeLayout();
             // Gives the new view mouse-wheel focus after layout, so scrolling works straight away.
-            activeView.SetWheelFocus();
+            ScrollUtils.SetWheelFocus(activeView);
         }
 
         private void AddEvent(SmallEventInfo ev)

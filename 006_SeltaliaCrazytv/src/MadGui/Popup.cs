@@ -76,7 +76,7 @@ namespace Seltalia.Crazytv.MadGui
             
             // Registered for the minute callback; only Dispose(true) removes it, so an undisposed
             // popup stays registered.
-            LocalUpdater.Updater.AddNextMinute(this, SimulationUpdate);
+            GameState.LocalUpdater.Updater.AddNextMinute(this, SimulationUpdate);
         }
 
         protected abstract void InitializePopup();
@@ -87,7 +87,7 @@ namespace Seltalia.Crazytv.MadGui
             {
                 // Unregisters before base disposal so SimulationUpdate is not invoked on a
                 // disposed form.
-                LocalUpdater.Updater.RemoveCall(this, SimulationUpdate);
+                GameState.LocalUpdater.Updater.RemoveCall(this, SimulationUpdate);
             }
             
             base.Dispose(disposing);

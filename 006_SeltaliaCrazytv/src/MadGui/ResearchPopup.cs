@@ -12,6 +12,7 @@ using Seltalia.Crazytv.GameSystem.Network;
 using Seltalia.Crazytv.GameActions;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.Client;
+using Orientation = Miyagi.Core.Orientation;
 
 #endregion
 
@@ -165,14 +166,14 @@ namespace Seltalia.Crazytv.MadGui {
 			leftPanel.Dock = DockStyle.Left;
 			leftPanel.SuspendLayout();
 
-			Panel leftMainPanel = LayoutUtils.CreateStandardContainer(Name + "_leftMainPanel");
+			Panel leftMainPanel = LayoutUtils.CreateStandardContainer(Name + "_leftMainPanel", false);
 			leftMainPanel.Dock = DockStyle.Fill;
 			leftMainPanel.Padding = LEFTPANEL_PADDING;
 			leftMainPanel.Margin = Padding.Zero;
 
 			// top placeholder
 			#region top placeholder
-			Panel viewSelection = LayoutUtils.CreateMenubar(leftPanel.Name, DockStyle.Top);
+			Panel viewSelection = LayoutUtils.CreateMenubar(leftPanel.Name, DockStyle.Top, false);
 			
 			LayoutUtils.CreateArrows(viewSelection.Name, 
 				() => View = ViewUtils.PreviousView<ResearchView>(View),
@@ -192,10 +193,10 @@ namespace Seltalia.Crazytv.MadGui {
 
 			// bottom placeholder
 			#region bottom placeholder
-			Panel infoButtonArea =  LayoutUtils.CreateMenubar(leftPanel.Name, DockStyle.Bottom);
+			Panel infoButtonArea =  LayoutUtils.CreateMenubar(leftPanel.Name, DockStyle.Bottom, false);
 			#endregion
 
-			view_container = LayoutUtils.CreateStandardContainer(leftMainPanel.Name);
+			view_container = LayoutUtils.CreateStandardContainer(leftMainPanel.Name, false);
 			view_container.Padding = Padding.Zero;
 			view_container.Dock = DockStyle.Fill;
 			view_container.Border.Size = BorderSize.Zero;
@@ -283,7 +284,7 @@ namespace Seltalia.Crazytv.MadGui {
 			rightMainPanel.Margin = Padding.Zero;
 			
 			// top-space
-			Panel topspaceRight = LayoutUtils.CreateMenubar(rightPanel.Name, DockStyle.Top);
+			Panel topspaceRight = LayoutUtils.CreateMenubar(rightPanel.Name, DockStyle.Top, true);
 			Label topDesc_Right = new Label(topspaceRight.Name + "_Label")
 			{
 				Dock = DockStyle.Fill,
@@ -298,7 +299,7 @@ namespace Seltalia.Crazytv.MadGui {
 			topspaceRight.Controls.Add(close);
 
 			// bottom-space
-			Panel infoButtonArea = LayoutUtils.CreateMenubar(rightPanel.Name, DockStyle.Bottom);
+			Panel infoButtonArea = LayoutUtils.CreateMenubar(rightPanel.Name, DockStyle.Bottom, true);
 
 			if (GameSettings.Instance.IsSabotageAllowed)
 			{

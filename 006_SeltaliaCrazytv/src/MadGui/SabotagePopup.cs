@@ -133,18 +133,18 @@ namespace Seltalia.Crazytv.MadGui
             for (int i = 0; i < ClientMain.App.gameState.Stations.Count; i++)
             {
                 Station station = ClientMain.App.gameState.Stations[i];
-                SPSabotagePanel sabotagePanel = new SPSabotagePanel(mainPanel + "SaboPanel" + i, string.Empty, station);
-                stationListPanel.AddControl(sabotagePanel);
+                SPSabotagePanel stationPanel = new SPSabotagePanel(mainPanel + "SaboPanel" + i, string.Empty, station);
+                stationListPanel.AddControl(stationPanel);
 
                 if (ClientMain.App.gameState.Stations[i] == ClientMain.App.gameState.GetLocalPlayer().Station)
                 {
-                    sabotagePanel.CheckBox.Visible = false;
+                    stationPanel.CheckBox.Visible = false;
                 }
                 else
                 {
                     // stationSelectionButtons holds only rival checkboxes, in station order minus
                     // the local station. Index i here is not the station index.
-                    stationSelectionButtons.Add(sabotagePanel.CheckBox);
+                    stationSelectionButtons.Add(stationPanel.CheckBox);
                 }
             }
             // With more than one station, at least one rival checkbox exists, so
@@ -283,7 +283,7 @@ namespace Seltalia.Crazytv.MadGui
             // check. It is dispatched after the slot is updated.
             if (obj is SabotageSpyingTool)
             {
-                CallConditionEventMessage condition = new CallConditionEventMessage(new Condition_Sabotage(null, Modifier.PROPERTY_RESEARCH_SPYINGTOOL_SABOTAGE_IS_POSSIBLE));
+                CallConditionEventMessage condition = new CallConditionEventMessage(new Condition_Sabotage(null, Modifier.sabotage_spying_tool_enabled));
                 Dispatcher.Dispatch(condition);
             }
       }

@@ -327,7 +327,7 @@ namespace Seltalia.Crazytv.MadGui
             // count to get a per-slot average, then scales it by the station's per-slot income
             // modifier. Example: 3 slots with 30000 viewers in total and a modifier of 0.5 give
             // 30000 / 3 * 0.5 = 5000.
-            return (int) ((float) viewers/slots*ClientMain.App.Player.Station.TechTree.modifyValue(TechData.Modifier.increase_per_slot_income));
+            return (int) ((float) viewers/slots*ClientMain.App.Player.Station.TechTree.modifyValue(TechData.Modifier.show_money));
         }
     }
 }

@@ -31,5 +31,15 @@ namespace Seltalia.Crazytv.MadGui
 
             Controls.Add(descriptionLabel);
         }
+
+        // The constructor builds the single label, so there is nothing more to lay out.
+        protected override void InitializeOverlay()
+        {
+        }
+
+        protected override Panel CreateCenterPanel()
+        {
+            return this;
+        }
     }
 }

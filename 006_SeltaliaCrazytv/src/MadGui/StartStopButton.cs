@@ -114,7 +114,7 @@ namespace Seltalia.Crazytv.MadGui
         {
             this.state = state;
             // The materials array is indexed by the enum value, so it needs one entry per state.
-            MaterialSchemeName = materials[Enum<StartStopState>.ToInt(state)];
+            MaterialSchemeName = materials[Util.Enum<StartStopState>.ToInt(state)];
         }
 
         /// <summary>

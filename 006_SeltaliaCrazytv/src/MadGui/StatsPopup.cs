@@ -11,6 +11,7 @@ namespace Seltalia.Crazytv.MadGui
     public abstract class StatsPopup : Popup
     {
         private const int TIME_FILTER_COUNT = 4;
+        protected const int TOP_HEADER_SIZE = 32;
 
         protected BaseControl chartControl;
 

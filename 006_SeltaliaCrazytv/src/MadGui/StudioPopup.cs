@@ -141,7 +141,7 @@ namespace Seltalia.Crazytv.MadGui
                 if (wasEmpty)
                 {
                     DragDropData.ClearDrag(studioProductionArea.TopConceptPanel.Icon);
-                    DragDropData.EnableDrag(studioProductionArea.BottomProgramPanel.Icon, production.Concept.Telecast, new DragDropId(production.ObjectId, "result"), DragDropEffects.Move, null, null, null, false);
+                    DragDropData.EnableDrag(studioProductionArea.BottomProgramPanel.Icon, production.Concept.Telecast, new DragDropId(production.ObjectId, "result"), DragDropEffects.Move, null, null, null, false, null);
                     studioProductionArea.BottomProgramPanel.Program = production.Concept.Telecast;
                 }
 
@@ -187,7 +187,7 @@ namespace Seltalia.Crazytv.MadGui
         public void EnableConceptDrag(StudioProduction production)
         {
             StudioProductionArea studioProductionArea = (StudioProductionArea)productionArea;
-            DragDropData.EnableDrag(studioProductionArea.TopConceptPanel.Icon, production.Concept, new DragDropId(production.ObjectId, "input"), DragDropEffects.Move, ConceptDrag, null, ConceptDrag, true);
+            DragDropData.EnableDrag(studioProductionArea.TopConceptPanel.Icon, production.Concept, new DragDropId(production.ObjectId, "input"), DragDropEffects.Move, ConceptDrag, null, ConceptDrag, true, null);
         }
 
         private void ConceptDelete(Miyagi.Controls.BaseControl c)

@@ -419,9 +419,9 @@ namespace Seltalia.Crazytv.MadGui
             // overall bar is shown and the audience bar is hidden.
             ShowMenubarOverall = true;
             // install some callbacks
-            LocalUpdater.Updater.AddNextSlot(this, RefreshBottomBar);
-            LocalUpdater.Updater.AddNextMinute(this, Update);
-            LocalUpdater.Updater.AddNextFrame(this, RenderUpdate);
+            GameState.LocalUpdater.Updater.AddNextSlot(this, RefreshBottomBar);
+            GameState.LocalUpdater.Updater.AddNextMinute(this, Update);
+            GameState.LocalUpdater.Updater.AddNextFrame(this, RenderUpdate);
 
             // The TV starts on the local player's own station, at channel 0.
             currentStation = Game.Instance.Stations.IndexOf(Game.Instance.GetLocalPlayer().Station);
@@ -752,8 +752,8 @@ namespace Seltalia.Crazytv.MadGui
                     film.Dispose();
                 sceneDisplay.Dispose();
                 // The per-frame RenderUpdate call is not removed here.
-                LocalUpdater.Updater.RemoveCall(this, RefreshBottomBar);
-                LocalUpdater.Updater.RemoveCall(this, Update);
+                GameState.LocalUpdater.Updater.RemoveCall(this, RefreshBottomBar);
+                GameState.LocalUpdater.Updater.RemoveCall(this, Update);
 
                 OverlayToolTip.RemoveOverlays(minimize, genre, spectatorIcon, spectators_repr, shareIcon, share_repr, ad_icon.Icon);
                 OverlayToolTip.RemoveOverlays(audience_icons);

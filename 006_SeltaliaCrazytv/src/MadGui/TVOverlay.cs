@@ -35,5 +35,26 @@ namespace Seltalia.Crazytv.MadGui
             MinSize = size;
             this.channel = channel;
         }
+
+        /// <summary>
+        /// Headline is the channel's name; the center shows the programme on air.
+        /// </summary>
+        protected override void InitializeOverlay()
+        {
+            SuspendLayout();
+            headline = channel.DerivedLocName;
+            ScheduledTelecast program = channel.CurrentProgram;
+            SetDescription(program != null ? program.Telecast.ToString() : string.Empty, MIN_WIDTH);
+            Controls.Add(CreateCenterPanel());
+            Controls.Add(CreateTopPanel(MIN_WIDTH));
+            ResumeLayout();
+        }
+
+        protected override Panel CreateCenterPanel()
+        {
+            Panel centerPanel = new Panel(Name + "_mainPanel", string.Empty) { Dock = DockStyle.Fill };
+            centerPanel.Controls.Add(CreateDescriptionLabel());
+            return centerPanel;
+        }
     }
 }

@@ -155,9 +155,9 @@ namespace Seltalia.Crazytv.MadGui
 		{
 			// A modifier value of zero disables movie or series entries; && binds tighter than ||,
 			// so each test pairs with its own type.
-			if (ClientMain.App.Player.Station.TechTree.modifyValue(Modifier.disable_movies) == 0 &&
+			if (ClientMain.App.Player.Station.TechTree.modifyValue(Modifier.make_movie_concept) == 0 &&
 					panel.Concept.Telecast is Movie ||
-					ClientMain.App.Player.Station.TechTree.modifyValue(Modifier.disable_series) == 0 &&
+					ClientMain.App.Player.Station.TechTree.modifyValue(Modifier.make_series_concept) == 0 &&
 					 panel.Concept.Telecast is Series)
 			{
 				panel.Active = false;

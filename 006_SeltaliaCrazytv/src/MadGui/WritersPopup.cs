@@ -322,7 +322,7 @@ namespace Seltalia.Crazytv.MadGui
 			if (area.BottomConceptPanel.Concept == null)
 			{
 				DragDropData.EnableDrag(area.BottomConceptPanel.Icon, production.Concept, new DragDropId(production.ObjectId, "result"), DragDropEffects.Move, null, null,
-				                        DisposeComplete, alwaysVisible: true);
+				                        DisposeComplete, true, null);
 				area.BottomConceptPanel.Concept = production.Concept;
 			}
 

@@ -125,7 +125,8 @@ namespace Seltalia.MogreUtil.Application
 			// we have to load rendersystem and plugins manually since
 			// debug build names are different than on rel (_d)
 
-			String path = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
+			// The application's base folder is the executable's folder, also when a host process loads it (tests).
+			String path = AppDomain.CurrentDomain.BaseDirectory;
 			String[] plugFiles = Directory.GetFiles(Path.Combine(path, "dlls"), "*.dll", SearchOption.TopDirectoryOnly);
 			// Debug builds carry a "_d" suffix; loading both builds of one plugin would register
 			// it twice, so only release DLLs are loaded.
@@ -453,18 +454,18 @@ namespace Seltalia.MogreUtil.Application
 				LoadResource("FileSystem", path, resourceGroupName, done, basepath);
 
 				// load dat files
-				string[] datfiles = Extensions.Sort(Directory.GetFiles(path, "*.dat", SearchOption.AllDirectories));
+				string[] datfiles = Seltalia.Util.Extensions.Sort(Directory.GetFiles(path, "*.dat", SearchOption.AllDirectories));
 				foreach (string zipName in datfiles)
 					LoadResource("Zip", zipName, resourceGroupName, done, basepath);
 
 				// load zips
-				string[] zipfiles = Extensions.Sort(Directory.GetFiles(path, "*.zip", SearchOption.AllDirectories));
+				string[] zipfiles = Seltalia.Util.Extensions.Sort(Directory.GetFiles(path, "*.zip", SearchOption.AllDirectories));
 				foreach (string zipName in zipfiles)
 					LoadResource("Zip", zipName, resourceGroupName, done, basepath);
 
 				if (recursive)
 				{
-					string[] directories = Extensions.Sort(Directory.GetDirectories(path, "*", SearchOption.AllDirectories));
+					string[] directories = Seltalia.Util.Extensions.Sort(Directory.GetDirectories(path, "*", SearchOption.AllDirectories));
 					foreach (string name in directories)
 					{
 						// suppress .svn directories

@@ -29,9 +29,6 @@ namespace Mogre
         public ushort Handle { get; private set; }
         public Node AssociatedNode { get; set; }
         public bool UseShortestRotationPath { get; set; }
-        public ushort NumKeyFrames { get { return (ushort)keys.Count; } }
-        public KeyFrame GetKeyFrame(ushort i) { return keys[i]; }
-        public TransformKeyFrame GetNodeKeyFrame(ushort i) { return keys[i]; }
         public KeyFrame CreateKeyFrame(float timePos)
         {
             var k = new TransformKeyFrame(timePos);
@@ -39,8 +36,6 @@ namespace Mogre
             if (i < 0) keys.Add(k); else keys.Insert(i, k);
             return k;
         }
-        public void RemoveKeyFrame(ushort i) { keys.RemoveAt(i); }
-        public void RemoveAllKeyFrames() { keys.Clear(); }
         public void GetInterpolatedKeyFrame(TimeIndex timeIndex, KeyFrame kf)
         {
             var r = (TransformKeyFrame)kf;
@@ -57,13 +52,6 @@ namespace Mogre
             r.Rotation = Animation.DefaultRotationInterpolationMode == Animation.RotationInterpolationMode.RIM_SPHERICAL
                 ? Quaternion.Slerp(f, a.Rotation, b.Rotation, UseShortestRotationPath) : Quaternion.Nlerp(f, a.Rotation, b.Rotation, UseShortestRotationPath);
         }
-        public void ApplyToNode(Node node, TimeIndex timeIndex, float weight = 1, float scale = 1)
-        {
-            var k = new TransformKeyFrame(0);
-            GetInterpolatedKeyFrame(timeIndex, k);
-            node.Translate(k.Translate * weight * scale);
-            node.Rotate(Quaternion.Slerp(weight, Quaternion.IDENTITY, k.Rotation, UseShortestRotationPath));
-        }
     }
     public partial class Animation
     {
@@ -75,13 +63,9 @@ namespace Mogre
         public Animation(string name, float length) { Name = name; Length = length; }
         public string Name { get; private set; }
         public float Length { get; set; }
-        public ushort NumNodeTracks { get { return (ushort)tracks.Count; } }
-        public bool HasNodeTrack(ushort handle) { return tracks.ContainsKey(handle); }
         public NodeAnimationTrack CreateNodeTrack(ushort handle) { var t = new NodeAnimationTrack(this, handle); tracks[handle] = t; return t; }
         public NodeAnimationTrack CreateNodeTrack(ushort handle, Node node) { var t = CreateNodeTrack(handle); t.AssociatedNode = node; return t; }
         public NodeAnimationTrack GetNodeTrack(ushort handle) { NodeAnimationTrack t; if (!tracks.TryGetValue(handle, out t)) throw new OgreException("Cannot find node track with the specified handle " + handle); return t; }
-        public void DestroyNodeTrack(ushort handle) { tracks.Remove(handle); }
-        public void DestroyAllNodeTracks() { tracks.Clear(); }
         public NodeTrackIterator GetNodeTrackIterator() { return new NodeTrackIterator(tracks.Values); }
         public partial class NodeTrackIterator : MapIterator<NodeAnimationTrack> { internal NodeTrackIterator(IEnumerable<NodeAnimationTrack> s) : base(s) { } }
     }

@@ -25,9 +25,6 @@ namespace Mogre
             }
         }
         public void AddTime(float offset) { TimePosition = time + offset; }
-        public bool HasEnded { get { return time >= Length && !Loop; } }
-        public void SetLoop(bool l) { Loop = l; }
-        public void SetEnabled(bool e) { Enabled = e; }
         public void SetTimePosition(float t) { TimePosition = t; }
         public void SetWeight(float w) { Weight = w; }
         public void Dispose() { }
@@ -39,10 +36,7 @@ namespace Mogre
         { var s = new AnimationState(name, this, timePos, length, weight, enabled); states[name] = s; return s; }
         public AnimationState GetAnimationState(string name) { AnimationState s; if (!states.TryGetValue(name, out s)) throw new OgreException("No animation entry found named " + name); return s; }
         public bool HasAnimationState(string name) { return states.ContainsKey(name); }
-        public void RemoveAnimationState(string name) { states.Remove(name); }
-        public void RemoveAllAnimationStates() { states.Clear(); }
         public AnimationStateIterator GetAnimationStateIterator() { return new AnimationStateIterator(states.Values); }
-        public EnabledAnimationStateIterator GetEnabledAnimationStateIterator() { var l = new List<AnimationState>(); foreach (var s in states.Values) if (s.Enabled) l.Add(s); return new EnabledAnimationStateIterator(l); }
         public partial class AnimationStateIterator : MapIterator<AnimationState> { internal AnimationStateIterator(IEnumerable<AnimationState> s) : base(s) { } }
         public partial class EnabledAnimationStateIterator : MapIterator<AnimationState> { internal EnabledAnimationStateIterator(IEnumerable<AnimationState> s) : base(s) { } }
     }

@@ -9,8 +9,6 @@ namespace Mogre
         public enum CornerEnum { FAR_LEFT_BOTTOM = 0, FAR_LEFT_TOP = 1, FAR_RIGHT_TOP = 2, FAR_RIGHT_BOTTOM = 3, NEAR_RIGHT_BOTTOM = 7, NEAR_LEFT_BOTTOM = 6, NEAR_LEFT_TOP = 5, NEAR_RIGHT_TOP = 4 }
         Vector3 min = new Vector3(-0.5f), max = new Vector3(0.5f);
         Extent extent = Extent.EXTENT_NULL;
-        public static AxisAlignedBox BOX_NULL { get { return new AxisAlignedBox(); } }
-        public static AxisAlignedBox BOX_INFINITE { get { var b = new AxisAlignedBox(); b.SetInfinite(); return b; } }
         public AxisAlignedBox() { }
         public AxisAlignedBox(Extent e) { extent = e; }
         public AxisAlignedBox(Vector3 min, Vector3 max) { SetExtents(min, max); }
@@ -18,14 +16,10 @@ namespace Mogre
         public AxisAlignedBox(AxisAlignedBox o) { min = o.min; max = o.max; extent = o.extent; }
         public Vector3 Minimum { get { return min; } set { extent = Extent.EXTENT_FINITE; min = value; } }
         public Vector3 Maximum { get { return max; } set { extent = Extent.EXTENT_FINITE; max = value; } }
-        public Extent ExtentType { get { return extent; } }
         public bool IsNull { get { return extent == Extent.EXTENT_NULL; } }
         public bool IsFinite { get { return extent == Extent.EXTENT_FINITE; } }
         public bool IsInfinite { get { return extent == Extent.EXTENT_INFINITE; } }
         public void SetNull() { extent = Extent.EXTENT_NULL; }
-        public void SetInfinite() { extent = Extent.EXTENT_INFINITE; }
-        public void SetMinimum(Vector3 v) { Minimum = v; }
-        public void SetMaximum(Vector3 v) { Maximum = v; }
         public void SetExtents(Vector3 mn, Vector3 mx) { extent = Extent.EXTENT_FINITE; min = mn; max = mx; }
         public Vector3 Center { get { return (min + max) * 0.5f; } }
         public Vector3 Size { get { return extent == Extent.EXTENT_FINITE ? max - min : Vector3.ZERO; } }
@@ -51,7 +45,6 @@ namespace Mogre
             for (int i = 0; i < 8; i++) r[i] = GetCorner((CornerEnum)i);
             return r;
         }
-        public Vector3[] Corners { get { return GetAllCorners(); } }
         public void Merge(Vector3 p)
         {
             if (extent == Extent.EXTENT_NULL) SetExtents(p, p);
@@ -93,16 +86,6 @@ namespace Mogre
             Vector3 h = HalfSize;
             float dist = p.GetDistance(Center), maxAbs = p.normal.AbsDotProduct(h);
             return System.Math.Abs(dist) <= maxAbs;
-        }
-        public AxisAlignedBox Intersection(AxisAlignedBox b)
-        {
-            if (IsNull || b.IsNull) return new AxisAlignedBox();
-            if (IsInfinite) return new AxisAlignedBox(b);
-            if (b.IsInfinite) return new AxisAlignedBox(this);
-            Vector3 mn = min, mx = max;
-            mn.MakeCeil(b.min); mx.MakeFloor(b.max);
-            if (mn.x < mx.x && mn.y < mx.y && mn.z < mx.z) return new AxisAlignedBox(mn, mx);
-            return new AxisAlignedBox();
         }
         public bool Contains(Vector3 v) { return Intersects(v); }
         public bool Contains(AxisAlignedBox b)

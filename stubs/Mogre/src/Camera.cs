@@ -4,7 +4,6 @@ namespace Mogre
 {
     public enum ProjectionType { PT_ORTHOGRAPHIC, PT_PERSPECTIVE }
     public enum PolygonMode { PM_POINTS = 1, PM_WIREFRAME = 2, PM_SOLID = 3 }
-    public enum FrustumPlane { FRUSTUM_PLANE_NEAR, FRUSTUM_PLANE_FAR, FRUSTUM_PLANE_LEFT, FRUSTUM_PLANE_RIGHT, FRUSTUM_PLANE_TOP, FRUSTUM_PLANE_BOTTOM }
     public partial class Frustum : MovableObject
     {
         public Frustum(string name) : base(name) { FOVy = new Radian(Math.PI / 4); NearClipDistance = 100; FarClipDistance = 100000; AspectRatio = 4f / 3f; ProjectionType = ProjectionType.PT_PERSPECTIVE; OrthoWindowWidth = 1; OrthoWindowHeight = 1; }
@@ -16,9 +15,6 @@ namespace Mogre
         public ProjectionType ProjectionType { get; set; }
         public float OrthoWindowWidth { get; set; }
         public float OrthoWindowHeight { get; set; }
-        public void SetOrthoWindow(float w, float h) { OrthoWindowWidth = w; OrthoWindowHeight = h; AspectRatio = w / h; }
-        public void SetOrthoWindowWidth(float w) { OrthoWindowWidth = w; OrthoWindowHeight = w / AspectRatio; }
-        public void SetOrthoWindowHeight(float h) { OrthoWindowHeight = h; OrthoWindowWidth = h * AspectRatio; }
         public Matrix4 ProjectionMatrix
         {
             get
@@ -30,9 +26,7 @@ namespace Mogre
                 return new Matrix4(t / AspectRatio, 0, 0, 0, 0, t, 0, 0, 0, 0, (f + n) / (n - f), 2 * f * n / (n - f), 0, 0, -1, 0);
             }
         }
-        public Matrix4 ProjectionMatrixRS { get { return ProjectionMatrix; } }
         public virtual Matrix4 GetViewMatrix() { return Matrix4.IDENTITY; }
-        public Matrix4 ViewMatrix { get { return GetViewMatrix(); } }
         public bool IsVisible(AxisAlignedBox bound) { return true; }
         public bool IsVisible(Vector3 vert) { return true; }
         public bool IsVisible(Sphere bound) { return true; }
@@ -60,11 +54,6 @@ namespace Mogre
         public Vector3 DerivedDirection { get { return DerivedOrientation * Vector3.NEGATIVE_UNIT_Z; } }
         public Vector3 DerivedUp { get { return DerivedOrientation * Vector3.UNIT_Y; } }
         public Vector3 DerivedRight { get { return DerivedOrientation * Vector3.UNIT_X; } }
-        public Quaternion RealOrientation { get { return DerivedOrientation; } }
-        public Vector3 RealPosition { get { return DerivedPosition; } }
-        public Vector3 RealDirection { get { return DerivedDirection; } }
-        public Vector3 RealUp { get { return DerivedUp; } }
-        public Vector3 RealRight { get { return DerivedRight; } }
         public void SetFixedYawAxis(bool useFixed, Vector3? axis = null) { yawFixed = useFixed; yawFixedAxis = axis ?? Vector3.UNIT_Y; }
         public void Move(Vector3 v) { position += v; }
         public void MoveRelative(Vector3 v) { position += orientation * v; }

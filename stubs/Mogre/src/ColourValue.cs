@@ -24,10 +24,7 @@ namespace Mogre
         static uint B(float v) { return (uint)(Clamp(v) * 255f + 0.5f); }
         public uint GetAsARGB() { return (B(a) << 24) | (B(r) << 16) | (B(g) << 8) | B(b); }
         public uint GetAsRGBA() { return (B(r) << 24) | (B(g) << 16) | (B(b) << 8) | B(a); }
-        public uint GetAsABGR() { return (B(a) << 24) | (B(b) << 16) | (B(g) << 8) | B(r); }
-        public uint GetAsBGRA() { return (B(b) << 24) | (B(g) << 16) | (B(r) << 8) | B(a); }
         public void SetAsARGB(uint v) { a = ((v >> 24) & 255) / 255f; r = ((v >> 16) & 255) / 255f; g = ((v >> 8) & 255) / 255f; b = (v & 255) / 255f; }
-        public void SetAsRGBA(uint v) { r = ((v >> 24) & 255) / 255f; g = ((v >> 16) & 255) / 255f; b = ((v >> 8) & 255) / 255f; a = (v & 255) / 255f; }
         public static ColourValue operator +(ColourValue x, ColourValue y) { return new ColourValue(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
         public static ColourValue operator -(ColourValue x, ColourValue y) { return new ColourValue(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
         public static ColourValue operator *(ColourValue x, ColourValue y) { return new ColourValue(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }

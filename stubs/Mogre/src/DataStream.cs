@@ -10,16 +10,6 @@ namespace Mogre
         public DataStream(string name, byte[] data) { Name = name; stream = new MemoryStream(data ?? new byte[0]); }
         public string Name { get; private set; }
         public uint Size { get { return (uint)stream.Length; } }
-        public bool Eof() { return stream.Position >= stream.Length; }
-        public string AsString() { return Encoding.UTF8.GetString(stream.ToArray()); }
-        public string GetLine(bool trimAfter = true)
-        {
-            var sb = new StringBuilder();
-            int c;
-            while ((c = stream.ReadByte()) >= 0 && c != '\n') sb.Append((char)c);
-            string s = sb.ToString().TrimEnd('\r');
-            return trimAfter ? s.Trim() : s;
-        }
         public unsafe uint Read(void* buf, uint count)
         {
             byte[] b = new byte[count];
@@ -28,8 +18,6 @@ namespace Mogre
             return (uint)n;
         }
         public void Seek(uint pos) { stream.Position = pos; }
-        public void Skip(long count) { stream.Position += count; }
-        public uint Tell() { return (uint)stream.Position; }
         public void Close() { }
         public void Dispose() { }
         internal Stream Stream { get { return stream; } }

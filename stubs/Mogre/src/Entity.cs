@@ -48,7 +48,6 @@ namespace Mogre
         public ChildObjectListIterator GetAttachedObjectIterator() { return new ChildObjectListIterator(boneObjects); }
         public partial class ChildObjectListIterator : MapIterator<MovableObject> { internal ChildObjectListIterator(IEnumerable<MovableObject> s) : base(s) { } }
         public uint NumAttachedObjects() { return (uint)boneObjects.Count; }
-        public bool DisplaySkeleton { get; set; }
         public Entity Clone(string newName)
         {
             var e = Creator != null ? Creator.CreateEntity(newName, Mesh.Name) : new Entity(newName, Mesh);
@@ -72,6 +71,5 @@ namespace Mogre
         public void SetCustomParameter(uint index, Vector4 value) { customParams[(int)index] = value; }
         public void SetCustomParameter(int index, Vector4 value) { customParams[index] = value; }
         public Vector4 GetCustomParameter(uint index) { Vector4 v; if (!customParams.TryGetValue((int)index, out v)) throw new OgreException("Parameter at the given index was not found."); return v; }
-        public bool HasCustomParameter(uint index) { return customParams.ContainsKey((int)index); }
     }
 }

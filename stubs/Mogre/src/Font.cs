@@ -10,7 +10,6 @@ namespace Mogre
         public string Source { get; set; }
         public float TrueTypeSize { get; set; }
         public uint TrueTypeResolution { get; set; }
-        public float GetGlyphAspectRatio(uint id) { return 0.5f; }
         public MaterialPtr Material { get { return MaterialManager.Singleton.GetOrDefault("Fonts/" + Name); } }
     }
     public partial class FontPtr : Font

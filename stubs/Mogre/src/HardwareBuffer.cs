@@ -21,7 +21,6 @@ namespace Mogre
         ~HardwareBuffer() { Free(); }
         void Free() { if (mem != IntPtr.Zero) { Marshal.FreeHGlobal(mem); mem = IntPtr.Zero; } }
         internal Usage BufferUsage { get; private set; }
-        public Usage GetUsage() { return BufferUsage; }
         public uint SizeInBytes { get { return size; } }
         public bool IsLocked { get { return locked; } }
         public void* Lock(LockOptions options) { locked = true; return (void*)mem; }

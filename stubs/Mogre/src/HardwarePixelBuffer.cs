@@ -59,6 +59,5 @@ namespace Mogre
                 default: return 4;
             }
         }
-        public static bool IsCompressed(PixelFormat f) { return f >= PixelFormat.PF_DXT1 && f <= PixelFormat.PF_DXT5; }
     }
 }

@@ -14,18 +14,12 @@ namespace Mogre
         public Vector3 Direction { get; set; }
         public float AttenuationRange { get; private set; }
         public float AttenuationConstant { get; private set; }
-        public float AttenuationLinear { get; private set; }
-        public float AttenuationQuadric { get; private set; }
         public float PowerScale { get; set; }
         public Radian SpotlightInnerAngle { get; set; }
         public Radian SpotlightOuterAngle { get; set; }
         public float SpotlightFalloff { get; set; }
         public void SetPosition(float x, float y, float z) { Position = new Vector3(x, y, z); }
         public void SetDirection(float x, float y, float z) { Direction = new Vector3(x, y, z); }
-        public void SetDiffuseColour(float r, float g, float b) { DiffuseColour = new ColourValue(r, g, b); }
-        public void SetSpecularColour(float r, float g, float b) { SpecularColour = new ColourValue(r, g, b); }
-        public void SetAttenuation(float range, float constant, float linear, float quadratic) { AttenuationRange = range; AttenuationConstant = constant; AttenuationLinear = linear; AttenuationQuadric = quadratic; }
-        public void SetSpotlightRange(Radian inner, Radian outer, float falloff = 1) { SpotlightInnerAngle = inner; SpotlightOuterAngle = outer; SpotlightFalloff = falloff; }
         public Vector3 DerivedPosition { get { return ParentNode != null ? ParentNode.ConvertLocalToWorldPosition(Position) : Position; } }
         public Vector3 DerivedDirection { get { return ParentNode != null ? ParentNode._getDerivedOrientation() * Direction : Direction; } }
     }

@@ -30,7 +30,6 @@ namespace Mogre
             if (defaultLog || DefaultLog == null) DefaultLog = l;
             return l;
         }
-        public Log GetLog(string name) { Log l; return logs.TryGetValue(name, out l) ? l : null; }
         public void LogMessage(string message, LogMessageLevel lml = LogMessageLevel.LML_NORMAL, bool maskDebug = false) { if (DefaultLog != null) DefaultLog.LogMessage(message, lml, maskDebug); }
         public void Dispose() { }
     }

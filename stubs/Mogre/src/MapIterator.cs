@@ -14,11 +14,6 @@ namespace Mogre
         public bool MoveNext() { return ++pos < items.Count; }
         public void Reset() { pos = -1; }
         public void Dispose() { }
-        public bool HasMoreElements() { return pos + 1 < items.Count; }
-        public T GetNext() { return items[++pos]; }
-        public T PeekNext() { return items[pos + 1]; }
-        public T PeekNextValue() { return items[pos + 1]; }
-        public void MoveNextElement() { pos++; }
         public IEnumerator<T> GetEnumerator() { return items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
     }

@@ -11,21 +11,16 @@ namespace Mogre
     public enum TextureFilterOptions { TFO_NONE, TFO_BILINEAR, TFO_TRILINEAR, TFO_ANISOTROPIC }
     public enum LayerBlendOperationEx { LBX_SOURCE1, LBX_SOURCE2, LBX_MODULATE, LBX_MODULATE_X2, LBX_MODULATE_X4, LBX_ADD, LBX_ADD_SIGNED, LBX_ADD_SMOOTH, LBX_SUBTRACT, LBX_BLEND_DIFFUSE_ALPHA, LBX_BLEND_TEXTURE_ALPHA, LBX_BLEND_CURRENT_ALPHA, LBX_BLEND_MANUAL, LBX_DOTPRODUCT, LBX_BLEND_DIFFUSE_COLOUR }
     public enum LayerBlendSource { LBS_CURRENT, LBS_TEXTURE, LBS_DIFFUSE, LBS_SPECULAR, LBS_MANUAL }
-    public enum LayerBlendOperation { LBO_REPLACE, LBO_ADD, LBO_MODULATE, LBO_ALPHA_BLEND }
-    public enum CompareFunction { CMPF_ALWAYS_FAIL, CMPF_ALWAYS_PASS, CMPF_LESS, CMPF_LESS_EQUAL, CMPF_EQUAL, CMPF_NOT_EQUAL, CMPF_GREATER_EQUAL, CMPF_GREATER }
     public partial class Material : Resource
     {
         internal readonly List<Technique> techniques = new List<Technique>();
         public Material() { }
         internal void MakeDefault() { CreateTechnique().CreatePass(); }
-        public ushort NumTechniques { get { return (ushort)techniques.Count; } }
         public Technique GetTechnique(ushort i) { return techniques[i]; }
         public Technique GetTechnique(int i) { return techniques[i]; }
         public Technique GetTechnique(string name) { return techniques.Find(t => t.Name == name); }
         public Technique GetBestTechnique(ushort lodIndex = 0) { return techniques.Count > 0 ? techniques[0] : null; }
         public Technique CreateTechnique() { var t = new Technique(this); techniques.Add(t); return t; }
-        public void RemoveTechnique(ushort i) { techniques.RemoveAt(i); }
-        public void RemoveAllTechniques() { techniques.Clear(); }
         public bool ReceiveShadows { get; set; }
         public bool TransparencyCastsShadows { get; set; }
         public void Compile(bool autoManageTextureUnits = true) { }
@@ -40,10 +35,7 @@ namespace Mogre
         public void SetSelfIllumination(float r, float g, float b) { SetSelfIllumination(new ColourValue(r, g, b)); }
         public void SetLightingEnabled(bool e) { ForPasses(p => p.LightingEnabled = e); }
         public void SetDepthWriteEnabled(bool e) { ForPasses(p => p.DepthWriteEnabled = e); }
-        public void SetDepthCheckEnabled(bool e) { ForPasses(p => p.DepthCheckEnabled = e); }
         public void SetSceneBlending(SceneBlendType t) { ForPasses(p => p.SetSceneBlending(t)); }
-        public void SetCullingMode(CullingMode m) { ForPasses(p => p.CullingMode = m); }
-        public void SetReceiveShadows(bool b) { ReceiveShadows = b; }
         public MaterialPtr Clone(string newName, bool changeGroup = false, string newGroup = "")
         {
             var m = MaterialManager.Singleton.Create(newName, changeGroup ? newGroup : Group);
@@ -51,7 +43,6 @@ namespace Mogre
             m.ReceiveShadows = ReceiveShadows; m.TransparencyCastsShadows = TransparencyCastsShadows;
             return m;
         }
-        public void CopyDetailsTo(MaterialPtr m) { m.techniques.Clear(); foreach (var t in techniques) m.techniques.Add(t.CloneFor(m)); }
     }
     public partial class MaterialPtr : Material
     {
@@ -73,9 +64,6 @@ namespace Mogre
         public Pass GetPass(int i) { return passes[i]; }
         public Pass GetPass(string name) { return passes.Find(p => p.Name == name); }
         public Pass CreatePass() { var p = new Pass(this); passes.Add(p); return p; }
-        public void RemovePass(ushort i) { passes.RemoveAt(i); }
-        public void RemoveAllPasses() { passes.Clear(); }
-        public bool IsSupported { get { return true; } }
         public bool IsTransparent { get { return passes.Exists(p => p.IsTransparent); } }
         public void SetAmbient(ColourValue c) { passes.ForEach(p => p.SetAmbient(c)); }
         public void SetDiffuse(ColourValue c) { passes.ForEach(p => p.SetDiffuse(c)); }

@@ -14,8 +14,6 @@ namespace Mogre
         public void SetDefaultTextureFiltering(TextureFilterOptions f) { filtering = f; }
         public void SetDefaultTextureFiltering(FilterOptions min, FilterOptions mag, FilterOptions mip) { }
         public FilterOptions GetDefaultTextureFiltering(FilterType t) { return filtering == TextureFilterOptions.TFO_ANISOTROPIC ? FilterOptions.FO_ANISOTROPIC : filtering == TextureFilterOptions.TFO_NONE ? FilterOptions.FO_POINT : FilterOptions.FO_LINEAR; }
-        public void SetDefaultAnisotropy(uint a) { DefaultAnisotropy = a; }
-        public string ActiveScheme { get; set; }
         internal MaterialPtr GetOrDefault(string name)
         {
             var m = Find(name) as MaterialPtr;

@@ -9,15 +9,11 @@ namespace Mogre
         public const float HALF_PI = (float)(0.5 * System.Math.PI);
         public const float fDeg2Rad = (float)(System.Math.PI / 180.0);
         public const float fRad2Deg = (float)(180.0 / System.Math.PI);
-        public const float POS_INFINITY = float.PositiveInfinity;
-        public const float NEG_INFINITY = float.NegativeInfinity;
         static readonly System.Random rnd = new System.Random();
         public static float Abs(float v) { return System.Math.Abs(v); }
         public static Radian Abs(Radian v) { return new Radian(System.Math.Abs(v.ValueRadians)); }
         public static Degree Abs(Degree v) { return new Degree(System.Math.Abs(v.ValueDegrees)); }
         public static Radian ACos(float v) { return new Radian(v >= 1 ? 0f : v <= -1 ? PI : (float)System.Math.Acos(v)); }
-        public static Radian ASin(float v) { return new Radian(v >= 1 ? HALF_PI : v <= -1 ? -HALF_PI : (float)System.Math.Asin(v)); }
-        public static Radian ATan(float v) { return new Radian((float)System.Math.Atan(v)); }
         public static Radian ATan2(float y, float x) { return new Radian((float)System.Math.Atan2(y, x)); }
         public static float Cos(Radian r) { return (float)System.Math.Cos(r.ValueRadians); }
         public static float Cos(float r) { return (float)System.Math.Cos(r); }
@@ -28,21 +24,14 @@ namespace Mogre
         public static float Sqr(float v) { return v * v; }
         public static float Sqrt(float v) { return (float)System.Math.Sqrt(v); }
         public static Radian Sqrt(Radian v) { return new Radian((float)System.Math.Sqrt(v.ValueRadians)); }
-        public static float InvSqrt(float v) { return 1f / (float)System.Math.Sqrt(v); }
         public static float Exp(float v) { return (float)System.Math.Exp(v); }
         public static float Log(float v) { return (float)System.Math.Log(v); }
         public static float Pow(float b, float e) { return (float)System.Math.Pow(b, e); }
         public static float Floor(float v) { return (float)System.Math.Floor(v); }
         public static float Ceil(float v) { return (float)System.Math.Ceiling(v); }
-        public static int IAbs(int v) { return System.Math.Abs(v); }
         public static int ICeil(float v) { return (int)System.Math.Ceiling(v); }
-        public static int IFloor(float v) { return (int)System.Math.Floor(v); }
-        public static int ISign(int v) { return System.Math.Sign(v); }
         public static float Sign(float v) { return System.Math.Sign(v); }
-        public static float DegreesToRadians(float d) { return d * fDeg2Rad; }
-        public static float RadiansToDegrees(float r) { return r * fRad2Deg; }
         public static float UnitRandom() { lock (rnd) return (float)rnd.NextDouble(); }
-        public static float RangeRandom(float lo, float hi) { return (hi - lo) * UnitRandom() + lo; }
         public static float SymmetricRandom() { return 2f * UnitRandom() - 1f; }
         public static bool RealEqual(float a, float b, float tolerance = 1.192092896e-07f) { return System.Math.Abs(b - a) <= tolerance; }
         public static float Clamp(float v, float lo, float hi) { return v < lo ? lo : v > hi ? hi : v; }
@@ -58,11 +47,6 @@ namespace Mogre
             dot2 = v1.CrossProduct(v2); zero2 = RealEqual(dot2, 0.0f, 1e-3f);
             if ((!zero0 && !zero2 && Sign(dot0) != Sign(dot2)) || (!zero1 && !zero2 && Sign(dot1) != Sign(dot2))) return false;
             return true;
-        }
-        public static bool PointInTri3D(Vector3 p, Vector3 a, Vector3 b, Vector3 c, Vector3 normal)
-        {
-            float d0 = (b - a).CrossProduct(p - a).DotProduct(normal), d1 = (c - b).CrossProduct(p - b).DotProduct(normal), d2 = (a - c).CrossProduct(p - c).DotProduct(normal);
-            return (d0 >= -1e-3f && d1 >= -1e-3f && d2 >= -1e-3f) || (d0 <= 1e-3f && d1 <= 1e-3f && d2 <= 1e-3f);
         }
         public static Pair<bool, float> Intersects(Ray ray, Plane plane)
         {
@@ -129,11 +113,5 @@ namespace Mogre
         }
         public static bool Intersects(Plane p, AxisAlignedBox box) { return box.Intersects(p); }
         public static bool Intersects(Sphere s, Plane p) { return System.Math.Abs(p.GetDistance(s.Center)) <= s.Radius; }
-        public static Vector3 CalculateBasicFaceNormal(Vector3 v1, Vector3 v2, Vector3 v3)
-        {
-            Vector3 n = (v2 - v1).CrossProduct(v3 - v1);
-            n.Normalise();
-            return n;
-        }
     }
 }

@@ -40,14 +40,11 @@ namespace Mogre
             }
         }
         public Matrix4 Clone() { return (Matrix4)MemberwiseClone(); }
-        public bool IsAffine { get { return m30 == 0 && m31 == 0 && m32 == 0 && m33 == 1; } }
         public Vector3 GetTrans() { return new Vector3(m03, m13, m23); }
         public void SetTrans(Vector3 v) { m03 = v.x; m13 = v.y; m23 = v.z; }
-        public void MakeTrans(Vector3 v) { Copy(IDENTITY); SetTrans(v); }
         public Vector3 GetScale() { return new Vector3(new Vector3(m00, m10, m20).Length, new Vector3(m01, m11, m21).Length, new Vector3(m02, m12, m22).Length); }
         public void SetScale(Vector3 v) { m00 = v.x; m11 = v.y; m22 = v.z; }
         public Matrix3 Extract3x3Matrix() { return new Matrix3(m00, m01, m02, m10, m11, m12, m20, m21, m22); }
-        public Quaternion ExtractQuaternion() { return new Quaternion(Extract3x3Matrix()); }
         void Copy(Matrix4 o) { for (int i = 0; i < 16; i++) this[i / 4, i % 4] = o[i / 4, i % 4]; }
         public void MakeTransform(Vector3 position, Vector3 scale, Quaternion orientation)
         {
@@ -55,17 +52,6 @@ namespace Mogre
             Copy(IDENTITY);
             for (int i = 0; i < 3; i++) { this[i, 0] = r[i, 0] * scale.x; this[i, 1] = r[i, 1] * scale.y; this[i, 2] = r[i, 2] * scale.z; }
             SetTrans(position);
-        }
-        public void MakeInverseTransform(Vector3 position, Vector3 scale, Quaternion orientation)
-        {
-            Matrix4 m = new Matrix4(); m.MakeTransform(position, scale, orientation); Copy(m.Inverse());
-        }
-        public void Decomposition(out Vector3 position, out Vector3 scale, out Quaternion orientation)
-        {
-            position = GetTrans(); scale = GetScale();
-            Matrix3 r = Extract3x3Matrix();
-            r.SetColumn(0, r.GetColumn(0) / scale.x); r.SetColumn(1, r.GetColumn(1) / scale.y); r.SetColumn(2, r.GetColumn(2) / scale.z);
-            orientation = new Quaternion(r);
         }
         public Matrix4 Transpose()
         {
@@ -109,7 +95,6 @@ namespace Mogre
             for (int i = 0; i < 16; i++) m[i / 4, i % 4] = a[i / 4, 4 + i % 4];
             return m;
         }
-        public Matrix4 InverseAffine() { return Inverse(); }
         public Vector3 TransformAffine(Vector3 v) { return this * v; }
         public static Matrix4 operator *(Matrix4 a, Matrix4 b)
         {

@@ -26,14 +26,11 @@ namespace Mogre
         public SubMesh GetSubMesh(string name) { return subMeshes.Find(s => s.Name == name); }
         public SubMesh CreateSubMesh() { var s = new SubMesh { Parent = this }; subMeshes.Add(s); return s; }
         public SubMesh CreateSubMesh(string name) { var s = CreateSubMesh(); s.Name = name; return s; }
-        public void DestroySubMesh(ushort i) { subMeshes.RemoveAt(i); }
         public AxisAlignedBox Bounds { get { return bounds; } }
         public float BoundingSphereRadius { get; set; }
         public void _setBounds(AxisAlignedBox b, bool pad = true) { bounds = new AxisAlignedBox(b); if (b.IsFinite) BoundingSphereRadius = System.Math.Max(b.Minimum.Length, b.Maximum.Length); }
-        public void _setBoundingSphereRadius(float r) { BoundingSphereRadius = r; }
         public string SkeletonName { get; set; }
         public bool HasSkeleton { get { return !string.IsNullOrEmpty(SkeletonName); } }
-        public void SetSkeletonName(string name) { SkeletonName = name; }
         public SkeletonPtr GetSkeleton() { return SkeletonManager.Singleton.Load(HasSkeleton ? SkeletonName : Name + ".skeleton", Group); }
         internal static VertexData NewVertexData(int count)
         {
@@ -118,7 +115,6 @@ namespace Mogre
         public string MaterialName { get { return material; } set { material = value; } }
         public void SetMaterialName(string name) { material = name; }
         public void SetMaterialName(string name, string group) { material = name; }
-        public bool IsMatInitialised { get { return true; } }
     }
     public partial class RenderOperation
     {

@@ -28,7 +28,6 @@ namespace Mogre
         public Node ParentNode { get { return parentNode; } internal set { parentNode = value; } }
         public SceneNode ParentSceneNode { get { var tp = parentNode as TagPoint; return tp != null ? tp.ParentEntity?.ParentSceneNode : parentNode as SceneNode; } }
         public bool IsAttached { get { return parentNode != null; } }
-        public bool IsParentTagPoint { get { return parentNode is TagPoint; } }
         public void DetachFromParent()
         {
             var sn = parentNode as SceneNode;
@@ -39,26 +38,20 @@ namespace Mogre
         public void SetVisible(bool v) { Visible = v; }
         public virtual bool IsVisible() { return Visible && parentNode != null; }
         public bool CastShadows { get; set; }
-        public bool ReceivesShadows { get; set; }
         public uint QueryFlags { get; set; }
         public uint VisibilityFlags { get; set; }
         public static uint DefaultVisibilityFlags { get; set; } = 0xFFFFFFFF;
         public static uint DefaultQueryFlags { get; set; } = 0xFFFFFFFF;
         public byte RenderQueueGroup { get; set; }
-        public void SetRenderQueueGroup(byte g) { RenderQueueGroup = g; }
         public object UserObject { get; set; }
-        public float RenderingDistance { get; set; }
         protected AxisAlignedBox localBox = new AxisAlignedBox();
         public virtual AxisAlignedBox BoundingBox { get { return localBox; } }
-        public virtual float BoundingRadius { get { var b = BoundingBox; return b.IsFinite ? System.Math.Max(b.Minimum.Length, b.Maximum.Length) : 0; } }
         public AxisAlignedBox GetWorldBoundingBox(bool derive = false)
         {
             var b = new AxisAlignedBox(BoundingBox);
             if (parentNode != null) b.Transform(parentNode._getFullTransform());
             return b;
         }
-        public AxisAlignedBox WorldBoundingBox { get { return GetWorldBoundingBox(true); } }
-        public Matrix4 _getParentNodeFullTransform() { return parentNode != null ? parentNode._getFullTransform() : Matrix4.IDENTITY; }
         public bool IsDisposed { get; private set; }
         public virtual void Dispose() { IsDisposed = true; }
     }

@@ -25,13 +25,11 @@ namespace Mogre
         public void SetPosition(Vector3 v) { Position = v; }
         public void SetOrientation(float w, float x, float y, float z) { Orientation = new Quaternion(w, x, y, z); }
         public void SetOrientation(Quaternion q) { Orientation = q; }
-        public void ResetOrientation() { Orientation = Quaternion.IDENTITY; }
         public Vector3 GetScale() { return scale; }
         public void SetScale(Vector3 s) { scale = s; NeedUpdate(); }
         public void SetScale(float x, float y, float z) { SetScale(new Vector3(x, y, z)); }
         public void Scale(Vector3 s) { SetScale(scale * s); }
         public void Scale(float x, float y, float z) { Scale(new Vector3(x, y, z)); }
-        public Matrix3 LocalAxes { get { return orientation.ToRotationMatrix(); } }
         public virtual void NeedUpdate(bool forceParentUpdate = false) { }
         public virtual Quaternion _getDerivedOrientation()
         {
@@ -48,14 +46,9 @@ namespace Mogre
             if (Parent == null) return position;
             return Parent._getDerivedOrientation() * (Parent._getDerivedScale() * position) + Parent._getDerivedPosition();
         }
-        public void _setDerivedPosition(Vector3 p) { Position = Parent == null ? p : Parent.ConvertWorldToLocalPosition(p); }
-        public void _setDerivedOrientation(Quaternion q) { Orientation = Parent == null ? q : Parent.ConvertWorldToLocalOrientation(q); }
         public Matrix4 _getFullTransform() { var m = new Matrix4(); m.MakeTransform(_getDerivedPosition(), _getDerivedScale(), _getDerivedOrientation()); return m; }
         public void _update(bool updateChildren, bool parentHasChanged) { }
-        public Vector3 ConvertWorldToLocalPosition(Vector3 world) { return _getDerivedOrientation().Inverse() * (world - _getDerivedPosition()) / _getDerivedScale(); }
         public Vector3 ConvertLocalToWorldPosition(Vector3 local) { return _getDerivedOrientation() * (local * _getDerivedScale()) + _getDerivedPosition(); }
-        public Quaternion ConvertWorldToLocalOrientation(Quaternion world) { return _getDerivedOrientation().Inverse() * world; }
-        public Quaternion ConvertLocalToWorldOrientation(Quaternion local) { return _getDerivedOrientation() * local; }
         public void Translate(Vector3 d, TransformSpace relativeTo = TransformSpace.TS_PARENT)
         {
             switch (relativeTo)
@@ -84,9 +77,6 @@ namespace Mogre
         public void Roll(Radian angle, TransformSpace relativeTo = TransformSpace.TS_LOCAL) { Rotate(Vector3.UNIT_Z, angle, relativeTo); }
         public void SetInitialState() { initialPosition = position; initialOrientation = orientation; initialScale = scale; }
         public void ResetToInitialState() { position = initialPosition; orientation = initialOrientation; scale = initialScale; NeedUpdate(); }
-        public Vector3 InitialPosition { get { return initialPosition; } }
-        public Quaternion InitialOrientation { get { return initialOrientation; } }
-        public Vector3 InitialScale { get { return initialScale; } }
         protected virtual Node CreateChildImpl(string name) { return new Node(name); }
         public Node CreateChild(Vector3? translate = null, Quaternion? rotate = null) { return CreateChild(null, translate, rotate); }
         public Node CreateChild(string name, Vector3? translate = null, Quaternion? rotate = null)
@@ -102,7 +92,6 @@ namespace Mogre
             children.Add(child); child.Parent = this; child.OnParentChanged();
         }
         internal virtual void OnParentChanged() { }
-        public ushort NumChildren() { return (ushort)children.Count; }
         public Node GetChild(ushort index) { return children[index]; }
         public Node GetChild(int index) { return children[index]; }
         public Node GetChild(string name) { var n = children.Find(c => c.Name == name); if (n == null) throw new OgreException("Child node named " + name + " does not exist."); return n; }

@@ -40,15 +40,12 @@ namespace Mogre
         public void SetUp(Vector3 up) { Up = up; }
         public Radian Angle { get { return new Radian(Real("angle") * Math.fDeg2Rad); } set { SetParameter("angle", StringConverter.ToString(value.ValueDegrees)); } }
         public float EmissionRate { get { return Real("emission_rate"); } set { SetParameter("emission_rate", StringConverter.ToString(value)); } }
-        public float ParticleVelocity { get { return Real("velocity"); } set { SetParameter("velocity", StringConverter.ToString(value)); } }
         public float MinParticleVelocity { get { return Real("velocity_min"); } set { SetParameter("velocity_min", StringConverter.ToString(value)); } }
         public float MaxParticleVelocity { get { return Real("velocity_max"); } set { SetParameter("velocity_max", StringConverter.ToString(value)); } }
-        public float TimeToLive { get { return Real("time_to_live"); } set { SetParameter("time_to_live", StringConverter.ToString(value)); } }
         public float MinTimeToLive { get { return Real("time_to_live_min"); } set { SetParameter("time_to_live_min", StringConverter.ToString(value)); } }
         public float MaxTimeToLive { get { return Real("time_to_live_max"); } set { SetParameter("time_to_live_max", StringConverter.ToString(value)); } }
         public ColourValue Colour { get { return Col("colour"); } set { SetParameter("colour", StringConverter.ToString(value)); } }
         public float Duration { get { return Real("duration"); } set { SetParameter("duration", StringConverter.ToString(value)); } }
-        public float RepeatDelay { get { return Real("repeat_delay"); } set { SetParameter("repeat_delay", StringConverter.ToString(value)); } }
         internal Particle Emit()
         {
             float r = Math.UnitRandom();

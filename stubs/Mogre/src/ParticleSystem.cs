@@ -9,7 +9,6 @@ namespace Mogre
         public ColourValue colour = ColourValue.White;
         public float timeToLive, totalTimeToLive, rotationSpeed, width, height;
         public Radian rotation;
-        public bool HasOwnDimensions { get; set; }
     }
     public partial class ParticleSystemRenderer : StringInterface
     {
@@ -63,13 +62,8 @@ namespace Mogre
         public void SetMaterialName(string name, string group = ResourceGroupManager.AUTODETECT_RESOURCE_GROUP_NAME) { MaterialName = name; }
         public float DefaultWidth { get { return si.Real("particle_width"); } set { si.SetParameter("particle_width", StringConverter.ToString(value)); } }
         public float DefaultHeight { get { return si.Real("particle_height"); } set { si.SetParameter("particle_height", StringConverter.ToString(value)); } }
-        public void SetDefaultDimensions(float w, float h) { DefaultWidth = w; DefaultHeight = h; }
         public uint ParticleQuota { get { return StringConverter.ParseUnsignedInt(si.GetParameter("quota")); } set { si.SetParameter("quota", StringConverter.ToString(value)); } }
         public bool KeepParticlesInLocalSpace { get { return si.Bool("local_space"); } set { si.SetParameter("local_space", StringConverter.ToString(value)); } }
-        public bool SortingEnabled { get { return si.Bool("sorted"); } set { si.SetParameter("sorted", StringConverter.ToString(value)); } }
-        public bool CullIndividually { get { return si.Bool("cull_each"); } set { si.SetParameter("cull_each", StringConverter.ToString(value)); } }
-        public float IterationInterval { get { return si.Real("iteration_interval"); } set { si.SetParameter("iteration_interval", StringConverter.ToString(value)); } }
-        public float NonVisibleUpdateTimeout { get { return si.Real("nonvisible_update_timeout"); } set { si.SetParameter("nonvisible_update_timeout", StringConverter.ToString(value)); } }
         public float SpeedFactor { get; set; }
         public ushort NumEmitters { get { return (ushort)emitters.Count; } }
         public ParticleEmitter GetEmitter(ushort i) { return emitters[i]; }
@@ -78,19 +72,15 @@ namespace Mogre
         public void RemoveEmitter(ushort i) { emitters.RemoveAt(i); }
         public void RemoveEmitter(int i) { emitters.RemoveAt(i); }
         public void RemoveEmitter(ParticleEmitter e) { emitters.Remove(e); }
-        public void RemoveAllEmitters() { emitters.Clear(); }
         public ushort NumAffectors { get { return (ushort)affectors.Count; } }
         public ParticleAffector GetAffector(ushort i) { return affectors[i]; }
         public ParticleAffector GetAffector(int i) { return affectors[i]; }
         public ParticleAffector AddAffector(string type) { var a = new ParticleAffector(this, type); affectors.Add(a); return a; }
         public void RemoveAffector(ushort i) { affectors.RemoveAt(i); }
         public void RemoveAffector(int i) { affectors.RemoveAt(i); }
-        public void RemoveAllAffectors() { affectors.Clear(); }
         public uint NumParticles { get { return (uint)particles.Count; } }
         public Particle GetParticle(uint i) { return particles[(int)i]; }
-        public Particle CreateParticle() { if (particles.Count >= ParticleQuota) return null; var p = new Particle(); particles.Add(p); return p; }
         public void Clear() { particles.Clear(); }
-        public void FastForward(float time, float interval = 0.1f) { for (float t = 0; t < time; t += interval) _update(interval); }
         public void CopyFrom(ParticleSystem t)
         {
             foreach (var d in t.GetParameters()) si.SetParameter(d.name, t.GetParameter(d.name));

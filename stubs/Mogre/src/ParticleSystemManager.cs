@@ -16,10 +16,8 @@ namespace Mogre
             templates[name] = t;
             return t;
         }
-        public void AddTemplate(string name, ParticleSystem sysTemplate) { if (templates.ContainsKey(name)) throw new OgreException("ParticleSystem template with name '" + name + "' already exists."); templates[name] = sysTemplate; }
         public ParticleSystem GetTemplate(string name) { ParticleSystem t; return templates.TryGetValue(name, out t) ? t : null; }
         public void RemoveTemplate(string name, bool deleteTemplate = true) { templates.Remove(name); }
-        public void RemoveAllTemplates(bool deleteTemplate = true) { templates.Clear(); }
         public void RemoveTemplatesByResourceGroup(string group) { foreach (var k in new List<string>(templates.Keys)) if (templates[k].ResourceGroupName == group) templates.Remove(k); }
         public ParticleSystemTemplateIterator GetTemplateIterator() { return new ParticleSystemTemplateIterator(templates); }
         public partial class ParticleSystemTemplateIterator : MapIterator<ParticleSystem>
@@ -27,7 +25,6 @@ namespace Mogre
             readonly List<string> keys;
             internal ParticleSystemTemplateIterator(SortedDictionary<string, ParticleSystem> d) : base(d.Values) { keys = new List<string>(d.Keys); }
             public string CurrentKey { get { return keys[pos]; } }
-            public string PeekNextKey() { return keys[pos + 1]; }
         }
         internal ParticleSystem CreateSystem(string name, string templateName)
         {
@@ -37,7 +34,6 @@ namespace Mogre
             s.CopyFrom(t);
             return s;
         }
-        public void ParseScript(DataStreamPtr stream, string groupName) { ParseText(stream.AsString(), groupName, stream.Name); }
         internal void ParseText(string text, string groupName, string origin)
         {
             var lines = new List<string>();

@@ -13,7 +13,6 @@ namespace Mogre
         public ColourValue Diffuse { get; set; }
         public ColourValue Specular { get; set; }
         public ColourValue SelfIllumination { get; set; }
-        public float Shininess { get; set; }
         public bool LightingEnabled { get; set; }
         public bool DepthWriteEnabled { get; set; }
         public bool DepthCheckEnabled { get; set; }
@@ -40,25 +39,16 @@ namespace Mogre
                 default: SetSceneBlending(SceneBlendFactor.SBF_ONE, SceneBlendFactor.SBF_ZERO); break;
             }
         }
-        public ushort NumTextureUnitStates { get { return (ushort)units.Count; } }
         public TextureUnitState GetTextureUnitState(ushort i) { return units[i]; }
         public TextureUnitState GetTextureUnitState(int i) { return units[i]; }
         public TextureUnitState GetTextureUnitState(string name) { return units.Find(u => u.Name == name); }
         public TextureUnitState CreateTextureUnitState() { var u = new TextureUnitState(this); units.Add(u); return u; }
         public TextureUnitState CreateTextureUnitState(string textureName, ushort texCoordSet = 0) { var u = CreateTextureUnitState(); u.SetTextureName(textureName); u.TextureCoordSet = texCoordSet; return u; }
-        public void RemoveTextureUnitState(ushort i) { units.RemoveAt(i); }
-        public void RemoveAllTextureUnitStates() { units.Clear(); }
-        public string VertexProgramName { get; private set; }
         public string FragmentProgramName { get; private set; }
-        public bool HasVertexProgram { get { return !string.IsNullOrEmpty(VertexProgramName); } }
         public bool HasFragmentProgram { get { return !string.IsNullOrEmpty(FragmentProgramName); } }
-        public void SetVertexProgram(string name, bool resetParams = true) { VertexProgramName = name; }
-        public void SetFragmentProgram(string name, bool resetParams = true) { FragmentProgramName = name; }
         GpuProgramParametersSharedPtr vpParams = new GpuProgramParametersSharedPtr(), fpParams = new GpuProgramParametersSharedPtr();
         public GpuProgramParametersSharedPtr GetVertexProgramParameters() { return vpParams; }
         public GpuProgramParametersSharedPtr GetFragmentProgramParameters() { return fpParams; }
-        public void SetVertexProgramParameters(GpuProgramParametersSharedPtr p) { vpParams = p; }
-        public void SetFragmentProgramParameters(GpuProgramParametersSharedPtr p) { fpParams = p; }
         internal Pass CloneFor(Technique t)
         {
             var p = (Pass)MemberwiseClone();
@@ -80,8 +70,6 @@ namespace Mogre
         public void SetNamedConstant(string name, ColourValue v) { values[name] = new[] { v.r, v.g, v.b, v.a }; }
         public void SetNamedConstant(string name, Matrix4 m) { var a = new float[16]; for (int i = 0; i < 16; i++) a[i] = m[i / 4, i % 4]; values[name] = a; }
         public void SetNamedConstant(string name, float[] v) { values[name] = (float[])v.Clone(); }
-        public float[] GetNamedConstant(string name) { float[] v; return values.TryGetValue(name, out v) ? v : null; }
-        public bool HasNamedConstant(string name) { return values.ContainsKey(name); }
     }
     public partial class GpuProgramParametersSharedPtr : GpuProgramParameters, IDisposable
     {

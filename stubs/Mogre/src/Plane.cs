@@ -20,8 +20,6 @@ namespace Mogre
         }
         public void Redefine(Vector3 n, Vector3 p) { normal = n; d = -n.DotProduct(p); }
         public float GetDistance(Vector3 p) { return normal.DotProduct(p) + d; }
-        public Side GetSide(Vector3 p) { float f = GetDistance(p); return f < 0 ? Side.NEGATIVE_SIDE : f > 0 ? Side.POSITIVE_SIDE : Side.NO_SIDE; }
-        public Vector3 ProjectVector(Vector3 v) { return v - normal * normal.DotProduct(v); }
         public float Normalise() { float l = normal.Length; if (l > 1e-08f) { normal /= l; d /= l; } return l; }
         public static bool operator ==(Plane a, Plane b) { return a.normal == b.normal && a.d == b.d; }
         public static bool operator !=(Plane a, Plane b) { return !(a == b); }

@@ -66,9 +66,6 @@ namespace Mogre
             Matrix3 m = new Matrix3(xa.x, ya.x, za.x, xa.y, ya.y, za.y, xa.z, ya.z, za.z);
             FromRotationMatrix(m);
         }
-        public void ToAxes(out Vector3 xa, out Vector3 ya, out Vector3 za) { xa = XAxis; ya = YAxis; za = ZAxis; }
-        public Vector3 XAxis { get { float ty = 2 * y, tz = 2 * z; return new Vector3(1f - (ty * y + tz * z), ty * x + tz * w, tz * x - ty * w); } }
-        public Vector3 YAxis { get { float tx = 2 * x, ty = 2 * y, tz = 2 * z; return new Vector3(ty * x - tz * w, 1f - (tx * x + tz * z), tz * y + tx * w); } }
         public Vector3 ZAxis { get { float tx = 2 * x, ty = 2 * y, tz = 2 * z; return new Vector3(tz * x + ty * w, tz * y - tx * w, 1f - (tx * x + ty * y)); } }
         public Radian Roll { get { return new Radian((float)System.Math.Atan2(2 * (x * y + w * z), w * w + x * x - y * y - z * z)); } }
         public Radian Pitch { get { return new Radian((float)System.Math.Atan2(2 * (y * z + w * x), w * w - x * x - y * y + z * z)); } }

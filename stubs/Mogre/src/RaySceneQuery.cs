@@ -36,6 +36,5 @@ namespace Mogre
             if (MaxResults > 0 && r.Count > MaxResults) r.RemoveRange(MaxResults, r.Count - MaxResults);
             return r;
         }
-        public void ClearResults() { }
     }
 }

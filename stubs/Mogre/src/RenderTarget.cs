@@ -19,8 +19,6 @@ namespace Mogre
         public float BestFPS { get; private set; }
         public float WorstFPS { get; private set; }
         public uint TriangleCount { get { return 0; } }
-        public uint BatchCount { get { return 0; } }
-        public void ResetStatistics() { LastFPS = AverageFPS = BestFPS = WorstFPS = 0; frames = 0; }
         int frames;
         DateTime last = DateTime.Now;
         public virtual Viewport AddViewport(Camera cam, int zOrder = 0, float left = 0, float top = 0, float width = 1, float height = 1)
@@ -33,8 +31,6 @@ namespace Mogre
         public ushort NumViewports { get { return (ushort)viewports.Count; } }
         public Viewport GetViewport(ushort index) { return viewports.Values[index]; }
         public Viewport GetViewport(int index) { return viewports.Values[index]; }
-        public Viewport GetViewportByZOrder(int zOrder) { return viewports[zOrder]; }
-        public void RemoveViewport(int zOrder) { viewports.Remove(zOrder); }
         public void RemoveAllViewports() { viewports.Clear(); }
         public virtual void Update(bool swapBuffers = true)
         {
@@ -74,11 +70,7 @@ namespace Mogre
             Width = width; Height = height;
             foreach (var v in viewports.Values) v.UpdateDimensions();
         }
-        public void Reposition(int left, int top) { Left = left; Top = top; }
-        public void WindowMovedOrResized() { }
-        public void GetMetrics(out uint width, out uint height, out uint colourDepth, out int left, out int top) { width = Width; height = Height; colourDepth = ColourDepth; left = Left; top = Top; }
         public void Destroy() { IsClosed = true; }
-        public void GetCustomAttribute(string name, out IntPtr value) { value = IntPtr.Zero; }
     }
     public partial class Viewport : IDisposable
     {
@@ -116,10 +108,7 @@ namespace Mogre
         public bool ClearEveryFrame { get; private set; }
         public uint VisibilityMask { get; set; }
         public string MaterialScheme { get; set; }
-        public void SetBackgroundColour(ColourValue c) { BackgroundColour = c; }
         public void SetClearEveryFrame(bool clear, uint buffers = 3) { ClearEveryFrame = clear; }
-        public void SetOverlaysEnabled(bool e) { OverlaysEnabled = e; }
-        public void SetDimensions(float left, float top, float width, float height) { Left = left; Top = top; Width = width; Height = height; UpdateDimensions(); }
         internal void UpdateDimensions()
         {
             ActualLeft = (int)(Left * Target.Width); ActualTop = (int)(Top * Target.Height);

@@ -26,7 +26,6 @@ namespace Mogre
         public virtual void Load(bool backgroundThread = false) { var s = Self; if (s != this) { s.Load(backgroundThread); return; } if (!loaded) { LoadImpl(); loaded = true; } }
         public virtual void Unload() { Self.loaded = false; }
         public virtual void Reload() { Unload(); Load(); }
-        public void Touch() { Load(); }
         protected virtual void LoadImpl() { }
         public virtual void Dispose() { }
     }

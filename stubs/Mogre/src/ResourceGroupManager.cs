@@ -10,7 +10,6 @@ namespace Mogre
         public const string DEFAULT_RESOURCE_GROUP_NAME = "General";
         public const string INTERNAL_RESOURCE_GROUP_NAME = "Internal";
         public const string AUTODETECT_RESOURCE_GROUP_NAME = "Autodetect";
-        public const string BOOTSTRAP_RESOURCE_GROUP_NAME = "Bootstrap";
         static ResourceGroupManager instance = new ResourceGroupManager();
         public static ResourceGroupManager Singleton { get { return instance; } }
         internal class Location { public string Path, Type; public bool Recursive; }
@@ -25,11 +24,8 @@ namespace Mogre
             if (g == null && create) { g = new Group { Name = name }; groups.Add(g); }
             return g;
         }
-        public void CreateResourceGroup(string name) { Get(name, true); }
         public void AddResourceLocation(string name, string locType, string resGroup = DEFAULT_RESOURCE_GROUP_NAME, bool recursive = false)
         { Get(resGroup, true).Locations.Add(new Location { Path = name, Type = locType, Recursive = recursive }); }
-        public void RemoveResourceLocation(string name, string resGroup = DEFAULT_RESOURCE_GROUP_NAME)
-        { var g = Get(resGroup, false); if (g != null) g.Locations.RemoveAll(l => l.Path == name); }
         void Initialise(Group g)
         {
             if (g.Initialised) return;
@@ -37,10 +33,8 @@ namespace Mogre
             foreach (var l in g.Locations) ParticleSystemManager.Singleton.LoadScripts(Files(l, "*.particle"), g.Name);
         }
         public void InitialiseResourceGroup(string name) { Initialise(Get(name, true)); }
-        public void InitialiseAllResourceGroups() { foreach (var g in groups.ToArray()) Initialise(g); }
         public void LoadResourceGroup(string name, bool loadMainResources = true, bool loadWorldGeom = true) { Initialise(Get(name, true)); }
         public bool IsResourceGroupInitialised(string name) { var g = Get(name, false); return g != null && g.Initialised; }
-        public bool IsResourceGroupLoaded(string name) { return IsResourceGroupInitialised(name); }
         public void ClearResourceGroup(string name) { foreach (var m in AllManagers()) m.RemoveGroup(name); ParticleSystemManager.Singleton.RemoveTemplatesByResourceGroup(name); var g = Get(name, false); if (g != null) g.Initialised = false; }
         public void UnloadResourceGroup(string name, bool reloadableOnly = true) { }
         public void DestroyResourceGroup(string name) { ClearResourceGroup(name); groups.RemoveAll(g => g.Name == name); }
@@ -73,13 +67,6 @@ namespace Mogre
         internal string FindFile(string name, string group) { string g; return FindFile(name, group, out g); }
         public string FindGroupContainingResource(string filename) { string g; FindFile(filename, null, out g); return g; }
         public bool ResourceExists(string group, string filename) { return FindFile(filename, group) != null; }
-        public bool ResourceExistsInAnyGroup(string filename) { return FindFile(filename, null) != null; }
-        public DataStreamPtr OpenResource(string resourceName, string groupName = DEFAULT_RESOURCE_GROUP_NAME, bool searchGroupsIfNotFound = true)
-        {
-            string path = FindFile(resourceName, groupName) ?? (searchGroupsIfNotFound ? FindFile(resourceName, null) : null);
-            if (path == null) throw new OgreException("Cannot locate resource " + resourceName + " in resource group " + groupName + ".");
-            return new DataStreamPtr(resourceName, File.ReadAllBytes(path));
-        }
         public FileInfoListPtr FindResourceFileInfo(string group, string pattern, bool dirs = false)
         {
             var r = new FileInfoListPtr();
@@ -93,13 +80,6 @@ namespace Mogre
                 }
             return r;
         }
-        public StringVectorPtr FindResourceNames(string group, string pattern, bool dirs = false)
-        {
-            var r = new StringVectorPtr();
-            foreach (var f in FindResourceFileInfo(group, pattern, dirs)) r.Add(f.filename);
-            return r;
-        }
-        public StringVectorPtr ListResourceNames(string group, bool dirs = false) { return FindResourceNames(group, "*", dirs); }
         public void Dispose() { }
     }
     public partial class Archive

@@ -9,7 +9,6 @@ namespace Mogre
         public string ResourceType { get; protected set; }
         public ulong MemoryBudget { get; set; } = ulong.MaxValue;
         public ulong MemoryUsage { get { ulong u = 0; foreach (var r in resources.Values) u += r.Size; return u; } }
-        public virtual Resource CreateResource(string name, string group) { throw new NotSupportedException(); }
         internal T Register<T>(T r, string name, string group) where T : Resource
         {
             if (resources.ContainsKey(name)) throw new OgreException("Resource with the name " + name + " already exists.");
@@ -24,12 +23,10 @@ namespace Mogre
         public void Remove(Resource r) { if (r != null) Remove(r.Name); }
         public void Remove(ResourcePtr r) { if (r != null && r.Target != null) Remove(r.Target.Name); }
         public void Unload(string name) { var r = Find(name); if (r != null) r.Unload(); }
-        public void UnloadAll() { foreach (var r in resources.Values) r.Unload(); }
         public void ReloadAll() { foreach (var r in resources.Values) r.Reload(); }
         public void RemoveAll() { resources.Clear(); }
         internal void RemoveGroup(string group) { foreach (var r in new List<Resource>(resources.Values)) if (r.Group == group) resources.Remove(r.Name); }
         public void UnloadUnreferencedResources(bool reloadableOnly = true) { }
-        public void RemoveUnreferencedResources(bool reloadableOnly = true) { }
         public ResourceMapIterator GetResourceIterator() { return new ResourceMapIterator(resources.Values); }
         public partial class ResourceMapIterator : MapIterator<ResourcePtr>
         {

@@ -14,13 +14,8 @@ namespace Mogre
         static int smCounter;
         public Root() : this("plugins.cfg", "ogre.cfg", "Ogre.log") { }
         public void LoadPlugin(string pluginName) { }
-        public void UnloadPlugin(string pluginName) { }
         public RenderSystemList GetAvailableRenderers() { return renderers; }
-        public RenderSystem GetRenderSystemByName(string name) { return renderers.Find(r => r.Name == name); }
         public RenderSystem RenderSystem { get; set; }
-        public bool RestoreConfig() { return false; }
-        public bool ShowConfigDialog() { if (RenderSystem == null) RenderSystem = renderers[0]; return true; }
-        public void SaveConfig() { }
         public bool IsInitialised { get; private set; }
         public RenderWindow AutoCreatedWindow { get; private set; }
         public uint NextFrameNumber { get; private set; }
@@ -47,7 +42,6 @@ namespace Mogre
             windows.Add(w);
             return w;
         }
-        public void DetachRenderTarget(RenderTarget t) { windows.Remove(t as RenderWindow); }
         public SceneManager CreateSceneManager(string typeName) { return CreateSceneManager(typeName, "SceneManagerInstance" + (++smCounter)); }
         public SceneManager CreateSceneManager(string typeName, string instanceName)
         {
@@ -58,8 +52,6 @@ namespace Mogre
         }
         public SceneManager CreateSceneManager(SceneType typeMask) { return CreateSceneManager("DefaultSceneManager"); }
         public SceneManager CreateSceneManager(SceneType typeMask, string instanceName) { return CreateSceneManager("DefaultSceneManager", instanceName); }
-        public SceneManager GetSceneManager(string name) { SceneManager s; if (!sceneManagers.TryGetValue(name, out s)) throw new OgreException("SceneManager instance with name '" + name + "' not found."); return s; }
-        public bool HasSceneManager(string name) { return sceneManagers.ContainsKey(name); }
         public void DestroySceneManager(SceneManager sm) { if (sm != null) { sceneManagers.Remove(sm.Name); sm.ClearScene(); } }
         public SceneManagerEnumerator.SceneManagerIterator GetSceneManagerIterator() { return new SceneManagerEnumerator.SceneManagerIterator(sceneManagers.Values); }
         public void ClearEventTimes() { lastFrame = -1; }
@@ -77,8 +69,6 @@ namespace Mogre
         }
         public bool RenderOneFrame(float timeSinceLastFrame) { return RenderOneFrame(); }
         bool stop;
-        public void StartRendering() { stop = false; while (!stop && RenderOneFrame()) { } }
-        public void QueueEndRendering() { stop = true; }
         public void Shutdown() { }
         public bool IsDisposed { get; private set; }
         public void Dispose() { IsDisposed = true; }
@@ -125,6 +115,5 @@ namespace Mogre
             if (!options.TryGetValue(name, out o)) throw new OgreException("Option named '" + name + "' does not exist.");
             o.currentValue = value;
         }
-        public string ValidateConfigOptions() { return ""; }
     }
 }

@@ -5,7 +5,6 @@ namespace Mogre
 {
     public enum SceneType : ushort { ST_GENERIC = 1, ST_EXTERIOR_CLOSE = 2, ST_EXTERIOR_FAR = 4, ST_EXTERIOR_REAL_FAR = 8, ST_INTERIOR = 16 }
     public enum ShadowTechnique { SHADOWTYPE_NONE = 0, SHADOWDETAILTYPE_ADDITIVE = 1, SHADOWDETAILTYPE_MODULATIVE = 2, SHADOWDETAILTYPE_INTEGRATED = 4, SHADOWDETAILTYPE_STENCIL = 16, SHADOWDETAILTYPE_TEXTURE = 32, SHADOWTYPE_STENCIL_MODULATIVE = 18, SHADOWTYPE_STENCIL_ADDITIVE = 17, SHADOWTYPE_TEXTURE_MODULATIVE = 34, SHADOWTYPE_TEXTURE_ADDITIVE = 33, SHADOWTYPE_TEXTURE_ADDITIVE_INTEGRATED = 37, SHADOWTYPE_TEXTURE_MODULATIVE_INTEGRATED = 38 }
-    public enum FogMode { FOG_NONE, FOG_EXP, FOG_EXP2, FOG_LINEAR }
     public partial class SceneManager : IDisposable
     {
         public enum PrefabType { PT_PLANE, PT_CUBE, PT_SPHERE }
@@ -24,17 +23,7 @@ namespace Mogre
         public SceneNode RootSceneNode { get; private set; }
         public ColourValue AmbientLight { get; set; }
         public ShadowTechnique ShadowTechnique { get; set; }
-        public ColourValue ShadowColour { get; set; }
-        public float ShadowFarDistance { get; set; }
-        public bool ShowBoundingBoxes { get; set; }
-        public bool DisplaySceneNodes { get; set; }
         public uint VisibilityMask { get; set; }
-        public void SetAmbientLight(ColourValue c) { AmbientLight = c; }
-        public void SetFog(FogMode mode = FogMode.FOG_NONE, ColourValue? colour = null, float expDensity = 0.001f, float linearStart = 0, float linearEnd = 1) { }
-        public void SetSkyBox(bool enable, string materialName, float distance = 5000, bool drawFirst = true) { }
-        public void SetSkyDome(bool enable, string materialName, float curvature = 10, float tiling = 8, float distance = 4000, bool drawFirst = true) { }
-        public void SetShadowTextureSize(ushort size) { }
-        public void SetShadowTextureSettings(ushort size, ushort count) { }
         Dictionary<string, MovableObject> Of(string type)
         {
             Dictionary<string, MovableObject> d;
@@ -101,7 +90,6 @@ namespace Mogre
         public bool HasCamera(string name) { return Has("Camera", name); }
         public void DestroyCamera(Camera c) { Remove("Camera", c); }
         public void DestroyCamera(string name) { if (HasCamera(name)) DestroyCamera(GetCamera(name)); }
-        public void DestroyAllCameras() { foreach (var c in new List<MovableObject>(Of("Camera").Values)) Remove("Camera", c); }
         // lights
         public Light CreateLight() { return CreateLight(null); }
         public Light CreateLight(string name) { return Add("Light", new Light(name)); }
@@ -109,7 +97,6 @@ namespace Mogre
         public bool HasLight(string name) { return Has("Light", name); }
         public void DestroyLight(Light l) { Remove("Light", l); }
         public void DestroyLight(string name) { if (HasLight(name)) DestroyLight(GetLight(name)); }
-        public void DestroyAllLights() { foreach (var l in new List<MovableObject>(Of("Light").Values)) Remove("Light", l); }
         // particle systems
         public ParticleSystem CreateParticleSystem(string name, string templateName) { return Add("ParticleSystem", ParticleSystemManager.Singleton.CreateSystem(name, templateName)); }
         public ParticleSystem CreateParticleSystem(string name, uint quota = 500, string resourceGroup = ResourceGroupManager.DEFAULT_RESOURCE_GROUP_NAME)
@@ -124,8 +111,6 @@ namespace Mogre
         public void DestroyMovableObject(MovableObject o) { if (o != null) Remove(o.MovableType, o); }
         public void DestroyMovableObject(string name, string typeName) { if (Has(typeName, name)) Remove(typeName, Of(typeName)[name]); }
         public void DestroyAllMovableObjects() { foreach (var d in objects.Values) foreach (var o in new List<MovableObject>(d.Values)) Remove(o.MovableType, o); }
-        public MovableObject GetMovableObject(string name, string typeName) { return Get<MovableObject>(typeName, name); }
-        public bool HasMovableObject(string name, string typeName) { return Has(typeName, name); }
         public MovableObjectIterator GetMovableObjectIterator(string typeName) { return new MovableObjectIterator(Of(typeName).Values); }
         public partial class MovableObjectIterator : MapIterator<MovableObject> { internal MovableObjectIterator(IEnumerable<MovableObject> s) : base(s) { } }
         public void ClearScene()
@@ -147,7 +132,6 @@ namespace Mogre
         public void DestroyAllAnimations() { }
         public void DestroyAllAnimationStates() { }
         public RaySceneQuery CreateRayQuery(Ray ray, uint mask = 0xFFFFFFFF) { return new RaySceneQuery(this, ray, mask); }
-        public void DestroyQuery(SceneQuery q) { }
         internal IEnumerable<MovableObject> AllObjects() { foreach (var d in objects.Values) foreach (var o in d.Values) yield return o; }
         bool disposed;
         public void Dispose() { disposed = true; }

@@ -12,7 +12,6 @@ namespace Mogre
         public SceneNode(SceneManager creator, string name) : base(name) { Creator = creator; }
         public SceneManager Creator { get; private set; }
         public SceneNode ParentSceneNode { get { return Parent as SceneNode; } }
-        public bool IsInSceneGraph { get { Node n = this; while (n.Parent != null) n = n.Parent; return Creator != null && n == Creator.RootSceneNode; } }
         public bool ShowBoundingBox { get; set; }
         protected override Node CreateChildImpl(string name) { return Creator != null ? Creator.CreateSceneNode(name) : new SceneNode(null, name); }
         public SceneNode CreateChildSceneNode(Vector3? translate = null, Quaternion? rotate = null) { return (SceneNode)CreateChild(translate, rotate); }

@@ -9,7 +9,6 @@ namespace Mogre
         public ushort Handle { get; private set; }
         public Skeleton Creator { get; private set; }
         public bool IsManuallyControlled { get; set; }
-        public void SetManuallyControlled(bool b) { IsManuallyControlled = b; }
         public Bone CreateChild(ushort handle, Vector3? translate = null, Quaternion? rotate = null)
         {
             var b = Creator.CreateBone(handle);
@@ -29,16 +28,11 @@ namespace Mogre
         public bool HasBone(string name) { return bones.Exists(b => b.Name == name); }
         public Bone GetBone(ushort handle) { return bones.Find(b => b.Handle == handle) ?? CreateBone(handle); }
         public Bone GetBone(string name) { return bones.Find(b => b.Name == name) ?? CreateBone(name); }
-        public Bone RootBone { get { return bones.Find(b => b.Parent == null); } }
-        public BoneIterator GetBoneIterator() { return new BoneIterator(bones); }
-        public BoneIterator GetRootBoneIterator() { return new BoneIterator(bones.FindAll(b => b.Parent == null)); }
         public partial class BoneIterator : MapIterator<Bone> { internal BoneIterator(IEnumerable<Bone> s) : base(s) { } }
         public void Reset(bool resetManualBones = false) { foreach (var b in bones) if (resetManualBones || !b.IsManuallyControlled) b.ResetToInitialState(); }
-        public void SetBindingPose() { foreach (var b in bones) b.SetInitialState(); }
         readonly Dictionary<string, Animation> animations = new Dictionary<string, Animation>();
         public SkeletonAnimationBlendMode BlendMode { get; set; }
         public bool HasAnimation(string name) { return animations.ContainsKey(name); }
-        public ushort NumAnimations { get { return (ushort)animations.Count; } }
         public Animation CreateAnimation(string name, float length)
         {
             if (animations.ContainsKey(name)) throw new OgreException("An animation with the name " + name + " already exists");
@@ -77,7 +71,6 @@ namespace Mogre
         public TagPoint(Entity parentEntity, string boneName) : base(boneName + "_tag", 0, null) { ParentEntity = parentEntity; }
         public Entity ParentEntity { get; private set; }
         public Bone Bone { get; internal set; }
-        public MovableObject ChildObject { get { foreach (var o in ParentEntity.boneObjects) if (o.ParentNode == this) return o; return null; } }
         Node EntityNode { get { return ParentEntity == null ? null : ParentEntity.ParentNode; } }
         public override Quaternion _getDerivedOrientation()
         {

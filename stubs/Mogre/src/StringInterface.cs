@@ -42,7 +42,6 @@ namespace Mogre
         }
         public ParamDictionary ParamDictionary { get { return dict; } }
         public Const_ParameterList GetParameters() { return dict.defs; }
-        public bool HasParameter(string name) { return values.ContainsKey(name); }
         public string GetParameter(string name) { string v; return values.TryGetValue(name, out v) ? v : ""; }
         public virtual bool SetParameter(string name, string value)
         {
@@ -51,7 +50,6 @@ namespace Mogre
             OnParameterChanged(name);
             return true;
         }
-        public void SetParameterList(NameValuePairList list) { foreach (var kv in list) SetParameter(kv.Key, kv.Value); }
         public void CopyParametersTo(StringInterface dest) { foreach (var d in dict.defs) dest.SetParameter(d.name, GetParameter(d.name)); }
         protected virtual void OnParameterChanged(string name) { }
         internal float Real(string n) { return StringConverter.ParseReal(GetParameter(n)); }

@@ -15,7 +15,6 @@ namespace Mogre
         public TextureType TextureType { get; set; }
         public int Usage { get; set; }
         public uint NumMipmaps { get; set; }
-        public uint SrcWidth { get { return Width; } }
         public override uint Size { get { return Width * Height * Depth * PixelUtil.GetNumElemBytes(Format); } }
         HardwarePixelBufferSharedPtr buffer;
         public HardwarePixelBufferSharedPtr GetBuffer(uint face = 0, uint mipmap = 0)
@@ -23,7 +22,6 @@ namespace Mogre
             if (buffer == null || buffer.Width != Width || buffer.Height != Height || buffer.Format != Format) buffer = new HardwarePixelBufferSharedPtr(this);
             return buffer;
         }
-        public uint SrcHeight { get { return Height; } }
     }
     public partial class TexturePtr : Texture
     {

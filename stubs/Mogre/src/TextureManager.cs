@@ -45,6 +45,5 @@ namespace Mogre
         }
         public TexturePtr CreateManual(string name, string group, TextureType texType, uint width, uint height, uint depth, int numMipmaps, PixelFormat format, int usage = (int)TextureUsage.TU_DEFAULT)
         { var t = CreateManual(name, group, texType, width, height, numMipmaps, format, usage); t.Depth = depth; return t; }
-        public uint DefaultNumMipmaps { get; set; }
     }
 }

@@ -50,18 +50,6 @@ namespace Mogre
         public Vector3 MidPoint(Vector3 v) { return new Vector3((x + v.x) * 0.5f, (y + v.y) * 0.5f, (z + v.z) * 0.5f); }
         public void MakeFloor(Vector3 v) { if (v.x < x) x = v.x; if (v.y < y) y = v.y; if (v.z < z) z = v.z; }
         public void MakeCeil(Vector3 v) { if (v.x > x) x = v.x; if (v.y > y) y = v.y; if (v.z > z) z = v.z; }
-        public Vector3 Reflect(Vector3 n) { return this - 2 * DotProduct(n) * n; }
-        public Radian AngleBetween(Vector3 dest)
-        {
-            float l = Length * dest.Length;
-            if (l < 1e-6f) l = 1e-6f;
-            float f = DotProduct(dest) / l;
-            if (f > 1) f = 1; if (f < -1) f = -1;
-            return new Radian((float)System.Math.Acos(f));
-        }
-        public bool PositionEquals(Vector3 v, float tolerance = 1e-03f)
-        { return System.Math.Abs(x - v.x) <= tolerance && System.Math.Abs(y - v.y) <= tolerance && System.Math.Abs(z - v.z) <= tolerance; }
-        public bool DirectionEquals(Vector3 v, Radian tolerance) { return System.Math.Abs(AngleBetween(v).ValueRadians) <= tolerance.ValueRadians; }
         public Quaternion GetRotationTo(Vector3 dest) { return GetRotationTo(dest, ZERO); }
         public Quaternion GetRotationTo(Vector3 dest, Vector3 fallbackAxis)
         {

@@ -37,27 +37,19 @@ namespace Mogre
     public partial class VertexDeclaration
     {
         readonly List<VertexElement> elements = new List<VertexElement>();
-        public ushort ElementCount { get { return (ushort)elements.Count; } }
-        public VertexElement GetElement(ushort i) { return elements[i]; }
         public VertexElement AddElement(ushort source, uint offset, VertexElementType type, VertexElementSemantic semantic, ushort index = 0)
         { var e = new VertexElement(source, offset, type, semantic, index); elements.Add(e); return e; }
         public void RemoveElement(VertexElementSemantic semantic, ushort index = 0) { elements.RemoveAll(e => e.Semantic == semantic && e.Index == index); }
-        public void RemoveAllElements() { elements.Clear(); }
         public VertexElement FindElementBySemantic(VertexElementSemantic semantic, ushort index = 0)
         { return elements.Find(e => e.Semantic == semantic && e.Index == index); }
-        public uint GetVertexSize(ushort source)
-        { uint s = 0; foreach (var e in elements) if (e.Source == source) s = System.Math.Max(s, e.Offset + e.Size); return s; }
         public VertexDeclaration Clone() { var d = new VertexDeclaration(); d.elements.AddRange(elements); return d; }
     }
     public partial class VertexBufferBinding
     {
         readonly SortedDictionary<ushort, HardwareVertexBufferSharedPtr> bindings = new SortedDictionary<ushort, HardwareVertexBufferSharedPtr>();
         public void SetBinding(ushort index, HardwareVertexBufferSharedPtr buffer) { bindings[index] = buffer; }
-        public void UnsetBinding(ushort index) { bindings.Remove(index); }
-        public void UnsetAllBindings() { bindings.Clear(); }
         public HardwareVertexBufferSharedPtr GetBuffer(ushort index) { return bindings[index]; }
         public bool IsBufferBound(ushort index) { return bindings.ContainsKey(index); }
-        public ushort BufferCount { get { return (ushort)bindings.Count; } }
         public ushort NextIndex { get { ushort n = 0; foreach (var k in bindings.Keys) if (k >= n) n = (ushort)(k + 1); return n; } }
     }
     public partial class VertexData : IDisposable

@@ -16,7 +16,7 @@ namespace Seltalia.Tests.Pathfinding
         static Pathfinder CreatePathfinder()
         {
             string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Pathfinding", "data");
-            if (!ResourceGroupManager.Singleton.ResourceExistsInAnyGroup(RingMesh))
+            if (!ResourceGroupManager.Singleton.ResourceExists(ResourceGroupManager.DEFAULT_RESOURCE_GROUP_NAME, RingMesh))
                 ResourceGroupManager.Singleton.AddResourceLocation(dir, "FileSystem", ResourceGroupManager.DEFAULT_RESOURCE_GROUP_NAME);
             var pf = new Pathfinder(new Vector3(-50, 0, -50), new Vector3(110, 0, 110));
             pf.AddMesh(RingMesh, Vector3.ZERO, Quaternion.IDENTITY);

@@ -5,20 +5,20 @@ namespace Seltalia.Util.Calculation.Animation
     /// </summary>
     public class LinearSingleAnimator : SingleAnimator
     {
-        private float start;
-        private float end;
+        public float Start { get; set; }
+        public float End { get; set; }
 
         public LinearSingleAnimator(float start, float end, long duration)
             : base(duration, AnimationRepeatLogic.Pause)
         {
-            this.start = start;
-            this.end = end;
+            Start = start;
+            End = end;
             this.Update(0);
         }
 
         protected override void UpdateValue(float lerpValue, out float value)
         {
-            value = MathHelper.Lerp(start, end, lerpValue);
+            value = MathHelper.Lerp(Start, End, lerpValue);
         }
     }
 }

@@ -84,7 +84,11 @@ public partial class BaseControl : IDisposable
     public bool IsVisibleDeep => Visible && (Parent == null ? (OwnerGui == null || OwnerGui.Visible) : Parent.IsVisibleDeep);
     public bool IsEnabledDeep => Enabled && (Parent == null || Parent.IsEnabledDeep);
     public virtual string Text { get => text; set { value = value ?? string.Empty; if (text != value) { text = value; OnTextChanged(); } } }
-    public bool Focused => GuiManager.Singleton.InputManager.FocusedControl == this;
+    public bool Focused
+    {
+      get { return GuiManager.Singleton.InputManager.FocusedControl == this; }
+      set { if (value) Focus(); else if (Focused) GuiManager.Singleton.InputManager.FocusedControl = null; }
+    }
     public void Focus() => GuiManager.Singleton.InputManager.FocusedControl = this;
     public bool AllowDrop { get; set; }
     public bool AlwaysOnTop { get; set; }
