@@ -11,25 +11,15 @@ using Seltalia.Crazytv;
 using Seltalia.Crazytv.Client;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.MadGui;
-using Seltalia.Crazytv.SceneLogic;
-using Seltalia.Crazytv.Sounds;
-using Seltalia.Crazytv.Network;
-using Seltalia.Communication;
-using Seltalia.Crazytv.Common;
-using Seltalia.Crazytv.ToolHelper;
 using Seltalia.Util.LogSystem;
 using Seltalia.Util.Text;
 using Seltalia.Util.Configuration;
 
 using Miyagi.Core;
-using Miyagi.Controls;
+using Size = System.Drawing.Size;
 using Miyagi.Collections;
-using Miyagi.Drawing;
-using Miyagi.Undo;
-using Miyagi.Util;
 using Seltalia.MudTV.AseParser;
 
-using RFCommonGUI = Seltalia.Crazytv.CommonGUI;
 
 namespace Seltalia.Crazytv.CommunityTool
 {
@@ -210,7 +200,7 @@ namespace Seltalia.Crazytv.CommunityTool
             guiManager.Camera = camera.Camera;
             guiManager.SceneManager = sceneManager;
             guiManager.Cursor = new MadGuiCursor(CommunityTool.MainClass.MainForm);
-            guiManager.Loc = CommunityTool.MainClass.Loc;
+            guiManager.Loc = (Miyagi.Core.ILocalization)CommunityTool.MainClass.Loc;
             guiManager.DoScissorTest = false;
 
             // Material schemes must be loaded before the default text scheme is looked up, because

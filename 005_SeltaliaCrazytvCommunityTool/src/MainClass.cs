@@ -3,28 +3,16 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Miyagi.Core;
-using Miyagi.Core.Renderers;
+using Size = System.Drawing.Size;
 using Mogre;
 using Seltalia.Crazytv.Client;
-using Seltalia.Crazytv.Data;
-using Seltalia.Crazytv.Data.Item;
 using Seltalia.Crazytv.GameState;
 using Seltalia.Crazytv.MadGui;
-using Seltalia.Crazytv.Map;
-using Seltalia.Crazytv.Terrain;
 using Seltalia.MogreUtil;
 using Seltalia.MogreUtil.Application;
-using Seltalia.MogreUtil.Camera;
-using Seltalia.MogreUtil.Material;
-using Seltalia.MogreUtil.Mesh;
-using Seltalia.MogreUtil.Ogre;
-using Seltalia.MogreUtil.Particle;
-using Seltalia.MogreUtil.Sound;
-using Seltalia.MogreUtil.Terrain;
 using Seltalia.Util;
 using Seltalia.Util.LogSystem;
 using Seltalia.Util.Text;
-using Seltalia.Util.Timing;
 using Seltalia.MudTV.AseParser;
 
 
@@ -145,7 +133,7 @@ namespace Seltalia.Crazytv.CommunityTool
             guiManager.Camera = camera.Camera;
             guiManager.SceneManager = sceneManager;
             guiManager.Cursor = new MadGuiCursor(MainClass.MainForm);
-            guiManager.Loc = MainClass.Loc;
+            guiManager.Loc = (ILocalization)MainClass.Loc;
             guiManager.DoScissorTest = false;
 
             foreach (string materialFile in Client.GuiHelper.materialFiles)

@@ -269,7 +269,7 @@ namespace Seltalia.Crazytv.MadGui
                 };
                 cells [6].Controls.Add(penSymbol2);
 
-                chkPassword.SetDescriptionOverlay("overlay_creation_pass");
+                OverlayUtils.SetDescriptionOverlay(chkPassword, "overlay_creation_pass");
             }
             else
             {
@@ -346,8 +346,8 @@ namespace Seltalia.Crazytv.MadGui
             cells[2].Controls.Add(start_button);
 
             menubar_down.ResumeLayout();
-            start_button.SetSingleLineOverlay("overlay_creation_start");
-            characterEditor_button.SetSingleLineOverlay("to_charactereditor");
+            OverlayUtils.SetSingleLineOverlay(start_button, "overlay_creation_start");
+            OverlayUtils.SetSingleLineOverlay(characterEditor_button, "to_charactereditor");
         }
 
         void popup_ActorAccepted(object sender, SubmitEventArgs e)
@@ -824,9 +824,9 @@ namespace Seltalia.Crazytv.MadGui
             lefthandSide.Controls.Add(leftTop);
             lefthandSide.Controls.Add(bot);
 
-            this.sabotageAllowed.SetDescriptionOverlay("overlay_creation_allow_sabotage");
-            this.dailyEventsEnabled.SetDescriptionOverlay("overlay_creation_allow_dayevents");
-            this.userContent.SetDescriptionOverlay("overlay_creation_allow_usercontent");
+            OverlayUtils.SetDescriptionOverlay(this.sabotageAllowed, "overlay_creation_allow_sabotage");
+            OverlayUtils.SetDescriptionOverlay(this.dailyEventsEnabled, "overlay_creation_allow_dayevents");
+            OverlayUtils.SetDescriptionOverlay(this.userContent, "overlay_creation_allow_usercontent");
 
 
             this.SetOverlaysForButtons("overlay_creation_money", this.entryFeeButtons, BUTTON_TEXT_IDS_0);
@@ -842,7 +842,7 @@ namespace Seltalia.Crazytv.MadGui
 
             for (int i = 0; i < buttons.Length; i++)
             {
-                buttons[i].SetSingleLineOverlay(baseKey + "_" + suffixes[i]);
+                OverlayUtils.SetSingleLineOverlay(buttons[i], baseKey + "_" + suffixes[i]);
             }
         }
 

@@ -19,9 +19,21 @@ namespace Mogre
         public MeshPtr GetMesh() { return Mesh; }
         public override AxisAlignedBox BoundingBox { get { return Mesh.Bounds; } }
         public uint NumSubEntities { get { return (uint)subEntities.Count; } }
-        public SubEntity GetSubEntity(uint i) { return subEntities[(int)i]; }
-        public SubEntity GetSubEntity(int i) { return subEntities[i]; }
-        public SubEntity GetSubEntity(string name) { var i = -1; for (int k = 0; k < subEntities.Count; k++) if (subEntities[k].SubMesh.Name == name) i = k; if (i < 0) throw new OgreException("No SubEntity named " + name + " found."); return subEntities[i]; }
+        public SubEntity GetSubEntity(uint i) { return GetSubEntity((int)i); }
+        public SubEntity GetSubEntity(int i)
+        {
+            // a placeholder (missing) mesh grows empty parts on demand
+            while (Mesh.IsPlaceholder && i >= subEntities.Count) subEntities.Add(new SubEntity(this, Placeholder(null)));
+            return subEntities[i];
+        }
+        public SubEntity GetSubEntity(string name)
+        {
+            var s = subEntities.Find(x => x.SubMesh.Name == name);
+            if (s == null && Mesh.IsPlaceholder) subEntities.Add(s = new SubEntity(this, Placeholder(name)));
+            if (s == null) throw new OgreException("No SubEntity named " + name + " found.");
+            return s;
+        }
+        SubMesh Placeholder(string name) { var sm = new SubMesh { Parent = Mesh, Name = name }; sm.indexData.indexBuffer = HardwareBufferManager.Singleton.CreateIndexBuffer(HardwareIndexBuffer.IndexType.IT_16BIT, 0, HardwareBuffer.Usage.HBU_STATIC_WRITE_ONLY); return sm; }
         public void SetMaterialName(string name, string group = ResourceGroupManager.AUTODETECT_RESOURCE_GROUP_NAME) { foreach (var s in subEntities) s.SetMaterialName(name, group); }
         public void SetMaterial(MaterialPtr m) { foreach (var s in subEntities) s.SetMaterial(m); }
         public bool HasSkeleton { get { return Mesh.HasSkeleton; } }

@@ -14,6 +14,8 @@ namespace Mogre
         public void SetDefaultTextureFiltering(TextureFilterOptions f) { filtering = f; }
         public void SetDefaultTextureFiltering(FilterOptions min, FilterOptions mag, FilterOptions mip) { }
         public FilterOptions GetDefaultTextureFiltering(FilterType t) { return filtering == TextureFilterOptions.TFO_ANISOTROPIC ? FilterOptions.FO_ANISOTROPIC : filtering == TextureFilterOptions.TFO_NONE ? FilterOptions.FO_POINT : FilterOptions.FO_LINEAR; }
+        // material scripts are art: an unknown material name gives a default (white, one pass) material
+        public new ResourcePtr GetByName(string name) { return name == null ? null : new ResourcePtr(GetOrDefault(name)); }
         internal MaterialPtr GetOrDefault(string name)
         {
             var m = Find(name) as MaterialPtr;

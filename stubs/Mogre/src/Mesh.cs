@@ -20,6 +20,7 @@ namespace Mogre
         readonly List<SubMesh> subMeshes = new List<SubMesh>();
         AxisAlignedBox bounds = new AxisAlignedBox();
         public Mesh() { sharedVertexData = NewVertexData(0); }
+        internal bool IsPlaceholder;
         public ushort NumSubMeshes { get { return (ushort)subMeshes.Count; } }
         public SubMesh GetSubMesh(ushort i) { return subMeshes[i]; }
         public SubMesh GetSubMesh(int i) { return subMeshes[i]; }

@@ -17,9 +17,10 @@ namespace Mogre
             if (m != null) { m.Load(); return m; }
             m = Create(filename, groupName ?? ResourceGroupManager.DEFAULT_RESOURCE_GROUP_NAME);
             string path = ResourceGroupManager.Singleton.FindFile(filename, groupName) ?? ResourceGroupManager.Singleton.FindFile(filename, null);
+            m.IsPlaceholder = true;
             if (path != null)
             {
-                try { m.ReadText(path); }
+                try { m.ReadText(path); m.IsPlaceholder = m.NumSubMeshes == 0 && m.sharedVertexData.vertexCount == 0; }
                 catch (Exception) { m.sharedVertexData = Mesh.NewVertexData(0); }
             }
             m.IsLoaded = true;
