@@ -25,9 +25,9 @@ namespace Seltalia.MudTV.AseParser
 
         public Film(string filenameMeta, bool crazyTV, bool studio)
         {
-            filenameFilmEx = PersonManager.Instance.pathToMeshes + @"\..\filmlets\" + Path.GetFileName(filenameMeta);
+            filenameFilmEx = PersonManager.Instance.pathToMeshes + "/../filmlets/" + Path.GetFileName(filenameMeta);
 
-            String fileDirName = Path.GetDirectoryName(FilenameFilmEx) + "\\";
+            String fileDirName = Path.GetDirectoryName(FilenameFilmEx) + "/";
 
             using (StreamReader sr = File.OpenText(filenameFilmEx))
             {
@@ -401,7 +401,7 @@ namespace Seltalia.MudTV.AseParser
 
             if (filmInfo.FilenameMeta == null || filmInfo.filmsceneInfo == null)
             {
-                film = new Film(@"shared\filmlets\show_talkA.meta", true, false);
+                film = new Film("shared/filmlets/show_talkA.meta", true, false);
                 LogSystem.Logging.Error("FilmInfo didn't specify a meta file... loading default film \"show_talkA.meta\"");
             }
             else
@@ -438,7 +438,7 @@ namespace Seltalia.MudTV.AseParser
 
         public static FilmInfo loadProducedFilmInfo(String filename, bool crazyTV, bool studio)
         {
-            if (!filename.Contains("producedfilm")) filename = @"shared\producedfilm\" + filename;
+            if (!filename.Contains("producedfilm")) filename = "shared/producedfilm/" + filename;
 
             FilmInfo filmInfo;
 

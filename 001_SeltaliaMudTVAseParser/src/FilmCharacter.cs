@@ -148,7 +148,7 @@ namespace Seltalia.MudTV.AseParser
         /// </summary>
         internal bool loadMeta( string filenameMeta )
         {
-            string filenameFace = Path.GetDirectoryName( filenameMeta ) + "\\" + name + ".face";
+            string filenameFace = Path.GetDirectoryName( filenameMeta ) + "/" + name + ".face";
             filmFace.load( filenameFace );
             
             if (!File.Exists(filenameMeta)) return false;

@@ -753,8 +753,8 @@ namespace Seltalia.MudTV.AseParser
         /// </summary>
         private void populateTorsosList()
         {
-            populateTextureNameList(pathToTextures + "\\characters\\Male\\Torsos\\" + textureQuality, torsosList);
-            populateTextureNameList(pathToTextures + "\\characters\\Female\\Torsos\\" + textureQuality, torsosList);
+            populateTextureNameList(pathToTextures + "/characters/Male/Torsos/" + textureQuality, torsosList);
+            populateTextureNameList(pathToTextures + "/characters/Female/Torsos/" + textureQuality, torsosList);
 
             if (getTorsosList(new Pair<Clothes, Clothes>(Clothes.standard | Clothes.male, 0)).Count != 1)
               Logging.Error("We need exactly one male default torso texture!");
@@ -764,8 +764,8 @@ namespace Seltalia.MudTV.AseParser
 
         private void populateLegsList()
         {
-            populateTextureNameList(pathToTextures + "\\characters\\Male\\Legs\\" + textureQuality, legsList);
-            populateTextureNameList(pathToTextures + "\\characters\\Female\\Legs\\" + textureQuality, legsList);
+            populateTextureNameList(pathToTextures + "/characters/Male/Legs/" + textureQuality, legsList);
+            populateTextureNameList(pathToTextures + "/characters/Female/Legs/" + textureQuality, legsList);
 
             if (getLegsList(new Pair<Clothes, Clothes>(Clothes.standard | Clothes.male, 0)).Count != 1)
               Logging.Error("We need exactly one male default legs texture!");
@@ -775,8 +775,8 @@ namespace Seltalia.MudTV.AseParser
 
         private void populateHandsList()
         {
-            populateTextureNameList(pathToTextures + "\\characters\\Male\\Hands\\" + textureQuality, handsList);
-            populateTextureNameList(pathToTextures + "\\characters\\Female\\Hands\\" + textureQuality, handsList);
+            populateTextureNameList(pathToTextures + "/characters/Male/Hands/" + textureQuality, handsList);
+            populateTextureNameList(pathToTextures + "/characters/Female/Hands/" + textureQuality, handsList);
 
             if (getHandsList(new Pair<Clothes, Clothes>(Clothes.standard | Clothes.male, 0)).Count != 1)
               Logging.Error("We need exactly one male default hands texture!");
@@ -786,8 +786,8 @@ namespace Seltalia.MudTV.AseParser
 
         private void populateFeetList()
         {
-            populateTextureNameList(pathToTextures + "\\characters\\Male\\Feet\\" + textureQuality, feetList);
-            populateTextureNameList(pathToTextures + "\\characters\\Female\\Feet\\" + textureQuality, feetList);
+            populateTextureNameList(pathToTextures + "/characters/Male/Feet/" + textureQuality, feetList);
+            populateTextureNameList(pathToTextures + "/characters/Female/Feet/" + textureQuality, feetList);
 
             if (getFeetList(new Pair<Clothes, Clothes>(Clothes.standard | Clothes.male, 0)).Count != 1)
               Logging.Error("We need exactly one male default feet texture!");
@@ -877,7 +877,7 @@ namespace Seltalia.MudTV.AseParser
             for (int i = 1; i < hairTypes.Length; i++)
             {
                 HairType hairType = (HairType)hairTypes[i].GetRawConstantValue();
-                Pair<Clothes, Clothes> clothes = loadMeta(pathToMeshes + "\\characters\\hair\\" + hairType + ".meta", new Pair<Clothes, Clothes>(0, 0));
+                Pair<Clothes, Clothes> clothes = loadMeta(pathToMeshes + "/characters/hair/" + hairType + ".meta", new Pair<Clothes, Clothes>(0, 0));
                 hairTypeList.Add(new Pair<HairType, Pair<Clothes, Clothes>>(hairType, clothes));
             }
 
@@ -892,7 +892,7 @@ namespace Seltalia.MudTV.AseParser
                 if (textureExtension.Contains("dds"))
                     hairSlider.Load("hair_slider_" + hairHairColorRawInfo.ToString() + ".tga", "shared");
                 else
-                    hairSlider.Load(pathToTextures + "\\characters\\hairslider\\hair_slider_" + hairHairColorRawInfo.ToString() + ".tga", "shared");
+                    hairSlider.Load(pathToTextures + "/characters/hairslider/hair_slider_" + hairHairColorRawInfo.ToString() + ".tga", "shared");
                 // A SortedList keyed by colour throws if the same key is added twice. Each enum
                 // member is added exactly once here.
                 hairSliderList.Add(hairHairColorRawInfo, hairSlider);
@@ -901,7 +901,7 @@ namespace Seltalia.MudTV.AseParser
                 if (textureExtension.Contains("dds"))
                     hairThumbnail.Load(hairHairColorRawInfo.ToString() + "_thumbnail.tga", "shared");
                 else
-                    hairThumbnail.Load(pathToTextures + "\\characters\\hairslider\\" + hairHairColorRawInfo.ToString() + "_thumbnail.tga", "shared");
+                    hairThumbnail.Load(pathToTextures + "/characters/hairslider/" + hairHairColorRawInfo.ToString() + "_thumbnail.tga", "shared");
                 hairThumbnailList.Add(hairHairColorRawInfo, hairThumbnail);
             }
         }
@@ -916,14 +916,14 @@ namespace Seltalia.MudTV.AseParser
                 if (textureExtension.Contains("dds"))
                     skinSlider.Load("skin_slider_" + skinHairColorRawInfo.ToString() + ".tga", "shared");
                 else
-                    skinSlider.Load(pathToTextures + "\\characters\\skinslider\\skin_slider_" + skinHairColorRawInfo.ToString() + ".tga", "shared");
+                    skinSlider.Load(pathToTextures + "/characters/skinslider/skin_slider_" + skinHairColorRawInfo.ToString() + ".tga", "shared");
                 skinSliderList.Add(skinHairColorRawInfo, skinSlider);
 
                 Image skinThumbnail = new Image();
                 if (textureExtension.Contains("dds"))
                     skinThumbnail.Load("skin_" + skinHairColorRawInfo.ToString() + "_thumbnail.tga", "shared");
                 else
-                    skinThumbnail.Load(pathToTextures + "\\characters\\skinslider\\skin_" + skinHairColorRawInfo.ToString() + "_thumbnail.tga", "shared");
+                    skinThumbnail.Load(pathToTextures + "/characters/skinslider/skin_" + skinHairColorRawInfo.ToString() + "_thumbnail.tga", "shared");
                 skinThumbnailList.Add(skinHairColorRawInfo, skinThumbnail);
             }
         }
@@ -937,7 +937,7 @@ namespace Seltalia.MudTV.AseParser
             for (int i = 1; i < accessoiresTypes.Length; i++)
             {
                 Accessoires accessoiresType = (Accessoires)accessoiresTypes[i].GetRawConstantValue();
-                Pair<Clothes, Clothes> clothes = loadMeta(pathToMeshes + "\\characters\\accessoires\\" + accessoiresType + ".meta", new Pair<Clothes, Clothes>(0, 0));
+                Pair<Clothes, Clothes> clothes = loadMeta(pathToMeshes + "/characters/accessoires/" + accessoiresType + ".meta", new Pair<Clothes, Clothes>(0, 0));
                 accessoiresList.Add(new Pair<Accessoires, Pair<Clothes, Clothes>>(accessoiresType, clothes));
             }
         }
@@ -950,26 +950,26 @@ namespace Seltalia.MudTV.AseParser
         private void populateMeshList()
         {
             meshMaleHairList =
-                new List<string>(Array.ConvertAll(Directory.GetFiles(pathToMeshes + "\\characters\\hair\\", "hair_male*mesh"), new Converter<string, string>(Path.GetFileName)));
+                new List<string>(Array.ConvertAll(Directory.GetFiles(pathToMeshes + "/characters/hair/", "hair_male*mesh"), new Converter<string, string>(Path.GetFileName)));
             meshMaleHairList.Sort(Utils.NaturalFilenameComparison);
             meshFemaleHairList =
-                new List<string>(Array.ConvertAll(Directory.GetFiles(pathToMeshes + "\\characters\\hair\\", "hair_female*mesh"), new Converter<string, string>(Path.GetFileName)));
+                new List<string>(Array.ConvertAll(Directory.GetFiles(pathToMeshes + "/characters/hair/", "hair_female*mesh"), new Converter<string, string>(Path.GetFileName)));
             meshFemaleHairList.Sort(Utils.NaturalFilenameComparison);
 
             // The "male*mesh" pattern does not match "female..." names, because the match is
             // anchored at the start of the file name.
             meshMaleHeadList =
-                new List<string>(Array.ConvertAll(Directory.GetFiles(pathToMeshes + "\\characters\\head\\", "male*mesh"), new Converter<string, string>(Path.GetFileName)));
+                new List<string>(Array.ConvertAll(Directory.GetFiles(pathToMeshes + "/characters/head/", "male*mesh"), new Converter<string, string>(Path.GetFileName)));
             meshMaleHeadList.Sort(Utils.NaturalFilenameComparison);
             meshFemaleHeadList =
-                new List<string>(Array.ConvertAll(Directory.GetFiles(pathToMeshes + "\\characters\\head\\", "female*mesh"), new Converter<string, string>(Path.GetFileName)));
+                new List<string>(Array.ConvertAll(Directory.GetFiles(pathToMeshes + "/characters/head/", "female*mesh"), new Converter<string, string>(Path.GetFileName)));
             meshFemaleHeadList.Sort(Utils.NaturalFilenameComparison);
 
             meshMaleBodyList =
-                new List<string>(Array.ConvertAll(Directory.GetFiles(pathToMeshes + "\\characters\\body\\", "male*mesh"), new Converter<string, string>(Path.GetFileName)));
+                new List<string>(Array.ConvertAll(Directory.GetFiles(pathToMeshes + "/characters/body/", "male*mesh"), new Converter<string, string>(Path.GetFileName)));
             meshMaleBodyList.Sort(Utils.NaturalFilenameComparison);
             meshFemaleBodyList =
-                new List<string>(Array.ConvertAll(Directory.GetFiles(pathToMeshes + "\\characters\\body\\", "female*mesh"), new Converter<string, string>(Path.GetFileName)));
+                new List<string>(Array.ConvertAll(Directory.GetFiles(pathToMeshes + "/characters/body/", "female*mesh"), new Converter<string, string>(Path.GetFileName)));
             meshFemaleBodyList.Sort(Utils.NaturalFilenameComparison);
         }
 
@@ -1027,8 +1027,8 @@ namespace Seltalia.MudTV.AseParser
         public string getHairTextureDecal(HairType hairType, HairColorRaw hairColorRaw, bool male)
         {
             string texture = hairType.ToString() + "_" + hairColorRaw.ToString() + "_decal" + textureExtension;
-            if (!File.Exists(pathToTextures + "\\characters\\male\\hair\\" + texture)
-              && !File.Exists(pathToTextures + "\\characters\\female\\hair\\" + texture))
+            if (!File.Exists(pathToTextures + "/characters/male/hair/" + texture)
+              && !File.Exists(pathToTextures + "/characters/female/hair/" + texture))
             {
               texture = "transparent4x4_alpha4.dds";
             }

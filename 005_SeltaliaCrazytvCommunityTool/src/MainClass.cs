@@ -113,7 +113,7 @@ namespace Seltalia.Crazytv.CommunityTool
         public ModeGui(ModeProxy modeProxy) : base(modeProxy)
         {
             // These constructors are called for their side effects; the new objects are not kept.
-            new Seltalia.MudTV.AseParser.PersonManager("shared\\meshes", "shared\\textures", "", ".dds", MainClass.Loc);
+            new Seltalia.MudTV.AseParser.PersonManager("shared/meshes", "shared/textures", "", ".dds", MainClass.Loc);
             new GameSettings("misson_1", GameSettings.DifficultyEnum.Medium);
             // Game data must exist before the GUI is created, because the film editor depends on
             // it.

@@ -87,6 +87,10 @@ namespace Seltalia.Crazytv
             {
                 PlayIntroVideo();
             }
+            // The game data is read through the settings of a default game until a game is set
+            // up; the full data needs a game's tech data, so the menu gets the simple version.
+            new GameSettings("default", GameSettings.DifficultyEnum.Medium);
+            GameData.CreateInstance(true);
             return true;
         }
 
@@ -148,9 +152,6 @@ namespace Seltalia.Crazytv
             guiManager.DefaultTextScheme = guiManager.TextSchemes["mediumWhiteFont"];
 
             new PersonManager(Path.Combine("shared", "meshes"), Path.Combine("shared", "textures"), string.Empty, ".dds", Loc);
-            // The game data is read through the settings of a default game until a game is set up.
-            new GameSettings("default", GameSettings.DifficultyEnum.Medium);
-            GameData.CreateInstance();
             SaveGameManager = new SaveGameManager();
             Scene = new Scene();
 

@@ -417,7 +417,7 @@ namespace Seltalia.Crazytv.GameState
         public override void SetAvatar(Avatar avatar)
         {
             base.SetAvatar(avatar);
-            avatar.LoadPerson("shared\\persons\\default.person");
+            avatar.LoadPerson("shared/persons/default.person");
         }
     }
 }

@@ -1565,7 +1565,7 @@ namespace Seltalia.Crazytv.MadGui
                 }
             }
 
-            string sharedDirectory = "shared\\persons\\";
+            string sharedDirectory = "shared/persons/";
             if (Directory.Exists(sharedDirectory))
             {
                 foreach (string file in Directory.GetFiles(sharedDirectory, "*person"))
@@ -1611,7 +1611,7 @@ namespace Seltalia.Crazytv.MadGui
         {
             // GetFullPathEx returns an empty string for an unknown prefix and null when an
             // "Undefined: " file is missing. Both cases end the load here.
-            string fullpath = GetFullPathEx(filename, IOUtil.PathCombine(appDataDirectory, "content", "persons"), "shared\\persons\\", "person");
+            string fullpath = GetFullPathEx(filename, IOUtil.PathCombine(appDataDirectory, "content", "persons"), "shared/persons/", "person");
             if (String.IsNullOrEmpty(fullpath))
                 return;
 

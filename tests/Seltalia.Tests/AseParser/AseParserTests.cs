@@ -74,15 +74,13 @@ namespace Seltalia.Tests.AseParser
         [Fact]
         public void FilmWithTwoScenesIsLoadedAndStepped()
         {
-            // Film and FilmScene build Windows paths with '\'; the same expressions are used here,
-            // so the files land where the code looks, with or without MONO_IOMAP.
             var manager = (PersonManager)FormatterServices.GetUninitializedObject(typeof(PersonManager));
             manager.pathToMeshes = Path.Combine(folder, "x", "meshes");
             PersonManager.Instance = manager;
             Directory.CreateDirectory(manager.pathToMeshes);
             Directory.CreateDirectory(Path.Combine(folder, "x", "filmlets"));
-            string filmFile = manager.pathToMeshes + @"\..\filmlets\" + "test.meta";
-            string sceneDir = Path.GetDirectoryName(filmFile) + "\\";
+            string sceneDir = Path.Combine(folder, "x", "filmlets") + "/";
+            string filmFile = sceneDir + "test.meta";
             File.WriteAllText(filmFile, "filmscene0, one.ase\nfilmscene1, two.ase\n");
             foreach (string scene in new[] { "one", "two" })
             {

@@ -25,6 +25,11 @@ namespace Seltalia.Tests.DevTools
         [Fact]
         public void ConsoleRunsTypedPythonAndRecallsHistoryFromItsFile()
         {
+            Isolated.Run(RunConsole);
+        }
+
+        private static void RunConsole()
+        {
             if (Root.Singleton == null)
                 new Root(string.Empty, string.Empty, string.Empty);
             if (OverlayManager.Singleton == null)

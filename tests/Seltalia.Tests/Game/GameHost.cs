@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using Mogre;
+using Seltalia.Crazytv;
+
+namespace Seltalia.Tests.Game
+{
+    /// <summary>
+    /// Starts the game through ClientMain.Main, as its exe does, in an application domain of its
+    /// own, so that each host has fresh statics (renderer, GUI, game state). A test body passed to
+    /// Run executes inside that domain; it reaches the game thread through OnGameThread.
+    /// Lambdas handed over must not capture locals, since they cross the domain boundary.
+    /// </summary>
+    public sealed class GameHost : IDisposable
+    {
+        private readonly AppDomain domain;
+        private readonly GameDriver driver;
+
+        public string ConfigHome { get; private set; }
+
+        public GameHost(string configHome = null, params string[] configLines)
+        {
+            ConfigHome = configHome ?? Path.Combine(Path.GetTempPath(), "seltalia-game-" + Guid.NewGuid().ToString("N"));
+            string userConfig = Path.Combine(ConfigHome, "SeltaliaCrazytv", "config.cfg");
+            if (configLines.Length > 0)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(userConfig));
+                File.AppendAllLines(userConfig, configLines);
+            }
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory;
+            var setup = new AppDomainSetup { ApplicationBase = baseDir, ConfigurationFile = Path.Combine(baseDir, "SeltaliaCrazytv.exe.config") };
+            domain = AppDomain.CreateDomain("game-" + Guid.NewGuid().ToString("N"), null, setup);
+            driver = (GameDriver)domain.CreateInstanceAndUnwrap(typeof(GameDriver).Assembly.FullName, typeof(GameDriver).FullName);
+            driver.Start(ConfigHome);
+        }
+
+        public string UserConfigFile
+        {
+            get { return Path.Combine(ConfigHome, "SeltaliaCrazytv", "config.cfg"); }
+        }
+
+        public string LogFile
+        {
+            get { return Path.Combine(ConfigHome, "SeltaliaCrazytv", "log.txt"); }
+        }
+
+        public void Run(Action test)
+        {
+            driver.Run(test);
+        }
+
+        /// <summary>
+        /// Closes the game's window and waits for its loop to end.
+        /// </summary>
+        public bool Close()
+        {
+            return driver.Stop();
+        }
+
+        public void Dispose()
+        {
+            driver.Stop();
+            AppDomain.Unload(domain);
+            // The game's start moves the process into its data folder.
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+        }
+    }
+
+    public sealed class GameDriver : MarshalByRefObject
+    {
+        private static readonly Queue<Action> pending = new Queue<Action>();
+        private static Thread gameThread;
+        private static int frames;
+
+        public void Start(string configHome)
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+            gameThread = new Thread(() => ClientMain.Main(new string[0]));
+            gameThread.SetApartmentState(ApartmentState.STA);
+            gameThread.IsBackground = true;
+            gameThread.Start();
+            WaitFor(() => ClientMain.App != null && ClientMain.App.ModeProxy != null && ClientMain.App.ModeProxy.CurrentMode != null && Root.Singleton != null, "the game's first mode");
+            Root.Singleton.FrameStarted += OnFrameStarted;
+        }
+
+        public void Run(Action test)
+        {
+            test();
+        }
+
+        public bool Stop()
+        {
+            if (gameThread == null)
+                return true;
+            if (gameThread.IsAlive && ClientMain.MainForm != null)
+            {
+                try
+                {
+                    OnGameThread(() => ClientMain.MainForm.Close());
+                }
+                catch (TimeoutException)
+                {
+                }
+            }
+            bool ended = gameThread.Join(30000);
+            gameThread = null;
+            return ended;
+        }
+
+        private static bool OnFrameStarted(FrameEvent evt)
+        {
+            frames++;
+            while (true)
+            {
+                Action action;
+                lock (pending)
+                {
+                    if (pending.Count == 0)
+                        return true;
+                    action = pending.Dequeue();
+                }
+                action();
+            }
+        }
+
+        /// <summary>
+        /// Runs the function on the game thread at the start of the next frame and returns its
+        /// result; an exception it throws is thrown here.
+        /// </summary>
+        public static T OnGameThread<T>(Func<T> function)
+        {
+            T result = default(T);
+            Exception error = null;
+            var done = new ManualResetEvent(false);
+            lock (pending)
+            {
+                pending.Enqueue(() =>
+                {
+                    try { result = function(); }
+                    catch (Exception e) { error = e; }
+                    finally { done.Set(); }
+                });
+            }
+            if (!done.WaitOne(60000))
+                throw new TimeoutException("The game thread did not run the action");
+            if (error != null)
+                throw new Exception("On the game thread: " + error.Message, error);
+            return result;
+        }
+
+        public static void OnGameThread(Action action)
+        {
+            OnGameThread<object>(() => { action(); return null; });
+        }
+
+        /// <summary>
+        /// Lets the game run the given number of frames.
+        /// </summary>
+        public static void Frames(int count)
+        {
+            int target = frames + count;
+            WaitFor(() => frames >= target, count + " frames");
+        }
+
+        public static void WaitFor(Func<bool> condition, string what, int timeoutMs = 60000)
+        {
+            var start = DateTime.UtcNow;
+            while (!condition())
+            {
+                if ((DateTime.UtcNow - start).TotalMilliseconds > timeoutMs)
+                    throw new TimeoutException("Waited in vain for " + what);
+                Thread.Sleep(20);
+            }
+        }
+    }
+}
