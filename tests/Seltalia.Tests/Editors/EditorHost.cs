@@ -91,7 +91,7 @@ namespace Seltalia.Tests.Editors
         {
             if (thread == null)
                 return true;
-            if (thread.IsAlive)
+            if (thread.IsAlive && !MainForm.IsDisposed)
             {
                 try
                 {
@@ -108,6 +108,11 @@ namespace Seltalia.Tests.Editors
             bool ended = thread.Join(30000);
             thread = null;
             return ended;
+        }
+
+        private static System.Windows.Forms.Form MainForm
+        {
+            get { return tool == Tool.CharacterEditor ? CharacterEditor::Seltalia.Crazytv.CommunityTool.MainClass.MainForm : FilmEditor::Seltalia.Crazytv.CommunityTool.MainClass.MainForm; }
         }
 
         private static bool OnFrameStarted(FrameEvent evt)

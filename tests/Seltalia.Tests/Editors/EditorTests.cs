@@ -52,6 +52,8 @@ namespace Seltalia.Tests.Editors
                         string again = saved + ".again";
                         Assert.True(popup.Person.save(again));
                         Assert.Equal(File.ReadAllText(saved), File.ReadAllText(again));
+                        Click(popup, "_CloseButton");
+                        Assert.False(popup.Visible);
                     });
                 });
                 Assert.True(host.Close());
@@ -110,6 +112,8 @@ namespace Seltalia.Tests.Editors
                         Assert.Equal(TelecastType.Movie, telecast.Category);
                         Assert.Equal(1, telecast.Genre);
                         Assert.Equal(saved, Named(popup, "_Actor0_name").Text);
+                        Click(popup, "_CloseButton");
+                        Assert.False(popup.Visible);
                     });
                 });
                 Assert.True(File.Exists(Path.Combine(host.UserFolder, "content", "producedfilm", "Night Shift.producedfilm")));
