@@ -149,6 +149,7 @@ namespace Seltalia.Crazytv
                 guiManager.CreateMaterialSchemesFromFile(filename);
             }
             MadGui.Constants.Init();
+            NetworkTypeIdentification.InitializeFromAssembly(typeof(Game).Assembly);
             guiManager.DefaultTextScheme = guiManager.TextSchemes["mediumWhiteFont"];
 
             new PersonManager(Path.Combine("shared", "meshes"), Path.Combine("shared", "textures"), string.Empty, ".dds", Loc);
@@ -214,7 +215,7 @@ namespace Seltalia.Crazytv
 
         protected override void OnDeinitializing()
         {
-            EndGame();
+            if (gameState != null) LeaveGame(); else EndGame();
             if (Multiplayer != null)
             {
                 Multiplayer.Dispose();
@@ -543,9 +544,9 @@ namespace Seltalia.Crazytv
             }
             if (gameState != null)
             {
-                Game game = gameState;
+                // Its objects reach the game through Game.Instance while they are disposed.
+                gameState.Dispose();
                 gameState = null;
-                game.Dispose();
             }
             GameUpdateStreamer.Reset();
         }

@@ -178,7 +178,7 @@ namespace Seltalia.Crazytv.Client {
 			try {
 				ISound sound = audioDomain.Play("fx_" + effectId, "effect");
 				// One-shot effects dispose themselves, so no handle is returned.
-				sound.DisposeOnFinished = true;
+				if ( sound != null ) sound.DisposeOnFinished = true;
 			} catch ( Exception e ) {
 				Logging.Error(e);
 			}

@@ -39,6 +39,7 @@ namespace Mogre
         public MaterialPtr Clone(string newName, bool changeGroup = false, string newGroup = "")
         {
             var m = MaterialManager.Singleton.Create(newName, changeGroup ? newGroup : Group);
+            m.techniques.Clear();
             foreach (var t in techniques) m.techniques.Add(t.CloneFor(m));
             m.ReceiveShadows = ReceiveShadows; m.TransparencyCastsShadows = TransparencyCastsShadows;
             return m;

@@ -19,7 +19,11 @@ namespace Mogre
         internal MaterialPtr GetOrDefault(string name)
         {
             var m = Find(name) as MaterialPtr;
-            return m ?? Create(name, ResourceGroupManager.DEFAULT_RESOURCE_GROUP_NAME);
+            if (m != null) return m;
+            // the placeholder's pass has one blank texture unit, as the callers' materials do
+            m = Create(name, ResourceGroupManager.DEFAULT_RESOURCE_GROUP_NAME);
+            m.GetTechnique(0).GetPass(0).CreateTextureUnitState();
+            return m;
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Seltalia.Crazytv.GameSystem.Network.Serializers
             typeOfT = typeof (GenericClassSerializer<T>).GetGenericArguments()[0];
             // Static fields are included too, so reading sets shared static state for every
             // instance of T.
-            fields = typeOfT.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+            fields = Array.FindAll(typeOfT.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance), f => !f.IsLiteral);
             fieldCount = fields.Length;
             serializers = new UnknownSerializer[fieldCount];
             for (int i = 0; i < fieldCount; i++)

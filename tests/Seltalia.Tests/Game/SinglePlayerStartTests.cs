@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Linq;
+using Miyagi.Controls;
+using Miyagi.Core;
+using Seltalia.Crazytv;
+using Seltalia.Crazytv.Client;
+using Seltalia.Crazytv.GameActions.ClientToServer;
+using Xunit;
+
+namespace Seltalia.Tests.Game
+{
+    public class SinglePlayerStartTests
+    {
+        private static BaseControl Find(Func<BaseControl, bool> match)
+        {
+            Func<BaseControl, BaseControl> deep = null;
+            deep = c => match(c) ? c : c.Controls.Select(deep).FirstOrDefault(r => r != null);
+            return GuiManager.Singleton.Guis.SelectMany(g => g.Controls).Select(deep).FirstOrDefault(r => r != null);
+        }
+
+        // Clicks the visible control the match picks, in the middle of its bounds, as a user does.
+        private static void Click(Func<BaseControl, bool> match)
+        {
+            GameDriver.OnGameThread(() =>
+            {
+                BaseControl control = Find(c => c.IsVisibleDeep && match(c));
+                Assert.NotNull(control);
+                var r = control.Rectangle;
+                GuiManager.Singleton.InputManager.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
+            });
+            GameDriver.Frames(2);
+        }
+
+        private static void ClickMenuItem(string captionId)
+        {
+            string text = GameDriver.OnGameThread(() => ClientMain.AppData.Loc[captionId]);
+            Click(c => c is Seltalia.Crazytv.MadGui.Controls.FunLabel && c.Text == text);
+        }
+
+        // Sends a message to the server as the game's client classes do (their dispatcher is internal).
+        private static void Send(Message message)
+        {
+            GameDriver.OnGameThread(() => typeof(Message).Assembly.GetType("Seltalia.Crazytv.GameActions.ClientToServer.Dispatcher").GetMethod("Dispatch").Invoke(null, new object[] { message }));
+        }
+
+        // Lets the game run fast (ten times the PDA's fastest speed) until the given number of days has begun.
+        private static void RunDays(int days)
+        {
+            Send(new ChangeSpeedMessage(40));
+            int target = GameDriver.OnGameThread(() => ClientMain.App.gameState.Time.WorkDay) + days;
+            GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.gameState.Time.WorkDay) >= target, days + " game days", 120000);
+        }
+
+        private static void AssertLogClean(GameHost host)
+        {
+            Assert.True(host.Close());
+            string log = File.ReadAllText(host.LogFile);
+            Assert.DoesNotContain("*ERROR*", log);
+        }
+
+        [Fact]
+        public void TutorialStartsOnALocalServerAndRunsDays()
+        {
+            using (var host = new GameHost(Environment.GetEnvironmentVariable("GAMESTART_HOME")))
+            {
+                host.Run(() =>
+                {
+                    ClickMenuItem("menu_main_tutorial");
+                    Click(c => c.Name != null && c.Name.Contains("_Tutorial1") && c.Name.EndsWith("_PlaySwitch"));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
+                    Assert.Equal("LocalServer", GameDriver.OnGameThread(() => ClientMain.App.Server.GetType().Name));
+                    Assert.Equal("tutorial_0", GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.Mission));
+                    RunDays(2);
+                });
+                AssertLogClean(host);
+            }
+        }
+    }
+}
