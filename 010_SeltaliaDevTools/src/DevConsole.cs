@@ -394,12 +394,12 @@ import System.Data.Linq
         }
 
         /// <summary>
-        /// History is saved from the finalizer. It is written when the console is collected, one
-        /// entry per line, replacing the whole file.
+        /// History is saved when the application closes, one entry per line, replacing the whole
+        /// file.
         /// </summary>
-        ~DevConsole()
+        public void SaveHistory()
         {
-            if (!ConsoleActivated)
+            if (!ConsoleActivated || commandHistory == null)
                 return;
 
             try

@@ -425,6 +425,8 @@ namespace Seltalia.MogreUtil.Application
 
                 OnClosing();
 
+                DevConsole.Instance.SaveHistory();
+
                 Logging.Debug("Saving configuration");
 
                 AppData.Config.Save();
