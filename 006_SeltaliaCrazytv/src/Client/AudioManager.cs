@@ -360,9 +360,7 @@ namespace Seltalia.Crazytv.Client {
 						case "tv":
 						return ClientMain.AppData.Audio_Volume_tv;
 						case "ambient":
-						// Ambient reads the tv volume setting here, so the ambient slider has no
-						// effect of its own.
-						return ClientMain.AppData.Audio_Volume_tv;
+						return ClientMain.AppData.Audio_Volume_ambient;
 				}
 				// Unknown categories play at full category volume.
 				return 1;

@@ -62,7 +62,8 @@ namespace Seltalia.Tests.Game
         public void Dispose()
         {
             driver.Stop();
-            AppDomain.Unload(domain);
+            // The domain is left loaded: under Mono, a game started after one was unloaded
+            // crashes now and then in its first collection (a type of the unloaded domain).
             // The game's start moves the process into its data folder.
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
         }
