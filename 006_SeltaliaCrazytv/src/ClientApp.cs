@@ -416,6 +416,9 @@ namespace Seltalia.Crazytv
                 waited += 10;
             }
             Scene.CurrentStation = gameState.Elevator.GetStation(Player.FloorLevel);
+            // The game mode is entered with the game state; the TV sequence switches back to itself
+            // without leaving it and hands over to it when its fade-in ends.
+            ModeProxy.SetMode<ModeGame>();
         }
 
         /// <summary>

@@ -13,10 +13,10 @@ namespace Seltalia.Crazytv
     {
         public static ClientApp App { get; private set; }
 
-        public static Ogre Ogre { get { return App.Ogre; } }
-        public static CrazyTvModeProxy ModeProxy { get { return App.ModeProxy; } }
-        public static CrazyTvAppData AppData { get { return App.AppData; } }
-        public static MainForm MainForm { get { return App.MainForm; } }
+        public static Ogre Ogre { get { return App == null ? null : App.Ogre; } }
+        public static CrazyTvModeProxy ModeProxy { get { return App == null ? null : App.ModeProxy; } }
+        public static CrazyTvAppData AppData { get { return App == null ? null : App.AppData; } }
+        public static MainForm MainForm { get { return App == null ? null : App.MainForm; } }
 
         /// <summary>
         /// The game mode, or null while none is registered.

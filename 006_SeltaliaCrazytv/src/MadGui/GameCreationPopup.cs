@@ -2014,7 +2014,7 @@ namespace Seltalia.Crazytv.MadGui
                         }
                     }
 
-                    stationNames[i].Text = GuiMgr.Loc[gameSettings.PlayerSlots[i].StationNameId];
+                    stationNames[i].Text = gameSettings.PlayerSlots[i].LogoIsEmpty() ? string.Empty : GuiMgr.Loc[gameSettings.PlayerSlots[i].StationNameId];
                     stationLogoButtons[i].MaterialSchemeName = gameSettings.PlayerSlots[i].StationLogo;
                     stationStatusButtons[i].MaterialSchemeName = (gameSettings.PlayerSlots[i].PublicStation) ? "Gamecreation_Button_tvstation_on" : "Gamecreation_Button_tvstation_off";
                     confirmButtons[i].MaterialSchemeName = (gameSettings.PlayerSlots[i].Ready) ? "Balance_Check_On" : "Balance_Check_Off";

@@ -50,8 +50,10 @@ namespace Seltalia.Crazytv.MadGui
         {
             sceneManager = MogreHelper.CreateGenericSceneManager(name);
             sceneManager.AmbientLight = new ColourValue(0.5f, 0.5f, 0.5f);
-            Light light = sceneManager.CreateLight(name + "_light");
+            // Films override the lights of these names (FilmScene.overrideLights).
+            Light light = sceneManager.CreateLight("lighting_light");
             light.Position = new Vector3(2f, 4f, 6f);
+            sceneManager.CreateLight("shadow_light");
 
             camera = sceneManager.CreateCamera(name + "_camera");
             camera.NearClipDistance = 1f;

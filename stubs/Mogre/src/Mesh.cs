@@ -51,7 +51,7 @@ namespace Mogre
                 c.vertexData = s.vertexData == null ? null : s.vertexData.Clone();
                 c.indexData = s.indexData;
             }
-            m._setBounds(bounds); m.SkeletonName = SkeletonName; m.IsLoaded = true;
+            m._setBounds(bounds); m.SkeletonName = SkeletonName; m.IsLoaded = true; m.IsPlaceholder = IsPlaceholder;
             return m;
         }
         internal unsafe void ReadText(string path)

@@ -1,4 +1,6 @@
 // Stand-in for the Mogre renderer (not the real library): skeletons, bones and tag points; bones asked for by name are made on demand (blank art has none).
+// Skeleton file form read by SkeletonManager.Load when the file is found in a resource location: plain text, one
+// bone a line as `b <bone name>` (the name may hold spaces), '#' starts a comment.
 using System;
 using System.Collections.Generic;
 namespace Mogre
@@ -54,7 +56,20 @@ namespace Mogre
         static SkeletonManager instance = new SkeletonManager();
         public static SkeletonManager Singleton { get { return instance; } }
         public SkeletonManager() { ResourceType = "Skeleton"; }
-        public SkeletonPtr Load(string name, string group) { var s = Find(name) as SkeletonPtr; if (s == null) { s = Register(new SkeletonPtr(), name, group ?? ResourceGroupManager.DEFAULT_RESOURCE_GROUP_NAME); s.IsLoaded = true; } return s; }
+        public SkeletonPtr Load(string name, string group)
+        {
+            var s = Find(name) as SkeletonPtr;
+            if (s != null) return s;
+            s = Register(new SkeletonPtr(), name, group ?? ResourceGroupManager.DEFAULT_RESOURCE_GROUP_NAME); s.IsLoaded = true;
+            string path = ResourceGroupManager.Singleton.FindFile(name, group) ?? ResourceGroupManager.Singleton.FindFile(name, null);
+            if (path != null)
+                foreach (string raw in System.IO.File.ReadAllLines(path))
+                {
+                    string line = raw.Split('#')[0].Trim();
+                    if (line.StartsWith("b ")) s.CreateBone(line.Substring(2).Trim());
+                }
+            return s;
+        }
     }
     public partial class SkeletonInstance : Skeleton
     {

@@ -6,6 +6,7 @@ using Miyagi.Core;
 using Seltalia.Crazytv;
 using Seltalia.Crazytv.Client;
 using Seltalia.Crazytv.GameActions.ClientToServer;
+using Seltalia.Crazytv.MadGui;
 using Xunit;
 
 namespace Seltalia.Tests.Game
@@ -72,6 +73,48 @@ namespace Seltalia.Tests.Game
                     Assert.Equal("LocalServer", GameDriver.OnGameThread(() => ClientMain.App.Server.GetType().Name));
                     Assert.Equal("tutorial_0", GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.Mission));
                     RunDays(2);
+                });
+                AssertLogClean(host);
+            }
+        }
+        [Fact]
+        public void CustomGameStartsFromTheCreationPopupWithTheEditedAvatar()
+        {
+            using (var host = new GameHost(Environment.GetEnvironmentVariable("GAMESTART_HOME")))
+            {
+                host.Run(() =>
+                {
+                    ClickMenuItem("menu_main_custom");
+                    Click(c => c.Name != null && c.Name.EndsWith("CharEdit"));
+                    Click(c => c.Name != null && c.Name.EndsWith("_random"));
+                    Click(c => c.Name != null && c.Name.EndsWith("_accept"));
+                    Click(c => c.Name != null && c.Name.EndsWith("_OkButton"));
+                    Assert.Null(GameDriver.OnGameThread(() => Find(c => c is CharacterEditorPopup)));
+                    Click(c => c.Name != null && c.Name.EndsWith("Save") && c is Button);
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
+                    Assert.True(GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.IsCustomGame));
+                    RunDays(1);
+                });
+                AssertLogClean(host);
+            }
+        }
+
+        [Fact]
+        public void CampaignPlaysTheTvSequenceIntoTheFirstMissionAndKeepsLaterOnesLocked()
+        {
+            using (var host = new GameHost(Environment.GetEnvironmentVariable("GAMESTART_HOME")))
+            {
+                host.Run(() =>
+                {
+                    ClickMenuItem("menu_main_campaign");
+                    ClickMenuItem("menu_main_campaign_easy");
+                    string locked = GameDriver.OnGameThread(() => ClientMain.AppData.Loc["menu_main_campaign_mission_2"]);
+                    Assert.Null(GameDriver.OnGameThread(() => Find(c => c.Text == locked)));
+                    ClickMenuItem("menu_main_campaign_mission_1");
+                    Assert.IsType<ModeTvSequence>(GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame", 120000);
+                    Assert.Equal("mission_1", GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.Mission));
+                    GameDriver.Frames(20);
                 });
                 AssertLogClean(host);
             }

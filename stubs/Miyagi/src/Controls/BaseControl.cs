@@ -162,7 +162,8 @@ public partial class BaseControl : IDisposable
     protected virtual void OnLayout()
     {
         int l = 0, t = 0, r = ClientSize.Width, b = ClientSize.Height;
-        foreach (var c in Controls)
+        // docked children take their place from the last added to the first, as in Windows Forms
+        foreach (var c in Controls.Reverse())
         {
             if (!c.Visible || c.Dock == DockStyle.None) continue;
             var m = c.Margin; int w = c.Width + m.Horizontal, h = c.Height + m.Vertical;

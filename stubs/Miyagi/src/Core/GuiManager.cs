@@ -40,7 +40,7 @@ public partial class GuiManager
     }
     public Gui CreateGui(string name) { var g = new Gui(name); Guis.Add(g); if (DefaultGui == null) DefaultGui = g; return g; }
     public Gui GetGui(string name) => Guis.Find(g => g.Name == name);
-    public void DisposeGui(string name) { var g = GetGui(name); if (g == null) return; if (DefaultGui == g) DefaultGui = null; g.Dispose(); }
+    public void DisposeGui(string name) { var g = GetGui(name); if (g == null) return; g.Dispose(); if (DefaultGui == g) DefaultGui = null; }
     public BaseControl GetControl(string name)
     {
         foreach (var g in Guis) { var c = g.GetControl(name); if (c != null) return c; }
