@@ -20,9 +20,9 @@ namespace Mogre
         {
             var m = Find(name) as MaterialPtr;
             if (m != null) return m;
-            // the placeholder's pass has one blank texture unit, as the callers' materials do
+            // the placeholder's pass gives blank texture units for whatever unit the callers' materials have
             m = Create(name, ResourceGroupManager.DEFAULT_RESOURCE_GROUP_NAME);
-            m.GetTechnique(0).GetPass(0).CreateTextureUnitState();
+            m.GetTechnique(0).GetPass(0).placeholder = true;
             return m;
         }
     }

@@ -39,8 +39,9 @@ namespace Mogre
                 default: SetSceneBlending(SceneBlendFactor.SBF_ONE, SceneBlendFactor.SBF_ZERO); break;
             }
         }
-        public TextureUnitState GetTextureUnitState(ushort i) { return units[i]; }
-        public TextureUnitState GetTextureUnitState(int i) { return units[i]; }
+        internal bool placeholder;
+        public TextureUnitState GetTextureUnitState(ushort i) { return GetTextureUnitState((int)i); }
+        public TextureUnitState GetTextureUnitState(int i) { while (placeholder && units.Count <= i) CreateTextureUnitState(); return units[i]; }
         public TextureUnitState GetTextureUnitState(string name) { return units.Find(u => u.Name == name); }
         public TextureUnitState CreateTextureUnitState() { var u = new TextureUnitState(this); units.Add(u); return u; }
         public TextureUnitState CreateTextureUnitState(string textureName, ushort texCoordSet = 0) { var u = CreateTextureUnitState(); u.SetTextureName(textureName); u.TextureCoordSet = texCoordSet; return u; }

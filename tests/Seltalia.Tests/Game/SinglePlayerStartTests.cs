@@ -112,9 +112,14 @@ namespace Seltalia.Tests.Game
                     Assert.Null(GameDriver.OnGameThread(() => Find(c => c.Text == locked)));
                     ClickMenuItem("menu_main_campaign_mission_1");
                     Assert.IsType<ModeTvSequence>(GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode));
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame", 120000);
+                    // Without speech the comic's picture waits for a click on the screen.
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() =>
+                    {
+                        ClientMain.ModeProxy.MouseClick(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 100, 100, 0));
+                        return ClientMain.ModeProxy.CurrentMode is ModeGame;
+                    }), "ModeGame");
                     Assert.Equal("mission_1", GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.Mission));
-                    GameDriver.Frames(20);
+                    RunDays(1);
                 });
                 AssertLogClean(host);
             }
