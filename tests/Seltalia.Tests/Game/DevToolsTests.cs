@@ -6,6 +6,8 @@ using Mogre;
 using ParticleEditor.Tabs;
 using Seltalia.Crazytv;
 using Seltalia.Crazytv.Client;
+using Seltalia.Crazytv.GameState;
+using Seltalia.DevTools;
 using Seltalia.MogreUtil.Application;
 using Seltalia.Util.LogSystem;
 using Xunit;
@@ -82,6 +84,9 @@ namespace Seltalia.Tests.Game
                     Type("1/0");
                     Key(Keys.Return);
                     Assert.Contains("ZeroDivisionError", Log());
+                    // shown in the console's pane, and the game goes on
+                    Assert.Contains("ZeroDivisionError", GameDriver.OnGameThread(() => Field<MQuickGUI.Label>(DevConsole.Instance, "label").getText()));
+                    Assert.IsType<ModeMenu>(GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode));
                     Key(Keys.F1);
                     GameDriver.Frames(3);
                 });
