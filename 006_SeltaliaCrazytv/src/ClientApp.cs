@@ -431,6 +431,10 @@ namespace Seltalia.Crazytv
             {
                 return;
             }
+            if (gameState != null)
+            {
+                GameState.Time.NotifyNetworkUpdateStart();
+            }
             PacketStreamReceiver.InPacket? packet;
             while ((packet = fromServer.ReadNextPackage()) != null)
             {

@@ -525,6 +525,7 @@ namespace Seltalia.Crazytv.Client
             ClientMain.App.gameState.Update(timems);
             Scene.Update(timems);
             ModeProxy.GetMode<ModeGame>().PendingSceneNotifications();
+            GameState.Time.NotifyInvalidateNetworkUpdate();
         }
     }
 }

@@ -1050,6 +1050,7 @@ namespace Seltalia.Crazytv.Client
             }
             PendingSceneNotifications();
             Scene.Update(timems);
+            GameState.Time.NotifyInvalidateNetworkUpdate();
             // The overlay controls are updated and any pending creates or deletes are applied once
             // per frame, after the scene update.
             OnFrameStarted();
