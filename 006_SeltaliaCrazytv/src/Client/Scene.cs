@@ -132,29 +132,26 @@ namespace Seltalia.Crazytv.Client
         #region Graphic options
 
         /// <summary>
-        /// The resolution is stored and takes effect on the next start; the GUI listeners are told
-        /// to rebuild their render targets.
+        /// The options popup previews its choices here; it stores them itself on save, and the
+        /// resolution takes effect on the next start. The GUI listeners are told to rebuild their
+        /// render targets.
         /// </summary>
         public void SetResolution(uint width, uint height)
         {
-            ClientMain.AppData.Graphic_Framebuffer_resolution = new Tuple<uint, uint>(width, height);
             OnDeviceRestored();
         }
 
         public void SetAntiAliasing(int fsaa)
         {
-            ClientMain.AppData.Graphic_Framebuffer_fsaa = fsaa;
             OnDeviceRestored();
         }
 
         public void SetTextureResolution(string resolution)
         {
-            ClientMain.AppData.Graphic_Texture_resolution = resolution;
         }
 
         public void SetShadow(bool enabled)
         {
-            ClientMain.AppData.Graphic_shadow = enabled;
             SceneManager.ShadowTechnique = enabled ? ShadowTechnique.SHADOWTYPE_TEXTURE_MODULATIVE : ShadowTechnique.SHADOWTYPE_NONE;
         }
 

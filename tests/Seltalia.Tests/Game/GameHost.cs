@@ -62,7 +62,8 @@ namespace Seltalia.Tests.Game
         public void Dispose()
         {
             driver.Stop();
-            AppDomain.Unload(domain);
+            // The domain is not unloaded: under Mono, a game started after an unloaded one crashes
+            // the process (SIGSEGV in the runtime), so finished games' domains just stay idle.
             // The game's start moves the process into its data folder.
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
         }
@@ -94,7 +95,7 @@ namespace Seltalia.Tests.Game
         {
             if (gameThread == null)
                 return true;
-            if (gameThread.IsAlive && ClientMain.MainForm != null)
+            if (gameThread.IsAlive && ClientMain.MainForm != null && !ClientMain.MainForm.IsDisposed)
             {
                 try
                 {
