@@ -95,7 +95,7 @@ namespace Seltalia.Tests.Game
         {
             if (gameThread == null)
                 return true;
-            if (gameThread.IsAlive && ClientMain.MainForm != null)
+            if (gameThread.IsAlive && ClientMain.MainForm != null && !ClientMain.MainForm.IsDisposed)
             {
                 try
                 {
