@@ -88,7 +88,15 @@ namespace Seltalia.Tests.Game
 
         public void Run(Action test)
         {
-            test();
+            try
+            {
+                test();
+            }
+            catch (Exception e)
+            {
+                // Assertion exceptions can't cross the domain boundary; their text can.
+                throw new InvalidOperationException(e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace);
+            }
         }
 
         public bool Stop()
