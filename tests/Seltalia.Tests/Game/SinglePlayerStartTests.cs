@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using Miyagi.Controls;
@@ -7,6 +9,8 @@ using Seltalia.Crazytv;
 using Seltalia.Crazytv.Client;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.MadGui;
+using Seltalia.Crazytv.GameState;
+using Orientation = Seltalia.Crazytv.GameState.Orientation;
 using Xunit;
 
 namespace Seltalia.Tests.Game
@@ -93,6 +97,16 @@ namespace Seltalia.Tests.Game
                     Click(c => c.Name != null && c.Name.EndsWith("Save") && c is Button);
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
                     Assert.True(GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.IsCustomGame));
+                    // The client's copy holds what the server made from the settings and the init tables.
+                    string dbg = GameDriver.OnGameThread(() => { var st = ClientMain.App.Player.Station; return ClientMain.App.gameState.Stations.Count + " " + Seltalia.Crazytv.GameState.GameSettings.Instance.Stations.Count + " " + st.Floor.Rooms.Count + " " + st.Employees.Count + " " + st.AdvertisingContracts.Count; });
+                    if (!GameDriver.OnGameThread(() =>
+                    {
+                        var station = ClientMain.App.Player.Station;
+                        return ClientMain.App.gameState.Stations.Count == Seltalia.Crazytv.GameState.GameSettings.Instance.Stations.Count
+                            && station.Floor.Rooms.Any(r => r.RoomTypeId == "reception") && station.Floor.Rooms.Any(r => r.RoomTypeId == "executive")
+                            && station.Employees.Count >= 2
+                            && station.AdvertisingContracts.Any(c => c.Advertisement.NameId == "ad_name_1");
+                    })) throw new Exception(dbg);
                     RunDays(1);
                 });
                 AssertLogClean(host);
