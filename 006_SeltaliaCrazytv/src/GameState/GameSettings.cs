@@ -458,11 +458,8 @@ namespace Seltalia.Crazytv.GameState
             {
                 PlayerSlots[i].Empty();
             }
-            PlayerSlots[0].PlayerSlotType = PlayerSlotType.human;
-            PlayerSlots[0].PlayerName = ClientMain.AppData != null ? ClientMain.AppData.Player_Name : "Player";
-            PlayerSlots[0].StationIndex = 0;
-
-            PlayerSetting me = new PlayerSetting { Name = PlayerSlots[0].PlayerName, Floor = 1 };
+            // The slots stay empty: the custom game fills slot 0, a multiplayer session each joining player's slot.
+            PlayerSetting me = new PlayerSetting { Name = ClientMain.AppData != null ? ClientMain.AppData.Player_Name : "Player", Floor = 1 };
             if (ClientMain.AppData != null)
             {
                 me.SetAvatar(ClientMain.AppData.Avatar_File_Name);

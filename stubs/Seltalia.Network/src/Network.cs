@@ -247,7 +247,8 @@ namespace Seltalia.Network
                 bool clean = false;
                 while (link.Receive(out type, out payload))
                 {
-                    if (type == Link.DATA) me.clientInbox.Enqueue(payload);
+                    // Through the event queue, so a packet is read only after the join that came before it was reported.
+                    if (type == Link.DATA) { byte[] data = payload; Post(() => me.clientInbox.Enqueue(data)); }
                     else if (type == Link.ACCEPT)
                     {
                         AcceptStatus status = (AcceptStatus)payload[0];

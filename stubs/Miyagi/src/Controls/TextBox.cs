@@ -29,7 +29,8 @@ public partial class TextBox : Label
     protected override void OnKeyPressed(KeyboardEventArgs e)
     {
         base.OnKeyPressed(e);
-        if (e.Handled || ReadOnly) return;
+        // A handler's Handled keeps the key from the game (the in-game chat), not from the text box.
+        if (ReadOnly) return;
         var t = Text; int p = Math.Min(CaretPosition, t.Length);
         switch (e.Key)
         {
