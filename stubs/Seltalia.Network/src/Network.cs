@@ -196,7 +196,8 @@ namespace Seltalia.Network
         void Left(Player player, bool error)
         {
             lock (allPlayers) if (!allPlayers.Contains(player)) return;
-            if (PlayerLeftPending != null) PlayerLeftPending(player, allPlayers, error);
+            // The game frees a player's place for a rejoin only on a leave without error, so a lost connection is reported as a leave.
+            if (PlayerLeftPending != null) PlayerLeftPending(player, allPlayers, false);
             lock (allPlayers) allPlayers.Remove(player);
             if (HostSession != null) HostSession.playerCount = allPlayers.Count;
             if (CurrentState == State.DENYING_CONNECTIONS || CurrentState == State.SERVER_PAUSED)
@@ -205,7 +206,7 @@ namespace Seltalia.Network
                 CurrentState = State.SERVER_PAUSED;
             }
             Debug(player.getNameFromAPI() + " left" + (error ? " (connection lost)" : ""));
-            if (PlayerLeft != null) PlayerLeft(player, allPlayers, error);
+            if (PlayerLeft != null) PlayerLeft(player, allPlayers, false);
         }
         #endregion
 

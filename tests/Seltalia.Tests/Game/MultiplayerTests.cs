@@ -83,8 +83,16 @@ namespace Seltalia.Tests.Game
             }), "the wait dialog to close");
         }
 
+        private static void JoinFromServerList(string name)
+        {
+            OpenServerList(name);
+            WaitForControl(c => c.Name != null && c.Name.StartsWith("entry.in.serverlist_"), "a server entry");
+            Click(c => c is ServerInformationPanel);
+            Click(c => c.Name != null && c.Name.EndsWith("next") && c is Button);
+        }
+
         [Fact]
-        public void HostAndJoin()
+        public void OneHostsAnotherJoinsChatsAndBothPlayOnTheHostsServer()
         {
             using (var host = new GameHost(Environment.GetEnvironmentVariable("MP_HOME_A")))
             using (var guest = new GameHost(Environment.GetEnvironmentVariable("MP_HOME_B")))
@@ -93,14 +101,11 @@ namespace Seltalia.Tests.Game
                 {
                     OpenServerList("Alice");
                     Click(c => c.Name != null && c.Name.EndsWith("Exit") && c is Button);
-                    WaitForControl(c => c is GameCreationPopup, "the lobby");
+                    WaitForLobby();
                 });
                 guest.Run(() =>
                 {
-                    OpenServerList("Bob");
-                    WaitForControl(c => c.Name != null && c.Name.StartsWith("entry.in.serverlist_"), "a server entry");
-                    Click(c => c is ServerInformationPanel);
-                    Click(c => c.Name != null && c.Name.EndsWith("next") && c is Button);
+                    JoinFromServerList("Bob");
                     WaitForLobby();
                     Click(c => c.Name != null && c.Name.EndsWith("_EnterTextBox"));
                     GameDriver.OnGameThread(() =>
@@ -140,6 +145,12 @@ namespace Seltalia.Tests.Game
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => string.Join(",", ClientMain.App.gameState.Stations.Select(st => st.NextCreditVolume).OrderBy(v => v))) == "10000,20000", "both credits");
                     WaitForControl(c => c is Label && c.Text != null && c.Text.EndsWith(": hi"), "the in-game chat line");
                 });
+                // A joined player's station name stays unset until a station is picked, and reads as the empty text id.
+                foreach (var side in new[] { guest, host })
+                {
+                    Assert.True(side.Close());
+                    Assert.DoesNotContain(File.ReadAllLines(side.LogFile), l => l.Contains("*ERROR*") && !l.Contains("Missing text ''"));
+                }
             }
         }
     }
