@@ -131,6 +131,7 @@ namespace Seltalia.Crazytv.MadGui
             charts.Clear();
             foreach (ChartBoardControlHelper helper in cbch.Values)
             {
+                helper.ReleaseContent();
                 helper.Dispose();
             }
             cbch.Clear();

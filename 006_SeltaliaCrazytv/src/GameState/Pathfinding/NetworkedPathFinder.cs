@@ -85,6 +85,12 @@ namespace Seltalia.Crazytv.GameState.Pathfinding
             base.OnPostDeserialization(context);
         }
 
+        protected override void OnInitObjectClient()
+        {
+            base.OnInitObjectClient();
+            Initialize(true);
+        }
+
         public NetworkedPathFinder(Vector3 min, Vector3 max)
         {
             this.positionMin.Set(min);
