@@ -95,8 +95,15 @@ namespace Mogre
         {
             get
             {
+                // In the node's space, padded by half the particle size; world-space particles are taken back into it.
                 var b = new AxisAlignedBox();
-                foreach (var p in particles) b.Merge(p.position);
+                bool world = !KeepParticlesInLocalSpace && ParentNode != null;
+                Matrix4 toLocal = world ? ParentNode._getFullTransform().Inverse() : Matrix4.IDENTITY;
+                foreach (var p in particles)
+                {
+                    Vector3 c = world ? toLocal * p.position : p.position, pad = Vector3.UNIT_SCALE * (0.5f * System.Math.Max(p.width, p.height));
+                    b.Merge(c - pad); b.Merge(c + pad);
+                }
                 return b;
             }
         }
