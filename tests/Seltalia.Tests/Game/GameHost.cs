@@ -94,8 +94,8 @@ namespace Seltalia.Tests.Game
             }
             catch (Exception e)
             {
-                // Assertion exceptions can't cross the domain boundary; their text can.
-                throw new InvalidOperationException(e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace);
+                // Assertion exceptions can't cross the domain boundary; their text can, on one line.
+                throw new InvalidOperationException((e.GetType().Name + ": " + e.Message).Replace('\n', ' ').Replace('\r', ' '));
             }
         }
 
