@@ -138,6 +138,8 @@ namespace Seltalia.Tests.Game
                         return editor.SaveDirectory;
                     });
                     GameDriver.Frames(2);
+                    Key(Keys.F10);   // no game to go back to
+                    Assert.IsType<ModeParticleEditor>(GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode));
 
                     // loading the saved script gives the edited effect
                     GameDriver.OnGameThread(() =>

@@ -225,6 +225,11 @@ namespace Seltalia.Tests.Game
 
                         Key(Keys.F10);
                         Assert.Equal("ModeGame", Mode());
+                        // the particle editor entered from the game goes back to it
+                        Key(Keys.F12);
+                        Assert.Equal("ModeParticleEditor", Mode());
+                        Key(Keys.F10);
+                        Assert.Equal("ModeGame", Mode());
                     }
                     finally
                     {

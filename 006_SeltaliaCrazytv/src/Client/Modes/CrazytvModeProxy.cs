@@ -102,8 +102,8 @@ namespace Seltalia.Crazytv.Client.Modes
             // if you want to mess around with the map or particle system etc.
             else if (ClientMain.AppData.Bool.Get("Development.enabled", false))
             {
-                // F10 and F11 only act in the matching mode. Otherwise Handled stays false and the
-                // key goes on to the base proxy.
+                // F10 and F11 only act in the matching mode (F10 also in the particle editor while a
+                // game runs). Otherwise Handled stays false and the key goes on to the base proxy.
                 switch(e.KeyData)
                 {
                     case Keys.F13:
@@ -111,7 +111,7 @@ namespace Seltalia.Crazytv.Client.Modes
                         e.Handled = true;
                         break;
                     case Keys.F10:
-                        if (CurrentMode is ModeEdit)
+                        if (CurrentMode is ModeEdit || CurrentMode is ModeParticleEditor && GameState.Game.Instance != null)
                         {
                             // The mode is switched first, then the game mode is activated.
                             // ReturnToModeGame in the in-game menu uses the same order.
