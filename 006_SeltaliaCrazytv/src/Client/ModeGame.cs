@@ -1235,7 +1235,8 @@ namespace Seltalia.Crazytv.Client
 
         private void CreateInGames()
         {
-            while (pendingInGameCreates.Count > 0)
+            // Before the mode's first Enter (a game loaded behind the TV sequence) the overlays wait for Enter.
+            while (statusGui != null && pendingInGameCreates.Count > 0)
             {
                 ILocatable boundObject = pendingInGameCreates.Dequeue();
 

@@ -96,6 +96,19 @@ namespace Seltalia.Crazytv.GameState
             doorNode.AttachObject(doorMarker);
         }
 
+        // The marker goes with the game, so a game loaded or started later can create its own.
+        public override void On_ClientDispose()
+        {
+            if (doorMarker != null)
+            {
+                doorNode.DetachAllObjects();
+                ClientMain.App.Scene.SceneManager.DestroySceneNode(doorNode);
+                ClientMain.App.Scene.SceneManager.DestroyEntity(doorMarker);
+                doorMarker = null;
+            }
+            base.On_ClientDispose();
+        }
+
         /// <summary>
         /// calculates corridor between previously selected start cell and a given destination cell with A*
         /// </summary>

@@ -440,6 +440,8 @@ namespace Seltalia.Crazytv.MadGui
             {
                 // The cloned material is used only through its name. The using block releases the
                 // handle at once.
+                // A save shown before (selected again, or in a popup opened again) has its material already.
+                if (!MaterialManager.Singleton.ResourceExists(imagePath + "_material"))
                 using (MogreHelper.CloneMaterialPtrByName("Dummy", imagePath + "_material"))
                 {
                 }

@@ -92,6 +92,12 @@ namespace Seltalia.Crazytv.GameState.Pathfinding
             Initialize(false);
         }
 
+        protected override void OnInitObjectClient()
+        {
+            base.OnInitObjectClient();
+            Initialize(true);
+        }
+
         protected override void Dispose(bool isDisposing)
         {
             if (pathfinder != null)

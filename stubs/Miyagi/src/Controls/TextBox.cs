@@ -19,7 +19,7 @@ public partial class TextBox : Label
     public int MaxCharacterLimit { get => MaxLength; set => MaxLength = value; }
     public bool DefocusOnSubmit { get; set; } = true;
     public void ClearText() => Text = string.Empty;
-    public void Input(string text) { Text = text; Focus(); }
+    public void Input(string text) { Text = text; }
     public bool ReadOnly { get; set; }
     public bool Multiline { get; set; }
     public char PasswordChar { get; set; }
