@@ -88,14 +88,22 @@ namespace Seltalia.Tests.Game
 
         public void Run(Action test)
         {
-            test();
+            try
+            {
+                test();
+            }
+            catch (Exception e)
+            {
+                // Assertion exceptions can't cross the domain boundary; their text can, on one line.
+                throw new InvalidOperationException((e.GetType().Name + ": " + e.Message).Replace('\n', ' ').Replace('\r', ' '));
+            }
         }
 
         public bool Stop()
         {
             if (gameThread == null)
                 return true;
-            if (gameThread.IsAlive && ClientMain.MainForm != null)
+            if (gameThread.IsAlive && ClientMain.MainForm != null && !ClientMain.MainForm.IsDisposed)
             {
                 try
                 {

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using Miyagi.Controls;
@@ -6,6 +8,9 @@ using Miyagi.Core;
 using Seltalia.Crazytv;
 using Seltalia.Crazytv.Client;
 using Seltalia.Crazytv.GameActions.ClientToServer;
+using Seltalia.Crazytv.MadGui;
+using Seltalia.Crazytv.GameState;
+using Orientation = Seltalia.Crazytv.GameState.Orientation;
 using Xunit;
 
 namespace Seltalia.Tests.Game
@@ -72,6 +77,63 @@ namespace Seltalia.Tests.Game
                     Assert.Equal("LocalServer", GameDriver.OnGameThread(() => ClientMain.App.Server.GetType().Name));
                     Assert.Equal("tutorial_0", GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.Mission));
                     RunDays(2);
+                });
+                AssertLogClean(host);
+            }
+        }
+        [Fact]
+        public void CustomGameStartsFromTheCreationPopupWithTheEditedAvatar()
+        {
+            using (var host = new GameHost(Environment.GetEnvironmentVariable("GAMESTART_HOME")))
+            {
+                host.Run(() =>
+                {
+                    ClickMenuItem("menu_main_custom");
+                    Click(c => c.Name != null && c.Name.EndsWith("CharEdit"));
+                    Click(c => c.Name != null && c.Name.EndsWith("_random"));
+                    Click(c => c.Name != null && c.Name.EndsWith("_accept"));
+                    Click(c => c.Name != null && c.Name.EndsWith("_OkButton"));
+                    Assert.Null(GameDriver.OnGameThread(() => Find(c => c is CharacterEditorPopup)));
+                    Click(c => c.Name != null && c.Name.EndsWith("Save") && c is Button);
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
+                    Assert.True(GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.IsCustomGame));
+                    // The client's copy holds what the server made from the settings and the init tables.
+                    string dbg = GameDriver.OnGameThread(() => { var st = ClientMain.App.Player.Station; return ClientMain.App.gameState.Stations.Count + " " + Seltalia.Crazytv.GameState.GameSettings.Instance.Stations.Count + " " + st.Floor.Rooms.Count + " " + st.Employees.Count + " " + st.AdvertisingContracts.Count; });
+                    if (!GameDriver.OnGameThread(() =>
+                    {
+                        var station = ClientMain.App.Player.Station;
+                        return ClientMain.App.gameState.Stations.Count == Seltalia.Crazytv.GameState.GameSettings.Instance.Stations.Count
+                            && station.Floor.Rooms.Any(r => r.RoomTypeId == "reception") && station.Floor.Rooms.Any(r => r.RoomTypeId == "executive")
+                            && station.Employees.Count >= 2
+                            && station.AdvertisingContracts.Any(c => c.Advertisement.NameId == "ad_name_1");
+                    })) throw new Exception(dbg);
+                    RunDays(1);
+                });
+                AssertLogClean(host);
+            }
+        }
+
+        [Fact]
+        public void CampaignPlaysTheTvSequenceIntoTheFirstMissionAndKeepsLaterOnesLocked()
+        {
+            using (var host = new GameHost(Environment.GetEnvironmentVariable("GAMESTART_HOME")))
+            {
+                host.Run(() =>
+                {
+                    ClickMenuItem("menu_main_campaign");
+                    ClickMenuItem("menu_main_campaign_easy");
+                    string locked = GameDriver.OnGameThread(() => ClientMain.AppData.Loc["menu_main_campaign_mission_2"]);
+                    Assert.Null(GameDriver.OnGameThread(() => Find(c => c.Text == locked)));
+                    ClickMenuItem("menu_main_campaign_mission_1");
+                    Assert.IsType<ModeTvSequence>(GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode));
+                    // Without speech the comic's picture waits for a click on the screen.
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() =>
+                    {
+                        ClientMain.ModeProxy.MouseClick(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 100, 100, 0));
+                        return ClientMain.ModeProxy.CurrentMode is ModeGame;
+                    }), "ModeGame");
+                    Assert.Equal("mission_1", GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.Mission));
+                    RunDays(1);
                 });
                 AssertLogClean(host);
             }
