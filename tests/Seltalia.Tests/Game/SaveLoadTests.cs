@@ -117,7 +117,7 @@ namespace Seltalia.Tests.Game
             GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
         }
 
-        // Today's first slot gets a movie, the avatar carries an ad offer (the archive starts empty: the movie is a concept template's).
+        // Today's first slot gets a movie, the avatar carries an ad offer (the archive starts empty: the movie is a concept template's, one with a film to show).
         private static void ScheduleAndCarry()
         {
             GameDriver.OnGameThread(() =>
@@ -125,7 +125,7 @@ namespace Seltalia.Tests.Game
                 var objects = new System.Collections.Generic.List<GameObject>();
                 typeof(Seltalia.Crazytv.GameState.Game).GetMethod("EachGameObject", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ClientMain.App.gameState, new object[] { (Action<GameObject>)objects.Add });
                 Schedule today = ClientMain.App.Player.Station.Channels[0].ScheduleOfToday;
-                Send(new SchedulerAddTelecast(today, today.Slots[0].Time, objects.OfType<Movie>().First()));
+                Send(new SchedulerAddTelecast(today, today.Slots[0].Time, objects.OfType<Movie>().First(m => m.FilmInfo.FilenameMeta != null)));
                 Send(new AddToInventoryMessage(objects.OfType<AdvertisingOffer>().First()));
             });
             GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.Player.Avatar.Inventory.Count == 1), "the avatar's offer");

@@ -98,12 +98,6 @@ namespace Seltalia.Crazytv.GameState.Pathfinding
             Initialize(false);
         }
 
-        protected override void OnInitObjectClient()
-        {
-            base.OnInitObjectClient();
-            Initialize(true);
-        }
-
         protected override void Dispose(bool isDisposing)
         {
             if (pathfinder != null)
