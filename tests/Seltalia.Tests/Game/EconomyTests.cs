@@ -156,10 +156,10 @@ namespace Seltalia.Tests.Game
                 {
                     StartGame();
                     OpenRoom("adagency");
-                    int offers = GameDriver.OnGameThread(() => Popup<AdAgencyPopup>().AdOffers.Count);
+                    int contracts = GameDriver.OnGameThread(() => Station.AdvertisingContracts.Count);
                     GameDriver.OnGameThread(() => { var p = Popup<AdAgencyPopup>(); Move(p.AdOffers[0], p.AdOffers.CollectionId, Inventory.CollectionId); });
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Inventory.OfType<AdvertisingContract>().Count()) == 1, "the contract in the inventory");
-                    Assert.Equal(1, GameDriver.OnGameThread(() => Station.AdvertisingContracts.Count));
+                    Assert.Equal(contracts + 1, GameDriver.OnGameThread(() => Station.AdvertisingContracts.Count));
                     int limit = GameDriver.OnGameThread(() => Inventory.OfType<AdvertisingContract>().First().Advertisement.TimeLimit);
                     int penalty = GameDriver.OnGameThread(() => Inventory.OfType<AdvertisingContract>().First().Advertisement.Penalty);
                     GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup.Dispose());
@@ -196,6 +196,21 @@ namespace Seltalia.Tests.Game
                     // Back: a drag out of the archive copies the telecast into the inventory.
                     GameDriver.OnGameThread(() => Move(Station.ArchiveTelecasts[0], Station.ArchiveTelecasts.CollectionId, Inventory.CollectionId, true));
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Inventory.OfType<Telecast>().Count()) == 1, "the telecast back in the inventory");
+                });
+                AssertLogClean(host);
+            }
+        }
+
+        [Fact]
+        public void BankCreditAndInvestment()
+        {
+            using (var host = new GameHost(Environment.GetEnvironmentVariable("ECONOMY_HOME")))
+            {
+                host.Run(() =>
+                {
+                    StartGame();
+                    OpenRoom("bank");
+                    Assert.NotNull(GameDriver.OnGameThread(() => Popup<BankPopup>()));
                 });
                 AssertLogClean(host);
             }
