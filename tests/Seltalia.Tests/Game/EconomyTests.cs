@@ -13,11 +13,14 @@ using G = Seltalia.Crazytv.GameState.Game;
 
 namespace Seltalia.Tests.Game
 {
-    // Jobs 6, 7, 8 and the archive: each starts from its room's popup in a running tutorial game,
+    // Jobs 6, 7, 8 and the archive: each starts from its room's popup in a running game (tutorial 0, mission 1 for the ads),
     // and the user's drags and clicks go through the Miyagi input manager.
     public class EconomyTests
     {
         private static Station Station { get { return G.Instance.GetLocalPlayer().Station; } }
+        private static Schedule Today { get { return Station.Channels[0].ScheduleOfToday; } }
+        private static AdvertisingContract contract;
+        private static AdvertisingContract Contract { get { return contract ?? (contract = Inventory.OfType<AdvertisingContract>().First()); } }
         private static Inventory Inventory { get { return G.Instance.GetLocalPlayer().Avatar.Inventory; } }
 
         private static BaseControl Find(Func<BaseControl, bool> match)
@@ -142,31 +145,62 @@ namespace Seltalia.Tests.Game
                     GameDriver.OnGameThread(() => Move(Inventory.OfType<Telecast>().First(), Inventory.CollectionId, Popup<AuctionPopup>().Programs.CollectionId));
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Inventory.OfType<Telecast>().Count()) == 0, "the telecast sold");
                     WaitMoney(money, false);
+
+                    // Without the money the offers' icons turn inactive, so they can't be dragged (DragDropData).
+                    Send(new IncreaseMoneyMessage(-GameDriver.OnGameThread(() => Station.Money)));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Station.Money) == 0, "no money");
+                    GameDriver.Frames(2);
+                    Assert.False(GameDriver.OnGameThread(() => ((ItemPanel)Find(c => c is ConceptPanel && Under<AuctionPopup>(c))).Icon.Active));
                 });
                 AssertLogClean(host);
             }
         }
 
         [Fact]
-        public void SignedAdOfferBecomesAContractThatIsPenalisedWhenItsSpotsDoNotAir()
+        public void SignedAdOfferIsScheduledAndPaidOrPenalisedByItsTerms()
         {
             using (var host = new GameHost(Environment.GetEnvironmentVariable("ECONOMY_HOME")))
             {
                 host.Run(() =>
                 {
-                    StartGame();
+                    // Mission 1 gives the station a movie and a show to put the spots in.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        RoomData.InitAllWalkableMeshes();
+                        ClientMain.App.CreateSinglePlayerGame(new GameSettings("mission_1", GameSettings.DifficultyEnum.Medium));
+                        ClientMain.ModeProxy.SetMode<ModeGame>();
+                    });
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
+                    Send(new ChangeSpeedMessage(0));
                     OpenRoom("adagency");
                     int contracts = GameDriver.OnGameThread(() => Station.AdvertisingContracts.Count);
-                    GameDriver.OnGameThread(() => { var p = Popup<AdAgencyPopup>(); Move(p.AdOffers[0], p.AdOffers.CollectionId, Inventory.CollectionId); });
+                    GameDriver.OnGameThread(() => { var p = Popup<AdAgencyPopup>(); Move(p.AdOffers.OrderBy(o => o.Advertisement.TimeLimit).First(), p.AdOffers.CollectionId, Inventory.CollectionId); });
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Inventory.OfType<AdvertisingContract>().Count()) == 1, "the contract in the inventory");
                     Assert.Equal(contracts + 1, GameDriver.OnGameThread(() => Station.AdvertisingContracts.Count));
-                    int limit = GameDriver.OnGameThread(() => Inventory.OfType<AdvertisingContract>().First().Advertisement.TimeLimit);
-                    int penalty = GameDriver.OnGameThread(() => Inventory.OfType<AdvertisingContract>().First().Advertisement.Penalty);
-                    GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup.Dispose());
-                    int money = GameDriver.OnGameThread(() => Station.Money);
-                    RunToDay(limit + 2);
-                    Assert.Equal(0, GameDriver.OnGameThread(() => Inventory.OfType<AdvertisingContract>().Count()));
-                    Assert.True(GameDriver.OnGameThread(() => Station.Money) <= money - penalty);
+                    Click(c => c.Name.EndsWith("_CloseButton") && Under<AdAgencyPopup>(c));
+
+                    // Its spots go into the movie's and the series' breaks and air at the day's broadcasts.
+                    Send(new SchedulerAddTelecast(Today, Today.Slots[0].Time, Station.ArchiveTelecasts.First(t => t is Movie)));
+                    Send(new SchedulerAddTelecast(Today, Today.Slots[4].Time, Station.ArchiveTelecasts.First(t => t is Show)));
+                    // The mission's own contract airs in the show, so it is paid and no other penalty falls.
+                    Send(new SchedulerAddTelecast(Today, Today.Slots[7].Time, Station.ArchiveTelecasts.First(t => t is Series)));
+                    GameDriver.Frames(3);
+                    Send(new SchedulerAddAdvertising(Today, Today.Slots[0].Time, Contract.Advertisement));
+                    Send(new SchedulerAddAdvertising(Today, Today.Slots[7].Time, Contract.Advertisement));
+                    Send(new SchedulerAddAdvertising(Today, Today.Slots[4].Time, Station.AdvertisingContracts.First(c => c != Contract).Advertisement));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Today.GetTelecastsIterator().Count(t => t.Advertisement == Contract.Advertisement)) == 2, "two spots scheduled");
+                    RunToDay(2);
+                    Assert.NotEqual(AdvertisingContract.EvalStatus.Unset, GameDriver.OnGameThread(() => Contract.LastShowStatus));
+
+                    // At its time limit it is paid when its spots reached their viewers, else penalised.
+                    int end = GameDriver.OnGameThread(() => Contract.GetEndOfContract());
+                    int value = GameDriver.OnGameThread(() => Contract.Advertisement.Value), penalty = GameDriver.OnGameThread(() => Contract.Advertisement.Penalty);
+                    int paid = GameDriver.OnGameThread(() => Station.Stats.MoneyStats.Income[MoneyIncreaseReason.AdvertisementSigned].Values.Sum());
+                    RunToDay(end + 1);
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Inventory.OfType<AdvertisingContract>().Count()) == 0, "the contract ended");
+                    bool done = GameDriver.OnGameThread(() => Contract.Advertisement.Broadcasts) == 0;
+                    Assert.Equal(done ? paid + value : paid, GameDriver.OnGameThread(() => Station.Stats.MoneyStats.Income[MoneyIncreaseReason.AdvertisementSigned].Values.Sum()));
+                    Assert.Equal(done ? 0 : penalty, GameDriver.OnGameThread(() => Station.Stats.MoneyStats.Outgo[MoneyDecreaseReason.AdvertisementFailed].Values.Sum()));
                 });
                 AssertLogClean(host);
             }
@@ -202,7 +236,7 @@ namespace Seltalia.Tests.Game
         }
 
         [Fact]
-        public void BankCreditAndInvestment()
+        public void BankLendsAndTakesAnInvestmentWithInterestAtDayEnd()
         {
             using (var host = new GameHost(Environment.GetEnvironmentVariable("ECONOMY_HOME")))
             {
@@ -210,7 +244,26 @@ namespace Seltalia.Tests.Game
                 {
                     StartGame();
                     OpenRoom("bank");
-                    Assert.NotNull(GameDriver.OnGameThread(() => Popup<BankPopup>()));
+                    int money = GameDriver.OnGameThread(() => Station.Money);
+                    // Half the slider and the cash register: the credit is paid out at once.
+                    Click(c => c.Name.EndsWith("credit_bottomPanelcreditSlider_ProgressBar"));
+                    Click(c => c.Name.EndsWith("credit_bottomPanel_cashRegister"));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Station.NextCreditVolume) > 0, "a credit");
+                    int credit = GameDriver.OnGameThread(() => Station.NextCreditVolume);
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Station.Money) == money + credit, "the credit paid out");
+                    Click(c => c.Name.EndsWith("investement_bottomPanelcreditSlider_ProgressBar"));
+                    Click(c => c.Name.EndsWith("investement_bottomPanel_cashRegister"));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Station.NextInvestmentVolume) > 0, "an investment");
+                    int investment = GameDriver.OnGameThread(() => Station.NextInvestmentVolume);
+                    Click(c => c.Name.EndsWith("_CloseButton") && Under<BankPopup>(c));
+                    RunToDay(2);
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Station.CurrentInvestmentVolume) == investment, "the investment made");
+                    Assert.Equal(credit, GameDriver.OnGameThread(() => Station.CurrentCreditVolume));
+                    // Interest 5% on the credit, 2% on the investment, which is paid in at day end and comes back a day later.
+                    Assert.Equal(credit / 20 + investment, GameDriver.OnGameThread(() => Station.Stats.StatsOfToday.Outgo[MoneyDecreaseReason.BankCosts]));
+                    RunToDay(3);
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Station.CurrentInvestmentVolume) == 0, "the investment back");
+                    Assert.Equal(investment / 50, GameDriver.OnGameThread(() => Station.Stats.StatsOfToday.Income[MoneyIncreaseReason.InterestYield]));
                 });
                 AssertLogClean(host);
             }
