@@ -379,7 +379,6 @@ namespace Seltalia.Crazytv.GameState.Campaign
                         // The contract goes into both the archive and the active list.
                         // LoadSchedules finds contracts through the archive.
                         station.ArchiveAdvertisingContracts.Add(advertisingContract);
-                        station.AdvertisingContracts.Add(advertisingContract);
                     }
                 }
             }
