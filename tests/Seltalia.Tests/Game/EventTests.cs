@@ -1,0 +1,185 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Drawing;
+using Miyagi.Controls;
+using Miyagi.Core;
+using Seltalia.Crazytv;
+using Seltalia.Crazytv.Client;
+using Seltalia.Crazytv.GameActions.ClientToServer;
+using Seltalia.Crazytv.GameState;
+using Seltalia.Crazytv.GameState.GameEvents;
+using Seltalia.Crazytv.MadGui;
+using Xunit;
+using Orientation = Seltalia.Crazytv.GameState.Orientation;
+
+namespace Seltalia.Tests.Game
+{
+    /// <summary>
+    /// Events and missions in campaign mission 1 on a LocalServer: game events and daily events
+    /// fire from their tables, the mission's win rule (parsed by ConditionParser from
+    /// init_level_conditions) ends the game with the game-over popup and unlocks mission 2.
+    /// </summary>
+    public class EventTests
+    {
+        private static Station Mine { get { return ClientMain.App.gameState.GetLocalPlayer().Station; } }
+
+        private static void Send(Func<Message> message)
+        {
+            GameDriver.OnGameThread(() => typeof(Message).Assembly.GetType("Seltalia.Crazytv.GameActions.ClientToServer.Dispatcher").GetMethod("Dispatch").Invoke(null, new object[] { message() }));
+            GameDriver.Frames(3);
+        }
+
+        private static BaseControl Find(Func<BaseControl, bool> match)
+        {
+            Func<BaseControl, BaseControl> deep = null;
+            deep = c => match(c) ? c : c.Controls.Select(deep).FirstOrDefault(r => r != null);
+            return GuiManager.Singleton.Guis.SelectMany(g => g.Controls).Select(deep).FirstOrDefault(r => r != null);
+        }
+
+        private static void Click(Func<BaseControl, bool> match)
+        {
+            GameDriver.OnGameThread(() =>
+            {
+                BaseControl control = Find(c => c.IsVisibleDeep && match(c));
+                True(control != null, "a visible control to click");
+                var r = control.Rectangle;
+                GuiManager.Singleton.InputManager.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
+            });
+            GameDriver.Frames(2);
+        }
+
+        private static void Is<T>(T expected, T actual, string what)
+        {
+            if (!Equals(expected, actual))
+                throw new Exception(what + ": expected " + expected + ", got " + actual);
+        }
+
+        private static void True(bool condition, string what)
+        {
+            if (!condition)
+                throw new Exception("Not so: " + what);
+        }
+
+        private static void StartMission()
+        {
+            GameDriver.OnGameThread(() =>
+            {
+                RoomData.InitAllWalkableMeshes();
+                ClientMain.App.CreateSinglePlayerGame(new GameSettings("mission_1", GameSettings.DifficultyEnum.Medium));
+                ClientMain.ModeProxy.SetMode<ModeGame>();
+            });
+            GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
+            GameDriver.Frames(3);
+        }
+
+        // The mission window's docked close panel lies over the lower part of its arrow (and
+        // the game-over popup over the window): the window is clicked on its uncovered left
+        // edge, which brings it to the front, then the arrow on its uncovered top edge.
+        private static void ClickMissionWindowNext()
+        {
+            GameDriver.OnGameThread(() => { var r = ClientMain.ModeGame.MissionWindow.Rectangle; GuiManager.Singleton.InputManager.Click(r.X + 10, r.Y + r.Height / 2); });
+            GameDriver.OnGameThread(() => { var r = Find(c => c.Name == "MissionWindow_next").Rectangle; GuiManager.Singleton.InputManager.Click(r.X + r.Width / 2, r.Y + 3); });
+            GameDriver.Frames(2);
+        }
+
+        [Fact]
+        public void EventsFireFromTheirTablesAndWinningTheMissionEndsItAndUnlocksTheNext()
+        {
+            using (var host = new GameHost())
+            {
+                host.Run(() =>
+                {
+                    StartMission();
+
+                    // Game event "build(room.any)": a room built as the build menu does it shows
+                    // the table's small message.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        var builder = ClientMain.App.Player.Station.RoomBuilder;
+                        int side = builder.Floor.FloorSideLength;
+                        for (int i = 0; i < side * side * 4; i++)
+                        {
+                            builder.VisualizeBuildRoom("kitchen", new Point(i / 4 % side, i / 4 / side), (Orientation)(i % 4));
+                            if (builder.TryBuildRoom())
+                                return;
+                        }
+                        throw new Exception("no place for a kitchen");
+                    });
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => GameEventManager.ClientInstance.SmallMessageHistory.Any(m => m.Title == ClientMain.AppData.Loc["event_room_built_header"])), "the room-built event");
+
+                    // Daily event: the next day's event is drawn from daily_events.
+                    Send(() => new ChangeSpeedMessage(40));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.BalanceSheet != null && ClientMain.ModeGame.BalanceSheet.Visible), "the day's end", 120000);
+                    Click(c => c.Name != null && c.Name.EndsWith("_CloseButton") && c.TopLevelControl == ClientMain.ModeGame.BalanceSheet);
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.Game.Instance.DailyEvents.TodaysEvent.StringID.StartsWith("daily_event_")), "a daily event of the table");
+
+                    // Mission win "rise(money 1500000)", parsed by ConditionParser from
+                    // init_level_conditions: money given as the game's debug cheat sends it, at
+                    // the PDA's normal speed. Just under the mark nothing happens; reaching it wins.
+                    Is(1, GameDriver.OnGameThread(() => ClientMain.AppData.AvailableMissions), "missions open before");
+                    Send(() => new ChangeSpeedMessage(Seltalia.Crazytv.GameState.Game.Instance.TechData.getModifierDefaultValue(TechData.Modifier.default_speed_scale)));
+                    Send(() => new IncreaseMoneyMessage(1500000 - 50000 - Mine.Money));
+                    GameDriver.Frames(10);
+                    True(GameDriver.OnGameThread(() => Mine.Money < 1500000 && !Mine.IsGameOver && !(ClientMain.ModeGame.CurrentPopup is GameOverPopup)), "no win under the mark");
+                    Send(() => new IncreaseMoneyMessage(100000));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup is GameOverPopup), "the game-over popup");
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.MissionWindow.Visible), "the mission window");
+                    GameDriver.OnGameThread(() =>
+                    {
+                        True(Mine.IsGameOver, "station game over");
+                        Is("win", GameEventManager.ClientInstance.LastBigMessage.Name, "last big message");
+                        Is(ClientMain.AppData.Loc["mission_1_win_header"], GameEventManager.ClientInstance.LastBigMessage.Header, "mission window header");
+                        Is(2, ClientMain.AppData.AvailableMissions, "missions open after the win");
+                    });
+                    // The mission window's arrow leaves the game into the next mission's sequence.
+                    ClickMissionWindowNext();
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeTvSequence), "the TV sequence");
+                    // Without speech the comic's picture waits for a click on the screen.
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() =>
+                    {
+                        ClientMain.ModeProxy.MouseClick(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 100, 100, 0));
+                        return ClientMain.ModeProxy.CurrentMode is ModeGame;
+                    }), "ModeGame");
+                    Is("mission_2", GameDriver.OnGameThread(() => GameSettings.Instance.Mission), "the next mission");
+                    True(GameDriver.OnGameThread(() => !Mine.IsGameOver && GameEventManager.ServerInstance != null), "mission 2 running");
+                    // The new mission's window doesn't show the last mission's win with its exit arrow.
+                    True(GameDriver.OnGameThread(() => !GameEventManager.BigMessageHistory.Any(m => m.Name == "win") && !ClientMain.ModeGame.MissionWindow.Visible), "mission 1's win left behind");
+                });
+                Assert.Contains("Mission.password", File.ReadAllText(host.UserConfigFile));
+                Assert.True(host.Close());
+                Assert.DoesNotContain("*ERROR*", File.ReadAllText(host.LogFile));
+            }
+        }
+
+        [Fact]
+        public void MissionIsLostWithNoMoneyAtTheDayEndAndTheWindowLeadsBackToTheMenu()
+        {
+            using (var host = new GameHost())
+            {
+                host.Run(() =>
+                {
+                    StartMission();
+                    // "nomoney()", the lose rule every mission gets: the day ends in debt.
+                    Send(() => new IncreaseMoneyMessage(-Mine.Money - 100000));
+                    Send(() => new ChangeSpeedMessage(40));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup is GameOverPopup), "the game-over popup", 120000);
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.MissionWindow.Visible), "the mission window");
+                    GameDriver.OnGameThread(() =>
+                    {
+                        True(Mine.IsGameOver, "station game over");
+                        True(Seltalia.Crazytv.GameState.Game.Instance.Time.IsPaused, "time stopped");
+                        Is(0, Mine.Employees.Count, "employees left");
+                        Is("lose", GameEventManager.ClientInstance.LastBigMessage.Name, "last big message");
+                        Is(ClientMain.AppData.Loc["lose_header"], GameEventManager.ClientInstance.LastBigMessage.Header, "mission window header");
+                        Is(1, ClientMain.AppData.AvailableMissions, "missions open");
+                    });
+                    ClickMissionWindowNext();
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeMenu), "the main menu");
+                });
+                Assert.True(host.Close());
+                Assert.DoesNotContain("*ERROR*", File.ReadAllText(host.LogFile));
+            }
+        }
+    }
+}
