@@ -107,6 +107,10 @@ namespace Seltalia.Tests.Game
                         throw new Exception("no place for a kitchen");
                     });
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => GameEventManager.ClientInstance.SmallMessageHistory.Any(m => m.Title == ClientMain.AppData.Loc["event_room_built_header"])), "the room-built event");
+                    // The PDA's mail marks it unread; a click on the mail shows it in the events view.
+                    True(GameDriver.OnGameThread(() => ((CheckBox)Find(c => c.Name == "PDA_FrameMenubar_Mail")).Checked), "mail unread");
+                    Click(c => c.Name == "PDA_FrameMenubar_Mail");
+                    True(GameDriver.OnGameThread(() => Find(c => c is EventPanel && c.IsVisibleDeep && c.Name == "PDA" + GameEventManager.ClientInstance.SmallMessageHistory.Last(m => m.Title == ClientMain.AppData.Loc["event_room_built_header"]).ObjectId) != null), "the event in the PDA's events view");
 
                     // Daily event: the next day's event is drawn from daily_events.
                     Send(() => new ChangeSpeedMessage(40));
