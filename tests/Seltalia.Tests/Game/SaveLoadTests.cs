@@ -15,8 +15,9 @@ using Message = Seltalia.Crazytv.GameActions.ClientToServer.Message;
 namespace Seltalia.Tests.Game
 {
     /// <summary>
-    /// Saving, listing and loading games through the in-game menu's LoadSavePopup, F4 quick saves
-    /// and autosaves, all going through the App's SaveGameManager and LocalServer.
+    /// Saving, listing, loading and overwriting games through the LoadSavePopup of the in-game menu and
+    /// of the main menu, F4 quick saves, autosaves, damaged and missing save files, all going through
+    /// the App's SaveGameManager and LocalServer, each from the game's start.
     /// </summary>
     public class SaveLoadTests
     {
@@ -137,48 +138,161 @@ namespace Seltalia.Tests.Game
             GameDriver.WaitFor(() => !GameDriver.OnGameThread(() => ClientMain.ModeGame.IsFreezed), "the save's end");
         }
 
+        // Runs the game to the next day. The day's last hour runs at the PDA's fastest speed: faster, the server
+        // ends the day and begins the next in one frame, and the client never sees the day end (no autosave).
+        private static void ToNextDay()
+        {
+            int day = WorkDay();
+            GameDriver.OnGameThread(() => Send(new ChangeSpeedMessage(40)));
+            GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.gameState.Time.Hour >= 21), "the day's last hour", 120000);
+            GameDriver.OnGameThread(() => Send(new ChangeSpeedMessage(4)));
+            GameDriver.WaitFor(() => WorkDay() > day, "day " + (day + 1), 120000);
+        }
+
+        private static int Count(string name)
+        {
+            return Saves().Count(s => s.EndsWith("." + name));
+        }
+
+        // Selects the save listed under the name in the popup that is open.
+        private static void Select(string name)
+        {
+            Click(c => c is Miyagi.Controls.Label && c.Text != null && c.Text.EndsWith(". " + name));
+        }
+
+        // The popup's info of the selected save.
+        private static string Info()
+        {
+            return GameDriver.OnGameThread(() => string.Join("|", new[] { "_title", "_money", "_time" }.Select(n => Find(c => c.Name == "menu main popup" + n).Text)));
+        }
+
+        // The crash report the game shows when its loop fails.
+        private static System.Windows.Forms.Form CrashReport()
+        {
+            return Application.OpenForms.OfType<System.Windows.Forms.Form>().FirstOrDefault(f => f.GetType().Name == "BugReport");
+        }
+
         [Fact]
-        public void AGameSavedInTheInGameMenuLoadsWithTheSameState()
+        public void F4QuickSavesAutosaveKeepsItsDayIntervalAndTheMainMenuLoadsTheQuickSave()
+        {
+            using (var host = new GameHost(null, "Misc.Autosave.dayInterval = 2"))
+            {
+                host.Run(() =>
+                {
+                    StartTutorial();
+                    ScheduleAndCarry();
+                    ToNextDay();
+                    ToNextDay();
+                    // Two days ended, one autosave: every second day.
+                    GameDriver.OnGameThread(() => Send(new ChangeSpeedMessage(0)));
+                    GameDriver.WaitFor(() => !GameDriver.OnGameThread(() => ClientMain.ModeGame.IsFreezed), "the autosave's end");
+                    Same("1 0", Count("auto_save") + " " + Count("quick_save"));
+
+                    string saved = Snapshot();
+                    Key(Keys.F4);
+                    WaitForSave("quick_save");
+
+                    OpenInGameMenu();
+                    ClickMenuItem("menu_main_back_to_menu");
+                    Click(c => c.Name != null && c.Name.EndsWith("_Confirmation_BottomPanel_Buttons_OkButton"));
+                    Same("ModeMenu", GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode.GetType().Name));
+                    ClickMenuItem("menu_main_load");
+                    Select("quick_save");
+                    Click(c => c.Name != null && c.Name.EndsWith("_saveButton"));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "the loaded game", 120000);
+                    Same(saved, Snapshot());
+                });
+                Assert.True(host.Close());
+                Assert.DoesNotContain("*ERROR*", File.ReadAllText(host.LogFile));
+            }
+        }
+
+        [Fact]
+        public void ADamagedOrMissingSaveShowsNoInfoAndLoadingItEndsTheGameWithTheCrashReport()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "seltalia-game-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(home, "SeltaliaCrazytv", "savegames");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "134416451030206400.broken.xml.107.gzip"), "not a save");
+            File.WriteAllText(Path.Combine(folder, "134416451030206401.gone.xml.107.gzip"), "");
+            using (var host = new GameHost(home))
+            {
+                host.Run(() =>
+                {
+                    ClickMenuItem("menu_main_load");
+                    File.Delete(Path.Combine(ClientMain.App.SaveGameManager.SaveGamePath, "134416451030206401.gone.xml.107.gzip"));
+                    // A missing file gives a zero info; a damaged one leaves the info labels as they were.
+                    Select("gone");
+                    Same("gone|0|0:00, day 0", Info());
+                    Select("broken");
+                    Same("broken|0|0:00, day 0", Info());
+                    // Loading logs the save's fault; the empty game state then ends the game's loop with the crash report.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        var r = Find(c => c.Name != null && c.Name.EndsWith("_saveButton")).Rectangle;
+                        GuiManager.Singleton.InputManager.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
+                    });
+                    GameDriver.WaitFor(() => CrashReport() != null && CrashReport().IsHandleCreated && CrashReport().Visible, "the crash report");
+                    var report = CrashReport();
+                    string text = (string)report.Invoke((Func<string>)(() => string.Join("\n", report.Controls.OfType<System.Windows.Forms.TextBox>().Select(t => t.Text))));
+                    if (!text.Contains("NullReferenceException") || !text.Contains("SetCurrentGameStateSet"))
+                        throw new Exception("The report does not name the failed load");
+                    report.BeginInvoke((Action)report.Close);
+                    GameDriver.WaitFor(() => ClientMain.MainForm == null || ClientMain.MainForm.IsDisposed, "the game's end");
+                });
+                Assert.True(host.Close());
+                // The save manager logs the file's fault; the server that never started logs its exit.
+                string log = File.ReadAllText(host.LogFile);
+                Assert.Contains("at Seltalia.Crazytv.GameSystem.SaveLoad.SaveGameManager.Load ", log.Substring(log.IndexOf("*ERROR*")));
+                Assert.Contains("Exception during game loop: System.NullReferenceException", log);
+            }
+        }
+
+        [Fact]
+        public void AGameSavedInTheInGameMenuLoadsWithTheSameStateAndSavingOverItDeletesTheOldFile()
         {
             using (var host = new GameHost(Environment.GetEnvironmentVariable("SAVELOAD_HOME")))
             {
                 host.Run(() =>
                 {
-                    try
-                    {
-                        StartTutorial();
-                        ScheduleAndCarry();
-                        GameDriver.OnGameThread(() => Send(new ChangeSpeedMessage(40)));
-                        GameDriver.WaitFor(() => WorkDay() >= 2, "day 2", 120000);
+                    StartTutorial();
+                    ScheduleAndCarry();
+                    GameDriver.OnGameThread(() => Send(new ChangeSpeedMessage(40)));
+                    GameDriver.WaitFor(() => WorkDay() >= 2, "day 2", 120000);
 
-                        OpenInGameMenu();
-                        string saved = Snapshot();
-                        ClickMenuItem("menu_main_save");
-                        Click(c => c is Miyagi.Controls.TextBox && c.Name.EndsWith("_input_text_box"));
-                        GameDriver.OnGameThread(() => GuiManager.Singleton.InputManager.TypeText("My Station"));
-                        Click(c => c.Name != null && c.Name.EndsWith("_saveButton"));
-                        WaitForSave("My Station");
-                        GameDriver.OnGameThread(() => Send(new IncreaseMoneyMessage(12345)));
-                        GameDriver.WaitFor(() => WorkDay() >= 3, "day 3", 120000);
-                        if (saved == Snapshot())
-                            throw new Exception("The game did not go on after the save");
+                    OpenInGameMenu();
+                    string saved = Snapshot();
+                    ClickMenuItem("menu_main_save");
+                    Click(c => c is Miyagi.Controls.TextBox && c.Name.EndsWith("_input_text_box"));
+                    GameDriver.OnGameThread(() => GuiManager.Singleton.InputManager.TypeText("My Station"));
+                    Click(c => c.Name != null && c.Name.EndsWith("_saveButton"));
+                    WaitForSave("My Station");
+                    GameDriver.OnGameThread(() => Send(new IncreaseMoneyMessage(12345)));
+                    GameDriver.WaitFor(() => WorkDay() >= 3, "day 3", 120000);
+                    if (saved == Snapshot())
+                        throw new Exception("The game did not go on after the save");
 
-                        OpenInGameMenu();
-                        ClickMenuItem("menu_main_load");
-                        Click(c => c is Miyagi.Controls.Label && c.Text != null && c.Text.EndsWith(". My Station"));
-                        // The list shows the save's info.
-                        Same("My Station|" + saved.Split('\n')[0].Substring(6), GameDriver.OnGameThread(() => string.Join("|", new[] { "_title", "_money" }.Select(n => Find(c => c.Name == "menu main popup" + n).Text))));
-                        Click(c => c.Name != null && c.Name.EndsWith("_saveButton"));
-                        Click(c => c.Name != null && c.Name.EndsWith("_OkButton"));
-                        GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "the loaded game", 120000);
-                        Same(saved, Snapshot());
-                    }
-                    catch (Exception e)
-                    {
-                        // Only a plain one-line exception gets back out of the game's domain under Mono.
-                        Console.WriteLine(e);
-                        throw new Exception(e.Message.Split('\n')[0]);
-                    }
+                    OpenInGameMenu();
+                    ClickMenuItem("menu_main_load");
+                    Select("My Station");
+                    // The list shows the save's info.
+                    Same("My Station|" + saved.Split('\n')[0].Substring(6), string.Join("|", Info().Split('|').Take(2)));
+                    Click(c => c.Name != null && c.Name.EndsWith("_saveButton"));
+                    Click(c => c.Name != null && c.Name.EndsWith("_OkButton"));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "the loaded game", 120000);
+                    Same(saved, Snapshot());
+
+                    // Saving over the listed save deletes the old file (and its picture) once the new one is written.
+                    string old = Saves().Single(s => s.EndsWith(".My Station"));
+                    GameDriver.WaitFor(() => !GameDriver.OnGameThread(() => ClientMain.ModeGame.IsFreezed), "the loaded game's start");
+                    Key(Keys.Escape);
+                    ClickMenuItem("menu_main_save");
+                    Select("My Station");
+                    Click(c => c.Name != null && c.Name.EndsWith("_saveButton"));
+                    Click(c => c.Name != null && c.Name.EndsWith("_confirmation_BottomPanel_Buttons_OkButton"));
+                    GameDriver.WaitFor(() => !Saves().Contains(old), "the old save's deletion");
+                    WaitForSave("My Station");
+                    Same("1 False", Count("My Station") + " " + File.Exists(GameDriver.OnGameThread(() => ClientMain.App.SaveGameManager.GetPath(old, "png"))));
                 });
                 Assert.True(host.Close());
                 Assert.DoesNotContain("*ERROR*", File.ReadAllText(host.LogFile));
