@@ -90,11 +90,19 @@ namespace Seltalia.Tests.Game
             return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
+        // The station's money in the frame where the balance sheet showed; the game runs on, and the
+        // next day's award prize may come in before a later check.
+        private static double moneyAtDayEnd;
+
         // Lets the game run at ten times the PDA's fastest speed until the day's balance sheet shows.
         private static void RunToDayEnd()
         {
             Send(() => new ChangeSpeedMessage(40));
-            GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.BalanceSheet != null && ClientMain.ModeGame.BalanceSheet.Visible), "the day's end", 90000);
+            GameDriver.WaitFor(() => GameDriver.OnGameThread(() =>
+            {
+                moneyAtDayEnd = Mine.Money;
+                return ClientMain.ModeGame.BalanceSheet != null && ClientMain.ModeGame.BalanceSheet.Visible;
+            }), "the day's end", 90000);
         }
 
         private static void AssertLogClean(GameHost host)
@@ -138,8 +146,8 @@ namespace Seltalia.Tests.Game
                     GameDriver.OnGameThread(() =>
                     {
                         var sheet = ClientMain.ModeGame.BalanceSheet;
-                        True(Mine.Money > 500000 + 3000, "ad and show income booked");
-                        Is((double)Mine.Money, Number(sheet, "endMoneyLabel"), "the station's money");
+                        True(moneyAtDayEnd > 500000 + 3000, "ad and show income booked");
+                        Is(moneyAtDayEnd, Number(sheet, "endMoneyLabel"), "the station's money");
                         Is((double)Mine.Stats.DayWatchAmount[1], Number(sheet, "viewersLabel"), "viewers");
                         True(Mine.Stats.DayWatchAmount[1] > 0, "viewers of the day");
                         Is(0, Mine.ArchiveAdvertisingContracts.Count, "contracts left in the archive");
