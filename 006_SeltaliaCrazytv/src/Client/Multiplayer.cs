@@ -363,6 +363,12 @@ namespace Seltalia.Crazytv.Client {
 		private void RemovePlayerFromRunningGame( Player playerLeft ) {
 			SendStatusMessage("player_left", playerLeft);
 			( ( Crazytv.Server.NetworkServer ) ClientMain.App.Server ).RemovePlayer( playerLeft );
+			// The players left behind pause until the lost one rejoins (DisconnectedMessage).
+			foreach ( Station station in ClientMain.App.gameState.Stations ) {
+				foreach ( Crazytv.GameState.Player gamePlayer in station.Players ) {
+					Game.Instance.ServerToClientMessageDispatcher.Dispatch(new GameActions.ServerToClient.MessageHeader(gamePlayer.ObjectId, new GameActions.ServerToClient.DisconnectedMessage()));
+				}
+			}
 		}
 
 		private void SendStatusMessage( string key, Player player ) {

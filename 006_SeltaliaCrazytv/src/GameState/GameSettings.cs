@@ -480,6 +480,11 @@ namespace Seltalia.Crazytv.GameState
                     }
                 }
             }
+            else
+            {
+                // The lobby's slot changes read station 0 before the slots make the stations.
+                Stations.Add(new StationSettings { FloorLevel = 1, StationIndex = 0 });
+            }
         }
 
         #endregion

@@ -59,7 +59,8 @@ namespace Seltalia.Network
         protected void SignedIn(ulong uniqueId, string name)
         {
             LocalPlayer = new Player(uniqueId, name, null);
-            Post(() => Raise(NetworkApiReady));
+            // At once, as for a player already signed in: the caller's own dialogs queued after SignIn stay up.
+            Raise(NetworkApiReady);
         }
 
         public Player GetPlayerByUniqueID(ulong uniqueId)

@@ -91,6 +91,161 @@ namespace Seltalia.Tests.Game
             Click(c => c.Name != null && c.Name.EndsWith("next") && c is Button);
         }
 
+        private static void TypeInto(string nameEnd, string text)
+        {
+            Click(c => c.Name != null && c.Name.EndsWith(nameEnd) && c is TextBox);
+            GameDriver.OnGameThread(() => GuiManager.Singleton.InputManager.TypeText(text));
+        }
+
+        private static string SlotOne()
+        {
+            return GameDriver.OnGameThread(() =>
+            {
+                Seltalia.Crazytv.GameState.GameSettings.PlayerSlot slot = ClientMain.ModeProxy.GetMode<ModeMenu>().hostGameSettings.PlayerSlots[1];
+                return slot.PlayerSlotType + " " + slot.PlayerName + " " + slot.passwordCorrect;
+            });
+        }
+
+        // The guest, back in the server list, sees the dialog with the text of the given id, and closes it.
+        private static void WaitForServerListDialog(string textId)
+        {
+            string text = GameDriver.OnGameThread(() => ClientMain.AppData.Loc[textId]);
+            GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.GetMode<ModeMenu>().CurrentPopup is ServerPopup
+                && Find(c => c.IsVisibleDeep && c is MessageBoxDialog && Squeeze(((MessageBoxDialog)c).InfoText) == Squeeze(text)) != null), textId);
+            Click(c => c.Name != null && c.Name.EndsWith("_waitDialog_CancelButton"));
+        }
+
+        private static string Squeeze(string text) { return string.Concat((text ?? "").Where(ch => !char.IsWhiteSpace(ch))); }
+
+        [Fact]
+        public void TheLobbyRefusesAWrongPasswordAndTheHostCanKick()
+        {
+            using (var host = new GameHost())
+            using (var guest = new GameHost())
+            {
+                host.Run(() =>
+                {
+                    OpenServerList("Carol");
+                    Click(c => c.Name != null && c.Name.EndsWith("Exit") && c is Button);
+                    WaitForLobby();
+                    Click(c => c.Name != null && c.Name.EndsWith("_chkPassword"));
+                    TypeInto("_password", "secret");
+                    Click(c => c.Name != null && c.Name.EndsWith("_EnterTextBox"));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.GetMode<ModeMenu>().hostGameSettings.Password) == "secret", "the password");
+                });
+                guest.Run(() =>
+                {
+                    OpenServerList("Dave");
+                    WaitForControl(c => c.Name != null && c.Name.StartsWith("entry.in.serverlist_"), "a server entry");
+                    Click(c => c is ServerInformationPanel);
+                    Click(c => c.Name != null && c.Name.EndsWith("next") && c is Button);
+                    TypeInto("_passwordText", "wrong");
+                    GameDriver.OnGameThread(() => GuiManager.Singleton.InputManager.InjectKeyPressed(new Miyagi.Events.KeyEvent(ConsoleKey.Enter, 0, '\r')));
+                    WaitForServerListDialog("feedback_text_44");
+                });
+                host.Run(() => GameDriver.WaitFor(() => SlotOne().StartsWith("none"), "the slot to be freed"));
+                guest.Run(() =>
+                {
+                    WaitForControl(c => c.Name != null && c.Name.StartsWith("entry.in.serverlist_"), "a server entry");
+                    Click(c => c is ServerInformationPanel);
+                    Click(c => c.Name != null && c.Name.EndsWith("next") && c is Button);
+                    TypeInto("_passwordText", "secret");
+                    GameDriver.OnGameThread(() => GuiManager.Singleton.InputManager.InjectKeyPressed(new Miyagi.Events.KeyEvent(ConsoleKey.Enter, 0, '\r')));
+                    WaitForLobby();
+                });
+                host.Run(() =>
+                {
+                    GameDriver.WaitFor(() => SlotOne() == "human Dave True", "Dave in slot 1");
+                    Click(c => c.Name != null && c.Name.EndsWith("_playerOption1"));
+                    string kick = GameDriver.OnGameThread(() => ClientMain.AppData.Loc["kick"]);
+                    Click(c => c is Label && c.Text == kick);
+                });
+                guest.Run(() => WaitForServerListDialog("multiplayer_kicked_server"));
+                // The kicked player's leave frees the slot again.
+                host.Run(() => GameDriver.WaitFor(() => SlotOne().StartsWith("none"), "the slot to be freed"));
+                foreach (var side in new[] { guest, host })
+                {
+                    Assert.True(side.Close());
+                    Assert.DoesNotContain(File.ReadAllLines(side.LogFile), l => l.Contains("*ERROR*") && !l.Contains("Missing text ''"));
+                }
+            }
+        }
+
+        private static bool InGame() { return GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame); }
+
+        private static long ServerTime() { return GameDriver.OnGameThread(() => ClientMain.App.Server.gameState.Time.GameTime); }
+
+        [Fact]
+        public void ADroppedPlayerPausesTheGameUntilHeRejoins()
+        {
+            using (var host = new GameHost())
+            using (var guest = new GameHost())
+            {
+                host.Run(() =>
+                {
+                    OpenServerList("Gina");
+                    Click(c => c.Name != null && c.Name.EndsWith("Exit") && c is Button);
+                    WaitForLobby();
+                });
+                guest.Run(() =>
+                {
+                    JoinFromServerList("Hank");
+                    WaitForLobby();
+                    Click(c => c.Name != null && c.Name.EndsWith("_checkButton1"));
+                });
+                host.Run(() =>
+                {
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.GetMode<ModeMenu>().hostGameSettings.PlayerSlots[1].Ready), "the guest to be ready");
+                    Click(c => c.Name != null && c.Name.EndsWith("_checkButton0"));
+                    GameDriver.Frames(10);
+                    Click(c => c.Name != null && c.Name.EndsWith("Save") && c is Button);
+                    GameDriver.WaitFor(InGame, "ModeGame");
+                });
+                guest.Run(() => GameDriver.WaitFor(InGame, "ModeGame"));
+                // The guest drops out: the host's game stops and tells so.
+                Assert.True(guest.Close());
+                host.Run(() =>
+                {
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.Server.Paused), "the pause");
+                    WaitForControl(c => c is FeedbackDialog || c is DisconnectedPopup, "the disconnect dialog");
+                    // A step under way when the pause came ends first.
+                    System.Threading.Thread.Sleep(300);
+                    long time = ServerTime();
+                    System.Threading.Thread.Sleep(500);
+                    Assert.Equal(time, ServerTime());
+                });
+                using (var back = new GameHost())
+                {
+                    back.Run(() =>
+                    {
+                        JoinFromServerList("Hank");
+                        GameDriver.WaitFor(InGame, "ModeGame");
+                    });
+                    host.Run(() =>
+                    {
+                        GameDriver.WaitFor(() => !GameDriver.OnGameThread(() => ClientMain.App.Server.Paused), "the game to go on");
+                        long time = ServerTime();
+                        GameDriver.WaitFor(() => ServerTime() > time, "the time to go on");
+                        Click(c => c.Name == "Disconnect_OkButton");
+                        Assert.False(GameDriver.OnGameThread(() => ClientMain.App.Server.Paused));
+                    });
+                    // Now the host goes: the guest is told and goes back to the main menu.
+                    Assert.True(host.Close());
+                    back.Run(() =>
+                    {
+                        WaitForControl(c => c is FeedbackDialog, "the lost connection dialog");
+                        Click(c => c.Name == "Disconnect_OkButton");
+                        GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeMenu), "the main menu");
+                    });
+                    Assert.True(back.Close());
+                    foreach (var side in new[] { back, host })
+                    {
+                        Assert.DoesNotContain(File.ReadAllLines(side.LogFile), l => l.Contains("*ERROR*") && !l.Contains("Missing text ''"));
+                    }
+                }
+            }
+        }
+
         [Fact]
         public void OneHostsAnotherJoinsChatsAndBothPlayOnTheHostsServer()
         {
