@@ -14,6 +14,13 @@ namespace Seltalia.Tests.Game
 {
     public class MultiplayerTests
     {
+        // This run's sessions live on a loopback address of its own, apart from other runs on the machine.
+        static MultiplayerTests()
+        {
+            int id = System.Diagnostics.Process.GetCurrentProcess().Id;
+            Environment.SetEnvironmentVariable("SELTALIA_NET_ADDRESS", "127." + (id >> 16 & 255) + "." + (id >> 8 & 255) + "." + (id & 255 | 2));
+        }
+
         private static BaseControl Find(Func<BaseControl, bool> match)
         {
             Func<BaseControl, BaseControl> deep = null;
@@ -91,6 +98,15 @@ namespace Seltalia.Tests.Game
             Click(c => c.Name != null && c.Name.EndsWith("next") && c is Button);
         }
 
+        // Picks the session that the named player hosts (other sessions may be up on this machine).
+        private static void ClickSessionOf(string hostName)
+        {
+            Func<BaseControl, bool> ofHost = c => c is ServerInformationPanel && ((ServerInformationPanel)c).session.GameMode.getAdditionalKeysValue("PlayerNames_0") == hostName;
+            WaitForControl(ofHost, "the session of " + hostName);
+            Click(ofHost);
+            Click(c => c.Name != null && c.Name.EndsWith("next") && c is Button);
+        }
+
         private static void TypeInto(string nameEnd, string text)
         {
             Click(c => c.Name != null && c.Name.EndsWith(nameEnd) && c is TextBox);
@@ -136,9 +152,7 @@ namespace Seltalia.Tests.Game
                 guest.Run(() =>
                 {
                     OpenServerList("Dave");
-                    WaitForControl(c => c.Name != null && c.Name.StartsWith("entry.in.serverlist_"), "a server entry");
-                    Click(c => c is ServerInformationPanel);
-                    Click(c => c.Name != null && c.Name.EndsWith("next") && c is Button);
+                    ClickSessionOf("Carol");
                     TypeInto("_passwordText", "wrong");
                     GameDriver.OnGameThread(() => GuiManager.Singleton.InputManager.InjectKeyPressed(new Miyagi.Events.KeyEvent(ConsoleKey.Enter, 0, '\r')));
                     WaitForServerListDialog("feedback_text_44");
@@ -146,9 +160,7 @@ namespace Seltalia.Tests.Game
                 host.Run(() => GameDriver.WaitFor(() => SlotOne().StartsWith("none"), "the slot to be freed"));
                 guest.Run(() =>
                 {
-                    WaitForControl(c => c.Name != null && c.Name.StartsWith("entry.in.serverlist_"), "a server entry");
-                    Click(c => c is ServerInformationPanel);
-                    Click(c => c.Name != null && c.Name.EndsWith("next") && c is Button);
+                    ClickSessionOf("Carol");
                     TypeInto("_passwordText", "secret");
                     GameDriver.OnGameThread(() => GuiManager.Singleton.InputManager.InjectKeyPressed(new Miyagi.Events.KeyEvent(ConsoleKey.Enter, 0, '\r')));
                     WaitForLobby();
@@ -176,7 +188,7 @@ namespace Seltalia.Tests.Game
         private static long ServerTime() { return GameDriver.OnGameThread(() => ClientMain.App.Server.gameState.Time.GameTime); }
 
         [Fact]
-        public void ADroppedPlayerPausesTheGameUntilHeRejoins()
+        public void TheKitchenSpeedsUpBothAndADroppedPlayerPausesTheGameUntilHeRejoins()
         {
             using (var host = new GameHost())
             using (var guest = new GameHost())
@@ -189,7 +201,8 @@ namespace Seltalia.Tests.Game
                 });
                 guest.Run(() =>
                 {
-                    JoinFromServerList("Hank");
+                    OpenServerList("Hank");
+                    ClickSessionOf("Gina");
                     WaitForLobby();
                     Click(c => c.Name != null && c.Name.EndsWith("_checkButton1"));
                 });
@@ -202,6 +215,30 @@ namespace Seltalia.Tests.Game
                     GameDriver.WaitFor(InGame, "ModeGame");
                 });
                 guest.Run(() => GameDriver.WaitFor(InGame, "ModeGame"));
+                // In multiplayer the time runs faster while players are in their kitchens, for both.
+                host.Run(() =>
+                {
+                    GameDriver.OnGameThread(() =>
+                    {
+                        var builder = ClientMain.App.Player.Station.RoomBuilder;
+                        int side = builder.Floor.FloorSideLength;
+                        for (int i = 0; i < side * side * 4; i++)
+                        {
+                            builder.VisualizeBuildRoom("kitchen", new System.Drawing.Point(i / 4 % side, i / 4 / side), (Seltalia.Crazytv.GameState.Orientation)(i % 4));
+                            if (builder.TryBuildRoom())
+                                return;
+                        }
+                        throw new Exception("no place for a kitchen");
+                    });
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.Player.Station.Floor.Rooms.Any(r => r.RoomTypeId == "kitchen")), "the kitchen");
+                    Send(GameDriver.OnGameThread(() =>
+                    {
+                        var kitchen = ClientMain.App.Player.Station.Floor.Rooms.First(r => r.RoomTypeId == "kitchen");
+                        return new AvatarMoveMessage(kitchen.CellPosition, Mogre.Vector3.ZERO);
+                    }));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.gameState.Time.ScaleFactor) == 2.5f, "the kitchen speed");
+                });
+                guest.Run(() => GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.gameState.Time.ScaleFactor) == 2.5f, "the kitchen speed"));
                 // The guest drops out: the host's game stops and tells so.
                 Assert.True(guest.Close());
                 host.Run(() =>
@@ -218,7 +255,8 @@ namespace Seltalia.Tests.Game
                 {
                     back.Run(() =>
                     {
-                        JoinFromServerList("Hank");
+                        OpenServerList("Hank");
+                        ClickSessionOf("Gina");
                         GameDriver.WaitFor(InGame, "ModeGame");
                     });
                     host.Run(() =>
