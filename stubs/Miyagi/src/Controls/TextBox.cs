@@ -19,7 +19,7 @@ public partial class TextBox : Label
     public int MaxCharacterLimit { get => MaxLength; set => MaxLength = value; }
     public bool DefocusOnSubmit { get; set; } = true;
     public void ClearText() => Text = string.Empty;
-    public void Input(string text) { Text = text; Focus(); }
+    public void Input(string text) { Text = text; }
     public bool ReadOnly { get; set; }
     public bool Multiline { get; set; }
     public char PasswordChar { get; set; }
@@ -29,7 +29,8 @@ public partial class TextBox : Label
     protected override void OnKeyPressed(KeyboardEventArgs e)
     {
         base.OnKeyPressed(e);
-        if (e.Handled || ReadOnly) return;
+        // A handler's Handled keeps the key from the game (the in-game chat), not from the text box.
+        if (ReadOnly) return;
         var t = Text; int p = Math.Min(CaretPosition, t.Length);
         switch (e.Key)
         {
