@@ -141,7 +141,8 @@ namespace Seltalia.Tests.Game
         // Picks the kitchen in the PDA's build view, turns it twice and places it.
         private static void BuildKitchen(Point cell)
         {
-            Click("Rooms");
+            if (GameDriver.OnGameThread(() => Named("_kitchen_Panel_button") == null))
+                Click("Rooms");
             Click("_kitchen_Panel_button");
             ClickCell(cell, MouseButtons.Right);
             ClickCell(cell, MouseButtons.Right);
@@ -160,7 +161,7 @@ namespace Seltalia.Tests.Game
         }
 
         [Fact]
-        public void BuildingARoomPlacesItOnTheServerAndTheClientAndCostsItsPrice()
+        public void RoomsAreBuiltRefusedAndRemoved()
         {
             using (var host = new GameHost())
             {
@@ -168,30 +169,29 @@ namespace Seltalia.Tests.Game
                 {
                     StartTutorial();
                     int money = OnServer(() => Me.Station.Money);
+                    int price = GameDriver.OnGameThread(() => Room.GetBuildingCosts("kitchen"));
+
                     BuildKitchen(KitchenCell);
                     GameDriver.WaitFor(() => KitchenOnClient() != null, "the kitchen on the client");
                     Assert.Equal(KitchenCell, KitchenOnClient());
                     Assert.Equal("kitchen", OnServer(() => Me.Station.Floor.GetRoomAtCell(7, 10).RoomTypeId));
                     Assert.Equal("walkablemesh_kitchenA.mesh", OnServer(() => Me.Station.Floor.GetRoomAtCell(KitchenCell).WalkableMesh.fileName));
-                    int price = GameDriver.OnGameThread(() => Room.GetBuildingCosts("kitchen"));
                     Assert.Equal(money - price, OnServer(() => Me.Station.Money));
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Me.Station.Money) == money - price, "the client's money");
-                });
-                AssertLogClean(host);
-            }
-        }
 
-        [Fact]
-        public void BuildingIsRefusedWithoutSpaceOrWithoutMoney()
-        {
-            using (var host = new GameHost())
-            {
-                host.Run(() =>
-                {
-                    StartTutorial();
-                    int money = OnServer(() => Me.Station.Money);
-                    // On the reception: occupied. Escape leaves building; a walk to the corridor
-                    // then shows that the server has handled everything sent before.
+                    ScrollTo("_Demolish_Panel_button");
+                    Click("_Demolish_Panel_button");
+                    ClickCell(KitchenCell);
+                    Click("_Confirm_Demolish_Room_BottomPanel_Buttons_OkButton");
+                    GameDriver.WaitFor(() => KitchenOnClient() == null, "the kitchen gone from the client");
+                    Assert.True(OnServer(() => new[] { new Point(6, 9), new Point(7, 9), new Point(6, 10), new Point(7, 10) }.All(c => Me.Station.Floor.GetRoomAtCell(c) == null)));
+                    Assert.DoesNotContain("walkablemesh_kitchenA.mesh", OnServer(() => Me.Station.Floor.Pathfinder.GetInternalPathfinder().LogicManager.MeshList.Select(m => m.FileName).ToList()));
+
+                    // On the reception: occupied (the kitchen is turned twice more). Escape leaves
+                    // building; a walk to the corridor then shows that the server has handled
+                    // everything sent before.
+                    GameDriver.OnGameThread(() => OnForm("KeyDown", new KeyEventArgs(Keys.Escape)));
+                    money = OnServer(() => Me.Station.Money);
                     BuildKitchen(new Point(9, 9));
                     GameDriver.OnGameThread(() => OnForm("KeyDown", new KeyEventArgs(Keys.Escape)));
                     ClickCell(new Point(9, 11));
@@ -200,8 +200,7 @@ namespace Seltalia.Tests.Game
                     Assert.Equal(money, OnServer(() => Me.Station.Money));
 
                     // Less money than a kitchen costs: its button stays inactive, so the click on a
-                    // free place (the kitchen is still turned twice) walks the avatar instead.
-                    int price = GameDriver.OnGameThread(() => Room.GetBuildingCosts("kitchen"));
+                    // free place walks the avatar instead.
                     OnServer(() => { Me.Station.DecreaseMoney(Me.Station.Money - price + 1, MoneyDecreaseReason.BuildingCosts); return 0; });
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Me.Station.Money == price - 1 && !Named("_kitchen_Panel_button").Active), "the kitchen button inactive");
                     Click("_kitchen_Panel_button");
@@ -217,49 +216,7 @@ namespace Seltalia.Tests.Game
         }
 
         [Fact]
-        public void RemovingARoomFreesItsPlace()
-        {
-            using (var host = new GameHost())
-            {
-                host.Run(() =>
-                {
-                    StartTutorial();
-                    BuildKitchen(KitchenCell);
-                    GameDriver.WaitFor(() => KitchenOnClient() != null, "the kitchen on the client");
-                    ScrollTo("_Demolish_Panel_button");
-                    Click("_Demolish_Panel_button");
-                    ClickCell(KitchenCell);
-                    Click("_Confirm_Demolish_Room_BottomPanel_Buttons_OkButton");
-                    GameDriver.WaitFor(() => KitchenOnClient() == null, "the kitchen gone from the client");
-                    Assert.True(OnServer(() => new[] { new Point(6, 9), new Point(7, 9), new Point(6, 10), new Point(7, 10) }.All(c => Me.Station.Floor.GetRoomAtCell(c) == null)));
-                    Assert.DoesNotContain("walkablemesh_kitchenA.mesh", OnServer(() => Me.Station.Floor.Pathfinder.GetInternalPathfinder().LogicManager.MeshList.Select(m => m.FileName).ToList()));
-                });
-                AssertLogClean(host);
-            }
-        }
-
-        [Fact]
-        public void ClickingAPlaceWalksTheAvatarThereAlongAPath()
-        {
-            using (var host = new GameHost())
-            {
-                host.Run(() =>
-                {
-                    StartTutorial();
-                    ClickCell(new Point(9, 11));
-                    GameDriver.WaitFor(() => OnServer(() => Me.Avatar.Agent.AgentPath != null && Me.Avatar.Agent.AgentPath.Waypoints.Last.Value.Position.Distance(new Vector3(-30, 0, 90)) < 1), "the avatar's path");
-                    var path = OnServer(() => Me.Avatar.Agent.AgentPath.Waypoints.Select(w => w.Position).ToList());
-                    Assert.True(path.Count > 2);
-                    Assert.True(path.First().Distance(new Vector3(-90, 0, -30)) < 1);
-                    WaitForAvatarAt(new Point(9, 11));
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => new Vector3(-30, 0, 90).Distance(Me.Avatar.Location.Position) < 1), "the avatar on the client");
-                });
-                AssertLogClean(host);
-            }
-        }
-
-        [Fact]
-        public void TheElevatorTakesTheAvatarToTheLobbyAndBack()
+        public void TheAvatarWalksEntersRoomsAndRidesTheElevator()
         {
             using (var host = new GameHost())
             {
@@ -267,33 +224,32 @@ namespace Seltalia.Tests.Game
                 {
                     StartTutorial();
                     byte own = GameDriver.OnGameThread(() => Me.Station.FloorLevel);
-                    ClickCell(new Point(9, 9));
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup is ElevatorPopup), "the elevator popup");
-                    Click("_lowFloorIcon");
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Me.FloorLevel == 0 && ClientMain.App.Scene.CurrentStation.FloorLevel == 0), "the lobby");
-                    Assert.Equal(0, OnServer(() => (int)Me.FloorLevel));
+                    ClickCell(new Point(9, 11));
+                    GameDriver.WaitFor(() => OnServer(() => Me.Avatar.Agent.AgentPath != null && Me.Avatar.Agent.AgentPath.Waypoints.Last.Value.Position.Distance(new Vector3(-30, 0, 90)) < 1), "the avatar's path");
+                    var path = OnServer(() => Me.Avatar.Agent.AgentPath.Waypoints.Select(w => w.Position).ToList());
+                    Assert.True(path.Count > 2);
+                    Assert.True(path.First().Distance(new Vector3(-90, 0, -30)) < 1);
+                    WaitForAvatarAt(new Point(9, 11));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => new Vector3(-30, 0, 90).Distance(Me.Avatar.Location.Position) < 1), "the avatar on the client");
 
-                    // The lobby's elevator brings the avatar home again.
-                    ClickCell(new Point(12, 6));
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup is ElevatorPopup), "the lobby's elevator popup");
-                    Click("_topFloor_ElevatorFloorIcon");
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Me.FloorLevel == own && ClientMain.App.Scene.CurrentStation.FloorLevel == own), "the own floor");
-                });
-                AssertLogClean(host);
-            }
-        }
-
-        [Fact]
-        public void EnteringARoomOpensItsPopup()
-        {
-            using (var host = new GameHost())
-            {
-                host.Run(() =>
-                {
-                    StartTutorial();
+                    // Arriving in the executive office opens its popup.
                     ClickCell(new Point(10, 12));
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup is ExecutivePopup), "the executive popup", 20000);
                     Assert.Equal("executive", OnServer(() => Me.Avatar.GetCurrentRoom().RoomTypeId));
+                    GameDriver.OnGameThread(() => OnForm("KeyDown", new KeyEventArgs(Keys.Escape)));
+                    GameDriver.Frames(2);
+
+                    // The reception's elevator takes the avatar to the lobby, and the lobby's elevator home again.
+                    ClickCell(new Point(9, 9));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup is ElevatorPopup), "the elevator popup", 20000);
+                    Click("_lowFloorIcon");
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Me.FloorLevel == 0 && ClientMain.App.Scene.CurrentStation.FloorLevel == 0), "the lobby");
+                    Assert.Equal(0, OnServer(() => (int)Me.FloorLevel));
+                    ClickCell(new Point(12, 6));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup is ElevatorPopup), "the lobby's elevator popup", 20000);
+                    Click("_topFloor_ElevatorFloorIcon");
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Me.FloorLevel == own && ClientMain.App.Scene.CurrentStation.FloorLevel == own), "the own floor");
+                    Assert.Equal(own, OnServer(() => Me.FloorLevel));
                 });
                 AssertLogClean(host);
             }
