@@ -236,9 +236,10 @@ namespace Seltalia.Tests.Game
                         var kitchen = ClientMain.App.Player.Station.Floor.Rooms.First(r => r.RoomTypeId == "kitchen");
                         return new AvatarMoveMessage(kitchen.CellPosition, Mogre.Vector3.ZERO);
                     }));
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.gameState.Time.ScaleFactor) == 2.5f, "the kitchen speed");
+                    // one of the two stations in its kitchen: 1 + 1/2 * max_speed (40)
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.gameState.Time.ScaleFactor) == 21f, "the kitchen speed");
                 });
-                guest.Run(() => GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.gameState.Time.ScaleFactor) == 2.5f, "the kitchen speed"));
+                guest.Run(() => GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.gameState.Time.ScaleFactor) == 21f, "the kitchen speed"));
                 // The guest drops out: the host's game stops and tells so.
                 Assert.True(guest.Close());
                 host.Run(() =>
