@@ -27,6 +27,12 @@ namespace Seltalia.Tests.Game
         private static Room RoomOf(string type) { return Mine.Floor.GetRandomRoom(type); }
         private static Sabotage Carried { get { return ClientMain.App.Player.Avatar.Inventory.OfType<Sabotage>().FirstOrDefault(); } }
 
+        private static BaseControl Find(BaseControl root, Func<BaseControl, bool> match)
+        {
+            if (root == null || match(root)) return root;
+            return root.Controls.Select(c => Find(c, match)).FirstOrDefault(c => c != null);
+        }
+
         private static void Send(Func<Message> message)
         {
             GameDriver.OnGameThread(() => typeof(Message).Assembly.GetType("Seltalia.Crazytv.GameActions.ClientToServer.Dispatcher").GetMethod("Dispatch").Invoke(null, new object[] { message() }));
@@ -153,14 +159,25 @@ namespace Seltalia.Tests.Game
                     BuySabotage();
                     True(GameDriver.OnGameThread(() => Mine.Stats.StatsOfToday.Outgo[MoneyDecreaseReason.Sabotage] == Carried.Price), "sabotage costs of the day");
 
-                    // The sabotage room's popup: the radio is dropped into its slot (through its drop
-                    // handler), the first rival is ticked, the play button sets it off.
+                    // The sabotage room's popup: the radio is dragged from the PDA's inventory into
+                    // its slot, the first rival is ticked, the play button sets it off.
                     GameDriver.OnGameThread(() =>
                     {
                         ClientMain.ModeGame.ShowRoomPopup(RoomOf("sabotage"), false);
-                        var popup = ClientMain.ModeGame.CurrentPopup;
-                        True(popup is SabotagePopup, "sabotage popup open");
-                        typeof(SabotagePopup).GetMethod("FillSlot", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(popup, new object[] { Carried });
+                        True(ClientMain.ModeGame.CurrentPopup is SabotagePopup, "sabotage popup open");
+                    });
+                    GameDriver.Frames(2);
+                    GameDriver.OnGameThread(() =>
+                    {
+                        BaseControl a = Find(Find(ClientMain.ModeGame.Pda, c => c is InventoryPanel), c => c is SabotagePanel);
+                        a = Find(a, c => c.Name != null && c.Name.EndsWith("_Icon") && c.IsVisibleDeep);
+                        var b = (BaseControl)typeof(SabotagePopup).GetField("sabotageIcon", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ClientMain.ModeGame.CurrentPopup);
+                        True(a != null && b.IsVisibleDeep, "the radio in the inventory and the popup's slot");
+                        var im = GuiManager.Singleton.InputManager;
+                        im.InjectMouseMoved(a.Rectangle.X + a.Rectangle.Width / 2, a.Rectangle.Y + a.Rectangle.Height / 2, false);
+                        im.InjectMousePressed(MouseButton.Left);
+                        im.InjectMouseMoved(b.Rectangle.X + b.Rectangle.Width / 2, b.Rectangle.Y + b.Rectangle.Height / 2, true);
+                        im.InjectMouseReleased(MouseButton.Left);
                     });
                     GameDriver.Frames(2);
                     GameDriver.OnGameThread(() =>
