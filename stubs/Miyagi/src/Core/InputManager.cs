@@ -137,8 +137,9 @@ public partial class InputManager
         var effects = DragDropEffects.None;
         if (dragTarget != null && dragArgs != null && (dragArgs.Effects & dragAllowed) != DragDropEffects.None)
         {
-            effects = dragArgs.Effects & dragAllowed; dragTarget.RaiseDragDrop(dragArgs);
-            dragTarget.RaiseMouseReleased(pressedButton);
+            // The drop may dispose the drag's source (a popup closing), which cancels the drag.
+            var target = dragTarget; effects = dragArgs.Effects & dragAllowed; target.RaiseDragDrop(dragArgs);
+            target.RaiseMouseReleased(pressedButton);
         }
         else if (dragTarget != null) dragTarget.RaiseDragLeave(dragArgs);
         var done = dragFinished; dragSource = dragTarget = null; dragArgs = null; dragFinished = null; dragData = null;
