@@ -72,7 +72,9 @@ namespace Seltalia.Crazytv.GameActions.ClientToServer
                 var fromContainer = fromBuilding.GetSlot(FromId.dragDropName);
                 var toContainer = toBuilding.GetSlot(ToId.dragDropName);
 
-                bool removed = this.RemoveFromDestination(fromContainer, item);
+                // A worker put on a job or into training stays on the staff; only its slot takes it.
+                bool keep = toContainer is WorkerSlot && fromContainer == station.Employees;
+                bool removed = keep || this.RemoveFromDestination(fromContainer, item);
                 if (!removed)
                 {
                     gameState.ServerToClientMessageDispatcher.Dispatch(new MessageHeader(player.ObjectId, new ShowFeedbackMessage("feedback_text_46"))); 
@@ -81,7 +83,7 @@ namespace Seltalia.Crazytv.GameActions.ClientToServer
 
                 bool added = this.AddToDestination(fromContainer, toContainer, item, player);
 
-                if (!added)
+                if (!added && !keep)
                 {
                     fromContainer.AddGameObject(item);
                 }
