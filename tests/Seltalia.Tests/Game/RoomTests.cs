@@ -50,19 +50,19 @@ namespace Seltalia.Tests.Game
             GameDriver.Frames(2);
         }
 
-        // Scrolls the list holding the control with the mouse wheel until the control is inside the window.
+        // Scrolls the list holding the control with the mouse wheel until the control is inside the list and the window.
         private static void ScrollTo(string nameEnd)
         {
             for (int i = 0; i < 20 && GameDriver.OnGameThread(() =>
             {
                 var r = Named(nameEnd).Rectangle;
-                if (r.Y + r.Height <= ClientMain.App.Height)
-                    return false;
                 BaseControl list = Named(nameEnd);
                 while (!(list is ListPanel))
                     list = list.Parent;
+                if (r.Y >= list.Rectangle.Y && r.Y + r.Height <= ClientMain.App.Height)
+                    return false;
                 GuiManager.Singleton.InputManager.InjectMouseMoved(list.Rectangle.X + 10, ClientMain.App.Height - 10);
-                GuiManager.Singleton.InputManager.InjectMouseWheelMoved(-120);
+                GuiManager.Singleton.InputManager.InjectMouseWheelMoved(r.Y < list.Rectangle.Y ? 120 : -120);
                 return true;
             }); i++)
                 GameDriver.Frames(1);
@@ -143,6 +143,7 @@ namespace Seltalia.Tests.Game
         {
             if (GameDriver.OnGameThread(() => Named("_kitchen_Panel_button") == null))
                 Click("Rooms");
+            ScrollTo("_kitchen_Panel_button");
             Click("_kitchen_Panel_button");
             ClickCell(cell, MouseButtons.Right);
             ClickCell(cell, MouseButtons.Right);
@@ -203,6 +204,7 @@ namespace Seltalia.Tests.Game
                     // free place walks the avatar instead.
                     OnServer(() => { Me.Station.DecreaseMoney(Me.Station.Money - price + 1, MoneyDecreaseReason.BuildingCosts); return 0; });
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Me.Station.Money == price - 1 && !Named("_kitchen_Panel_button").Active), "the kitchen button inactive");
+                    ScrollTo("_kitchen_Panel_button");
                     Click("_kitchen_Panel_button");
                     ClickCell(KitchenCell);
                     ClickCell(new Point(8, 11));
