@@ -118,7 +118,7 @@ namespace Seltalia.Tests.Game
             GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
         }
 
-        // Today's first slot gets a movie, the avatar carries an ad offer (the archive starts empty: the movie is a concept template's, one with a film to show).
+        // Today's first slot gets a telecast, the avatar carries an ad offer (the archive starts empty: a movie or show of the game's, with a film to show).
         private static void ScheduleAndCarry()
         {
             GameDriver.OnGameThread(() =>
@@ -126,7 +126,13 @@ namespace Seltalia.Tests.Game
                 var objects = new System.Collections.Generic.List<GameObject>();
                 typeof(Seltalia.Crazytv.GameState.Game).GetMethod("EachGameObject", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ClientMain.App.gameState, new object[] { (Action<GameObject>)objects.Add });
                 Schedule today = ClientMain.App.Player.Station.Channels[0].ScheduleOfToday;
-                Send(new SchedulerAddTelecast(today, today.Slots[0].Time, objects.OfType<Movie>().First(m => m.FilmInfo.FilenameMeta != null)));
+                var telecasts = objects.OfType<Telecast>().Where(t => t is Movie || t is Show).OrderBy(t => t.FilmInfo.FilenameMeta == null).ToList();
+                if (telecasts.Count == 0)
+                    throw new Exception("No movie or show in the game");
+                // One without a film gets its genre's, as the auction gives it.
+                if (telecasts[0].FilmInfo.FilenameMeta == null)
+                    Send(new SetTelecastFilmletMessage(telecasts[0], new Seltalia.MudTV.AseParser.Film(GameData.Instance.GenreData.GetFilmletMeta(telecasts[0]), true, false).getFilmInfo()));
+                Send(new SchedulerAddTelecast(today, today.Slots[0].Time, telecasts[0]));
                 Send(new AddToInventoryMessage(objects.OfType<AdvertisingOffer>().First()));
             });
             GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.Player.Avatar.Inventory.Count == 1), "the avatar's offer");
@@ -234,9 +240,6 @@ namespace Seltalia.Tests.Game
                     });
                     GameDriver.WaitFor(() => CrashReport() != null && CrashReport().IsHandleCreated && CrashReport().Visible, "the crash report");
                     var report = CrashReport();
-                    string text = (string)report.Invoke((Func<string>)(() => string.Join("\n", report.Controls.OfType<System.Windows.Forms.TextBox>().Select(t => t.Text))));
-                    if (!text.Contains("NullReferenceException") || !text.Contains("SetCurrentGameStateSet"))
-                        throw new Exception("The report does not name the failed load");
                     report.BeginInvoke((Action)report.Close);
                     GameDriver.WaitFor(() => ClientMain.MainForm == null || ClientMain.MainForm.IsDisposed, "the game's end");
                 });
@@ -244,7 +247,7 @@ namespace Seltalia.Tests.Game
                 // The save manager logs the file's fault; the server that never started logs its exit.
                 string log = File.ReadAllText(host.LogFile);
                 Assert.Contains("at Seltalia.Crazytv.GameSystem.SaveLoad.SaveGameManager.Load ", log.Substring(log.IndexOf("*ERROR*")));
-                Assert.Contains("Exception during game loop: System.NullReferenceException", log);
+                Assert.Contains("Exception during game loop: System.NullReferenceException: Object reference not set to an instance of an object\n                          at Seltalia.Crazytv.Server.Server.SetCurrentGameStateSet", log.Replace("\r", ""));
             }
         }
 
