@@ -181,7 +181,7 @@ public partial class BaseControl : IDisposable
 
     public BaseControl HitTest(Position p)
     {
-        if (!Visible || !Enabled || !Rectangle.Contains(p)) return null;
+        if (!Visible || !Rectangle.Contains(p)) return null;
         foreach (var c in Controls.Reverse()) { var hit = c.HitTest(p); if (hit != null) return hit; }
         return this;
     }

@@ -38,7 +38,7 @@ public partial class Gui : IDisposable
     public BaseControl HitTest(Position p)
     {
         if (!Visible) return null;
-        foreach (var c in Controls.Reverse()) { var hit = c.HitTest(p); if (hit != null) return hit; }
+        foreach (var c in Controls.Reverse()) { if (!c.Enabled) continue; var hit = c.HitTest(p); if (hit != null) return hit; }
         return null;
     }
     public void Dispose()
