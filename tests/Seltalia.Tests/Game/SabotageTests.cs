@@ -111,8 +111,8 @@ namespace Seltalia.Tests.Game
             });
         }
 
-        // Walking into rooms (job 5) is not in this branch yet: the avatar is set down in the
-        // room's middle on the server, where a walk through its door would end.
+        // Short of a walk (job 5, see RoomTests), the avatar is set down in the room's middle on
+        // the server, where a walk through its door would end.
         private static void PutAvatarInto(string type)
         {
             OnServer(() =>
@@ -159,12 +159,14 @@ namespace Seltalia.Tests.Game
                     BuySabotage();
                     True(GameDriver.OnGameThread(() => Mine.Stats.StatsOfToday.Outgo[MoneyDecreaseReason.Sabotage] == Carried.Price), "sabotage costs of the day");
 
-                    // The sabotage room's popup: the radio is dragged from the PDA's inventory into
-                    // its slot, the first rival is ticked, the play button sets it off.
+                    // The sabotage room's popup: the radio is dragged from the PDA's inventory (its
+                    // button shows that view) into its slot, the first rival is ticked, the play button sets it off.
                     GameDriver.OnGameThread(() =>
                     {
                         ClientMain.ModeGame.ShowRoomPopup(RoomOf("sabotage"), false);
                         True(ClientMain.ModeGame.CurrentPopup is SabotagePopup, "sabotage popup open");
+                        var r = Find(ClientMain.ModeGame.Pda, c => c.Name == "Inventory").Rectangle;
+                        GuiManager.Singleton.InputManager.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
                     });
                     GameDriver.Frames(2);
                     GameDriver.OnGameThread(() =>
