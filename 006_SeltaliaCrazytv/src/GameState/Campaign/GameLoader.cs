@@ -376,7 +376,7 @@ namespace Seltalia.Crazytv.GameState.Campaign
                         AdvertisingContract advertisingContract =
                             new AdvertisingContract(station.Players[0], offer);
                 
-                        // The contract goes into both the archive and the active list.
+                        // The contract goes into the archive; creating it already put it on the active list.
                         // LoadSchedules finds contracts through the archive.
                         station.ArchiveAdvertisingContracts.Add(advertisingContract);
                     }
