@@ -56,7 +56,11 @@ namespace Mogre
     public partial class RenderWindow : RenderTarget
     {
         public RenderWindow(string name, uint width, uint height, bool fullScreen, NameValuePairList misc) : base(name, width, height)
-        { IsFullScreen = fullScreen; IsVisible = true; if (misc != null && misc.ContainsKey("colourDepth")) { uint d; if (uint.TryParse(misc["colourDepth"], out d)) ColourDepth = d; } }
+        {
+            IsFullScreen = fullScreen; IsVisible = true; if (misc != null && misc.ContainsKey("colourDepth")) { uint d; if (uint.TryParse(misc["colourDepth"], out d)) ColourDepth = d; }
+            long h; if (misc != null && misc.ContainsKey("externalWindowHandle") && long.TryParse(misc["externalWindowHandle"], out h)) externalWindow = new IntPtr(h);
+        }
+        readonly IntPtr externalWindow;
         public override bool IsPrimary { get { return true; } }
         public bool IsFullScreen { get; private set; }
         public bool IsClosed { get; private set; }
@@ -64,7 +68,15 @@ namespace Mogre
         public void SetVisible(bool v) { IsVisible = v; }
         public int Left { get; private set; }
         public int Top { get; private set; }
-        public void SetFullscreen(bool fullScreen, uint width, uint height) { IsFullScreen = fullScreen; Resize(width, height); }
+        // Switching to a mode sizes the window the engine renders into to it, borderless at 0,0 in fullscreen.
+        public void SetFullscreen(bool fullScreen, uint width, uint height)
+        {
+            IsFullScreen = fullScreen; Resize(width, height);
+            var form = System.Windows.Forms.Control.FromHandle(externalWindow) as System.Windows.Forms.Form;
+            if (form == null) return;
+            if (fullScreen) { form.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None; form.Location = new System.Drawing.Point(0, 0); }
+            form.ClientSize = new System.Drawing.Size((int)width, (int)height);
+        }
         public void Resize(uint width, uint height)
         {
             Width = width; Height = height;
