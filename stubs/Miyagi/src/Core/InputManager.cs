@@ -100,13 +100,18 @@ public partial class InputManager
         var t = Target(); if (t == null || !t.IsEnabledDeep) return t != null;
         Receiver(t, "wheel")?.RaiseMouseWheelMoved(delta); return true;
     }
+    // Shift, Control and Alt stay held from their key's press to its release (virtual key codes 16, 17, 18).
+    ConsoleModifiers held;
+    static ConsoleModifiers ModifierOf(ConsoleKey k) => (int)k switch { 16 => ConsoleModifiers.Shift, 17 => ConsoleModifiers.Control, 18 => ConsoleModifiers.Alt, _ => 0 };
     public bool InjectKeyPressed(KeyEvent e)
     {
+        held |= ModifierOf(e.Key); e.Modifiers |= held;
         if (focused == null || focused.IsDisposed || !focused.IsVisibleDeep || !focused.IsEnabledDeep) return false;
         focused.RaiseKeyPressed(new KeyboardEventArgs(e)); return e.Handled;
     }
     public bool InjectKeyReleased(KeyEvent e)
     {
+        held &= ~ModifierOf(e.Key); e.Modifiers |= held;
         if (focused == null || focused.IsDisposed || !focused.IsVisibleDeep) return false;
         focused.RaiseKeyReleased(new KeyboardEventArgs(e)); return e.Handled;
     }

@@ -7,10 +7,12 @@ namespace Miyagi.Events;
 
 public partial class KeyEvent
 {
+    readonly char? keyChar;
     public ConsoleKey Key { get; }
-    public ConsoleModifiers Modifiers { get; }
-    public char KeyChar { get; }
+    // The input manager adds the modifier keys held down at the time (Shift, Control, Alt).
+    public ConsoleModifiers Modifiers { get; internal set; }
+    public char KeyChar => keyChar ?? Miyagi.Internals.Keyboard.GetChar((int)Key, (Modifiers & ConsoleModifiers.Shift) != 0);
     public bool Handled { get; set; }
-    public KeyEvent(ConsoleKey key, ConsoleModifiers modifiers) : this(key, modifiers, Miyagi.Internals.Keyboard.GetChar((int)key, (modifiers & ConsoleModifiers.Shift) != 0)) { }
-    public KeyEvent(ConsoleKey key, ConsoleModifiers modifiers, char keyChar) { Key = key; Modifiers = modifiers; KeyChar = keyChar; }
+    public KeyEvent(ConsoleKey key, ConsoleModifiers modifiers) { Key = key; Modifiers = modifiers; }
+    public KeyEvent(ConsoleKey key, ConsoleModifiers modifiers, char keyChar) : this(key, modifiers) { this.keyChar = keyChar; }
 }
