@@ -102,7 +102,13 @@ public partial class BaseControl : IDisposable
     {
         "click" => MouseClick != null, "dbl" => MouseDoubleClick != null, "press" => MousePressed != null,
         "release" => MouseReleased != null, "wheel" => MouseWheelMoved != null, _ => false
-    };
+    } || Overrides(evt);
+    // A control that overrides the On… method of the input takes it, as one with a handler does.
+    bool Overrides(string evt)
+    {
+        var name = evt switch { "click" => "OnMouseClick", "dbl" => "OnMouseDoubleClick", "press" => "OnMousePressed", "release" => "OnMouseReleased", _ => null };
+        return name != null && GetType().GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).DeclaringType != typeof(BaseControl);
+    }
     static MouseEventArgs Args(MouseButton b, int delta = 0) => GuiManager.Singleton.InputManager.CreateArgs(b, delta);
     internal void RaiseMouseClick(MouseButton b) => OnMouseClick(b);
     internal void RaiseMouseDoubleClick(MouseButton b) => OnMouseDoubleClick(b);
@@ -182,7 +188,7 @@ public partial class BaseControl : IDisposable
     public BaseControl HitTest(Position p)
     {
         if (!Visible || !Rectangle.Contains(p)) return null;
-        foreach (var c in Controls.Reverse()) { var hit = c.HitTest(p); if (hit != null) return hit; }
+        foreach (var c in Controls.Reverse()) { if (!c.Enabled) continue; var hit = c.HitTest(p); if (hit != null) return hit; }
         return this;
     }
 
