@@ -34,7 +34,7 @@ public partial class Gui : IDisposable
         foreach (var c in Controls) if (c.Visible) c.RunUpdate();
     }
     public BaseControl GetControl(string name) => Find(Controls, name);
-    static BaseControl Find(IEnumerable<BaseControl> cs, string name) { foreach (var c in cs) { if (c.Name == name) return c; var r = Find(c.Controls, name); if (r != null) return r; } return null; }
+    internal static BaseControl Find(IEnumerable<BaseControl> cs, string name) { foreach (var c in cs) { if (c.Name == name) return c; var r = Find(c.Controls, name); if (r != null) return r; } return null; }
     public BaseControl HitTest(Position p)
     {
         if (!Visible) return null;

@@ -44,7 +44,8 @@ public partial class GuiManager
     public BaseControl GetControl(string name)
     {
         foreach (var g in Guis) { var c = g.GetControl(name); if (c != null) return c; }
-        return OrphanControls.Find(c => c.Name == name);
+        foreach (var o in OrphanControls) { var c = Gui.Find(new[] { o }, name); if (c != null) return c; }
+        return null;
     }
     public void DisposeControl(string name) => GetControl(name)?.Dispose();
     internal void ControlDisposed(BaseControl c) { OrphanControls.Remove(c); InputManager.Forget(c); }
