@@ -28,6 +28,8 @@ public partial class TextBox : Label
     public override string Text { get => base.Text; set { base.Text = value; CaretPosition = base.Text.Length; } }
     protected override void OnKeyPressed(KeyboardEventArgs e)
     {
+        // Enter gives up the focus before the handlers run, so that a handler may take it again (the in-game chat).
+        if (e.Key == ConsoleKey.Enter && !Multiline && !ReadOnly && DefocusOnSubmit && Focused) GuiManager.Singleton.InputManager.FocusedControl = null;
         base.OnKeyPressed(e);
         // A handler's Handled keeps the key from the game (the in-game chat), not from the text box.
         if (ReadOnly) return;
@@ -40,7 +42,7 @@ public partial class TextBox : Label
             case ConsoleKey.RightArrow: CaretPosition = Math.Min(t.Length, p + 1); break;
             case ConsoleKey.Home: CaretPosition = 0; break;
             case ConsoleKey.End: CaretPosition = t.Length; break;
-            case ConsoleKey.Enter: if (Multiline) goto default; Submit?.Invoke(this, new SubmitEventArgs(t)); if (DefocusOnSubmit && Focused) GuiManager.Singleton.InputManager.FocusedControl = null; break;
+            case ConsoleKey.Enter: if (Multiline) goto default; Submit?.Invoke(this, new SubmitEventArgs(t)); break;
             default:
                 char c = e.Key == ConsoleKey.Enter ? '\n' : e.KeyChar;
                 if (c == '\0' || (MaxLength > 0 && t.Length >= MaxLength)) return;
