@@ -199,16 +199,36 @@ namespace Seltalia.Tests.Editors
         }
 
         /// <summary>
+        /// The tool's mode proxy, which its window hands the mouse and keys to.
+        /// </summary>
+        public static Seltalia.MogreUtil.Application.ModeProxy Proxy
+        {
+            get { return tool == Tool.CharacterEditor ? CharacterEditor::Seltalia.Crazytv.CommunityTool.MainClass.ModeProxy : FilmEditor::Seltalia.Crazytv.CommunityTool.MainClass.ModeProxy; }
+        }
+
+        /// <summary>
         /// A left click in the middle of the control, as the mouse gives it.
         /// </summary>
         public static void Click(BaseControl control)
         {
-            Miyagi.Core.Rectangle r = control.Rectangle;
-            var at = new Position(r.X + r.Width / 2, r.Y + r.Height / 2);
+            Click(control, control.Width / 2, control.Height / 2);
+        }
+
+        /// <summary>
+        /// A left click at x, y within the control, through the tool's window handlers.
+        /// </summary>
+        public static void Click(BaseControl control, int x, int y)
+        {
+            var at = new Position(control.Rectangle.X + x, control.Rectangle.Y + y);
             BaseControl hit = GuiManager.Singleton.GetControlAt(at);
             if (!All(control).Contains(hit))
                 throw new InvalidOperationException(control.Name + " is covered at " + at + " by " + (hit == null ? "nothing" : hit.Name));
-            GuiManager.Singleton.InputManager.Click(at.X, at.Y);
+            Seltalia.Tests.Game.GameDriver.Click(Proxy, at.X, at.Y);
+        }
+
+        public static void Type(string text)
+        {
+            Seltalia.Tests.Game.GameDriver.Type(Proxy, text);
         }
 
         public static void Click(BaseControl root, string suffix)

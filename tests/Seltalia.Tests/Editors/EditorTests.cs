@@ -30,8 +30,14 @@ namespace Seltalia.Tests.Editors
                         bool male = popup.Person.isMale();
                         Click(popup, male ? "GendersFemale" : "GendersMale");
                         Assert.NotEqual(male, popup.Person.isMale());
+                        // the head dial takes a press on its ring, under its disabled label: left is 180 degrees, right 0
+                        var head = (CircularSlidebar)Named(popup, "_headSlider_Slider");
+                        Click(head, head.Width / 2 - 32, head.Height / 2);
+                        Assert.Equal(180, head.Angle);
+                        Click(head, head.Width / 2 + 32, head.Height / 2);
+                        Assert.Equal(0, head.Angle);
                         Click(popup, "_nameLabel");
-                        GuiManager.Singleton.InputManager.TypeText("son");
+                        Type("Son");
                         Click(popup, "_save");
                         Assert.IsType<FeedbackDialog>(Dialog);
                         Click(Dialog, "_OkButton");
@@ -41,7 +47,7 @@ namespace Seltalia.Tests.Editors
                     OnGameThread(() =>
                     {
                         var popup = Popup<CharacterEditorPopup>();
-                        Assert.EndsWith("son", popup.Person.LastName);
+                        Assert.EndsWith("Son", popup.Person.LastName);
                         Assert.Equal(popup.Person.FirstName + " " + popup.Person.LastName + ".person", Path.GetFileName(saved));
                         Click(popup, "_random");
                         Click(popup, "_load");
@@ -79,9 +85,12 @@ namespace Seltalia.Tests.Editors
                         var title = (TextBox)Named(telecast, "_name");
                         Click(title);
                         while (title.Text.Length > 0)
-                            GuiManager.Singleton.InputManager.InjectKeyPressed(new KeyEvent(ConsoleKey.Backspace, 0, '\b'));
-                        GuiManager.Singleton.InputManager.TypeText("Night Shift");
+                            Seltalia.Tests.Game.GameDriver.Key(Proxy, System.Windows.Forms.Keys.Back);
+                        Type("Night Shift");
                         Assert.Equal("Night Shift", telecast.Title);
+                        // a click on the stars (disabled, over their panel) sets the quality by its place
+                        Click(telecast, "_RegularStarsPanel");
+                        Assert.Equal(3, telecast.Quality);
                         Click(popup, "_Actor0_pen");
                         var editor = (CharacterEditorPopup)GuiManager.Singleton.GetControl("FilmEditor_charEditor");
                         Click(editor, "_random");
@@ -111,6 +120,7 @@ namespace Seltalia.Tests.Editors
                         Assert.Equal("Night Shift", telecast.Title);
                         Assert.Equal(TelecastType.Movie, telecast.Category);
                         Assert.Equal(1, telecast.Genre);
+                        Assert.Equal(3, telecast.Quality);
                         Assert.Equal(saved, Named(popup, "_Actor0_name").Text);
                         Click(popup, "_CloseButton");
                         Assert.False(popup.Visible);

@@ -173,6 +173,13 @@ namespace Seltalia.Tests.Game
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
                     Send(new ChangeSpeedMessage(0));
                     OpenRoom("adagency");
+                    // The mouse on an offer shows its contract's overlay.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        Position p = Find(c => c.Name.EndsWith("_Icon") && c.Parent is AdPanel && Under<AdAgencyPopup>(c) && GuiManager.Singleton.GetControlAt(c.Rectangle.Location + new Position(8, 8)) == c).Rectangle.Location;
+                        GameDriver.MouseMove(ClientMain.ModeProxy, p.X + 8, p.Y + 8);
+                    });
+                    Assert.True(GameDriver.OnGameThread(() => GuiManager.Singleton.Guis.Any(g => g.ToolTip != null && g.ToolTip.Window.Visible && g.ToolTip.Window.Controls.Any(c => c is AdContractOverlay))));
                     int contracts = GameDriver.OnGameThread(() => Station.AdvertisingContracts.Count);
                     GameDriver.OnGameThread(() => { var p = Popup<AdAgencyPopup>(); Move(p.AdOffers.OrderBy(o => o.Advertisement.TimeLimit).First(), p.AdOffers.CollectionId, Inventory.CollectionId); });
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Inventory.OfType<AdvertisingContract>().Count()) == 1, "the contract in the inventory");

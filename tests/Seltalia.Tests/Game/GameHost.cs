@@ -173,6 +173,44 @@ namespace Seltalia.Tests.Game
             WaitFor(() => frames >= target, count + " frames");
         }
 
+        // Input as the main window hands it to the mode proxy (the game's or an editor's).
+
+        public static void MouseMove(Seltalia.MogreUtil.Application.ModeProxy proxy, int x, int y)
+        {
+            proxy.MouseMove(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, x, y, 0), 0, 0);
+        }
+
+        public static void Click(Seltalia.MogreUtil.Application.ModeProxy proxy, int x, int y)
+        {
+            MouseMove(proxy, x, y);
+            proxy.MouseDown(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0));
+            proxy.MouseUp(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0));
+        }
+
+        public static void Key(Seltalia.MogreUtil.Application.ModeProxy proxy, System.Windows.Forms.Keys key)
+        {
+            proxy.KeyDown(new System.Windows.Forms.KeyEventArgs(key));
+            proxy.KeyUp(new System.Windows.Forms.KeyEventArgs(key));
+        }
+
+        /// <summary>
+        /// Types letters, digits, spaces and the shifted digits' signs, holding Shift down for capitals and signs.
+        /// </summary>
+        public static void Type(Seltalia.MogreUtil.Application.ModeProxy proxy, string text)
+        {
+            foreach (char ch in text)
+            {
+                int sign = ")!@#$%^&*(".IndexOf(ch);
+                bool shift = char.IsUpper(ch) || sign >= 0;
+                var key = char.IsLetter(ch) ? System.Windows.Forms.Keys.A + (char.ToUpperInvariant(ch) - 'A') : char.IsDigit(ch) ? System.Windows.Forms.Keys.D0 + (ch - '0') : sign >= 0 ? System.Windows.Forms.Keys.D0 + sign : System.Windows.Forms.Keys.Space;
+                if (shift)
+                    proxy.KeyDown(new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.ShiftKey | System.Windows.Forms.Keys.Shift));
+                Key(proxy, shift ? key | System.Windows.Forms.Keys.Shift : key);
+                if (shift)
+                    proxy.KeyUp(new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.ShiftKey));
+            }
+        }
+
         public static void WaitFor(Func<bool> condition, string what, int timeoutMs = 60000)
         {
             var start = DateTime.UtcNow;

@@ -95,7 +95,7 @@ namespace Seltalia.Tests.Game
                     GameDriver.OnGameThread(() => ClientMain.ModeProxy.KeyDown(new KeyEventArgs(Keys.F9)));
                     Assert.IsType<ModeBugReport>(GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode));
                     GameDriver.OnGameThread(() => Click(Find<Miyagi.Controls.TextBox>(c => c.Name.EndsWith("_SummaryTextBox"))));
-                    GameDriver.OnGameThread(() => GuiManager.Singleton.InputManager.TypeText("Menu freezes"));
+                    GameDriver.OnGameThread(() => GameDriver.Type(ClientMain.ModeProxy, "Menu freezes"));
                     GameDriver.OnGameThread(() => Click(Find<Miyagi.Controls.Button>(c => c.Name.EndsWith("_ButtonSend"))));
                     Assert.IsType<ModeMenu>(GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode));
                 });
@@ -147,7 +147,7 @@ namespace Seltalia.Tests.Game
         private static void Click(BaseControl control)
         {
             Miyagi.Core.Rectangle r = control.Rectangle;
-            GuiManager.Singleton.InputManager.Click(r.Left + r.Width / 2, r.Top + r.Height / 2);
+            GameDriver.Click(ClientMain.ModeProxy, r.Left + r.Width / 2, r.Top + r.Height / 2);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Seltalia.Tests.Game
                 BaseControl control = Find(c => c.IsVisibleDeep && match(c));
                 Assert.NotNull(control);
                 var r = control.Rectangle;
-                GuiManager.Singleton.InputManager.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
+                GameDriver.Click(ClientMain.ModeProxy, r.X + r.Width / 2, r.Y + r.Height / 2);
             });
             GameDriver.Frames(2);
         }
@@ -110,7 +110,7 @@ namespace Seltalia.Tests.Game
         private static void TypeInto(string nameEnd, string text)
         {
             Click(c => c.Name != null && c.Name.EndsWith(nameEnd) && c is TextBox);
-            GameDriver.OnGameThread(() => GuiManager.Singleton.InputManager.TypeText(text));
+            GameDriver.OnGameThread(() => GameDriver.Type(ClientMain.ModeProxy, text));
         }
 
         private static string SlotOne()
@@ -304,14 +304,14 @@ namespace Seltalia.Tests.Game
                     Click(c => c.Name != null && c.Name.EndsWith("_EnterTextBox"));
                     GameDriver.OnGameThread(() =>
                     {
-                        GuiManager.Singleton.InputManager.TypeText("hello");
-                        GuiManager.Singleton.InputManager.InjectKeyPressed(new Miyagi.Events.KeyEvent(ConsoleKey.Enter, 0, '\r'));
+                        GameDriver.Type(ClientMain.ModeProxy, "Hello");
+                        GameDriver.Key(ClientMain.ModeProxy, System.Windows.Forms.Keys.Enter);
                     });
                     Click(c => c.Name != null && c.Name.EndsWith("_checkButton1"));
                 });
                 host.Run(() =>
                 {
-                    WaitForControl(c => c is Label && c.Text != null && c.Text.EndsWith(": hello"), "the chat line");
+                    WaitForControl(c => c is Label && c.Text != null && c.Text.EndsWith(": Hello"), "the chat line");
                     Click(c => c.Name != null && c.Name.EndsWith("_checkButton0"));
                     GameDriver.Frames(10);
                     Click(c => c.Name != null && c.Name.EndsWith("Save") && c is Button);
@@ -329,15 +329,18 @@ namespace Seltalia.Tests.Game
                     TakeCredit(10000);
                     // Both stations' credits show on this side.
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => string.Join(",", ClientMain.App.gameState.Stations.Select(st => st.NextCreditVolume).OrderBy(v => v))) == "10000,20000", "both credits");
+                    // Return opens the chat and sends a line; the chat keeps the focus for the next one.
                     KeyDown(System.Windows.Forms.Keys.Enter);
-                    foreach (var key in new[] { System.Windows.Forms.Keys.H, System.Windows.Forms.Keys.I })
-                        KeyDown(key);
+                    GameDriver.OnGameThread(() => GameDriver.Type(ClientMain.ModeProxy, "hi"));
+                    KeyDown(System.Windows.Forms.Keys.Enter);
+                    GameDriver.OnGameThread(() => GameDriver.Type(ClientMain.ModeProxy, "Yo"));
                     KeyDown(System.Windows.Forms.Keys.Enter);
                 });
                 guest.Run(() =>
                 {
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => string.Join(",", ClientMain.App.gameState.Stations.Select(st => st.NextCreditVolume).OrderBy(v => v))) == "10000,20000", "both credits");
                     WaitForControl(c => c is Label && c.Text != null && c.Text.EndsWith(": hi"), "the in-game chat line");
+                    WaitForControl(c => c is Label && c.Text != null && c.Text.EndsWith(": Yo"), "the second chat line");
                 });
                 // A joined player's station name stays unset until a station is picked, and reads as the empty text id.
                 foreach (var side in new[] { guest, host })

@@ -32,7 +32,7 @@ namespace Seltalia.Tests.Game
                 BaseControl control = Find(c => c.IsVisibleDeep && match(c));
                 Assert.NotNull(control);
                 var r = control.Rectangle;
-                GuiManager.Singleton.InputManager.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
+                GameDriver.Click(ClientMain.ModeProxy, r.X + r.Width / 2, r.Y + r.Height / 2);
             });
             GameDriver.Frames(2);
         }
@@ -94,9 +94,21 @@ namespace Seltalia.Tests.Game
                     Click(c => c.Name != null && c.Name.EndsWith("_accept"));
                     Click(c => c.Name != null && c.Name.EndsWith("_OkButton"));
                     Assert.Null(GameDriver.OnGameThread(() => Find(c => c is CharacterEditorPopup)));
+                    Click(c => c.Name != null && c.Name.EndsWith("_playerName0"));
+                    GameDriver.OnGameThread(() =>
+                    {
+                        while (Find(c => c.Name.EndsWith("_playerName0")).Text.Length > 0)
+                            GameDriver.Key(ClientMain.ModeProxy, System.Windows.Forms.Keys.Back);
+                        GameDriver.Type(ClientMain.ModeProxy, "Alice Smith");
+                        GameDriver.Key(ClientMain.ModeProxy, System.Windows.Forms.Keys.Enter);
+                    });
+                    // the win conditions lie under their frame's disabled panel
+                    Click(c => c.Name != null && c.Name.EndsWith("_chkBox2"));
                     Click(c => c.Name != null && c.Name.EndsWith("Save") && c is Button);
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
                     Assert.True(GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.IsCustomGame));
+                    Assert.Equal(2, GameDriver.OnGameThread(() => (int)Seltalia.Crazytv.GameState.GameSettings.Instance.WinConditionNr));
+                    Assert.Equal("Alice Smith", GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.PlayerSlots[0].PlayerName));
                     // The client's copy holds what the server made from the settings and the init tables.
                     string dbg = GameDriver.OnGameThread(() => { var st = ClientMain.App.Player.Station; return ClientMain.App.gameState.Stations.Count + " " + Seltalia.Crazytv.GameState.GameSettings.Instance.Stations.Count + " " + st.Floor.Rooms.Count + " " + st.Employees.Count + " " + st.AdvertisingContracts.Count; });
                     if (!GameDriver.OnGameThread(() =>
