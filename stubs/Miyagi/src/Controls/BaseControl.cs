@@ -13,7 +13,7 @@ public partial class BaseControl : IDisposable
     static int freeName;
     public static string GenerateFreeName() => "control_" + ++freeName;
     Position position; Size size; Size minSize, maxSize; bool visible = true, enabled = true, active = true; string text = string.Empty;
-    DockStyle dock; Padding padding, margin; int layoutSuspended;
+    DockStyle dock; Padding padding, margin; int layoutSuspended, givenWidth;
 
     public BaseControl() : this(null) { }
     public BaseControl(string name)
@@ -43,6 +43,7 @@ public partial class BaseControl : IDisposable
         set
         {
             value = ApplySizeConstraints(value);
+            if (laying == 0) givenWidth = value.Width;
             if (size == value) return;
             var old = size; size = value; OnSizeChanged(old, value); OnClientSizeChanged(EventArgs.Empty); PerformLayout(); Parent?.PerformLayout();
         }
@@ -158,21 +159,28 @@ public partial class BaseControl : IDisposable
     public void SuspendLayout() => layoutSuspended++;
     public void ResumeLayout() => ResumeLayout(true);
     public void ResumeLayout(bool performLayout) { if (layoutSuspended > 0) layoutSuspended--; if (performLayout) PerformLayout(); }
-    public void PerformLayout() { if (layoutSuspended == 0 && !IsDisposed) OnLayout(); }
+    [ThreadStatic] static int laying;
+    internal static bool Laying => laying > 0;
+    public void PerformLayout() { if (layoutSuspended == 0 && !IsDisposed) { laying++; try { OnLayout(); } finally { laying--; } } }
+    // a control given no width of its own (a label made without a size) takes the width left over when docked left or right
+    internal virtual bool TakesDockRest => false;
     protected virtual void OnLayout()
     {
-        int l = 0, t = 0, r = ClientSize.Width, b = ClientSize.Height;
+        int l = 0, t = 0, r = ClientSize.Width, b = ClientSize.Height, row = 0;
         // docked children take their place from the last added to the first, as in Windows Forms
         foreach (var c in Controls.Reverse())
         {
             if (!c.Visible || c.Dock == DockStyle.None) continue;
-            var m = c.Margin; int w = c.Width + m.Horizontal, h = c.Height + m.Vertical;
+            var m = c.Margin; int cw = c.TakesDockRest ? Math.Max(0, r - l - m.Horizontal) : c.givenWidth, w = cw + m.Horizontal, h = c.Height + m.Vertical;
             switch (c.Dock)
             {
                 case DockStyle.Top: c.Bounds = new Rectangle(l + m.Left, t + m.Top, Math.Max(0, r - l - m.Horizontal), c.Height); t += h; break;
                 case DockStyle.Bottom: b -= h; c.Bounds = new Rectangle(l + m.Left, b + m.Top, Math.Max(0, r - l - m.Horizontal), c.Height); break;
-                case DockStyle.Left: c.Bounds = new Rectangle(l + m.Left, t + m.Top, c.Width, Math.Max(0, b - t - m.Vertical)); l += w; break;
-                case DockStyle.Right: r -= w; c.Bounds = new Rectangle(r + m.Left, t + m.Top, c.Width, Math.Max(0, b - t - m.Vertical)); break;
+                case DockStyle.Left:
+                    // a control docked left is held within the width left over; one that finds no room beside those before it goes below them
+                    if (l > 0 && l + w > r) { l = 0; t += row; row = 0; }
+                    c.Bounds = new Rectangle(l + m.Left, t + m.Top, Math.Min(cw, Math.Max(0, r - l - m.Horizontal)), Math.Max(0, b - t - m.Vertical)); l += c.Width + m.Horizontal; row = Math.Max(row, c.Height + m.Vertical); break;
+                case DockStyle.Right: r -= w; c.Bounds = new Rectangle(r + m.Left, t + m.Top, cw, Math.Max(0, b - t - m.Vertical)); break;
                 case DockStyle.FillHorizontally: c.Bounds = new Rectangle(l + m.Left, c.Top, Math.Max(0, r - l - m.Horizontal), c.Height); break;
                 case DockStyle.Fill: c.Bounds = new Rectangle(l + m.Left, t + m.Top, Math.Max(0, r - l - m.Horizontal), Math.Max(0, b - t - m.Vertical)); break;
             }

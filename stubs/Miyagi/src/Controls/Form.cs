@@ -20,7 +20,9 @@ public partial class Form : Panel
     public ResizeModes ResizeMode { get; set; }
     public bool Modal { get; set; }
     public StartPosition StartPosition { get; set; }
-    public Form Owner { get; set; }
+    Form owner;
+    // An owned form goes with its owner, as in Windows Forms.
+    public Form Owner { get => owner; set { owner = value; if (value != null) value.Disposed += (s, e) => Dispose(); } }
     public event EventHandler DialogResultChanged, Closed;
     public DialogResult DialogResult { get => dialogResult; set { dialogResult = value; DialogResultChanged?.Invoke(this, EventArgs.Empty); } }
     public void Show() { EnsureInGui(); Visible = true; BringToFront(); }
@@ -31,7 +33,8 @@ public partial class Form : Panel
         if (Parent != null || OwnerGui != null) return;
         var gui = Owner?.Gui ?? GuiManager.Singleton.DefaultGui; if (gui == null) return;
         var center = StartPosition == StartPosition.CenterParent && Owner != null ? Owner.Rectangle : new Rectangle(0, 0, GuiManager.Singleton.ScreenResolutionX, GuiManager.Singleton.ScreenResolutionY);
-        if (StartPosition != StartPosition.Manual) Position = new Position(center.X + (center.Width - Width) / 2, center.Y + (center.Height - Height) / 2);
+        // centred and kept on the screen, as Windows Forms' CenterToParent keeps it in the working area
+        if (StartPosition != StartPosition.Manual) Position = new Position(Math.Max(0, Math.Min(center.X + (center.Width - Width) / 2, GuiManager.Singleton.ScreenResolutionX - Width)), Math.Max(0, Math.Min(center.Y + (center.Height - Height) / 2, GuiManager.Singleton.ScreenResolutionY - Height)));
         gui.Controls.Add(this);
     }
     protected override void Dispose(bool disposing)
