@@ -44,7 +44,11 @@ namespace Seltalia.Tests.Game
                 BaseControl control = Find(c => c.IsVisibleDeep && match(c));
                 True(control != null, "a visible control to click");
                 var r = control.Rectangle;
-                GuiManager.Singleton.InputManager.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
+                int x = r.X + r.Width / 2, y = r.Y + r.Height / 2;
+                // through the window's mouse handlers, as the form hands them on
+                ClientMain.ModeProxy.MouseMove(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, x, y, 0), 0, 0);
+                ClientMain.ModeProxy.MouseDown(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0));
+                ClientMain.ModeProxy.MouseUp(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0));
             });
             GameDriver.Frames(2);
         }
@@ -111,11 +115,16 @@ namespace Seltalia.Tests.Game
                     True(GameDriver.OnGameThread(() => ((CheckBox)Find(c => c.Name == "PDA_FrameMenubar_Mail")).Checked), "mail unread");
                     Click(c => c.Name == "PDA_FrameMenubar_Mail");
                     True(GameDriver.OnGameThread(() => Find(c => c is EventPanel && c.IsVisibleDeep && c.Name == "PDA" + GameEventManager.ClientInstance.SmallMessageHistory.Last(m => m.Title == ClientMain.AppData.Loc["event_room_built_header"]).ObjectId) != null), "the event in the PDA's events view");
+                    Is(ClientMain.AppData.Loc["event_room_built_header"], GameDriver.OnGameThread(() => Find(c => c.Name == "PDA" + GameEventManager.ClientInstance.SmallMessageHistory.Last().ObjectId + "_TopMainText").Text), "the event's title in the PDA");
+
+                    // A refusal from a room popup goes with the popup when the day ends, and the balance sheet takes clicks.
+                    GameDriver.OnGameThread(() => { ClientMain.ModeGame.ShowRoomPopup(Mine.Floor.GetRandomRoom("reception"), false); FeedbackDialog.Show(ClientMain.ModeGame.CurrentPopup, "refusal", "feedback_text_44"); });
 
                     // Daily event: the next day's event is drawn from daily_events.
                     Send(() => new ChangeSpeedMessage(40));
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.BalanceSheet != null && ClientMain.ModeGame.BalanceSheet.Visible), "the day's end", 120000);
                     Click(c => c.Name != null && c.Name.EndsWith("_CloseButton") && c.TopLevelControl == ClientMain.ModeGame.BalanceSheet);
+                    True(GameDriver.OnGameThread(() => !ClientMain.ModeGame.BalanceSheet.Visible), "the balance sheet closed by its button");
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.Game.Instance.DailyEvents.TodaysEvent.StringID.StartsWith("daily_event_")), "a daily event of the table");
 
                     // Mission win "rise(money 1500000)", parsed by ConditionParser from

@@ -263,8 +263,8 @@ namespace Seltalia.Tests.Game
                     // Newsroom: opening it starts a news production; a snippet fills it.
                     OpenPopup("newsroom");
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Production("newsroom") != null), "a news production");
-                    // A snippet from the list on the left goes to the third slot (the one the popup's width shows).
-                    Drag(() => ((NewsfeedPanel)Find(Field<ListPanel>(ClientMain.ModeGame.CurrentPopup, "archiveList"), c => c is NewsfeedPanel && c.IsVisibleDeep)).Icon, () => Area<NewsProductionArea>().ThirdPanel.Icon);
+                    // A snippet from the list on the left goes to the first slot (each of the three lies inside the popup).
+                    Drag(() => ((NewsfeedPanel)Find(Field<ListPanel>(ClientMain.ModeGame.CurrentPopup, "archiveList"), c => c is NewsfeedPanel && c.IsVisibleDeep)).Icon, () => Area<NewsProductionArea>().FirstPanel.Icon);
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ((NewsProduction)Production("newsroom")).News.Snippets.Count(n => n != null) == 1), "a news snippet");
                     AssignFreeWorkers("newsroom");
                     PauseAndResume("newsroom");
