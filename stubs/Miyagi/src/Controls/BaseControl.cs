@@ -13,7 +13,7 @@ public partial class BaseControl : IDisposable
     static int freeName;
     public static string GenerateFreeName() => "control_" + ++freeName;
     Position position; Size size; Size minSize, maxSize; bool visible = true, enabled = true, active = true; string text = string.Empty;
-    DockStyle dock; Padding padding, margin; int layoutSuspended, givenWidth;
+    DockStyle dock; Padding padding, margin; int layoutSuspended, undockedWidth;
 
     public BaseControl() : this(null) { }
     public BaseControl(string name)
@@ -43,7 +43,7 @@ public partial class BaseControl : IDisposable
         set
         {
             value = ApplySizeConstraints(value);
-            if (laying == 0) givenWidth = value.Width;
+            if (laying == 0) undockedWidth = 0;
             if (size == value) return;
             var old = size; size = value; OnSizeChanged(old, value); OnClientSizeChanged(EventArgs.Empty); PerformLayout(); Parent?.PerformLayout();
         }
@@ -171,7 +171,7 @@ public partial class BaseControl : IDisposable
         foreach (var c in Controls.Reverse())
         {
             if (!c.Visible || c.Dock == DockStyle.None) continue;
-            var m = c.Margin; int cw = c.TakesDockRest ? Math.Max(0, r - l - m.Horizontal) : c.givenWidth, w = cw + m.Horizontal, h = c.Height + m.Vertical;
+            var m = c.Margin; int cw = c.TakesDockRest ? Math.Max(0, r - l - m.Horizontal) : c.undockedWidth > 0 ? c.undockedWidth : c.Width, w = cw + m.Horizontal, h = c.Height + m.Vertical;
             switch (c.Dock)
             {
                 case DockStyle.Top: c.Bounds = new Rectangle(l + m.Left, t + m.Top, Math.Max(0, r - l - m.Horizontal), c.Height); t += h; break;
@@ -179,7 +179,8 @@ public partial class BaseControl : IDisposable
                 case DockStyle.Left:
                     // a control docked left is held within the width left over; one that finds no room beside those before it goes below them
                     if (l > 0 && l + w > r) { l = 0; t += row; row = 0; }
-                    c.Bounds = new Rectangle(l + m.Left, t + m.Top, Math.Min(cw, Math.Max(0, r - l - m.Horizontal)), Math.Max(0, b - t - m.Vertical)); l += c.Width + m.Horizontal; row = Math.Max(row, c.Height + m.Vertical); break;
+                    int fit = Math.Max(0, r - l - m.Horizontal); if (cw > fit) c.undockedWidth = cw;
+                    c.Bounds = new Rectangle(l + m.Left, t + m.Top, Math.Min(cw, fit), Math.Max(0, b - t - m.Vertical)); l += c.Width + m.Horizontal; row = Math.Max(row, c.Height + m.Vertical); break;
                 case DockStyle.Right: r -= w; c.Bounds = new Rectangle(r + m.Left, t + m.Top, cw, Math.Max(0, b - t - m.Vertical)); break;
                 case DockStyle.FillHorizontally: c.Bounds = new Rectangle(l + m.Left, c.Top, Math.Max(0, r - l - m.Horizontal), c.Height); break;
                 case DockStyle.Fill: c.Bounds = new Rectangle(l + m.Left, t + m.Top, Math.Max(0, r - l - m.Horizontal), Math.Max(0, b - t - m.Vertical)); break;
