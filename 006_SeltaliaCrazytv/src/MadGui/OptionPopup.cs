@@ -739,7 +739,8 @@ namespace Seltalia.Crazytv.MadGui
 			);
 			panels[2].Controls.Add(gameplay_button);
 			
-            Button close = LayoutUtils.CreateCloseButton(this);
+            Button close = LayoutUtils.CreateCloseButton(this, delegate { });
+            close.MousePressed += exit_button_MousePressed;
             panels[3].Controls.Add(close);
             
 			menubar_up.ResumeLayout();

@@ -188,6 +188,12 @@ namespace Seltalia.Tests.Game
                     Assert.Equal("1280 x 800", GameDriver.OnGameThread(() => Control<Label>("menu main popup_GraphicsresolutionPanelcurResolution").Text));
                     Click("Sound");
                     Assert.Equal(80, GameDriver.OnGameThread(() => Control<SliderBar>("menu main popup_Sound_SoundOption1_Slider").Value));
+                    // The close button drops the changes made since the popup opened.
+                    Click("menu main popup_Sound_SoundOption1_Slider_ProgressBar", 0.15f);
+                    Assert.Equal(0.15f, GameDriver.OnGameThread(() => ClientMain.AppData.Audio_Volume_music), 2);
+                    Click("menu main popup_CloseButton");
+                    AssertMainMenu();
+                    Assert.Equal(0.8f, GameDriver.OnGameThread(() => ClientMain.AppData.Audio_Volume_music), 3);
                 }));
             }
         }
