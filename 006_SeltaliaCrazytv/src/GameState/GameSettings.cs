@@ -117,7 +117,7 @@ namespace Seltalia.Crazytv.GameState
 
             public bool LogoIsEmpty()
             {
-                return string.IsNullOrEmpty(StationLogo);
+                return string.IsNullOrEmpty(StationLogo) || StationLogo == "Blank_Icon";
             }
         }
 

@@ -321,6 +321,8 @@ namespace Seltalia.Tests.Game
                 {
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame", 60000);
                     Assert.Null(GameDriver.OnGameThread(() => ClientMain.App.Server));
+                    // The joined player got a station of his own, as the host did.
+                    Assert.DoesNotContain(-1, GameDriver.OnGameThread(() => ClientMain.App.gameState.Stations.Select(st => st.StationIndex).ToArray()));
                     TakeCredit(20000);
                 });
                 host.Run(() =>
@@ -339,11 +341,10 @@ namespace Seltalia.Tests.Game
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => string.Join(",", ClientMain.App.gameState.Stations.Select(st => st.NextCreditVolume).OrderBy(v => v))) == "10000,20000", "both credits");
                     WaitForControl(c => c is Label && c.Text != null && c.Text.EndsWith(": hi"), "the in-game chat line");
                 });
-                // A joined player's station name stays unset until a station is picked, and reads as the empty text id.
                 foreach (var side in new[] { guest, host })
                 {
                     Assert.True(side.Close());
-                    Assert.DoesNotContain(File.ReadAllLines(side.LogFile), l => l.Contains("*ERROR*") && !l.Contains("Missing text ''"));
+                    Assert.DoesNotContain(File.ReadAllLines(side.LogFile), l => l.Contains("*ERROR*"));
                 }
             }
         }
