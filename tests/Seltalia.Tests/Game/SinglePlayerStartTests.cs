@@ -94,18 +94,20 @@ namespace Seltalia.Tests.Game
                     Click(c => c.Name != null && c.Name.EndsWith("_accept"));
                     Click(c => c.Name != null && c.Name.EndsWith("_OkButton"));
                     Assert.Null(GameDriver.OnGameThread(() => Find(c => c is CharacterEditorPopup)));
+                    Click(c => c.Name != null && c.Name.EndsWith("highArchive"));
                     Click(c => c.Name != null && c.Name.EndsWith("Save") && c is Button);
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
                     Assert.True(GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.IsCustomGame));
                     // The client's copy holds what the server made from the settings and the init tables.
-                    string dbg = GameDriver.OnGameThread(() => { var st = ClientMain.App.Player.Station; return ClientMain.App.gameState.Stations.Count + " " + Seltalia.Crazytv.GameState.GameSettings.Instance.Stations.Count + " " + st.Floor.Rooms.Count + " " + st.Employees.Count + " " + st.AdvertisingContracts.Count; });
+                    string dbg = GameDriver.OnGameThread(() => { var st = ClientMain.App.Player.Station; return ClientMain.App.gameState.Stations.Count + " " + Seltalia.Crazytv.GameState.GameSettings.Instance.Stations.Count + " " + st.Floor.Rooms.Count + " " + st.Employees.Count + " " + st.AdvertisingContracts.Count + " " + st.ArchiveTelecasts.Count; });
                     if (!GameDriver.OnGameThread(() =>
                     {
                         var station = ClientMain.App.Player.Station;
                         return ClientMain.App.gameState.Stations.Count == Seltalia.Crazytv.GameState.GameSettings.Instance.Stations.Count
                             && station.Floor.Rooms.Any(r => r.RoomTypeId == "reception") && station.Floor.Rooms.Any(r => r.RoomTypeId == "executive")
                             && station.Employees.Count >= 2
-                            && station.AdvertisingContracts.Any(c => c.Advertisement.NameId == "ad_name_1");
+                            && station.AdvertisingContracts.Any(c => c.Advertisement.NameId == "ad_name_1")
+                            && station.ArchiveTelecasts.Count == 10; // "lots" of start formats
                     })) throw new Exception(dbg);
                     RunDays(1);
                 });

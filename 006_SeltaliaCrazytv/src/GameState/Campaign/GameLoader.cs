@@ -70,8 +70,9 @@ namespace Seltalia.Crazytv.GameState.Campaign
             Dictionary<Mogre.Pair<int, string>, string> productGroupChoice;
 
             // The products table is loaded once and shared, because LoadSchedules reads telecast
-            // rows from it again by name.
-            Table productsTable = settings.LoadDataTable("init_products.csv");
+            // rows from it again by name. Custom games (single and multiplayer) fill the archives
+            // as the lobby's start formats say, from init_products_0.csv (few) to _2 (lots).
+            Table productsTable = settings.LoadDataTable(settings.IsCustomAI ? "init_products_" + settings.StartArchiveFilled + ".csv" : "init_products.csv");
             LoadProducts(productsTable,out productGroupChoice);
             LoadSchedules(settings.LoadDataTable("init_schedule.csv"),productsTable,productGroupChoice);
 
