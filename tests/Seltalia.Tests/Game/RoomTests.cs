@@ -200,6 +200,16 @@ namespace Seltalia.Tests.Game
                     Assert.Null(KitchenOnClient());
                     Assert.Equal(money, OnServer(() => Me.Station.Money));
 
+                    // A corridor is bought cell by cell, from the first click beside a corridor to the second.
+                    int corridorPrice = GameDriver.OnGameThread(() => Room.GetBuildingCosts("corridor"));
+                    money = OnServer(() => Me.Station.Money);
+                    ScrollTo("_corridor_Panel_button");
+                    Click("_corridor_Panel_button");
+                    ClickCell(new Point(10, 11));
+                    ClickCell(new Point(11, 12));
+                    GameDriver.WaitFor(() => OnServer(() => Me.Station.Money) == money - 3 * corridorPrice, "three corridor cells paid");
+                    Assert.Equal(3, OnServer(() => new[] { new Point(10, 11), new Point(11, 11), new Point(11, 12) }.Count(c => Me.Station.Floor.GetRoomAtCell(c)?.RoomTypeId == "corridor")));
+
                     // Less money than a kitchen costs: its button stays inactive, so the click on a
                     // free place walks the avatar instead.
                     OnServer(() => { Me.Station.DecreaseMoney(Me.Station.Money - price + 1, MoneyDecreaseReason.BuildingCosts); return 0; });
