@@ -104,20 +104,22 @@ namespace Seltalia.Tests.Game
                     });
                     // the win conditions lie under their frame's disabled panel
                     Click(c => c.Name != null && c.Name.EndsWith("_chkBox2"));
+                    Click(c => c.Name != null && c.Name.EndsWith("highArchive"));
                     Click(c => c.Name != null && c.Name.EndsWith("Save") && c is Button);
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
                     Assert.True(GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.IsCustomGame));
                     Assert.Equal(2, GameDriver.OnGameThread(() => (int)Seltalia.Crazytv.GameState.GameSettings.Instance.WinConditionNr));
                     Assert.Equal("Alice Smith", GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.PlayerSlots[0].PlayerName));
                     // The client's copy holds what the server made from the settings and the init tables.
-                    string dbg = GameDriver.OnGameThread(() => { var st = ClientMain.App.Player.Station; return ClientMain.App.gameState.Stations.Count + " " + Seltalia.Crazytv.GameState.GameSettings.Instance.Stations.Count + " " + st.Floor.Rooms.Count + " " + st.Employees.Count + " " + st.AdvertisingContracts.Count; });
+                    string dbg = GameDriver.OnGameThread(() => { var st = ClientMain.App.Player.Station; return ClientMain.App.gameState.Stations.Count + " " + Seltalia.Crazytv.GameState.GameSettings.Instance.Stations.Count + " " + st.Floor.Rooms.Count + " " + st.Employees.Count + " " + st.AdvertisingContracts.Count + " " + st.ArchiveTelecasts.Count; });
                     if (!GameDriver.OnGameThread(() =>
                     {
                         var station = ClientMain.App.Player.Station;
                         return ClientMain.App.gameState.Stations.Count == Seltalia.Crazytv.GameState.GameSettings.Instance.Stations.Count
                             && station.Floor.Rooms.Any(r => r.RoomTypeId == "reception") && station.Floor.Rooms.Any(r => r.RoomTypeId == "executive")
                             && station.Employees.Count >= 2
-                            && station.AdvertisingContracts.Any(c => c.Advertisement.NameId == "ad_name_1");
+                            && station.AdvertisingContracts.Any(c => c.Advertisement.NameId == "ad_name_1")
+                            && station.ArchiveTelecasts.Count == 10; // "lots" of start formats
                     })) throw new Exception(dbg);
                     RunDays(1);
                 });
