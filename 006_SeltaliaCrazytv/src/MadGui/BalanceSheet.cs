@@ -739,12 +739,13 @@ namespace Seltalia.Crazytv.MadGui
 
         /// <summary>
         /// Tooltip overlays are registered by control and are detached here before the controls are
-        /// disposed.
+        /// disposed; the chart goes with them, so its materials do not outlive the sheet.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             if (disposing)
             {
+                chart.Dispose();
                 OverlayToolTip.RemoveOverlays(trendIcon, heartIcon, hateIcon, focusGroupLabel, forbiddenIcon, awardIcon);
                 OverlayToolTip.RemoveOverlays(liked_telecasts.ToArray());
                 OverlayToolTip.RemoveOverlays(disliked_telecasts.ToArray());
