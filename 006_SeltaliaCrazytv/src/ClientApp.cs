@@ -436,7 +436,8 @@ namespace Seltalia.Crazytv
                 GameState.Time.NotifyNetworkUpdateStart();
             }
             PacketStreamReceiver.InPacket? packet;
-            while ((packet = fromServer.ReadNextPackage()) != null)
+            // A local server's thread adds to this queue while it is read here, so each read is locked.
+            while ((packet = ReadLocked(fromServer)) != null)
             {
                 if (!clientInitialized)
                 {
@@ -451,6 +452,12 @@ namespace Seltalia.Crazytv
             }
         }
 
+        private static PacketStreamReceiver.InPacket? ReadLocked(PacketStreamReceiver receiver)
+        {
+            lock (receiver)
+                return receiver.ReadNextPackage();
+        }
+
         /// <summary>
         /// Sends a serialized message to the server.
         /// </summary>
@@ -462,7 +469,9 @@ namespace Seltalia.Crazytv
             }
             else if (Server != null)
             {
-                Server.serverFromAllClients.AddNewPacket(clientId, buffer);
+                // The server thread reads this queue.
+                lock (Server.serverFromAllClients)
+                    Server.serverFromAllClients.AddNewPacket(clientId, buffer);
             }
         }
 

@@ -17,8 +17,10 @@ namespace Seltalia.Crazytv.Server
 
         public override void WritePacket(byte[] packet)
         {
-            // Every packet is tagged with the local client's id, whoever wrote it.
-            receiver.AddNewPacket(ClientMain.App.clientId, packet);
+            // Every packet is tagged with the local client's id, whoever wrote it. The receiver is
+            // read on the game thread (ClientApp.ApplyPendingNetworkUpdates), so it is locked.
+            lock (receiver)
+                receiver.AddNewPacket(ClientMain.App.clientId, packet);
         }
     }
 }

@@ -199,6 +199,8 @@ namespace Seltalia.Crazytv.Server {
                     }
                 } else if(ClientMain.App.Server is LocalServer) {
 
+                    // The game thread adds to this queue (ClientApp.SendToServer).
+                    lock(serverFromAllClients)
                     while( (receivedPacket = serverFromAllClients.ReadNextPackage()) != null) {
                         ProcessMessage(1000, receivedPacket);
                     }
