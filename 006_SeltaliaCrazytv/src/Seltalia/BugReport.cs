@@ -185,7 +185,6 @@ namespace Seltalia {
             // sendButton
             // 
             this.sendButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            this.sendButton.DialogResult = DialogResult.OK;
             this.sendButton.Location = new System.Drawing.Point(304, 457);
             this.sendButton.Name = "sendButton";
             this.sendButton.Size = new System.Drawing.Size(75, 23);

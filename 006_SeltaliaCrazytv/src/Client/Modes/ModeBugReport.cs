@@ -280,6 +280,8 @@ namespace Seltalia.Crazytv.Client.Modes
             LogSystem.Logging.Info("Sending bug data ... ");
 
             // This runs on a callback thread. The body must add up to exactly ContentLength.
+            try
+            {
             using (Stream postStream = req.EndGetRequestStream(r))
             {
                 bool first = false;
@@ -305,11 +307,16 @@ namespace Seltalia.Crazytv.Client.Modes
                 }
             }
 
-            // This call blocks on the callback thread. Any exception raised here or while writing
-            // is not caught in this method.
+            // This call blocks on the callback thread. A failure of the request, here or while
+            // writing, is logged, and the request finishes all the same.
             HttpWebResponse response = (HttpWebResponse)req.GetResponse();
             string answer = new StreamReader(response.GetResponseStream(), Encoding.UTF8).ReadToEnd();
             LogSystem.Logging.Info("... bug report request finished: '{0}'", answer);
+            }
+            catch (Exception e)
+            {
+                LogSystem.Logging.Error(e);
+            }
 
             if (RequestFinished != null)
             {
