@@ -628,6 +628,7 @@ namespace Seltalia.Crazytv.GameState
             if (isDisposing)
             {
                 ReleaseWorkerDelegation.Dispose();
+                Station.TechTree.OnTechTreeChanged -= OnTechTreeChanged;
             }
             base.Dispose(isDisposing);
         }
