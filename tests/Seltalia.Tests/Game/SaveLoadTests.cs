@@ -214,6 +214,29 @@ namespace Seltalia.Tests.Game
         }
 
         [Fact]
+        public void ASecondGameInOneRunPassesItsFirstDayEnd()
+        {
+            using (var host = new GameHost())
+            {
+                host.Run(() =>
+                {
+                    // Each game's first day end makes its balance sheet; the second game's needs the
+                    // first one's chart gone with it.
+                    for (int game = 0; game < 2; game++)
+                    {
+                        StartTutorial();
+                        ToNextDay();
+                        OpenInGameMenu();
+                        ClickMenuItem("menu_main_back_to_menu");
+                        Click(c => c.Name != null && c.Name.EndsWith("_Confirmation_BottomPanel_Buttons_OkButton"));
+                    }
+                });
+                Assert.True(host.Close());
+                Assert.DoesNotContain("*ERROR*", File.ReadAllText(host.LogFile));
+            }
+        }
+
+        [Fact]
         public void ADamagedOrMissingSaveShowsNoInfoAndLoadingItEndsTheGameWithTheCrashReport()
         {
             string home = Path.Combine(Path.GetTempPath(), "seltalia-game-" + Guid.NewGuid().ToString("N"));
