@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Miyagi.Controls;
 using Miyagi.Collections;
 using Miyagi.Events;
@@ -29,10 +30,19 @@ public partial class GuiManager
     public List<BaseControl> OrphanControls { get; } = new List<BaseControl>();
     public SchemeCollection<TextScheme> TextSchemes { get; } = new SchemeCollection<TextScheme>(s => s.Name);
     public SchemeCollection<MaterialScheme> MaterialSchemes { get; } = new SchemeCollection<MaterialScheme>(s => s.Name);
-    public List<string> MaterialSchemeFiles { get; } = new List<string>();
     public TextScheme DefaultTextScheme { get; set; }
     public void Initialize(bool enabled) { IsInitialized = true; }
-    public void CreateMaterialSchemesFromFile(string fileName) => MaterialSchemeFiles.Add(fileName);
+    // The file (relative to the working directory, the data folder) lists <MaterialScheme Name> elements,
+    // each with <Texture Name File> entries: the name a control reads a texture under, and the texture.
+    public void CreateMaterialSchemesFromFile(string fileName)
+    {
+        foreach (var s in XDocument.Load(fileName).Root.Elements("MaterialScheme"))
+        {
+            var scheme = new MaterialScheme((string)s.Attribute("Name"));
+            foreach (var t in s.Elements("Texture")) scheme.Textures[(string)t.Attribute("Name")] = (string)t.Attribute("File");
+            MaterialSchemes.Add(scheme);
+        }
+    }
     public TextScheme CreateTextScheme(string name, string fontFamily, float points, int resolution, Mogre.ColourValue colour)
     {
         var ts = new TextScheme(name, fontFamily, Math.Max(1, (int)Math.Round(points * resolution / 72f)), colour);
