@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using MouseButtons = System.Windows.Forms.MouseButtons;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using Miyagi.Controls;
 using Miyagi.Core;
 using Seltalia.Crazytv;
@@ -66,6 +68,44 @@ namespace Seltalia.Tests.Game
             GameDriver.Frames(2);
         }
 
+        // Drags from one control onto another (at a fraction of its height) through the window's mouse
+        // handlers, as the form hands them on.
+        private static void Drag(Func<BaseControl> from, Func<BaseControl> to, float down = 0.5f)
+        {
+            GameDriver.OnGameThread(() =>
+            {
+                BaseControl a = from(), b = to();
+                True(a != null && a.IsVisibleDeep && b != null && b.IsVisibleDeep, "visible controls to drag between");
+                Func<BaseControl, MouseButtons, float, MouseEventArgs> at = (c, button, y) => new MouseEventArgs(button, 1, c.Rectangle.X + c.Rectangle.Width / 2, c.Rectangle.Y + (int)(c.Rectangle.Height * y), 0);
+                ClientMain.ModeProxy.MouseMove(at(a, MouseButtons.None, 0.5f), 0, 0);
+                ClientMain.ModeProxy.MouseDown(at(a, MouseButtons.Left, 0.5f));
+                ClientMain.ModeProxy.MouseMove(at(b, MouseButtons.Left, down), 0, 0);
+                ClientMain.ModeProxy.MouseUp(at(b, MouseButtons.Left, down));
+            });
+            GameDriver.Frames(3);
+        }
+
+        private static BaseControl InPopup(Func<BaseControl, bool> match)
+        {
+            return Find(c => c.Name != null && c.Name.StartsWith(ClientMain.ModeGame.CurrentPopup.Name) && match(c));
+        }
+
+        private static BaseControl Named(string end)
+        {
+            return InPopup(c => c.Name.EndsWith(end));
+        }
+
+        // The archive's icon of the first telecast of that kind.
+        private static BaseControl Archived<T>()
+        {
+            return Named("ArchivePanel" + Mine.ArchiveTelecasts.First(t => t is T).ObjectId + "_Icon");
+        }
+
+        private static string Scheduled()
+        {
+            return GameDriver.OnGameThread(() => string.Join(";", Today.GetTelecastsIterator().Select(s => s.StartSlot + " " + s.Slots + " " + s.Telecast.TopLevelCategory + " " + (s.Advertisement == null ? "" : s.Advertisement.NameId))));
+        }
+
         // Checks inside the game's domain throw a plain exception, which crosses the domain boundary.
         private static void Is<T>(T expected, T actual, string what)
         {
@@ -119,26 +159,33 @@ namespace Seltalia.Tests.Game
                 host.Run(() =>
                 {
                     StartMission();
-                    // Movie (4 slots) with the ad at 14:00; the series at 16:00 is taken out again
-                    // and the show (3 slots) goes there.
-                    Send(() => new SchedulerAddTelecast(Today, Today.Slots[0].Time, Mine.ArchiveTelecasts.First(t => t is Movie)));
-                    Send(() => new SchedulerAddAdvertising(Today, Today.Slots[0].Time, Mine.ArchiveAdvertisingContracts[0].Advertisement));
-                    Send(() => new SchedulerAddTelecast(Today, Today.Slots[4].Time, Mine.ArchiveTelecasts.First(t => t is Series)));
-                    Send(() => new SchedulerRemoveTelecast(Today, Today.Slots[4].Time));
-                    Send(() => new SchedulerAddTelecast(Today, Today.Slots[4].Time, Mine.ArchiveTelecasts.First(t => t is Show)));
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Today.GetTelecastsIterator().Any(s => s.Telecast is Show)), "the show in the schedule");
-                    Is("0 4 Movie ad_category_1;4 3 Show ", GameDriver.OnGameThread(() => string.Join(";", Today.GetTelecastsIterator().Select(s => s.StartSlot + " " + s.Slots + " " + s.Telecast.TopLevelCategory + " " + (s.Advertisement == null ? "" : s.Advertisement.NameId)))), "today's schedule");
-
-                    // The PDA's schedule button opens the schedule window with both telecasts.
-                    Click(c => c.Name != null && c.Name.StartsWith("PDA") && c.Name.EndsWith("_Executive"));
-                    True(GameDriver.OnGameThread(() => ClientMain.ModeGame.ScheduleWindow.Visible), "schedule window open");
-                    Is(2, GameDriver.OnGameThread(() => Count(ClientMain.ModeGame.ScheduleWindow, c => c is ScheduledTelecastPanel)), "telecasts in the schedule window");
+                    // In the executive office the movie (4 slots) and the show (3 slots) are dragged from
+                    // the archive onto free slots at 14:00 and 16:00, the ad onto the movie.
+                    GameDriver.OnGameThread(() => ClientMain.ModeGame.ShowRoomPopup(Mine.Floor.GetRandomRoom("executive"), false));
+                    GameDriver.Frames(2);
+                    Drag(Archived<Movie>, () => Named("_EmptySlot0"));
+                    Drag(Archived<Show>, () => Named("_EmptySlot4"));
+                    GameDriver.WaitFor(() => Scheduled() == "0 4 Movie ;4 3 Show ", "the movie and the show in the schedule");
+                    Click(c => c.Name != null && c.Name.EndsWith("_ArchivePanel_MenubarUp_ArrowRight"));
+                    Drag(() => Named("ArchivePanel" + Mine.ArchiveAdvertisingContracts[0].ObjectId + "_Icon"), () => Named("_" + Mine.ArchiveTelecasts.First(t => t is Movie).ObjectId + "_Scheduled_PublicityIcon"));
+                    GameDriver.WaitFor(() => Scheduled() == "0 4 Movie ad_category_1;4 3 Show ", "the movie with the ad and the show in the schedule");
+                    Click(c => c.Name != null && c.Name.EndsWith("_ArchivePanel_MenubarUp_ArrowLeft"));
 
                     // On air at 14:00: the TV shows the movie with its audience.
                     Send(() => new ChangeSpeedMessage(40));
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Mine.Channels[0].CurrentProgram != null && ClientMain.ModeGame.Tv.Spectators > 0), "the movie on air");
                     GameDriver.Frames(2);
                     Is(GameDriver.OnGameThread(() => Mine.Channels[0].CurrentProgram.Telecast.ToString()), GameDriver.OnGameThread(() => ClientMain.ModeGame.Tv.ShowTitle), "the TV's title");
+                    // A drop onto the running slot (the movie's first) is refused.
+                    Drag(Archived<Series>, () => InPopup(c => c is ScheduledMovie), 0.1f);
+                    GameDriver.Frames(5);
+                    Is("0 4 Movie ad_category_1;4 3 Show ", Scheduled(), "today's schedule after a drop on the running slot");
+                    Click(c => c.Name != null && c.Name.EndsWith("_CloseButton") && c.Name.StartsWith(ClientMain.ModeGame.CurrentPopup.Name));
+
+                    // The PDA's schedule button opens the schedule window with both telecasts.
+                    Click(c => c.Name != null && c.Name.StartsWith("PDA") && c.Name.EndsWith("_Executive"));
+                    True(GameDriver.OnGameThread(() => ClientMain.ModeGame.ScheduleWindow.Visible), "schedule window open");
+                    Is(2, GameDriver.OnGameThread(() => Count(ClientMain.ModeGame.ScheduleWindow, c => c is ScheduledTelecastPanel)), "telecasts in the schedule window");
 
                     RunToDayEnd();
                     // The ad is paid for its one break in the movie and the show earns by its
