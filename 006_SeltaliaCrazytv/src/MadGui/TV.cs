@@ -1284,6 +1284,8 @@ namespace Seltalia.Crazytv.MadGui
             // frame.
             if (compositor != sceneDisplay.CurrentCompositor)
                 sceneDisplay.SetCompositor(compositor);
+
+            DeltaUpdate(Game.Instance.Time.GameTime);
         }
 
         private string GetCompositorToUse()

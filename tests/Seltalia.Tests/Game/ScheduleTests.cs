@@ -139,6 +139,13 @@ namespace Seltalia.Tests.Game
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Mine.Channels[0].CurrentProgram != null && ClientMain.ModeGame.Tv.Spectators > 0), "the movie on air");
                     GameDriver.Frames(2);
                     Is(GameDriver.OnGameThread(() => Mine.Channels[0].CurrentProgram.Telecast.ToString()), GameDriver.OnGameThread(() => ClientMain.ModeGame.Tv.ShowTitle), "the TV's title");
+                    // The TV plays the movie's film in step with its TV sound.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        var sound = ((System.Collections.Generic.List<Seltalia.Audio.ISound>)Field(ClientMain.ModeGame.Tv, "sounds")).FirstOrDefault();
+                        True(sound != null && sound.Playing && sound.Category == "tv", "the film's TV sound plays");
+                        True(((Mogre.Camera)Field(Field(ClientMain.ModeGame.Tv, "sceneDisplay"), "camera")).Position != Mogre.Vector3.ZERO, "the film's camera on its track");
+                    });
 
                     RunToDayEnd();
                     // The ad is paid for its one break in the movie and the show earns by its
