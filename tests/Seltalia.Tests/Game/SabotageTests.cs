@@ -51,6 +51,16 @@ namespace Seltalia.Tests.Game
                 throw new Exception("Not so: " + what);
         }
 
+        private static void Drag(BaseControl a, BaseControl b)
+        {
+            True(a != null && a.IsVisibleDeep && b.IsVisibleDeep, "visible controls to drag between");
+            var im = GuiManager.Singleton.InputManager;
+            im.InjectMouseMoved(a.Rectangle.X + a.Rectangle.Width / 2, a.Rectangle.Y + a.Rectangle.Height / 2, false);
+            im.InjectMousePressed(MouseButton.Left);
+            im.InjectMouseMoved(b.Rectangle.X + b.Rectangle.Width / 2, b.Rectangle.Y + b.Rectangle.Height / 2, true);
+            im.InjectMouseReleased(MouseButton.Left);
+        }
+
         private static void StartMission()
         {
             GameDriver.OnGameThread(() =>
@@ -152,8 +162,18 @@ namespace Seltalia.Tests.Game
                     BuildRoom("sabotage");
                     Send(() => new ChangeSpeedMessage(ClientMain.App.gameState.TechData.getModifierDefaultValue(TechData.Modifier.pda_speed_scale_2)));
 
-                    // Research and buy.
-                    Send(() => new StartResearchMessage((ResearchRoom)RoomOf("research"), Mine.TechTree.getNextTech(TechData.TechType.heavy_metal_radio)));
+                    // Research and buy: the research popup's sabotage list (its left arrow from the
+                    // rooms) holds the radio, dropped on the research slot it is researched.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        ClientMain.ModeGame.ShowRoomPopup(RoomOf("research"), false);
+                        var r = Find(ClientMain.ModeGame.CurrentPopup, c => c is Button && ((Button)c).MaterialSchemeName == "Menubar_LeftArrow").Rectangle;
+                        GuiManager.Singleton.InputManager.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
+                    });
+                    GameDriver.Frames(2);
+                    GameDriver.OnGameThread(() => Drag(((ResearchPanel)Find(ClientMain.ModeGame.CurrentPopup, c => c is ResearchPanel && c.IsVisibleDeep && ((ResearchPanel)c).Tech.TechType == TechData.TechType.heavy_metal_radio)).Icon,
+                        (BaseControl)ClientMain.ModeGame.CurrentPopup.GetType().GetField("researchIcon", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ClientMain.ModeGame.CurrentPopup)));
+                    GameDriver.OnGameThread(() => ClientMain.ModeGame.DeletePopup());
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Mine.SabotageList.Count == 1), "the heavy metal radio researched");
                     PutAvatarInto("research");
                     BuySabotage();
@@ -174,12 +194,7 @@ namespace Seltalia.Tests.Game
                         BaseControl a = Find(Find(ClientMain.ModeGame.Pda, c => c is InventoryPanel), c => c is SabotagePanel);
                         a = Find(a, c => c.Name != null && c.Name.EndsWith("_Icon") && c.IsVisibleDeep);
                         var b = (BaseControl)typeof(SabotagePopup).GetField("sabotageIcon", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ClientMain.ModeGame.CurrentPopup);
-                        True(a != null && b.IsVisibleDeep, "the radio in the inventory and the popup's slot");
-                        var im = GuiManager.Singleton.InputManager;
-                        im.InjectMouseMoved(a.Rectangle.X + a.Rectangle.Width / 2, a.Rectangle.Y + a.Rectangle.Height / 2, false);
-                        im.InjectMousePressed(MouseButton.Left);
-                        im.InjectMouseMoved(b.Rectangle.X + b.Rectangle.Width / 2, b.Rectangle.Y + b.Rectangle.Height / 2, true);
-                        im.InjectMouseReleased(MouseButton.Left);
+                        Drag(a, b);
                     });
                     GameDriver.Frames(2);
                     GameDriver.OnGameThread(() =>
