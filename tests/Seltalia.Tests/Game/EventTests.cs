@@ -91,6 +91,9 @@ namespace Seltalia.Tests.Game
                 host.Run(() =>
                 {
                     StartMission();
+                    // The mission's start row states its goal in the mission window.
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.MissionWindow.Visible), "the mission's goal");
+                    Is(ClientMain.AppData.Loc["mission_1_goal_text"], GameDriver.OnGameThread(() => Find(c => c.Name == "MissionWindow_header").Text == ClientMain.AppData.Loc["custom_wincondition_header"] ? GameEventManager.ClientInstance.LastBigMessage.Text : null), "the mission window's goal");
 
                     // Game event "build(room.any)": a room built as the build menu does it shows
                     // the table's small message.
@@ -147,8 +150,9 @@ namespace Seltalia.Tests.Game
                     }), "ModeGame");
                     Is("mission_2", GameDriver.OnGameThread(() => GameSettings.Instance.Mission), "the next mission");
                     True(GameDriver.OnGameThread(() => !Mine.IsGameOver && GameEventManager.ServerInstance != null), "mission 2 running");
-                    // The new mission's window doesn't show the last mission's win with its exit arrow.
-                    True(GameDriver.OnGameThread(() => !GameEventManager.BigMessageHistory.Any(m => m.Name == "win") && !ClientMain.ModeGame.MissionWindow.Visible), "mission 1's win left behind");
+                    // The new mission's window shows its own goal, not the last mission's win with its exit arrow.
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.MissionWindow.Visible), "mission 2's goal");
+                    True(GameDriver.OnGameThread(() => !GameEventManager.BigMessageHistory.Any(m => m.Name == "win") && GameEventManager.ClientInstance.LastBigMessage.Text == ClientMain.AppData.Loc["mission_2_goal_text"]), "mission 1's win left behind");
                 });
                 Assert.Contains("Mission.password", File.ReadAllText(host.UserConfigFile));
                 Assert.True(host.Close());
@@ -180,6 +184,51 @@ namespace Seltalia.Tests.Game
                     });
                     ClickMissionWindowNext();
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeMenu), "the main menu");
+                });
+                Assert.True(host.Close());
+                Assert.DoesNotContain("*ERROR*", File.ReadAllText(host.LogFile));
+            }
+        }
+
+        [Fact]
+        public void ARivalReachingTheGoalFirstEndsTheCustomGameForThePlayerWithTheGameOverPopup()
+        {
+            using (var host = new GameHost())
+            {
+                host.Run(() =>
+                {
+                    GameDriver.OnGameThread(() =>
+                    {
+                        var settings = new GameSettings("default", GameSettings.DifficultyEnum.Medium);
+                        settings.PlayerSlots[0].PlayerSlotType = GameSettings.PlayerSlotType.human;
+                        settings.PlayerSlots[0].StationLogo = "matt_tv";
+                        settings.PlayerSlots[0].StationNameId = "station_name_matt_tv";
+                        settings.PlayerSlots[1].PlayerSlotType = GameSettings.PlayerSlotType.ki_normal;
+                        settings.PlayerSlots[1].StationLogo = "station_logo_1";
+                        settings.PlayerSlots[1].StationNameId = "station_name_station_logo_1";
+                        settings.PlayerSlots[1].StationIndex = 1;
+                        settings.PopulateStationsAndPlayersFromPlayerSlotsAndDefineGoal();
+                        RoomData.InitAllWalkableMeshes();
+                        ClientMain.App.CreateSinglePlayerGame(settings);
+                        ClientMain.ModeProxy.SetMode<ModeGame>();
+                    });
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
+                    // The goal "first to earn 2,000,000": the rival's money reaches it as the day
+                    // ends (as a public station's fees come in there), before the player's day end.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        lock (ClientMain.App.Server.gameState)
+                            Seltalia.Util.Threading.ThreadManager.ThreadParam.CallSimulatedServerMethod(() =>
+                            {
+                                Station rival = Seltalia.Crazytv.GameState.Game.Instance.Stations[1];
+                                Seltalia.Crazytv.GameState.LocalUpdater.Updater.AddCurrentDayEnding(null, () => rival.IncreaseMoney(2000000 - rival.Money, MoneyIncreaseReason.Undefined));
+                            });
+                    });
+                    Send(() => new ChangeSpeedMessage(40));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => GameEventManager.BigMessageHistory.Any(m => m.Name == "lose")), "the lose message", 300000);
+                    GameDriver.Frames(20);
+                    // The day's end that followed leaves the game-over popup in front.
+                    True(GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup is GameOverPopup && (ClientMain.ModeGame.BalanceSheet == null || !ClientMain.ModeGame.BalanceSheet.Visible) && !Mine.IsGameOver), "the game-over popup after the rival's win");
                 });
                 Assert.True(host.Close());
                 Assert.DoesNotContain("*ERROR*", File.ReadAllText(host.LogFile));

@@ -44,6 +44,10 @@ namespace Seltalia.Crazytv.GameActions.ServerToClient
                 "Destination object: " + receiver.ObjectId);
             
             ModeGame mode = ClientMain.ModeGame;
+            // A rival's win booked in this day's end (public fees) came before it: the game is
+            // over, its popup stays and no balance sheet follows.
+            if (mode.CurrentPopup is MadGui.GameOverPopup)
+                return;
             GuiManager.Singleton.CleanupState();
             mode.DeletePopup();
             // The balance sheet is created lazily on the first day end and reused after that.
