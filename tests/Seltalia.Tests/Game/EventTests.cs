@@ -93,7 +93,7 @@ namespace Seltalia.Tests.Game
                     StartMission();
                     // The mission's start row states its goal in the mission window.
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.MissionWindow.Visible), "the mission's goal");
-                    Is(ClientMain.AppData.Loc["mission_1_goal_text"], GameDriver.OnGameThread(() => Find(c => c.Name == "MissionWindow_header").Text == ClientMain.AppData.Loc["custom_wincondition_header"] ? GameEventManager.ClientInstance.LastBigMessage.Text : null), "the mission window's goal");
+                    Is(ClientMain.AppData.Loc["custom_wincondition_header"] + ": " + ClientMain.AppData.Loc["mission_1_goal_text"], GameDriver.OnGameThread(() => Find(c => c.Name == "MissionWindow_header").Text + ": " + GameEventManager.ClientInstance.LastBigMessage.Text), "the mission window's goal");
 
                     // Game event "build(room.any)": a room built as the build menu does it shows
                     // the table's small message.

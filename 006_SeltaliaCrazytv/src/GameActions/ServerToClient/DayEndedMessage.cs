@@ -44,8 +44,8 @@ namespace Seltalia.Crazytv.GameActions.ServerToClient
                 "Destination object: " + receiver.ObjectId);
             
             ModeGame mode = ClientMain.ModeGame;
-            // A rival's win booked in this day's end (public fees) came before it: the game is
-            // over, its popup stays and no balance sheet follows.
+            // A rival's win reached in this day's end (a public station's fees, say) came before
+            // it: the game is over, its popup stays and no balance sheet follows.
             if (mode.CurrentPopup is MadGui.GameOverPopup)
                 return;
             GuiManager.Singleton.CleanupState();
