@@ -153,6 +153,15 @@ namespace Seltalia.Crazytv.GameState
             employees.GameObjectRemoved += OnEmployeeRemoved;
         }
 
+        /// <summary>
+        /// A new station's job manager starts in its constructor; a loaded one starts here.
+        /// </summary>
+        protected override void OnInitObjectServer(bool isSaveGame)
+        {
+            base.OnInitObjectServer(isSaveGame);
+            jobManager.OnInitObjectServer(isSaveGame);
+        }
+
         private void OnEmployeeAdded(object sender, GameObjectEventArgs eventArgs)
         {
             // Only clients show workers, and only when the local player stands on this floor.

@@ -138,6 +138,16 @@ namespace Seltalia.Crazytv.GameState
                 Station.Floor.ClientNewRoom(this);
             }
         }
+        /// <summary>
+        /// A room's own job manager starts when AddGameLogic creates it; a loaded one starts here.
+        /// </summary>
+        protected override void OnInitObjectServer(bool isSaveGame)
+        {
+            base.OnInitObjectServer(isSaveGame);
+            if (jobManager != null)
+                jobManager.OnInitObjectServer(isSaveGame);
+        }
+
         public override void On_ClientDispose()
         {
             ClientMain.ModeGame.HideInGameOf(this);

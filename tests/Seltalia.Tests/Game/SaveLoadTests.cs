@@ -178,6 +178,22 @@ namespace Seltalia.Tests.Game
             return Application.OpenForms.OfType<System.Windows.Forms.Form>().FirstOrDefault(f => f.GetType().Name == "BugReport");
         }
 
+        // Points the mouse where the game's camera shows the floor cell, lets the game pick it, and clicks there.
+        private static void ClickCell(System.Drawing.Point cell)
+        {
+            System.Drawing.Point p = GameDriver.OnGameThread(() =>
+            {
+                var vp = ClientMain.Ogre.MainViewport;
+                Mogre.Vector3 v = vp.Camera.ProjectionMatrix * vp.Camera.GetViewMatrix() * Scene.CalculateWorldPosition(cell, Floor.GetCurrentFloorSideLength());
+                var at = new System.Drawing.Point((int)(((v.x + 1) / 2 * vp.Width + vp.Left) * ClientMain.App.Width), (int)(((1 - v.y) / 2 * vp.Height + vp.Top) * ClientMain.App.Height));
+                Cursor.Position = ClientMain.MainForm.PointToScreen(at);
+                GameDriver.MouseMove(ClientMain.ModeProxy, at.X, at.Y);
+                return at;
+            });
+            GameDriver.Frames(2);
+            GameDriver.OnGameThread(() => GameDriver.Click(ClientMain.ModeProxy, p.X, p.Y));
+        }
+
         [Fact]
         public void F4QuickSavesAutosaveKeepsItsDayIntervalAndTheMainMenuLoadsTheQuickSave()
         {
@@ -311,6 +327,9 @@ namespace Seltalia.Tests.Game
                     // Saving over the listed save deletes the old file (and its picture) once the new one is written.
                     string old = Saves().Single(s => s.EndsWith(".My Station"));
                     GameDriver.WaitFor(() => !GameDriver.OnGameThread(() => ClientMain.ModeGame.IsFreezed), "the loaded game's start");
+                    // The loaded game's avatar walks to the corridor cell clicked on the floor.
+                    ClickCell(new System.Drawing.Point(9, 11));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.Player.Avatar.CellPosition == new System.Drawing.Point(9, 11)), "the avatar at the click", 20000);
                     Key(Keys.Escape);
                     ClickMenuItem("menu_main_save");
                     Select("My Station");
