@@ -126,12 +126,8 @@ namespace Seltalia.Tests.Game
                     Assert.Null(GameDriver.OnGameThread(() => Find(c => c.Text == locked)));
                     ClickMenuItem("menu_main_campaign_mission_1");
                     Assert.IsType<ModeTvSequence>(GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode));
-                    // Without speech the comic's picture waits for a click on the screen.
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() =>
-                    {
-                        ClientMain.ModeProxy.MouseClick(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 100, 100, 0));
-                        return ClientMain.ModeProxy.CurrentMode is ModeGame;
-                    }), "ModeGame");
+                    // The end of each picture's speech moves the comic on, so it plays into the mission without a click.
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame", 120000);
                     Assert.Equal("mission_1", GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.GameSettings.Instance.Mission));
                     RunDays(1);
                 });
