@@ -139,12 +139,8 @@ namespace Seltalia.Tests.Game
                     // The mission window's arrow leaves the game into the next mission's sequence.
                     ClickMissionWindowNext();
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeTvSequence), "the TV sequence");
-                    // Without speech the comic's picture waits for a click on the screen.
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() =>
-                    {
-                        ClientMain.ModeProxy.MouseClick(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 100, 100, 0));
-                        return ClientMain.ModeProxy.CurrentMode is ModeGame;
-                    }), "ModeGame");
+                    // The end of each picture's speech moves the comic on, so it plays into the mission without a click.
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame", 120000);
                     Is("mission_2", GameDriver.OnGameThread(() => GameSettings.Instance.Mission), "the next mission");
                     True(GameDriver.OnGameThread(() => !Mine.IsGameOver && GameEventManager.ServerInstance != null), "mission 2 running");
                     // The new mission's window doesn't show the last mission's win with its exit arrow.
