@@ -55,7 +55,7 @@ namespace Seltalia.Crazytv.GameState
         protected readonly NetworkVar<Player> defusingPlayer;
         protected readonly NetworkVar<float> defusingTimeElapsed;
         protected readonly NetworkVar<float> defusingSpeed;
-        private TechData.Modifier sabotageType;
+        protected TechData.Modifier sabotageType;
         #endregion
 
         #region Properties

@@ -49,6 +49,7 @@ namespace Seltalia.Crazytv.GameState
             {
                 (station.Players[0] as AiPlayerCustom).OnFirealarmTriggered(this);
             }
+            sabotageType = TechData.Modifier.sabotage_firealarm_enabled;
             return base.TriggerSabotageInSingleplayer(player, station);
         }
         /// <summary>

@@ -53,6 +53,7 @@ namespace Seltalia.Crazytv.GameState
             {
                 (station.Players[0] as AiPlayerCustom).OnHeavyMetalRadioTriggered(this);
             }
+            sabotageType = TechData.Modifier.sabotage_heavy_metal_radio_enabled;
             return base.TriggerSabotageInSingleplayer(player, station);
         }
     }

@@ -209,6 +209,9 @@ namespace Seltalia.Tests.Game
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => RoomOf("writersroom").ActiveSabotage == null), "the radio defused");
                     int took = GameDriver.OnGameThread(() => ClientMain.App.gameState.Time.GetCurrentDayTimeData().GetMinutes()) - started;
                     True(took < 60, "defused in its defuse time, not run out (" + took + " minutes)");
+                    // The radio at the rival runs out; its time-out event names the radio (no missing text in the log).
+                    Send(() => new ChangeSpeedMessage(40));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.gameState.Stations[1].ActiveSabotages.Count == 0), "the radio at the rival run out", 120000);
                 });
                 Assert.True(host.Close());
                 Assert.Equal("", string.Join("\n", File.ReadAllLines(host.LogFile).Where(l => l.Contains("*ERROR*"))));
