@@ -50,7 +50,7 @@ namespace Seltalia.Tests.Game
             GameDriver.Frames(2);
         }
 
-        // Scrolls the list holding the control with the mouse wheel until the control is inside the list and the window.
+        // Scrolls the list holding the control with the mouse wheel until the control is inside the list.
         private static void ScrollTo(string nameEnd)
         {
             for (int i = 0; i < 20 && GameDriver.OnGameThread(() =>
@@ -59,9 +59,9 @@ namespace Seltalia.Tests.Game
                 BaseControl list = Named(nameEnd);
                 while (!(list is ListPanel))
                     list = list.Parent;
-                if (r.Y >= list.Rectangle.Y && r.Y + r.Height <= ClientMain.App.Height)
+                if (r.Y >= list.Rectangle.Y && r.Y + r.Height <= list.Rectangle.Bottom)
                     return false;
-                GuiManager.Singleton.InputManager.InjectMouseMoved(list.Rectangle.X + 10, ClientMain.App.Height - 10);
+                GuiManager.Singleton.InputManager.InjectMouseMoved(list.Rectangle.X + 10, list.Rectangle.Bottom - 10);
                 GuiManager.Singleton.InputManager.InjectMouseWheelMoved(r.Y < list.Rectangle.Y ? 120 : -120);
                 return true;
             }); i++)
@@ -205,10 +205,10 @@ namespace Seltalia.Tests.Game
                     money = OnServer(() => Me.Station.Money);
                     ScrollTo("_corridor_Panel_button");
                     Click("_corridor_Panel_button");
-                    ClickCell(new Point(10, 11));
-                    ClickCell(new Point(11, 12));
+                    ClickCell(new Point(9, 6));
+                    ClickCell(new Point(10, 5));
                     GameDriver.WaitFor(() => OnServer(() => Me.Station.Money) == money - 3 * corridorPrice, "three corridor cells paid");
-                    Assert.Equal(3, OnServer(() => new[] { new Point(10, 11), new Point(11, 11), new Point(11, 12) }.Count(c => Me.Station.Floor.GetRoomAtCell(c)?.RoomTypeId == "corridor")));
+                    Assert.Equal(3, OnServer(() => new[] { new Point(9, 6), new Point(9, 5), new Point(10, 6), new Point(10, 5) }.Count(c => Me.Station.Floor.GetRoomAtCell(c)?.RoomTypeId == "corridor")));
 
                     // Less money than a kitchen costs: its button stays inactive, so the click on a
                     // free place walks the avatar instead.
@@ -217,8 +217,8 @@ namespace Seltalia.Tests.Game
                     ScrollTo("_kitchen_Panel_button");
                     Click("_kitchen_Panel_button");
                     ClickCell(KitchenCell);
-                    ClickCell(new Point(8, 11));
-                    WaitForAvatarAt(new Point(8, 11));
+                    ClickCell(new Point(9, 7));
+                    WaitForAvatarAt(new Point(9, 7));
                     Assert.Null(KitchenOnClient());
                     Assert.Null(OnServer(() => Me.Station.Floor.GetRoomAtCell(KitchenCell)));
                     Assert.Equal(price - 1, OnServer(() => Me.Station.Money));
@@ -245,7 +245,7 @@ namespace Seltalia.Tests.Game
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => new Vector3(-30, 0, 90).Distance(Me.Avatar.Location.Position) < 1), "the avatar on the client");
 
                     // Arriving in the executive office opens its popup.
-                    ClickCell(new Point(10, 12));
+                    ClickCell(new Point(9, 12));
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup is ExecutivePopup), "the executive popup", 20000);
                     Assert.Equal("executive", OnServer(() => Me.Avatar.GetCurrentRoom().RoomTypeId));
                     GameDriver.OnGameThread(() => OnForm("KeyDown", new KeyEventArgs(Keys.Escape)));
