@@ -16,9 +16,10 @@ namespace Seltalia.Util
             lock (random) return random.Next(maxValue);
         }
 
+        // A range given the wrong way round turns around (AIData.GetRandomWaitingTime relies on it).
         public static int Next(int minValue, int maxValue)
         {
-            lock (random) return random.Next(minValue, maxValue);
+            lock (random) return minValue <= maxValue ? random.Next(minValue, maxValue) : random.Next(maxValue, minValue);
         }
 
         public static double NextDouble()
