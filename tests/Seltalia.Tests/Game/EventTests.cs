@@ -44,11 +44,8 @@ namespace Seltalia.Tests.Game
                 BaseControl control = Find(c => c.IsVisibleDeep && match(c));
                 True(control != null, "a visible control to click");
                 var r = control.Rectangle;
-                int x = r.X + r.Width / 2, y = r.Y + r.Height / 2;
                 // through the window's mouse handlers, as the form hands them on
-                ClientMain.ModeProxy.MouseMove(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, x, y, 0), 0, 0);
-                ClientMain.ModeProxy.MouseDown(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0));
-                ClientMain.ModeProxy.MouseUp(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0));
+                GameDriver.Click(ClientMain.ModeProxy, r.X + r.Width / 2, r.Y + r.Height / 2);
             });
             GameDriver.Frames(2);
         }

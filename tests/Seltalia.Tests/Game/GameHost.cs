@@ -173,6 +173,14 @@ namespace Seltalia.Tests.Game
             WaitFor(() => frames >= target, count + " frames");
         }
 
+        // Where the game's camera shows the middle of a cell of the floor on view, in the window.
+        public static System.Drawing.Point CellOnScreen(System.Drawing.Point cell)
+        {
+            var vp = ClientMain.Ogre.MainViewport;
+            Vector3 v = vp.Camera.ProjectionMatrix * vp.Camera.GetViewMatrix() * Seltalia.Crazytv.Client.Scene.CalculateWorldPosition(cell, Seltalia.Crazytv.GameState.Floor.GetCurrentFloorSideLength());
+            return new System.Drawing.Point((int)(((v.x + 1) / 2 * vp.Width + vp.Left) * ClientMain.App.Width), (int)(((1 - v.y) / 2 * vp.Height + vp.Top) * ClientMain.App.Height));
+        }
+
         // Input as the main window hands it to the mode proxy (the game's or an editor's).
 
         public static void MouseMove(Seltalia.MogreUtil.Application.ModeProxy proxy, int x, int y)

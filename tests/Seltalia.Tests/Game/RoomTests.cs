@@ -73,27 +73,19 @@ namespace Seltalia.Tests.Game
             typeof(Control).GetMethod("On" + handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ClientMain.MainForm, new object[] { args });
         }
 
-        // Where the game's camera shows the middle of a cell of the floor on view.
-        private static Point CellOnScreen(Point cell)
-        {
-            var vp = ClientMain.Ogre.MainViewport;
-            Vector3 v = vp.Camera.ProjectionMatrix * vp.Camera.GetViewMatrix() * Scene.CalculateWorldPosition(cell, Floor.GetCurrentFloorSideLength());
-            return new Point((int)(((v.x + 1) / 2 * vp.Width + vp.Left) * ClientMain.App.Width), (int)(((1 - v.y) / 2 * vp.Height + vp.Top) * ClientMain.App.Height));
-        }
-
         // Points the mouse at the cell, lets the game pick the cell under it, and clicks there through the main window.
         private static void ClickCell(Point cell, MouseButtons button = MouseButtons.Left)
         {
             GameDriver.OnGameThread(() =>
             {
-                Point p = CellOnScreen(cell);
+                Point p = GameDriver.CellOnScreen(cell);
                 Cursor.Position = ClientMain.MainForm.PointToScreen(p);
                 OnForm("MouseMove", new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
             });
             GameDriver.Frames(2);
             GameDriver.OnGameThread(() =>
             {
-                Point p = CellOnScreen(cell);
+                Point p = GameDriver.CellOnScreen(cell);
                 OnForm("MouseDown", new MouseEventArgs(button, 1, p.X, p.Y, 0));
                 OnForm("MouseUp", new MouseEventArgs(button, 1, p.X, p.Y, 0));
             });

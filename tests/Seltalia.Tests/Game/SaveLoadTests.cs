@@ -183,9 +183,7 @@ namespace Seltalia.Tests.Game
         {
             System.Drawing.Point p = GameDriver.OnGameThread(() =>
             {
-                var vp = ClientMain.Ogre.MainViewport;
-                Mogre.Vector3 v = vp.Camera.ProjectionMatrix * vp.Camera.GetViewMatrix() * Scene.CalculateWorldPosition(cell, Floor.GetCurrentFloorSideLength());
-                var at = new System.Drawing.Point((int)(((v.x + 1) / 2 * vp.Width + vp.Left) * ClientMain.App.Width), (int)(((1 - v.y) / 2 * vp.Height + vp.Top) * ClientMain.App.Height));
+                var at = GameDriver.CellOnScreen(cell);
                 Cursor.Position = ClientMain.MainForm.PointToScreen(at);
                 GameDriver.MouseMove(ClientMain.ModeProxy, at.X, at.Y);
                 return at;

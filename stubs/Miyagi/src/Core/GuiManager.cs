@@ -54,8 +54,7 @@ public partial class GuiManager
     public BaseControl GetControl(string name)
     {
         foreach (var g in Guis) { var c = g.GetControl(name); if (c != null) return c; }
-        foreach (var o in OrphanControls) { var c = Gui.Find(new[] { o }, name); if (c != null) return c; }
-        return null;
+        return Gui.Find(OrphanControls, name);
     }
     public void DisposeControl(string name) => GetControl(name)?.Dispose();
     internal void ControlDisposed(BaseControl c) { OrphanControls.Remove(c); InputManager.Forget(c); }
