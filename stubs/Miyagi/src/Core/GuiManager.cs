@@ -54,7 +54,8 @@ public partial class GuiManager
     public BaseControl GetControl(string name)
     {
         foreach (var g in Guis) { var c = g.GetControl(name); if (c != null) return c; }
-        return Gui.Find(OrphanControls, name);
+        // a copy: a lookup from another thread (a test polling at start) may meet a control being added
+        return Gui.Find(OrphanControls.ToArray(), name);
     }
     public void DisposeControl(string name) => GetControl(name)?.Dispose();
     internal void ControlDisposed(BaseControl c) { OrphanControls.Remove(c); InputManager.Forget(c); }
