@@ -47,8 +47,8 @@ namespace Seltalia.Crazytv.MadGui
                 AddControl(label);
             }
 
-            // Scrolls to the bottom so the newest line is visible.
-            Slider.Value = Slider.Max;
+            // Scrolls to the last full page (as GetCheckScrollbarFunc clamps it), so the newest line is visible.
+            Slider.Value = Slider.Max - Slider.LargeChange;
         }
 
         public void AddLine(string text, ColourValue color)

@@ -343,6 +343,13 @@ namespace Seltalia.Tests.Game
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => string.Join(",", ClientMain.App.gameState.Stations.Select(st => st.NextCreditVolume).OrderBy(v => v))) == "10000,20000", "both credits");
                     WaitForControl(c => c is Label && c.Text != null && c.Text.EndsWith(": hi"), "the in-game chat line");
                     WaitForControl(c => c is Label && c.Text != null && c.Text.EndsWith(": Yo"), "the second chat line");
+                    // The newest line shows inside the chat box.
+                    Assert.True(GameDriver.OnGameThread(() =>
+                    {
+                        BaseControl line = Find(c => c is Label && c.Text != null && c.Text.EndsWith(": Yo")), box = line.Parent;
+                        while (!(box is ChatHistoryPanel)) box = box.Parent;
+                        return line.Rectangle.Top >= box.Rectangle.Top && line.Rectangle.Bottom <= box.Rectangle.Bottom;
+                    }));
                 });
                 foreach (var side in new[] { guest, host })
                 {
