@@ -104,6 +104,7 @@ namespace Seltalia.Crazytv.MadGui
 //################################
 		private BaseControl activeView = null;
 		private float oldGamma;
+		private string textureResolution;
 		
 		#region Values - used for abort
         private float music;
@@ -111,7 +112,7 @@ namespace Seltalia.Crazytv.MadGui
         private float master;
         private float tv;
         private float ambient;
-		private string textureResolution;
+		private string oldTextureResolution;
 		#endregion
 		
 		private OptionsView view;
@@ -674,7 +675,7 @@ namespace Seltalia.Crazytv.MadGui
 			this.effect = ClientMain.AppData.Audio_Volume_effect;
 			this.ambient = ClientMain.AppData.Audio_Volume_ambient;
 			this.tv = ClientMain.AppData.Audio_Volume_tv;
-			this.textureResolution=ClientMain.AppData.Graphic_Texture_resolution;
+			this.oldTextureResolution=this.textureResolution=ClientMain.AppData.Graphic_Texture_resolution;
 			
             SuspendLayout();
             
@@ -782,7 +783,7 @@ namespace Seltalia.Crazytv.MadGui
 			ClientMain.AppData.Audio_Volume_effect = effect;
 			ClientMain.AppData.Audio_Volume_ambient = ambient;
             ClientMain.AppData.Audio_Volume_tv = tv;
-            ClientMain.AppData.Graphic_Texture_resolution = textureResolution;
+            ClientMain.AppData.Graphic_Texture_resolution = oldTextureResolution;
             chkConfirmation.Checked=ClientMain.AppData.Misc_Confirm;
             Seltalia.Crazytv.Client.ModeGui.DeletePopupEx(this);
         }

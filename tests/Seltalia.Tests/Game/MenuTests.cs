@@ -186,14 +186,16 @@ namespace Seltalia.Tests.Game
                     Entry("Options");
                     Assert.False(GameDriver.OnGameThread(() => Control<CheckBox>("menu main popup_Graphics_chkShadow").Checked));
                     Assert.Equal("1280 x 800", GameDriver.OnGameThread(() => Control<Label>("menu main popup_GraphicsresolutionPanelcurResolution").Text));
+                    // The close button drops the changes made since the popup opened.
+                    Click("menu main popup_Graphics_chkHighTexture");
                     Click("Sound");
                     Assert.Equal(80, GameDriver.OnGameThread(() => Control<SliderBar>("menu main popup_Sound_SoundOption1_Slider").Value));
-                    // The close button drops the changes made since the popup opened.
                     Click("menu main popup_Sound_SoundOption1_Slider_ProgressBar", 0.15f);
                     Assert.Equal(0.15f, GameDriver.OnGameThread(() => ClientMain.AppData.Audio_Volume_music), 2);
                     Click("menu main popup_CloseButton");
                     AssertMainMenu();
                     Assert.Equal(0.8f, GameDriver.OnGameThread(() => ClientMain.AppData.Audio_Volume_music), 3);
+                    Assert.Equal("hi", GameDriver.OnGameThread(() => ClientMain.AppData.Graphic_Texture_resolution));
                 }));
             }
         }
