@@ -183,9 +183,9 @@ public partial class BaseControl : IDisposable
                 case DockStyle.Top: c.Bounds = new Rectangle(l + m.Left, t + m.Top, Math.Max(0, r - l - m.Horizontal), c.Height); t += h; break;
                 case DockStyle.Bottom: b -= h; c.Bounds = new Rectangle(l + m.Left, b + m.Top, Math.Max(0, r - l - m.Horizontal), c.Height); break;
                 case DockStyle.Left:
-                    // a control docked left is held within the width left over; one that finds none left beside those before it goes below them
+                    // a control docked left is held within the width left over (it keeps its own while this has none yet); one that finds none left beside those before it goes below them
                     if (l > 0 && l >= r) { l = 0; t += row; row = 0; }
-                    int fit = Math.Max(0, r - l - m.Horizontal); if (cw > fit) c.undockedWidth = cw;
+                    int fit = Width > 0 ? Math.Max(0, r - l - m.Horizontal) : cw; if (cw > fit) c.undockedWidth = cw;
                     c.Bounds = new Rectangle(l + m.Left, t + m.Top, Math.Min(cw, fit), Math.Max(0, b - t - m.Vertical)); l += c.Width + m.Horizontal; row = Math.Max(row, c.Height + m.Vertical); break;
                 case DockStyle.Right: r -= w; c.Bounds = new Rectangle(r + m.Left, t + m.Top, cw, Math.Max(0, b - t - m.Vertical)); break;
                 case DockStyle.FillHorizontally: c.Bounds = new Rectangle(l + m.Left, c.Top, Math.Max(0, r - l - m.Horizontal), c.Height); break;

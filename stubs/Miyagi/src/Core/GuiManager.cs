@@ -59,7 +59,7 @@ public partial class GuiManager
     }
     public void DisposeControl(string name) => GetControl(name)?.Dispose();
     internal void ControlDisposed(BaseControl c) { OrphanControls.Remove(c); InputManager.Forget(c); }
-    public IEnumerable<Gui> GuisTopFirst => Guis.Where(g => g.Visible).Select((g, i) => (g, i)).OrderByDescending(t => t.g.ZOrder).ThenByDescending(t => t.i).Select(t => t.g);
+    public IEnumerable<Gui> GuisTopFirst => Guis.Where(g => g.Visible && g.SpriteRenderer.Enabled).Select((g, i) => (g, i)).OrderByDescending(t => t.g.ZOrder).ThenByDescending(t => t.i).Select(t => t.g);
     public Gui GetTopGui() => GuisTopFirst.FirstOrDefault(g => g.HitTest(InputManager.MousePosition) != null);
     public BaseControl GetTopControl() => GetControlAt(InputManager.MousePosition);
     public BaseControl GetControlAt(Position p) { foreach (var g in GuisTopFirst) { var c = g.HitTest(p); if (c != null) return c; } return null; }
