@@ -92,12 +92,18 @@ namespace Seltalia.Tests.Game
                 var received = listener.BeginGetContext(null, null);
                 host.Run(() =>
                 {
+                    // In a running game, where the PDA lies under the report (its GUI no longer rendered).
+                    ScheduleTests.StartMission();
+                    GameDriver.OnGameThread(() => ClientMain.ModeProxy.KeyDown(new KeyEventArgs(Keys.F9)));
+                    GameDriver.OnGameThread(() => Click(Find<Miyagi.Controls.Button>(c => c.Name.EndsWith("_ButtonCancel"))));
+                    Assert.IsType<ModeGame>(GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode));
                     GameDriver.OnGameThread(() => ClientMain.ModeProxy.KeyDown(new KeyEventArgs(Keys.F9)));
                     Assert.IsType<ModeBugReport>(GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode));
                     GameDriver.OnGameThread(() => Click(Find<Miyagi.Controls.TextBox>(c => c.Name.EndsWith("_SummaryTextBox"))));
                     GameDriver.OnGameThread(() => GameDriver.Type(ClientMain.ModeProxy, "Menu freezes"));
+                    GameDriver.OnGameThread(() => Click(Find<BaseControl>(c => c.Name.EndsWith("_severityList_minor"))));
                     GameDriver.OnGameThread(() => Click(Find<Miyagi.Controls.Button>(c => c.Name.EndsWith("_ButtonSend"))));
-                    Assert.IsType<ModeMenu>(GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode));
+                    Assert.IsType<ModeGame>(GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode));
                 });
                 Assert.True(received.AsyncWaitHandle.WaitOne(30000), "no bug report arrived");
                 HttpListenerContext context = listener.EndGetContext(received);
@@ -107,7 +113,7 @@ namespace Seltalia.Tests.Game
                 context.Response.Close();
                 Assert.Equal("POST", context.Request.HttpMethod);
                 Assert.Contains("short_desc=Menu+freezes", body);
-                Assert.Contains("severity=normal", body);
+                Assert.Contains("severity=minor", body);
                 Assert.Contains("blob_log=", body);
                 Assert.True(host.Close());
                 Assert.DoesNotContain("*ERROR*", File.ReadAllText(host.LogFile));

@@ -25,7 +25,7 @@ namespace Seltalia.Tests.Game
         private static Station Mine { get { return ClientMain.App.gameState.GetLocalPlayer().Station; } }
         private static Schedule Today { get { return Mine.Channels[0].ScheduleOfToday; } }
 
-        private static void StartMission()
+        internal static void StartMission()
         {
             GameDriver.OnGameThread(() =>
             {
@@ -63,7 +63,7 @@ namespace Seltalia.Tests.Game
                 BaseControl control = Find(c => c.IsVisibleDeep && match(c));
                 True(control != null, "a visible control to click");
                 var r = control.Rectangle;
-                GuiManager.Singleton.InputManager.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
+                GameDriver.Click(ClientMain.ModeProxy, r.X + r.Width / 2, r.Y + r.Height / 2);
             });
             GameDriver.Frames(2);
         }
@@ -193,6 +193,11 @@ namespace Seltalia.Tests.Game
                     Click(c => c.Name != null && c.Name.StartsWith("PDA") && c.Name.EndsWith("_Executive"));
                     True(GameDriver.OnGameThread(() => ClientMain.ModeGame.ScheduleWindow.Visible), "schedule window open");
                     Is(2, GameDriver.OnGameThread(() => Count(ClientMain.ModeGame.ScheduleWindow, c => c is ScheduledTelecastPanel)), "telecasts in the schedule window");
+                    // Its archive button opens the archive window (a locked archive, no drag source) with the programmes
+                    // inside it; the window's movie filter leaves the movie.
+                    Click(c => c.Name != null && c.Name.StartsWith("PDA") && c.Name.EndsWith("_Archive"));
+                    Click(c => c.Name != null && c.Name.EndsWith("_TelecastFilter_MovieContainer_MovieFilter") && c.Name.StartsWith("ArchiveWindow"));
+                    GameDriver.OnGameThread(() => { var w = ClientMain.ModeGame.ArchiveWindow; Is(1, Count(w, c => c is ProgramPanel && w.Rectangle.Contains(c.Rectangle.Right - 1, c.Rectangle.Bottom - 1)), "programmes inside the archive window"); });
 
                     RunToDayEnd();
                     // The ad is paid for its one break in the movie and the show earns by its
