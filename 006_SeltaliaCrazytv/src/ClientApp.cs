@@ -341,11 +341,11 @@ namespace Seltalia.Crazytv
         }
 
         /// <summary>
-        /// Loads a saved game into a local server and joins it.
+        /// Leaves the running game, its GUI too, and loads a saved game into a local server and joins it.
         /// </summary>
         public void LoadGame(string saveGameName)
         {
-            EndGame();
+            LeaveGame();
             LocalServer server = new LocalServer();
             Server = server;
             server.LoadGame(saveGameName);
@@ -541,7 +541,7 @@ namespace Seltalia.Crazytv
         }
 
         /// <summary>
-        /// Stops the server and drops the client's game state.
+        /// Stops the server and drops the client's game state and its timed calls (day end and others).
         /// </summary>
         private void EndGame()
         {
@@ -564,6 +564,7 @@ namespace Seltalia.Crazytv
                 gameState.Dispose();
                 gameState = null;
             }
+            GameState.LocalUpdater.Updater.ClearLocal();
             GameUpdateStreamer.Reset();
         }
 

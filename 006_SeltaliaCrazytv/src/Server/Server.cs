@@ -94,6 +94,7 @@ namespace Seltalia.Crazytv.Server {
             }
             gameState = null;
             settings = null;
+            GameState.LocalUpdater.Updater.ClearLocal();
         }
 
         private void MainLoop() {

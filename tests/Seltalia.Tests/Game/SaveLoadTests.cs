@@ -228,19 +228,20 @@ namespace Seltalia.Tests.Game
         }
 
         [Fact]
-        public void ASecondGameInOneRunPassesItsFirstDayEnd()
+        public void ASecondGameInOneRunPassesItsFirstDayEndWithOneAutosave()
         {
             using (var host = new GameHost())
             {
                 host.Run(() =>
                 {
                     // Each game's first day end makes its balance sheet; the second game's needs the
-                    // first one's chart gone with it.
+                    // first one's chart gone with it, and its autosave the first one's day-end call.
                     for (int game = 0; game < 2; game++)
                     {
                         StartTutorial();
                         ToNextDay();
                         OpenInGameMenu();
+                        Same((game + 1).ToString(), Count("auto_save").ToString());
                         ClickMenuItem("menu_main_back_to_menu");
                         Click(c => c.Name != null && c.Name.EndsWith("_Confirmation_BottomPanel_Buttons_OkButton"));
                     }
@@ -297,10 +298,8 @@ namespace Seltalia.Tests.Game
                 {
                     StartTutorial();
                     ScheduleAndCarry();
-                    GameDriver.OnGameThread(() => Send(new ChangeSpeedMessage(40)));
-                    GameDriver.WaitFor(() => WorkDay() >= 2, "day 2", 120000);
-
-                    OpenInGameMenu();
+                    // A day-1 save, loaded after a day end.
+                    Key(Keys.Escape);
                     string saved = Snapshot();
                     ClickMenuItem("menu_main_save");
                     Click(c => c is Miyagi.Controls.TextBox && c.Name.EndsWith("_input_text_box"));
@@ -308,7 +307,8 @@ namespace Seltalia.Tests.Game
                     Click(c => c.Name != null && c.Name.EndsWith("_saveButton"));
                     WaitForSave("My Station");
                     GameDriver.OnGameThread(() => Send(new IncreaseMoneyMessage(12345)));
-                    GameDriver.WaitFor(() => WorkDay() >= 3, "day 3", 120000);
+                    GameDriver.OnGameThread(() => Send(new ChangeSpeedMessage(40)));
+                    GameDriver.WaitFor(() => WorkDay() >= 2, "day 2", 120000);
                     if (saved == Snapshot())
                         throw new Exception("The game did not go on after the save");
 
