@@ -18,7 +18,8 @@ namespace Seltalia.Tests.Game
     /// <summary>
     /// Events and missions in campaign mission 1 on a LocalServer: game events and daily events
     /// fire from their tables, the mission's win rule (parsed by ConditionParser from
-    /// init_level_conditions) ends the game with the game-over popup and unlocks mission 2.
+    /// init_level_conditions) ends the game with the game-over popup and unlocks mission 2. In a
+    /// custom game a computer rival wins, and his saboteur sets off sabotage at the player's.
     /// </summary>
     public class EventTests
     {
@@ -72,6 +73,29 @@ namespace Seltalia.Tests.Game
             });
             GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
             GameDriver.Frames(3);
+        }
+
+        // A custom game (sabotage allowed, as the creation popup has it) with one computer rival
+        // and the goal of the given number (0: first to earn 2,000,000; 3: endless).
+        private static void StartCustomGame(GameSettings.PlayerSlotType rival, byte goal)
+        {
+            GameDriver.OnGameThread(() =>
+            {
+                var settings = new GameSettings("default", GameSettings.DifficultyEnum.Medium);
+                settings.PlayerSlots[0].PlayerSlotType = GameSettings.PlayerSlotType.human;
+                settings.PlayerSlots[0].StationLogo = "matt_tv";
+                settings.PlayerSlots[0].StationNameId = "station_name_matt_tv";
+                settings.PlayerSlots[1].PlayerSlotType = rival;
+                settings.PlayerSlots[1].StationLogo = "station_logo_1";
+                settings.PlayerSlots[1].StationNameId = "station_name_station_logo_1";
+                settings.PlayerSlots[1].StationIndex = 1;
+                settings.WinConditionNr = goal;
+                settings.PopulateStationsAndPlayersFromPlayerSlotsAndDefineGoal();
+                RoomData.InitAllWalkableMeshes();
+                ClientMain.App.CreateSinglePlayerGame(settings);
+                ClientMain.ModeProxy.SetMode<ModeGame>();
+            });
+            GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
         }
 
         // The mission window's docked close panel lies over the lower part of its arrow (and
@@ -199,22 +223,7 @@ namespace Seltalia.Tests.Game
             {
                 host.Run(() =>
                 {
-                    GameDriver.OnGameThread(() =>
-                    {
-                        var settings = new GameSettings("default", GameSettings.DifficultyEnum.Medium);
-                        settings.PlayerSlots[0].PlayerSlotType = GameSettings.PlayerSlotType.human;
-                        settings.PlayerSlots[0].StationLogo = "matt_tv";
-                        settings.PlayerSlots[0].StationNameId = "station_name_matt_tv";
-                        settings.PlayerSlots[1].PlayerSlotType = GameSettings.PlayerSlotType.ki_normal;
-                        settings.PlayerSlots[1].StationLogo = "station_logo_1";
-                        settings.PlayerSlots[1].StationNameId = "station_name_station_logo_1";
-                        settings.PlayerSlots[1].StationIndex = 1;
-                        settings.PopulateStationsAndPlayersFromPlayerSlotsAndDefineGoal();
-                        RoomData.InitAllWalkableMeshes();
-                        ClientMain.App.CreateSinglePlayerGame(settings);
-                        ClientMain.ModeProxy.SetMode<ModeGame>();
-                    });
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeGame), "ModeGame");
+                    StartCustomGame(GameSettings.PlayerSlotType.ki_normal, 0);
                     // The goal "first to earn 2,000,000": the rival's money reaches it as the day
                     // ends (as a public station's fees come in there), before the player's day end.
                     GameDriver.OnGameThread(() =>
@@ -231,6 +240,31 @@ namespace Seltalia.Tests.Game
                     GameDriver.Frames(20);
                     // The day's end that followed leaves the game-over popup in front.
                     True(GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup is GameOverPopup && (ClientMain.ModeGame.BalanceSheet == null || !ClientMain.ModeGame.BalanceSheet.Visible) && !Mine.IsGameOver), "the game-over popup after the rival's win");
+                });
+                Assert.True(host.Close());
+                Assert.DoesNotContain("*ERROR*", File.ReadAllText(host.LogFile));
+            }
+        }
+
+        private static bool sabotaged;
+
+        [Fact]
+        public void ARivalsSaboteurSetsOffHisSabotageInAPlayersRoomAndTheDaysGoOn()
+        {
+            using (var host = new GameHost())
+            {
+                host.Run(() =>
+                {
+                    StartCustomGame(GameSettings.PlayerSlotType.ki_hard, 3);
+                    Send(() => new ChangeSpeedMessage(40));
+                    // The player builds nothing: a radio or a fire alarm finds no room of his, and
+                    // only a jamming transmitter sends the saboteur, to the executive's office. Day 6
+                    // comes only while the server's loop runs (else the clock stands still).
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() =>
+                    {
+                        sabotaged |= Mine.Floor.Rooms.Any(r => r.ActiveSabotage != null && r.ActiveSabotage.TriggeredPlayer.Station != Mine);
+                        return sabotaged && ClientMain.App.gameState.Time.GetCurrentDayTimeData().Day >= 6;
+                    }), "a rival's sabotage in a room of the player's and day 6", 150000);
                 });
                 Assert.True(host.Close());
                 Assert.DoesNotContain("*ERROR*", File.ReadAllText(host.LogFile));
