@@ -256,6 +256,15 @@ namespace Seltalia.Tests.Game
                 host.Run(() =>
                 {
                     StartCustomGame(GameSettings.PlayerSlotType.ki_hard, 3);
+                    // TriggerSabotage reads the fields of the order that sent the saboteur: at every
+                    // difficulty the next order comes later than his wait in the room.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        int wait = GameData.Instance.AIData.GetSaboteurWaitingTime() / Seltalia.Crazytv.GameState.Game.Instance.TechData.getModifierDefaultValueRoundToInt(TechData.Modifier.milliseconds_per_ingame_minute);
+                        foreach (GameSettings.DifficultyEnum difficulty in Enum.GetValues(typeof(GameSettings.DifficultyEnum)))
+                            for (int i = 0; i < 100; i++)
+                                Assert.True(GameData.Instance.AIData.GetRandomSabotageInterval(difficulty) > wait, difficulty + ": a sabotage order within a saboteur's wait");
+                    });
                     Send(() => new ChangeSpeedMessage(40));
                     // The player builds nothing: a radio or a fire alarm finds no room of his, and
                     // only a jamming transmitter sends the saboteur, to the executive's office. Day 6
