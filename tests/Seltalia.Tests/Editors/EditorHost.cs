@@ -77,8 +77,10 @@ namespace Seltalia.Tests.Editors
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
             thread.Start();
-            WaitFor(() => Root.Singleton != null && GuiManager.Singleton.GetControl(which.ToString()) != null, "the tool's popup");
+            WaitFor(() => Root.Singleton != null, "the renderer");
             Root.Singleton.FrameStarted += OnFrameStarted;
+            // The GUI is read on the tool's thread, which is still adding the popup's controls.
+            WaitFor(() => OnGameThread(() => GuiManager.Singleton != null && GuiManager.Singleton.GetControl(tool.ToString()) != null), "the tool's popup");
         }
 
         public void Run(Action test)
