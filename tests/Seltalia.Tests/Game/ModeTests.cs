@@ -188,11 +188,15 @@ namespace Seltalia.Tests.Game
                         {
                             builder.VisualizeBuildRoom("kitchen", new Point(i / 4 % side, i / 4 / side), (Seltalia.Crazytv.GameState.Orientation)(i % 4));
                             if (builder.TryBuildRoom())
+                            {
+                                // the build menu ends its preview, whose own steam would stay beside the room's
+                                builder.AbortBuilding();
                                 return;
+                            }
                         }
                         throw new Exception("no place for a kitchen");
                     });
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Steam() != null), "the kitchen's steam");
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Steam() != null && Steam().NumParticles > 0), "the kitchen's steam", 20000);
                     string table = EffectTable();
                     string original = File.ReadAllText(table);
                     try
