@@ -207,9 +207,9 @@ namespace Seltalia.Tests.Game
                     int price = GameDriver.OnGameThread(() => Popup<AuctionPopup>().Employees[0].ModifiedPrice);
                     Drag(() => Find(c => c.Name.EndsWith(hired + "_Photo") && Under<AuctionPopup>(c)), () => Find(c => c.AllowDrop && Under<PDA>(c)));
                     Click("_OkButton");
-                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => MyStation.Employees.Any(w => w.Id == hired)), "the worker on the staff");
+                    // The client may see the worker on the staff while the server's move is still running.
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => MyStation.Employees.Any(w => w.Id == hired) && !OnServer<Worker>(Staff(hired)).IsAtAuction), "the worker on the staff, no longer at the auction");
                     Assert.Equal(money - price, GameDriver.OnGameThread(() => OnServer<Station>(MyStation).Money));
-                    Assert.False(GameDriver.OnGameThread(() => OnServer<Worker>(Staff(hired)).IsAtAuction));
                     Assert.DoesNotContain(hired, GameDriver.OnGameThread(() => Server.AuctionManager.OfferedEmployees.Select(w => w.Id).ToArray()));
 
                     // Training: the worker dragged from the PDA onto the cubefarm's photo, an attribute picked, started and confirmed.
