@@ -645,8 +645,8 @@ namespace Seltalia.Crazytv.GameState
 		/// <returns>The boolean value.</returns>
 		public bool PlayPublic()
 		{
-			// Any goal other than revenue or endless counts as public.
-			return GameSettings.Instance.GoalOfGame.GoalType != GameSettings.Goal.Type.Revenue && GameSettings.Instance.GoalOfGame.GoalType != GameSettings.Goal.Type.Endless;
+			// Any goal other than money or endless counts as public.
+			return GameSettings.Instance.GoalOfGame.GoalType != GameSettings.Goal.Type.Money && GameSettings.Instance.GoalOfGame.GoalType != GameSettings.Goal.Type.Endless;
 		}
 
 		/// <summary>

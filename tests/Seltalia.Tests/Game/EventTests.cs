@@ -225,7 +225,7 @@ namespace Seltalia.Tests.Game
                 {
                     StartCustomGame(GameSettings.PlayerSlotType.ki_normal, 0);
                     // The goal "first to earn 2,000,000": the rival's money reaches it as the day
-                    // ends (as a public station's fees come in there), before the player's day end.
+                    // ends, before the player's day end.
                     GameDriver.OnGameThread(() =>
                     {
                         lock (ClientMain.App.Server.gameState)
@@ -240,6 +240,31 @@ namespace Seltalia.Tests.Game
                     GameDriver.Frames(20);
                     // The day's end that followed leaves the game-over popup in front.
                     True(GameDriver.OnGameThread(() => ClientMain.ModeGame.CurrentPopup is GameOverPopup && (ClientMain.ModeGame.BalanceSheet == null || !ClientMain.ModeGame.BalanceSheet.Visible) && !Mine.IsGameOver), "the game-over popup after the rival's win");
+                });
+                Assert.True(host.Close());
+                Assert.DoesNotContain("*ERROR*", File.ReadAllText(host.LogFile));
+            }
+        }
+
+        [Fact]
+        public void ARivalPlaysAPublicStationForAViewersGoalAndAPrivateOneWithAdsForAMoneyGoal()
+        {
+            using (var host = new GameHost())
+            {
+                host.Run(() =>
+                {
+                    // 1: first to reach a number of viewers a day; 0: first to earn 2,000,000.
+                    foreach (byte goal in new byte[] { 1, 0 })
+                    {
+                        StartCustomGame(GameSettings.PlayerSlotType.ki_easy, goal);
+                        GameDriver.OnGameThread(() =>
+                        {
+                            Is(goal == 1, Seltalia.Crazytv.GameState.Game.Instance.Stations[1].IsPublic, "goal " + goal + ": the rival plays public");
+                            Is(goal == 1, GameData.Instance.AIData.AdSigningsPerDay == 0, "goal " + goal + ": the rival signs no ads");
+                            ClientMain.App.BackToMainMenu();
+                        });
+                        GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.ModeProxy.CurrentMode is ModeMenu), "the main menu");
+                    }
                 });
                 Assert.True(host.Close());
                 Assert.DoesNotContain("*ERROR*", File.ReadAllText(host.LogFile));
