@@ -34,7 +34,7 @@ namespace Seltalia.MudTV.AseParser
                         int key = int.Parse(values[0]);
                         // Swaps Y and Z and negates the new Z, converting the Z-up Max axes to the
                         // Y-up axes Ogre uses. For example, (1,2,3) becomes (1,3,-2).
-                        Vector3 abc = new Vector3(float.Parse(values[1]), float.Parse(values[3]), -float.Parse(values[2]));
+                        Vector3 abc = new Vector3(float.Parse(values[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(values[3], System.Globalization.CultureInfo.InvariantCulture), -float.Parse(values[2], System.Globalization.CultureInfo.InvariantCulture));
                         controlPosSample.Add(key, abc);
 							break;
 
