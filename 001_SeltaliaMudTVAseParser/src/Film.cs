@@ -294,7 +294,10 @@ namespace Seltalia.MudTV.AseParser
             {
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
 
-                binaryFormatter.Serialize(outStream, filmsceneList[0]);
+                for (int i = 0; i < filmsceneList.Count; i++)
+                {
+                    binaryFormatter.Serialize(outStream, filmsceneList[i]);
+                }
             }
         }
 
