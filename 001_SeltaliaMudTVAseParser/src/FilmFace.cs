@@ -65,8 +65,8 @@ namespace Seltalia.MudTV.AseParser
                 }
             }
 
-            // Returns false even after a successful load.
-            return false;
+            // Returns true after a successful load.
+            return true;
         }
 
         public void save( bool backupExistingFile )
