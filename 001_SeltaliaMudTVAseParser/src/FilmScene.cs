@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using Mogre;
 using System.Windows.Forms;
 using Seltalia.Util;
@@ -898,6 +899,7 @@ namespace Seltalia.MudTV.AseParser
 			using (StreamReader sr = File.OpenText(filenameMeta))
 			{
 				takeList.Clear();
+				List<string> takeKeys = new List<string>();
 				string s = "";
 				while ((s = sr.ReadLine()) != null)
 				{
@@ -938,6 +940,10 @@ namespace Seltalia.MudTV.AseParser
 					if (s.StartsWith("take"))
 					{
 						string[] words = s.Split(',');
+						// Only the first line for each take key is read.
+						if (takeKeys.Contains(words[0].Trim()))
+							continue;
+						takeKeys.Add(words[0].Trim());
 						// Take lines are "takeN, first, last"; Int32.Parse accepts the surrounding
 						// spaces, and fewer than three fields throws.
 						Pair<Int32, Int32> newTake = new Pair<Int32, int>(Int32.Parse(words[1]), Int32.Parse(words[2]));
@@ -948,46 +954,46 @@ namespace Seltalia.MudTV.AseParser
 					if (s.StartsWith("lightDirection"))
 					{
 						string[] words = s.Split(',');
-						// Single.Parse uses the current culture, matching how SaveMeta formats the
+						// Single.Parse uses the invariant culture, matching how SaveMeta formats the
 						// same values.
-						lightDirection = new Vector3(Single.Parse(words[1].Trim()), Single.Parse(words[2].Trim()), Single.Parse(words[3].Trim()));
+						lightDirection = new Vector3(Single.Parse(words[1].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[2].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[3].Trim(), CultureInfo.InvariantCulture));
 						continue;
 					}
 					if (s.StartsWith("lightDiffuseColor"))
 					{
 						string[] words = s.Split(',');
-						lightDiffuseColor = new ColourValue(Single.Parse(words[1].Trim()), Single.Parse(words[2].Trim()), Single.Parse(words[3].Trim()));
+						lightDiffuseColor = new ColourValue(Single.Parse(words[1].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[2].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[3].Trim(), CultureInfo.InvariantCulture));
 						continue;
 					}
 					if (s.StartsWith("lightSpecularColour"))
 					{
 						string[] words = s.Split(',');
-						lightSpecularColour = new ColourValue(Single.Parse(words[1].Trim()), Single.Parse(words[2].Trim()), Single.Parse(words[3].Trim()));
+						lightSpecularColour = new ColourValue(Single.Parse(words[1].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[2].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[3].Trim(), CultureInfo.InvariantCulture));
 						continue;
 					}
 					if (s.StartsWith("lightAmbientColor"))
 					{
 						string[] words = s.Split(',');
-						lightAmbientColor = new ColourValue(Single.Parse(words[1].Trim()), Single.Parse(words[2].Trim()), Single.Parse(words[3].Trim()));
+						lightAmbientColor = new ColourValue(Single.Parse(words[1].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[2].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[3].Trim(), CultureInfo.InvariantCulture));
 						continue;
 					}
 
 					if (s.StartsWith("shadowLightDirection"))
 					{
 						string[] words = s.Split(',');
-						shadowLightDirection = new Vector3(Single.Parse(words[1].Trim()), Single.Parse(words[2].Trim()), Single.Parse(words[3].Trim()));
+						shadowLightDirection = new Vector3(Single.Parse(words[1].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[2].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[3].Trim(), CultureInfo.InvariantCulture));
 						continue;
 					}
 					if (s.StartsWith("shadowLightDiffuseColor"))
 					{
 						string[] words = s.Split(',');
-						shadowLightDiffuseColor = new ColourValue(Single.Parse(words[1].Trim()), Single.Parse(words[2].Trim()), Single.Parse(words[3].Trim()));
+						shadowLightDiffuseColor = new ColourValue(Single.Parse(words[1].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[2].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[3].Trim(), CultureInfo.InvariantCulture));
 						continue;
 					}
 					if (s.StartsWith("shadowLightSpecularColour"))
 					{
 						string[] words = s.Split(',');
-						shadowLightSpecularColour = new ColourValue(Single.Parse(words[1].Trim()), Single.Parse(words[2].Trim()), Single.Parse(words[3].Trim()));
+						shadowLightSpecularColour = new ColourValue(Single.Parse(words[1].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[2].Trim(), CultureInfo.InvariantCulture), Single.Parse(words[3].Trim(), CultureInfo.InvariantCulture));
 						continue;
 					}
 
@@ -1092,22 +1098,22 @@ namespace Seltalia.MudTV.AseParser
 				sw.WriteLine("# override lights:");
 				sw.WriteLine();
 				if (lightDirection != null)
-					sw.WriteLine("lightDirection, " + lightDirection.Value.x + ", " + lightDirection.Value.y + ", " + lightDirection.Value.z );
+					sw.WriteLine("lightDirection, " + lightDirection.Value.x.ToString(CultureInfo.InvariantCulture) + ", " + lightDirection.Value.y.ToString(CultureInfo.InvariantCulture) + ", " + lightDirection.Value.z.ToString(CultureInfo.InvariantCulture) );
 
 				if (lightDiffuseColor != null)
-					sw.WriteLine("lightDiffuseColor, " + lightDiffuseColor.Value.r + ", " + lightDiffuseColor.Value.g + ", " + lightDiffuseColor.Value.b);
+					sw.WriteLine("lightDiffuseColor, " + lightDiffuseColor.Value.r.ToString(CultureInfo.InvariantCulture) + ", " + lightDiffuseColor.Value.g.ToString(CultureInfo.InvariantCulture) + ", " + lightDiffuseColor.Value.b.ToString(CultureInfo.InvariantCulture));
 				if (lightSpecularColour != null)
-					sw.WriteLine("lightSpecularColour, " + lightSpecularColour.Value.r + ", " + lightSpecularColour.Value.g + ", " + lightSpecularColour.Value.b);
+					sw.WriteLine("lightSpecularColour, " + lightSpecularColour.Value.r.ToString(CultureInfo.InvariantCulture) + ", " + lightSpecularColour.Value.g.ToString(CultureInfo.InvariantCulture) + ", " + lightSpecularColour.Value.b.ToString(CultureInfo.InvariantCulture));
 				if (lightAmbientColor != null)
-					sw.WriteLine("lightAmbientColor, " + lightAmbientColor.Value.r + ", " + lightAmbientColor.Value.g + ", " + lightAmbientColor.Value.b);
+					sw.WriteLine("lightAmbientColor, " + lightAmbientColor.Value.r.ToString(CultureInfo.InvariantCulture) + ", " + lightAmbientColor.Value.g.ToString(CultureInfo.InvariantCulture) + ", " + lightAmbientColor.Value.b.ToString(CultureInfo.InvariantCulture));
 
 				if (shadowLightDirection != null)
-					sw.WriteLine("shadowLightDirection, " + shadowLightDirection.Value.x + ", " + shadowLightDirection.Value.y + ", " + shadowLightDirection.Value.z);
+					sw.WriteLine("shadowLightDirection, " + shadowLightDirection.Value.x.ToString(CultureInfo.InvariantCulture) + ", " + shadowLightDirection.Value.y.ToString(CultureInfo.InvariantCulture) + ", " + shadowLightDirection.Value.z.ToString(CultureInfo.InvariantCulture));
 
 				if (shadowLightDiffuseColor != null)
-					sw.WriteLine("shadowLightDiffuseColor, " + shadowLightDiffuseColor.Value.r + ", " + shadowLightDiffuseColor.Value.g + ", " + shadowLightDiffuseColor.Value.b);
+					sw.WriteLine("shadowLightDiffuseColor, " + shadowLightDiffuseColor.Value.r.ToString(CultureInfo.InvariantCulture) + ", " + shadowLightDiffuseColor.Value.g.ToString(CultureInfo.InvariantCulture) + ", " + shadowLightDiffuseColor.Value.b.ToString(CultureInfo.InvariantCulture));
 				if (shadowLightSpecularColour != null)
-					sw.WriteLine("shadowLightSpecularColour, " + shadowLightSpecularColour.Value.r + ", " + shadowLightSpecularColour.Value.g + ", " + shadowLightSpecularColour.Value.b);
+					sw.WriteLine("shadowLightSpecularColour, " + shadowLightSpecularColour.Value.r.ToString(CultureInfo.InvariantCulture) + ", " + shadowLightSpecularColour.Value.g.ToString(CultureInfo.InvariantCulture) + ", " + shadowLightSpecularColour.Value.b.ToString(CultureInfo.InvariantCulture));
 
 				sw.WriteLine();
 				sw.WriteLine();

@@ -122,6 +122,11 @@ namespace Seltalia.Tests.AseParser
                 film.nextScene();
                 Assert.Same(first, film.getActiveFilmScene());
             }
+
+            // A scene without a meta file writes one, and reads it back with its one take.
+            File.Copy(Path.Combine(DATA, "scene.ase"), sceneDir + "three.ase");
+            new FilmScene(sceneDir + "three.ase", true, false);
+            Assert.Single(new FilmScene(sceneDir + "three.ase", true, false).takeList);
         }
 
         [Fact]
