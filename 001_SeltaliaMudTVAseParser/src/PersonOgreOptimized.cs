@@ -189,7 +189,7 @@ namespace Seltalia.MudTV.AseParser
 				}
 				if (segwayEntity != null)
 				{
-					node.DetachObject(segwayEntity);
+					segwayEntity.ParentSceneNode.DetachObject(segwayEntity);
 					scene.DestroyEntity(segwayEntity);
 					segwayEntity.Dispose();
 					segwayEntity = null;
@@ -345,11 +345,11 @@ namespace Seltalia.MudTV.AseParser
 			}
 			catch (SEHException)
 			{
-				// Only an Ogre error is caught, and its description is read. Any other native
-				// fault is rethrown.
+				// For an Ogre error its description is read. Every native fault is rethrown.
 				if (OgreException.IsThrown)
 				{
 					var description = OgreException.LastException.FullDescription;
+					throw;
 				}
 				else
 					throw;
@@ -422,7 +422,8 @@ namespace Seltalia.MudTV.AseParser
 			{
 			} finally
 			{
-				entity.Dispose();
+				if (entity != null)
+					entity.Dispose();
 				entity = null;
 			}
 		}
