@@ -153,7 +153,6 @@ namespace Seltalia.MudTV.AseParser
             if ( !allowDuplicates )
             {
                 if ( addedNames.Contains( name )) return true;
-                addedNames.Add( name );
             }
             
             using(FileInfoListPtr files = ResourceGroupManager.Singleton.FindResourceFileInfo( group, name ))
@@ -201,6 +200,7 @@ namespace Seltalia.MudTV.AseParser
                     return false;
                 }
 
+                if ( !allowDuplicates ) addedNames.Add( name );
                 textures.Add(tex);
 
                 return true;
@@ -439,7 +439,7 @@ namespace Seltalia.MudTV.AseParser
         }
 
         /// <summary>
-        /// The texture is always created as DXT5 regardless of the atlas format.
+        /// The texture is created as DXT1 for a DXT1 atlas, otherwise as DXT5.
         /// </summary>
         public unsafe TexturePtr GetRuntimeTexture()
         {
@@ -456,12 +456,12 @@ namespace Seltalia.MudTV.AseParser
                     (uint)width,
                     (uint)height,
                     0,
-                    PixelFormat.PF_DXT5,
+                    format == "DXT1" ? PixelFormat.PF_DXT1 : PixelFormat.PF_DXT5,
                     (int)TextureUsage.TU_DEFAULT
                 );
                 fixed( byte* binDataAsPtrPtr = binData )
                 {
-                    PixelBox pixelBox = new PixelBox( (uint)width, (uint)height, 1, PixelFormat.PF_DXT5 );
+                    PixelBox pixelBox = new PixelBox( (uint)width, (uint)height, 1, format == "DXT1" ? PixelFormat.PF_DXT1 : PixelFormat.PF_DXT5 );
                     pixelBox.data = new IntPtr(binDataAsPtrPtr);
                         
                     using( HardwarePixelBufferSharedPtr texBuffer = texture.GetBuffer() )
@@ -536,9 +536,9 @@ namespace Seltalia.MudTV.AseParser
 
         private unsafe void SaveDDS( byte* data, string filename )
         {
-            // The header and byte count always assume DXT5 sizing; the file header always names
+            // The header and byte count follow the atlas format: DXT1 for a DXT1 atlas, otherwise
             // DXT5.
-            int dataSize = GetStorageRequirements( width, height, kDxt5 );
+            int dataSize = GetStorageRequirements( width, height, format == "DXT1" ? kDxt1 : kDxt5 );
 
             BinaryWriter writer = new BinaryWriter( File.Open( filename, FileMode.Create, FileAccess.Write ), Encoding.ASCII );
 
@@ -560,7 +560,7 @@ namespace Seltalia.MudTV.AseParser
 
             writer.Write( 32 ); // size
             writer.Write( 4 );  // flags: fourcc
-            writer.Write( Encoding.ASCII.GetBytes( "DXT5" ) ); // FOURCC
+            writer.Write( Encoding.ASCII.GetBytes( format == "DXT1" ? "DXT1" : "DXT5" ) ); // FOURCC
             writer.Write( 0 ); // rgb bit count
 
             writer.Write( 0 );   // red mask
