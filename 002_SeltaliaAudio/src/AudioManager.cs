@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -307,16 +308,16 @@ namespace Seltalia.Audio
                     // without a warning.
                     if (eol)
                     {
-                        if (result.ContainsKey(idOfItem))
+                        if (idOfItem != null && result.ContainsKey(idOfItem))
                         {
                             Logging.Warn("Duplicate key '{0}' in audio definition, ignoring it.", idOfItem);
                         }
-                        else if (!string.IsNullOrEmpty(volumeOfItem))
+                        else if (idOfItem != null && !string.IsNullOrEmpty(volumeOfItem))
                         {
                             var volume = 1f;
-                            // TryParse uses the current culture, so "0.5" may fail under locales
-                            // that use a comma as the decimal separator.
-                            if (!float.TryParse(volumeOfItem, out volume))
+                            // TryParse uses the invariant culture, so "0.5" parses the same under
+                            // every locale.
+                            if (!float.TryParse(volumeOfItem, NumberStyles.Float, CultureInfo.InvariantCulture, out volume))
                             {
                                 Logging.Warn("Invalid volume '{0}' in audio definition of key '{1}', ignoring it",
                                              volumeOfItem, idOfItem);
