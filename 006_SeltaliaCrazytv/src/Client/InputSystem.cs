@@ -27,6 +27,9 @@ namespace Seltalia.Crazytv.Client
 						modType = ConsoleModifiers.Shift;
 						break;
 			}
+			if (args.Control) modType |= ConsoleModifiers.Control;
+			if (args.Shift) modType |= ConsoleModifiers.Shift;
+			if (args.Alt) modType |= ConsoleModifiers.Alt;
 			return new KeyEvent(keyType, modType);
 		}
 		
