@@ -80,7 +80,8 @@ namespace Seltalia.Crazytv.Client
                 while (it.MoveNext())
                 {
                     ParticleSystem ps = (ParticleSystem)it.Current;
-                    ps.ParentSceneNode.ShowBoundingBox = false;
+                    if (ps.ParentSceneNode != null)
+                        ps.ParentSceneNode.ShowBoundingBox = false;
                 }
             }
             base.Leave();
@@ -433,6 +434,8 @@ namespace Seltalia.Crazytv.Client
                     while (it.MoveNext())
                     {
                         ParticleSystem ps = (ParticleSystem)it.Current;
+                        if (ps.ParentSceneNode == null)
+                            continue;
                         var res = ray.Value.Intersects(ps.ParentSceneNode._getWorldAABB());
                         if (res.first)
                         {
