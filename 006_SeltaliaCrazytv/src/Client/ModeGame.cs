@@ -856,6 +856,10 @@ namespace Seltalia.Crazytv.Client
                 cameraManual.Dispose();
                 cameraManual = null;
             }
+            foreach (var ambientSound in ambientSounds.Values)
+            {
+                ambientSound.Dispose();
+            }
             ambientSounds.Clear();
             DisposeGui();
         }
