@@ -252,9 +252,9 @@ namespace Seltalia.Crazytv.Client
 			{
 				if (path != null && path.Waypoints.Count > 0)
 				{
-					// Select is lazy, and it is returned from inside the using block. The
-					// waypoints are read after the path object has been disposed.
-					return path.Waypoints.Select(w => w.Position);
+					// The positions are copied into a list before the path object is
+					// disposed.
+					return path.Waypoints.Select(w => w.Position).ToList();
 				}
 				else
 				{
