@@ -103,6 +103,9 @@ namespace Seltalia.Crazytv.Client.VideoPlayer {
       if (filename == string.Empty)
           return;
 
+      if (this.graphBuilder != null)
+        this.CloseInterfaces();
+
       this.graphBuilder = (IGraphBuilder)new FilterGraph();
       hr = this.graphBuilder.RenderFile(filename, null);
       string s = DsError.GetErrorText(hr);
