@@ -592,7 +592,7 @@ namespace Seltalia.Crazytv.Client.Visualization.Animation {
 					activeState.Speed = playNextSpeed;
 					activeState.TimePosition = playNextStart - activeState.GetTimeToEnd();
 				} else
-					activeState = animationStates[activeState.AnimationName];
+					animationStates.TryGetValue(activeState.AnimationName, out activeState);
 			}
 		}
 	}
