@@ -157,7 +157,7 @@ namespace Seltalia.Crazytv.Client.Visualization.Animation
             if (loop) return float.PositiveInfinity;
             if (speed < 0)
             {
-                return timePosition / speed;
+                return timePosition / -speed;
             }
             else
             {
