@@ -55,12 +55,12 @@ namespace Seltalia.Crazytv
         {
             get
             {
-                AssemblyVersionAttribute versionAttribute = AssemblyTools.GetAssemblyAttribute<AssemblyVersionAttribute>(GetType().Assembly);
-                if (versionAttribute == null)
+                System.Version version = GetType().Assembly.GetName().Version;
+                if (version == null)
                 {
                     return null;
                 }
-                return versionAttribute.Version;
+                return version.ToString();
             }
         }
 
@@ -270,9 +270,9 @@ namespace Seltalia.Crazytv
                         _Mission_Password = MISSION_7;
                         break;
                     // Unreachable for values of 1 or less, because the guard above has already
-                    // returned. Values above 7 clear the code.
+                    // returned. Values above 7 store the highest code.
                     default:
-                        _Mission_Password = string.Empty;
+                        _Mission_Password = MISSION_7;
                         break;
                 }
 
