@@ -934,9 +934,9 @@ namespace Seltalia.Crazytv.GameState
 				return 0;
 			}
 
-			if (level > this.heavyMetalEffects.Count)
+			if (level > this.heavyMetalEffects[difficulty].Count)
 			{
-				return this.heavyMetalEffects[difficulty][(byte)(this.heavyMetalEffects.Count - 1)];
+				return this.heavyMetalEffects[difficulty][(byte)this.heavyMetalEffects[difficulty].Count];
 			}
 			else
 			{
@@ -958,9 +958,9 @@ namespace Seltalia.Crazytv.GameState
 				return 0;
 			}
 
-			if (level > this.fireAlarmDurations.Count)
+			if (level > this.fireAlarmDurations[difficulty].Count)
 			{
-				return this.fireAlarmDurations[difficulty][(byte)(this.fireAlarmDurations.Count - 1)];
+				return this.fireAlarmDurations[difficulty][(byte)this.fireAlarmDurations[difficulty].Count];
 			}
 			else
 			{
