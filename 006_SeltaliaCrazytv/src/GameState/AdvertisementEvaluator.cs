@@ -71,6 +71,8 @@ namespace Seltalia.Crazytv.GameState
             Advertisement ad = offer.Advertisement;
             // Skips an offer that has been withdrawn since the snapshot was taken.
             if (!Game.Instance.AdvertisementManager.OfferedAdvertisements.Contains(offer)) return finished;
+            // Skips an offer without a broadcast count, since it cannot be planned or rated.
+            if (!ad.Broadcasts.HasValue) return finished;
 
             // Is contract with company already contracted?
             foreach(AdvertisingContract contract in station.ArchiveAdvertisingContracts)
