@@ -229,9 +229,9 @@ namespace Seltalia.Crazytv.GameState
                 // are we still having a channel to broadcast in?
                 if (!channel.ScheduleOfToday.TimeInSchedule(time))
                 {
-                    // Returns before the persistence writes, so progress counted from earlier
-                    // channels in this tick is not stored.
-                    return;
+                    // Skips this channel; progress counted from other channels in this tick is
+                    // still stored.
+                    continue;
                 }
 
                 // find movie playing with the advertisement
