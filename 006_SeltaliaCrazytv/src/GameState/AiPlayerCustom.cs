@@ -90,12 +90,12 @@ namespace Seltalia.Crazytv.GameState
             base.On_NextDayBeginning();
 
             // Difficulty-based daily credit; a positive value is added as income and a negative
-            // value is passed on to DecreaseMoney as it is.
+            // value is passed to DecreaseMoney as its absolute amount.
             int credits = GameData.Instance.AIData.GetCreditsPerDay(difficulty);
             if (credits > 0)
                 Station.IncreaseMoney(credits, MoneyIncreaseReason.Undefined);
             else if (credits < 0)
-                Station.DecreaseMoney(credits, MoneyDecreaseReason.PersonellCosts);
+                Station.DecreaseMoney(-credits, MoneyDecreaseReason.PersonellCosts);
 
             availableTelecasts.Clear();
             redundantTelecasts.Clear();
