@@ -287,7 +287,7 @@ namespace Seltalia.Crazytv.GameState.Auction
          TelecastType tlcType = TelecastType.News;
          // The randomizer may not exist or may yield nothing, and then no broadcast is created
          // this time.
-         if ( this.telecastRandomizer.TryNext( ref tlcType ) == false )
+         if ( this.telecastRandomizer == null || this.telecastRandomizer.TryNext( ref tlcType ) == false )
          {
             return;
          }
@@ -370,7 +370,7 @@ namespace Seltalia.Crazytv.GameState.Auction
          TelecastType tlcType = TelecastType.News;
          // CreateConcept can be called by the remove handler before NextDayBegins, so the
          // randomizer may not be set yet.
-         if ( this.conceptRandomizer.TryNext( ref tlcType ) == false )
+         if ( this.conceptRandomizer == null || this.conceptRandomizer.TryNext( ref tlcType ) == false )
          {
             return;
          }
