@@ -140,9 +140,9 @@ namespace Seltalia.Crazytv.GameState
 						if (ignoreMaxWeight)
 						{
 							// With ignoreMaxWeight, every channel in result is qualified and the
-							// weight is 1 only when the telecast's Novelty is at most this quality
+							// weight is 1 only when the telecast's Novelty is at least this quality
 							// level, else the level is skipped.
-							maxWeight = telecastToAir != null && telecastToAir.Rating.Novelty <= qualityLevel ? 1 : 0;
+							maxWeight = telecastToAir != null && telecastToAir.Rating.Novelty >= qualityLevel ? 1 : 0;
 						}
 						else
 						{
