@@ -147,9 +147,9 @@ namespace Seltalia.Crazytv.GameState.Campaign
                     st.AddPlayer(settings.Players[i].Player);
                 }
 
-                // When campaign AI is on, every entry after the first is replaced by a campaign
-                // AI, even in multiplayer, where a human was already assigned to that entry above.
-                if (settings.IsCampaignAI && i != 0)
+                // When campaign AI is on, every entry that did not become a human above becomes a
+                // campaign AI.
+                else if (settings.IsCampaignAI)
                 {
                     settings.Players[i].Player = new
                         AiPlayerCampaign(st);
@@ -616,9 +616,10 @@ namespace Seltalia.Crazytv.GameState.Campaign
                     {
                         addedTelecastNameIds.Add(groupDef.first, new List<string>());
                     }
-                    // Telecasts are created once per floor. Indexing productGroupChoice here
-                    // throws if the group has no chosen row.
-                    if (string.IsNullOrEmpty(nameId) || !addedTelecastNameIds[groupDef.first].Contains(nameId))
+                    // Telecasts are created once per floor. Ungrouped entries were already created
+                    // in LoadProducts.
+                    if (productGroupChoice.ContainsKey(groupDef) &&
+                        (string.IsNullOrEmpty(nameId) || !addedTelecastNameIds[groupDef.first].Contains(nameId)))
                     {
                         nameId = AddTelecast(productsTable, nameId, productGroupChoice[groupDef]);
                         addedTelecastNameIds[groupDef.first].Add(nameId);
