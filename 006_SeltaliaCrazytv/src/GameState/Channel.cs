@@ -246,10 +246,13 @@ namespace Seltalia.Crazytv.GameState
             // it. No new telecast is started here.
             if (!ScheduleOfToday.TimeInSchedule(Game.Instance.Time.CurrentSlotStartTime))
             {
-                if (CurrentProgram != null)
+                if (CurrentProgramDisregardingJammer != null)
                 {
-                    CurrentProgram.Telecast.BroadcastEnds(this);
-                    CheckNoNoveltyTelecast();
+                    CurrentProgramDisregardingJammer.Telecast.BroadcastEnds(this);
+                    if (CurrentProgram != null)
+                    {
+                        CheckNoNoveltyTelecast();
+                    }
                 }
 
                 currentProgram.Set(null);
@@ -259,12 +262,15 @@ namespace Seltalia.Crazytv.GameState
             // A telecast spanning several slots returns the same ScheduledTelecast each slot. Only
             // a change of entry ends the old broadcast and starts the new one, so the start events
             // fire once per telecast.
-            if (nextTelecast != CurrentProgram)
+            if (nextTelecast != CurrentProgramDisregardingJammer)
             {
-                if (CurrentProgram != null)
+                if (CurrentProgramDisregardingJammer != null)
                 {
-                    CurrentProgram.Telecast.BroadcastEnds(this);
-                    CheckNoNoveltyTelecast();
+                    CurrentProgramDisregardingJammer.Telecast.BroadcastEnds(this);
+                    if (CurrentProgram != null)
+                    {
+                        CheckNoNoveltyTelecast();
+                    }
                 }
 
                 if (nextTelecast != null)
@@ -446,9 +452,9 @@ namespace Seltalia.Crazytv.GameState
 
         public void RemoveAdvertisement(Advertisement ad)
         {
-            // The loop treats WorkDay - 1 as an index into ChannelSchedules. Only ad placements on
+            // The loop walks every schedule in ChannelSchedules. Only ad placements on
             // later days, or later today, are removed, so ads already aired stay recorded.
-            for (int i = Game.Instance.Time.WorkDay - 1; i < this.ChannelSchedules.Count; i++)
+            for (int i = 0; i < this.ChannelSchedules.Count; i++)
             {
                 Schedule schedule = this.ChannelSchedules[i];
                 foreach (ScheduledTelecast telecast in schedule.GetTelecastsIterator())
