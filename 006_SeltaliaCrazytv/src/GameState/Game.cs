@@ -399,8 +399,9 @@ namespace Seltalia.Crazytv.GameState
 				station.NextDayBegins();
 			}
 
-            if (this.StatsOfToday != null)
-                this.StatsOfToday.Dispose();
+            if (this.StatsOfYesterday != null)
+                this.StatsOfYesterday.Dispose();
+            this.statsOfYesterday.Set(this.StatsOfToday);
 			    
             this.statsOfToday.Set(new GlobalDayStats());
 
