@@ -53,9 +53,9 @@ namespace Seltalia.Crazytv.GameState.GameEvents
                 conditionsString = conditionsString.Remove(0, 1);
             }
 
-            // This reads index 0 again after a prefix was removed, so a script made only of "*" or
-            // "!" throws here rather than returning false.
-            if (conditionsString[0] == RESET_CHAR)
+            // A prefix may have been removed, so the string can be empty here; a script made only
+            // of "*" or "!" is rejected below.
+            if (conditionsString.Length > 0 && conditionsString[0] == RESET_CHAR)
             {
                 // A leading '~' keeps the collection fulfilled instead of resetting its conditions
                 // once all of them are met.
@@ -74,12 +74,17 @@ namespace Seltalia.Crazytv.GameState.GameEvents
             int digit;
 
             // Leading digits form the repeat count. For example "3 air(...)" gives amount 3, and
-            // the air condition is added three times. A string made only of digits runs past its
-            // end and throws.
-            while (int.TryParse(conditionsString[0].ToString(), out digit))
+            // the air condition is added three times. An empty string or one made only of digits
+            // is rejected.
+            while (conditionsString.Length > 0 && int.TryParse(conditionsString[0].ToString(), out digit))
             {
                 amountString += digit.ToString();
                 conditionsString = conditionsString.Remove(0, 1);
+            }
+
+            if (conditionsString.Length == 0)
+            {
+                return false;
             }
 
             if (amountString != string.Empty)
@@ -99,7 +104,11 @@ namespace Seltalia.Crazytv.GameState.GameEvents
                 string[] conditionParts = conditionsArray[i].Split(OPEN_BRACKET);
                 string conditionTypeString = conditionParts[0].ToLower().Trim();
                 // Each condition must contain '('. Without it conditionParts has one element and
-                // this line throws.
+                // the script is rejected.
+                if (conditionParts.Length < 2)
+                {
+                    return false;
+                }
                 string[] parameters = conditionParts[1].Split(PARAMETER_SEPERATORS, StringSplitOptions.RemoveEmptyEntries);
 
                 // A new instance is built on each pass. ConditionCollection.Add skips items it
@@ -171,7 +180,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents
             type = ANY;
             genre = ANY;
 
-            if (telecastParts[0] != "telecast")
+            if (telecastParts.Length <= 1 || telecastParts[0] != "telecast")
             {
                 return false;
             }
@@ -219,7 +228,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents
             string[] audienceParts = parameter.Split('.');
             targetAudience = NULL;
 
-            if (audienceParts[0] != "audience")
+            if (audienceParts.Length <= 1 || audienceParts[0] != "audience")
             {
                 return false;
             }
@@ -242,7 +251,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents
             string[] skillParts = parameter.Split('.');
             skill = NULL;
 
-            if (skillParts[0] != "skill")
+            if (skillParts.Length <= 1 || skillParts[0] != "skill")
             {
                 return false;
             }
@@ -298,7 +307,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents
             string[] sabotageParts = parameter.Split('.');
             sabotage = NULL;
 
-            if (sabotageParts[0] != "sabotage")
+            if (sabotageParts.Length <= 1 || sabotageParts[0] != "sabotage")
             {
                 return false;
             }
@@ -329,7 +338,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents
             string[] techParts = parameter.Split('.');
             tech = NULL;
 
-            if (techParts[0] != "tech")
+            if (techParts.Length <= 1 || techParts[0] != "tech")
             {
                 return false;
             }
