@@ -193,7 +193,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
                         texts[i] = Worker == null ? "?¿?" : string.Format("{0} {1}", Worker.FirstName, Worker.LastName);
                         break;
                     case TEXT_NAME_ID:
-                        texts[i] = ClientMain.App.Loc.Get(textParam);
+                        texts[i] = textParam;
                         break;
                     case PLAYER_NAME_ID:
                         // Uses the station's first player. The activator must not be null and must
