@@ -46,6 +46,9 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 				else if ( byte.TryParse( parameters[idx], out workerCount ) ) {
 					idx++;
 				}
+				else {
+					workerCount = 255;
+				}
 			}
 			else {
 				// With no tokens the count becomes 255, which CheckCondition treats as any count.
