@@ -52,10 +52,10 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 
 			if ( parameters.Length > 0 ) {
 				try {
-					// Copies the array onto itself shifted by one, which throws unless the array
-					// is empty; a failure is swallowed and the parse still reports success.
-					parameters.CopyTo( parameters, 1 );
-					return base.TryParse( parameters );
+					// Drops the leading type token and parses the remaining values.
+					string[] rest = new string[parameters.Length - 1];
+					Array.Copy( parameters, 1, rest, 0, rest.Length );
+					return base.TryParse( rest );
 				}
 				catch ( Exception ) {
 				}
