@@ -30,7 +30,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
         /// </summary>
         protected override bool CheckCondition(Condition condition)
         {
-            return isGameOver == (condition as Condition_Quit).isGameOver;
+            return (condition as Condition_Quit).isGameOver || !isGameOver;
         }
 
         protected override bool TryParse(string[] parameters)
