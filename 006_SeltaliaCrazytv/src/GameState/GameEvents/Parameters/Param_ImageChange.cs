@@ -65,10 +65,12 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Parameters
             if (parameterInfo[index] == "love")
             {
                 value = LOVE;
+                index++;
             }
             else if (parameterInfo[index] == "hate")
             {
                 value = HATE;
+                index++;
             }
             else
                 base.TryParse(parameterInfo, ref index);
