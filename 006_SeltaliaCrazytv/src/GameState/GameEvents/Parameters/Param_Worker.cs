@@ -115,7 +115,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Parameters
                 ++index;
 
                 byte command;
-                switch (parameterInfo[index])
+                switch (index < parameterInfo.Length ? parameterInfo[index] : null)
                 {
                     case ">=":
                         command = GREATER_OR_EQUAL;
@@ -145,7 +145,7 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Parameters
                 ++index;
 
                 byte number;
-                if (!byte.TryParse(parameterInfo[index], out number))
+                if (index >= parameterInfo.Length || !byte.TryParse(parameterInfo[index], out number))
                 {
                     // Without a number, the slot becomes "!= 9" and the token is not consumed.
                     --index;
