@@ -403,8 +403,7 @@ namespace Seltalia.Crazytv.GameState
             if (isRegisteredGameObject && ThreadManager.IsServer)
                 GameUpdateStreamer.NotifyDirty(this);
 
-            if (!notifyChildren)
-                base._NotifyDirty(notifyParents, notifyChildren);
+            base._NotifyDirty(notifyParents, notifyChildren);
         }
 
         public virtual void On_ClientDispose()
