@@ -178,7 +178,7 @@ namespace Seltalia.Crazytv.GameState
                             // average of 20, so 30 becomes +1 times the max difference and 10
                             // becomes -1 times it.
                             float divisor = (delta > 0) ? maximumAttractiveness - averageAttractiveness : averageAttractiveness - minimumAttractiveness;
-                            int step = (divisor == 0) ? 0 : (int)((delta / divisor) * GameData.Instance.StationCountData.GetMaxImageDifference(attractiveness.Keys.Count));
+                            int step = (divisor == 0) ? 0 : (int)((delta / divisor) * GameData.Instance.StationCountData.GetMaxImageDifference(attractiveness[ac].Keys.Count));
                             
                             //some fuses
                             if (s.Image[ac] + step > Game.Instance.TechData.getModifierDefaultValueRoundToInt(TechData.Modifier.max_image))
