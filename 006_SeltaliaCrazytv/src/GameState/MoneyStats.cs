@@ -98,10 +98,10 @@ namespace Seltalia.Crazytv.GameState
         public int GetLastChange(DayTimeData dayTime)
         {
             // The lookup scans the keys in enumeration order and assumes they are ascending in
-            // time. It returns the balance of the last key not after dayTime. When the dictionary
-            // is empty, a time one minute before the start of day 0 is used, which yields the
-            // current Money or 0.
-            DayTimeData realTimeStamp = (BankStatement.Keys.Count > 0) ? BankStatement.Keys.First() : new DayTimeData(0, GameData.Instance.WorkDayCalculator.BeginOfDay - TimeData.OneMinute);
+            // time. It returns the balance of the last key not after dayTime. When no key lies at
+            // or before dayTime, a time one minute before the start of day 0 is used, which yields
+            // the current Money or 0.
+            DayTimeData realTimeStamp = (BankStatement.Keys.Count > 0 && !(BankStatement.Keys.First() > dayTime)) ? BankStatement.Keys.First() : new DayTimeData(0, GameData.Instance.WorkDayCalculator.BeginOfDay - TimeData.OneMinute);
             foreach (DayTimeData key in BankStatement.Keys)
             {
                 if (key > dayTime)
