@@ -273,9 +273,9 @@ namespace Seltalia.Crazytv.GameState.Objects
 
         public void DestroyFromScene()
         {
-            // Does nothing if the scene manager's native object is gone or no particle system was
+            // Does nothing if the scene manager's native object is gone or no scene node was
             // made, so it is safe to call again.
-            if (sceneManager != null && sceneManager.NativePtr != IntPtr.Zero && particleSystem != null)
+            if (sceneManager != null && sceneManager.NativePtr != IntPtr.Zero && particleSceneNode != null)
             {
                 if (roomSceneNode != null && roomSceneNode.NativePtr != IntPtr.Zero)
                 {
