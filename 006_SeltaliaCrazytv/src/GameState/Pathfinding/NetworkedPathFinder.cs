@@ -119,8 +119,7 @@ namespace Seltalia.Crazytv.GameState.Pathfinding
             meshes.Add(mesh);
             CreateLocalMesh(mesh);
             changedMeshes.Add(new Tuple<bool, PathFinderMesh>(true, mesh));
-            // Removals do not call _NotifyDirty, so a queued removal goes out only with the next
-            // write that happens for another reason.
+            // Marking the object dirty sends the queued change with the next update.
             _NotifyDirty(true, false);
             return mesh;
         }
@@ -130,6 +129,7 @@ namespace Seltalia.Crazytv.GameState.Pathfinding
             meshes.Remove(mesh);
             RemoveLocalMesh(mesh);
             changedMeshes.Add(new Tuple<bool, PathFinderMesh>(false, mesh));
+            _NotifyDirty(true, false);
         }
 
         public void Initialize(bool showMeshes)
