@@ -145,9 +145,11 @@ namespace Seltalia.Crazytv.GameState {
         }
 
         public void StartResearch(Tech tech) {
+            // A tech already running in this station is neither started nor charged.
+            if (this.Station.ActiveResearchProcesses.Contains(tech.Name)) {
+                return;
+            }
             this.CurrentResearchTech = tech;
-            // Money is charged even if the setter above ignored the tech because it was already
-            // running elsewhere.
             this.ElevatorStation.DecreaseMoney(tech.Price, MoneyDecreaseReason.Research);
             this.ResearchTimer = tech.BuildTimeInMinutes;
             this.researchDuration.Set(this.ResearchTimer);
