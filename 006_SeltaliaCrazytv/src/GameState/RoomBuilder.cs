@@ -537,16 +537,18 @@ namespace Seltalia.Crazytv.GameState
         {
             Worker worker = guy as Worker;
             bool guyInRoom = room.ContainsCell(guy.CellPosition);
+            bool lostWorkRoom = guy.WorkRoom == room;
 
             if (guy.Station.FloorLevel == Floor.FloorLevel)
                 guy.Agent.CancelPath();
 
-            if (guy.WorkRoom == room || room.IsPublic())
+            if (lostWorkRoom || (room.IsPublic() && guyInRoom))
             {
                 guy.ActiveJobManager.ResetCurrentTask(guy);
                 guy.AttachedTo = null;
                 guy.GuyStatus = GuyStatus.Standing;
-                guy.WorkRoom = null;
+                if (lostWorkRoom)
+                    guy.WorkRoom = null;
             }
 
             if (guyInRoom)
@@ -565,7 +567,7 @@ namespace Seltalia.Crazytv.GameState
                 }
             }
 
-            return false;
+            return worker != null && lostWorkRoom && worker.GenderRole.Job != JobType.NPC;
         }
 
         /// <summary>
