@@ -256,6 +256,17 @@ namespace Seltalia.Crazytv.GameState
                 return false;
             }
 
+            // A covered slot holding a telecast already on air on the current work day cannot be
+            // replaced; returns false without changing anything.
+            for (int i = index; i < index + slotsRequired; i++)
+            {
+                ScheduledTelecast existing = slots[i].ScheduledTelecast;
+                if (existing != null && Game.Instance.Time.WorkDay == WorkDay && slots[existing.StartSlot].time <= Game.Instance.Time.CurrentSlotStartTime)
+                {
+                    return false;
+                }
+            }
+
             // One shared ScheduledTelecast object is referenced by every slot the telecast covers.
             ScheduledTelecast scheduledTelecast = new ScheduledTelecast(IsRegisteredGameObject, telecast, index, slotsRequired);
 
@@ -263,8 +274,8 @@ namespace Seltalia.Crazytv.GameState
             {
                 ScheduleSlot slot = slots[i];
                 // An existing telecast overlapping any covered slot is removed whole, not just
-                // from the overlapping slots, using non-strict removal. If that removal is refused
-                // for a telecast already on air, the slot is overwritten anyway.
+                // from the overlapping slots, using non-strict removal. Telecasts already on air
+                // were rejected above, so this removal is not refused.
                 if (slot.ScheduledTelecast != null)
                 {
                     RemoveTelecast(i, false);
