@@ -137,8 +137,8 @@ namespace Seltalia.Crazytv.GameState
                 float fanbaseBase = GameData.Instance.GenreData.GetSeriesInterest(Genre, audience) *
                                     Game.Instance.TechData.getModifierDefaultValue(TechData.Modifier.fanbase_percentage);
                 // Quality divided by quality raised to the exponent gives quality^(1-exp). An
-                // OverAllQuality of 0 produces 0/0, which is NaN before the int cast.
-                int fanAmount = (int)(factor*fanbaseBase*(OverAllQuality/(float)Math.Pow((double)OverAllQuality, (double)fanbaseExp)));
+                // OverAllQuality of 0 would produce 0/0, so it yields no fans.
+                int fanAmount = OverAllQuality == 0 ? 0 : (int)(factor*fanbaseBase*(OverAllQuality/(float)Math.Pow((double)OverAllQuality, (double)fanbaseExp)));
 
                 Fanbase.Add(techLevel, audience, fanAmount);
                 break;
