@@ -141,9 +141,6 @@ namespace Seltalia.Crazytv.GameState
         StatsOfToday.MoneyDifference -= value;
       }
 
-      // Bankkontostand in Moneystats updaten
-      MoneyStats.BankStatement.Add(new DayTimeData(workDay + 1), Station.Money);
-
       // Marktanteil-Berechnung
       SortedList<AudienceCategory, int> sl = new SortedList<AudienceCategory, int>();
       // Add fails if this work day already has an entry, so this must run once per day.
@@ -200,7 +197,11 @@ namespace Seltalia.Crazytv.GameState
         int income = (int) Math.Round((float)totalMaxWatcherPotential/ (float)totalExpected  * Game.Instance.TechData.getModifierDefaultValue(TechData.Modifier.gez_factor)* Game.Instance.Stations.Count *DayWatchAmount[workDay]);
         StatsOfToday.GEZIncome = income ;
         Station.IncreaseMoney(StatsOfToday.GEZIncome, MoneyIncreaseReason.Undefined);
+        StatsOfToday.MoneyDifference += StatsOfToday.GEZIncome;
       }
+
+      // Bankkontostand in Moneystats updaten
+      MoneyStats.BankStatement.Add(new DayTimeData(workDay + 1), Station.Money);
 
 
       // Keeps the current MostImportantAudience unless another audience has strictly more viewers;
