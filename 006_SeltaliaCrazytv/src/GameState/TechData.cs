@@ -568,7 +568,7 @@ namespace Seltalia.Crazytv.GameState
                         // A cell without "=" leaves splittedCell[1] out of range. That
                         // IndexOutOfRangeException is caught here too, so the cell is logged and
                         // skipped like an unparsable number.
-                        value = float.Parse(splittedCell[1].Trim());
+                        value = float.Parse(splittedCell[1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch (Exception)
                     {
