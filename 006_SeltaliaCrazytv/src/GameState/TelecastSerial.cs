@@ -41,12 +41,12 @@ namespace Seltalia.Crazytv.GameState
         }
 
         /// <summary>
-        /// A maximum of 0 means unlimited according to the field comment, yet this property still
-        /// reports true whenever the maximum is 0.
+        /// A maximum of 0 means unlimited according to the field comment, so this property
+        /// reports false whenever the maximum is 0.
         /// </summary>
         public bool HasReachedMaxEpisodeCount
         {
-            get { return Count >= MaxEpisodeCount; }
+            get { return MaxEpisodeCount > 0 && Count >= MaxEpisodeCount; }
         }
 
         /// <summary>
