@@ -202,7 +202,7 @@ namespace Seltalia.Crazytv.GameState
 				// ahead of WorkDay.
 				if (hour < 0)
 					return WorkDay;
-				else if (hour <= 24)
+				else if (hour < 24)
 					return WorkDay + 1;
 				else
 					return WorkDay + 2;
