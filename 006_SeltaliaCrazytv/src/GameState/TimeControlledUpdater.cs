@@ -35,6 +35,8 @@ namespace Seltalia.Crazytv.GameState
         {
             // Throws KeyNotFoundException if nothing is registered at that time.
             actions[time] -= action;
+            if (actions[time] == null)
+                actions.Remove(time);
         }
         public void Update(DayTimeData currentTime)
         {
