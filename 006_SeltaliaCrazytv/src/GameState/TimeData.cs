@@ -85,9 +85,9 @@ namespace Seltalia.Crazytv.GameState
             {
                 case TimeFormat.American:
                     {                        
-                        // Hours 13 through 24 count as "pm"; every other hour, including 0, counts
-                        // as "am".
-                        string timeType = ((Hour > 12) && (Hour <= 24)) ? "pm" : "am";
+                        // Hours 12 through 23 count as "pm"; every other hour, including 0 and 24,
+                        // counts as "am".
+                        string timeType = ((Hour >= 12) && (Hour < 24)) ? "pm" : "am";
                         // Maps 0 and 12 to 12, e.g. 13 becomes 1 and 0 becomes 12.
                         int adjustedHour = (Hour % 12 != 0) ? (Hour % 12) : 12;
                         return String.Format("{0}:{1}{2} {3}", adjustedHour, minuteDigit, Minute, timeType);
@@ -273,9 +273,9 @@ namespace Seltalia.Crazytv.GameState
                     // Drops the remainder, e.g. 7:50 with a 0:15 step gives 7:45.
                     return time - (time % step);
                 case RoundingMode.Ceil:
-                    // Always adds a remainder from the step, so 7:50 with a 0:15 step gives 8:00,
-                    // and an exact multiple such as 8:00 moves on to 8:15.
-                    return time + (step - (time % step));
+                    // Adds the missing part of the step, so 7:50 with a 0:15 step gives 8:00,
+                    // and an exact multiple such as 8:00 stays as it is.
+                    return ((time % step).GetMinutes() == 0) ? time : time + (step - (time % step));
                 default:
                     throw new ArgumentException(String.Format("the rounding mode {0} is not supported.", mode));
             }
