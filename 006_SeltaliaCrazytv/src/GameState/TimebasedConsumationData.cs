@@ -45,10 +45,10 @@ namespace Seltalia.Crazytv.GameState {
                 if(ac != AudienceCategory.MassMarket){
                     int max = 0;                    
                     // The loop starts one slot after the on-air start and stops before the end.
-                    // Each time must exist as a header after wrapping, or the lookup throws.
+                    // Each time is floored to the half hour after wrapping so it matches a header.
                     for(int time=currentTime+minuteStep;time<endTime; time+=minuteStep){
                         int overflowTime = time % (24*60);
-                        int consume = timebasedConsume[ac][overflowTime];
+                        int consume = timebasedConsume[ac][overflowTime - overflowTime % 30];
                         if(consume > max) max = consume;
                         // 100 is the highest percentage, so no later slot can raise the maximum.
                         if(max == 100) break;
