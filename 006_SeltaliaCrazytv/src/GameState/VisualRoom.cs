@@ -523,6 +523,7 @@ namespace Seltalia.Crazytv.GameState
         {
             if (roomParticleSystemList == null)
             {
+                GameData.Instance.RoomData.RoomParticleSystemsReloaded -= ReloadParticles;
                 return; // Nothing to dispose
             }
 
