@@ -286,7 +286,7 @@ namespace Seltalia.Crazytv.GameState
                 // becomes 0, not 20.
                 points = 0;
                 // update new price
-                BasePrice += GameData.Instance.AttributeData.GetFeeOfAttributeLevel(attributes[employeeAttribute]);
+                basePrice.Set((int)this.basePrice + GameData.Instance.AttributeData.GetFeeOfAttributeLevel(attributes[employeeAttribute]));
                 if (AttributeChanged != null)
                 {
                     AttributeChanged((EmployeeAttribute)employeeAttribute, attributes[employeeAttribute]);
@@ -324,7 +324,7 @@ namespace Seltalia.Crazytv.GameState
                 if (this[employeeAttribute] > 1)
                 {
                     // update new price
-                    BasePrice -= GameData.Instance.AttributeData.GetFeeOfAttributeLevel(attributes[employeeAttribute]);
+                    basePrice.Set((int)this.basePrice - GameData.Instance.AttributeData.GetFeeOfAttributeLevel(attributes[employeeAttribute]));
                     attributes[employeeAttribute]--;
                     // After the drop, the bar is one point short of the next level-up.
                     points = GetLevelUpPoints(employeeAttribute) - 1;
@@ -353,7 +353,7 @@ namespace Seltalia.Crazytv.GameState
             basePrice.Set(0);
             foreach (EmployeeAttribute attr in Enum.GetValues(typeof(EmployeeAttribute)))
             {
-                BasePrice += GameData.Instance.AttributeData.GetTotalFeeForAttribute(attributes[attr], GameSettings.Instance.OnAirDuration);
+                basePrice.Set((int)this.basePrice + GameData.Instance.AttributeData.GetTotalFeeForAttribute(attributes[attr], GameSettings.Instance.OnAirDuration));
             }
         }
 
