@@ -125,7 +125,11 @@ namespace Seltalia.Crazytv.GameState
             get
             {
                 Point p = CellPosition;
-                return new PointF(p.X - this.Location.Position.x, p.Y - this.Location.Position.z);
+                var origin = Scene.CalculateWorldPosition(
+                    p,
+                    ((Guy)this).Station == null ? Game.CurrentFloorSideLength : ((Guy)this).Station.Floor.FloorSideLength
+                );
+                return new PointF(this.Location.Position.x - origin.x, this.Location.Position.z - origin.z);
             }
             set
             {
