@@ -39,7 +39,7 @@ namespace Seltalia.Crazytv.GameSystem.Network
         static long frameCount;
 
         /// <summary>
-        /// Nothing shown here calls this. The dump methods write to outStream, so it must be called
+        /// DumpFrame calls this on first use. The dump methods write to outStream, so it must be called
         /// before the first frame.
         /// </summary>
         [Conditional("LOGLEVEL_NETSTAT")]
@@ -50,6 +50,8 @@ namespace Seltalia.Crazytv.GameSystem.Network
 
         private static void DumpFrame(FrameStats frame)
         {
+            if (outStream == null)
+                InitNetStat();
             outStream.WriteLine(string.Format("-- Start Frame {0} --", frameCount));
             outStream.WriteLine(string.Format("Time: {0} Size: {1}", frame.time, frame.size));
 
