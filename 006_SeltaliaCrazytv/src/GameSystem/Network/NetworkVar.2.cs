@@ -202,7 +202,7 @@ namespace Seltalia.Crazytv.GameSystem.Network
 
         public override string ToString()
         {
-            return boundObject.ToString();
+            return boundObject != null ? boundObject.ToString() : string.Empty;
         }
     }
 }
