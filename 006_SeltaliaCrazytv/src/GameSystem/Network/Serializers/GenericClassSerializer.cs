@@ -19,8 +19,8 @@ namespace Seltalia.Crazytv.GameSystem.Network.Serializers
         public GenericClassSerializer()
         {
             typeOfT = typeof (GenericClassSerializer<T>).GetGenericArguments()[0];
-            // Static fields are included too, so reading sets shared static state for every
-            // instance of T.
+            // Static fields are included too; they are written and read, but reading does not
+            // set them.
             fields = Array.FindAll(typeOfT.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance), f => !f.IsLiteral);
             fieldCount = fields.Length;
             serializers = new UnknownSerializer[fieldCount];
@@ -67,7 +67,8 @@ namespace Seltalia.Crazytv.GameSystem.Network.Serializers
             for (int i = 0; i < fieldCount; i++)
             {
                 object value = serializers[i].Deserialize(inStream);
-                fields[i].SetValue(newObj, value);
+                if (!fields[i].IsStatic)
+                    fields[i].SetValue(newObj, value);
             }
             obj = newObj;
         }
