@@ -52,10 +52,10 @@ namespace Seltalia.Crazytv.GameSystem.SaveLoad
             {
                 inoutValue = new NetworkNestedDictionaryData<T, U, V>();
             }
-            // The values read here are not assigned to inoutValue.
-            Factory<T>.Get().DeserializeXml( rootNode.GetFirstChildNamed("K"), context);
-            Factory<U>.Get().DeserializeXml(rootNode.GetFirstChildNamed("K2"), context);
-            Factory<V>.Get().DeserializeXml(rootNode.GetFirstChildNamed("V"), context);
+            // The values read here are assigned to inoutValue.
+            inoutValue.Key.Set(Factory<T>.Get().DeserializeXml( rootNode.GetFirstChildNamed("K"), context));
+            inoutValue.InnerKey.Set(Factory<U>.Get().DeserializeXml(rootNode.GetFirstChildNamed("K2"), context));
+            inoutValue.InnerValue.Set(Factory<V>.Get().DeserializeXml(rootNode.GetFirstChildNamed("V"), context));
         }
     }
 }
