@@ -37,10 +37,10 @@ namespace Seltalia.Crazytv.GameSystem.Types
             {
                 Radian radians;
                 Vector3 axis;
-                // Only the angle is kept and the axis is dropped, so a quaternion about a tilted
-                // or downward axis is stored as a yaw with the same angle.
+                // Only the angle and the sign of the axis's Y component are kept, so a quaternion
+                // about a tilted axis is stored as a yaw with the same angle.
                 value.ToAngleAxis(out radians, out axis);
-                Yaw = radians;
+                Yaw = axis.y < 0 ? new Radian(-radians.ValueRadians) : radians;
             }
         }
 
