@@ -196,7 +196,10 @@ namespace Seltalia.Crazytv.GameSystem.Types
                     }
                 case ListChangeEntry<T>.Method.METHOD_REMOVE:
                     {
-                        Remove(entry.entry);
+                        if (entry.IsByIndex())
+                            RemoveAt(entry.index);
+                        else
+                            Remove(entry.entry);
                         break;
                     }
                 case ListChangeEntry<T>.Method.METHOD_CLEAR:
