@@ -527,7 +527,7 @@ namespace Seltalia.Crazytv.MadGui
       {
         if (element is Concept)
         {
-          ConceptPanel panel = new ConceptPanel(this.Name + (element as Concept).Telecast.ObjectId, false);
+          ConceptPanel panel = new ConceptPanel(this.Name + (element as Concept).ObjectId, false);
 
           panel.Concept = element as Concept;
           listPanel.AddControl(panel);
