@@ -51,7 +51,7 @@ namespace Seltalia.Crazytv.MadGui
             this.smallVersion = smallVersion;
             MinSize = Size;
             ResizeMode = ResizeModes.None;
-            // Subscribes to the room's sabotage event, which this class never unsubscribes from in
+            // Subscribes to the room's sabotage event, which this class unsubscribes from in
             // Dispose.
             room.SabotageTriggered += OnFinancialCrisis;
             // Taken before the panels exist, so it is the baseline for the close-time borrow
@@ -129,6 +129,10 @@ namespace Seltalia.Crazytv.MadGui
                     message = new CallConditionEventMessage(new GameState.GameEvents.Conditions.Condition_Borrow(Game.Instance.GetLocalPlayer().Station.NextCreditVolume, false));
                 }
                 Dispatcher.Dispatch(message);
+            }
+            if (disposing)
+            {
+                room.SabotageTriggered -= OnFinancialCrisis;
             }
             base.Dispose(disposing);
         }
