@@ -22,6 +22,7 @@ namespace Seltalia.Crazytv.MadGui {
         private const int MIN_WIDTH = 345;
         private const int MIN_HEIGHT = 170;
         private const int ICONS_LEFTBORDER_DISTANCE = 190;
+        private const int STATUS_LABEL_TOP = 40;
         private static readonly Size LABEL_SIZE = new Size(200, 20);
 
         private Concept concept;
@@ -51,7 +52,7 @@ namespace Seltalia.Crazytv.MadGui {
             SetOverlayContent();
             // The height fits the wrapped description, the bottom panel and 32 more pixels, and
             // also becomes the minimum so the text is never cut off.
-            Size minSize = new Size(MIN_WIDTH, descriptionSize.Height + BOTTOMPANEL_HEIGHT + 32);
+            Size minSize = new Size(MIN_WIDTH, descriptionSize.Height + STATUS_LABEL_TOP + LABEL_SIZE.Height + 32);
             Size = minSize;
             MinSize = minSize;
             IconMaterialName = concept.LogoMaterial;
@@ -97,7 +98,7 @@ namespace Seltalia.Crazytv.MadGui {
         }
 
         protected override Panel CreateBottomPanel() {
-            Panel targetAudiencePanel = new Panel(Name + "_bottomPanel", String.Empty, BOTTOM_PANEL_SIZE) {
+            Panel targetAudiencePanel = new Panel(Name + "_bottomPanel", String.Empty, new Size(BOTTOM_PANEL_SIZE.Width, STATUS_LABEL_TOP + LABEL_SIZE.Height)) {
                 Dock = DockStyle.Bottom
             };
 
@@ -132,7 +133,7 @@ namespace Seltalia.Crazytv.MadGui {
             }
 
             Label statusLabel = new Label(targetAudiencePanel.Name + "_statusLabel", LABEL_SIZE) {
-                Position = new Position(0, 40),
+                Position = new Position(0, STATUS_LABEL_TOP),
                 TextSchemeName = "bigWhiteFont",
                 TextElement = {
                     Alignment = TextAlignment.Left,
