@@ -85,6 +85,23 @@ namespace Seltalia.Crazytv.MadGui.Chart
             // so a station that never held money still gets a non-zero step. For example, a
             // maximum of 250000 gives steps of 25000.
             VerticalStepper = new IntervallStepperInt32(System.Math.Max(1, station.Stats.MoneyStats.MaxMoney / VERTICAL_STEP_COUNT));
+
+            if (isMoneyChartVisible)
+            {
+                SetUpMoneyChart();
+            }
+            foreach (MoneyDecreaseReason reason in visibleDecreaseCharts)
+            {
+                SetUpChart(reason);
+            }
+            foreach (MoneyIncreaseReason reason in visibleIncreaseCharts)
+            {
+                SetUpChart(reason);
+            }
+            if (isMoneyChartVisible || visibleDecreaseCharts.Count > 0 || visibleIncreaseCharts.Count > 0)
+            {
+                Refresh();
+            }
         }
 
         /// <summary>
