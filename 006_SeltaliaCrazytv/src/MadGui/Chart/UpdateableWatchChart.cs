@@ -183,7 +183,10 @@ namespace Seltalia.Crazytv.MadGui.Chart
                 }
                 foreach (AudienceCategory cat in visibleAudiences)
                 {
-                    outAmount += (int)GetWatchCount(channel, cat, position);
+                    if (cat != AudienceCategory.MassMarket)
+                    {
+                        outAmount += (int)GetWatchCount(channel, cat, position);
+                    }
                 }
             }
         }
