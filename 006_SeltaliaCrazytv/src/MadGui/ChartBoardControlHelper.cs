@@ -128,7 +128,10 @@ namespace Seltalia.Crazytv.MadGui
         /// </summary>
         private void Scene_DeviceRestored()
         {
-            RefreshChartTexture();
+            if (chartControl != null)
+            {
+                RefreshChartTexture();
+            }
         }
         #endregion
 
@@ -559,9 +562,9 @@ namespace Seltalia.Crazytv.MadGui
                 {
                     // The step is mapped into one main-step cycle, and only indices registered
                     // through the constructor or the AddSubStep calls get captions. C# % keeps the
-                    // sign of the dividend, so negative steps give negative remainders, and these
-                    // never match the stored non-negative indices.
-                    if (hStepCaption.Contains(step % hSubStepCount))
+                    // sign of the dividend, so the remainder is shifted into the non-negative range
+                    // to match the stored indices.
+                    if (hStepCaption.Contains(((step % hSubStepCount) + hSubStepCount) % hSubStepCount))
                     {
                         Label label = new Label(name + "_captionH" + step);
                         label.Text = writeHorizontalAxisCaption(step);
@@ -584,18 +587,18 @@ namespace Seltalia.Crazytv.MadGui
             {
                 if (step != min || vAxisCaption)
                 {
-                    if (vStepCaption.Contains(step % vSubStepCount))
+                    if (vStepCaption.Contains(((step % vSubStepCount) + vSubStepCount) % vSubStepCount))
                     {
                         Label label = new Label(name + "_captionV" + step);
                         label.Text = writeVerticalAxisCaption(step);
                         label.TextSchemeName = TextScheme.Name;
                         label.Size = textScheme.MeasureString(label.Text);
                         GuiManager.Singleton.OrphanControls.Remove(label);
-                        // The border check runs before the position is set, so it sees the label's
-                        // default position and not its final one.
-                        CheckBorderSize(label.Position, label.Size, ref borderSize);
                         label.Position = new Position((int)((board.Min.x - textOffset.x) - 0.5f * label.Size.Width),
                             (int)(board.Max.y - step * board.StepHeight));
+                        // The border check runs after the position is set, so it sees the label's
+                        // final position.
+                        CheckBorderSize(label.Position, label.Size, ref borderSize);
                         vLabels.Add(label);
                     }
                 }
@@ -676,11 +679,11 @@ namespace Seltalia.Crazytv.MadGui
             {
                 outVector.x = position.X - board.Min.x;
             }
-            if (position.X > board.Max.x - outVector.z)
+            if (position.X > board.Max.x + outVector.z)
             {
                 outVector.z = position.X - board.Max.x;
             }
-            if (position.Y < board.Min.y - outVector.y)
+            if (position.Y < board.Min.y + outVector.y)
             {
                 outVector.y = position.Y - board.Min.y;
             }
@@ -732,9 +735,12 @@ namespace Seltalia.Crazytv.MadGui
                 charts[0].Dispose();
                 charts.RemoveAt(0);
             }
-            // This needs GetControl or RefreshChartTexture to have run at least once, because
-            // boardVisual is only assigned there.
-            boardVisual.Dispose();
+            // boardVisual is only assigned in GetControl or RefreshChartTexture, so it may still
+            // be null here.
+            if (boardVisual != null)
+            {
+                boardVisual.Dispose();
+            }
             boardVisual = null;
 
             ClientMain.App.Scene.DeviceRestored -= Scene_DeviceRestored;
