@@ -159,7 +159,9 @@ namespace Seltalia.Crazytv.MadGui
         {
             // Keeps the thumb center half a thumb inside the edge; width 200 and thumb 40 give a
             // radius of 80.
+            int trackWidth = TrackWidth;
             radius = Width/2 - ThumbSize/2;
+            TrackWidth = trackWidth;
             AdjustThumb();
         }
 
