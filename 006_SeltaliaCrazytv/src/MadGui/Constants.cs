@@ -414,14 +414,14 @@ namespace Seltalia.Crazytv.MadGui
         internal static readonly Size CONFIRM_DIALOG_SMALL_SIZE = new Size(452, 194);
         internal static readonly Size CONFIRM_DIALOG_BIG_SIZE = new Size(452, 224);
 
-        internal static readonly int BIG_TEXTPANEL_HEIGHT = BIGFONT_HEIGHT;
-        internal static readonly Size BIG_TEXTPANEL_SIZE = new Size(0, BIG_TEXTPANEL_HEIGHT);
+        internal static int BIG_TEXTPANEL_HEIGHT { get { return BIGFONT_HEIGHT; } }
+        internal static Size BIG_TEXTPANEL_SIZE { get { return new Size(0, BIG_TEXTPANEL_HEIGHT); } }
 
-        internal static readonly int MEDIUM_TEXTPANEL_HEIGHT = MEDIUMFONT_HEIGHT;
-        internal static readonly Size MEDIUM_TEXTPANEL_SIZE = new Size(0, MEDIUM_TEXTPANEL_HEIGHT);
+        internal static int MEDIUM_TEXTPANEL_HEIGHT { get { return MEDIUMFONT_HEIGHT; } }
+        internal static Size MEDIUM_TEXTPANEL_SIZE { get { return new Size(0, MEDIUM_TEXTPANEL_HEIGHT); } }
 
-        internal static readonly int SMALL_TEXTPANEL_HEIGHT = SMALLFONT_HEIGHT;
-        internal static readonly Size SMALL_TEXTPANEL_SIZE = new Size(0, SMALL_TEXTPANEL_HEIGHT);
+        internal static int SMALL_TEXTPANEL_HEIGHT { get { return SMALLFONT_HEIGHT; } }
+        internal static Size SMALL_TEXTPANEL_SIZE { get { return new Size(0, SMALL_TEXTPANEL_HEIGHT); } }
 
         internal const string FONTFAMILY = @"DejaVuSans.ttf";
         private const int FONTRESOLUTION = 57; // "computerscreenfont" im Gegensatz zu ppi resolutions (zweckentfremden)
