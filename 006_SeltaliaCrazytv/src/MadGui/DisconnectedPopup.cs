@@ -105,9 +105,9 @@ namespace Seltalia.Crazytv.MadGui
             infoText.Text = MeasuringUtils.ParseDescriptionString(infoText.TextSchemeName, infotextStr, infoText.Width, out lineCount);
             Controls.Add(infoText);
             //create the resume button
-            if (ClientMain.App.Server != null)
+            if (ClientMain.App.Server != null || serverLost)
             {
-                // Only the host gets a resume button; clients can only wait or leave.
+                // Only the host, or a client that lost the server, gets a button; other clients can only wait or leave.
                 resumeButton = new Button(Name + "_resumeButton", "Gamecreation_Button_on")
                 {
                     Size = new Size((base.ClientSize.Width - 40) / 2, 32),
