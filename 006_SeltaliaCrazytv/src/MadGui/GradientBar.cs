@@ -54,6 +54,7 @@ namespace Seltalia.Crazytv.MadGui
 		{
 			// store material scheme
 			this.baseMaterial = baseMaterial;
+			this.state = initialValue;
 
 			// adjust size and padding
 			this.Padding = new Padding(HORIZONTAL_BORDER, TOP_BORDER, HORIZONTAL_BORDER, BOTTOM_BORDER);
