@@ -83,7 +83,7 @@ namespace Seltalia.Crazytv.MadGui {
         
         /// <summary>
         /// Adds placeholder panels for capacity beyond the old maximum. Taking 4 up to 6 adds two
-        /// empty panels. A smaller capacity adds none but still cuts the empty count by the
+        /// empty panels. A smaller capacity adds none and removes empty panels, up to the
         /// difference.
         /// </summary>
         internal void InventoryCapacityChanged(byte capacity) {
@@ -92,7 +92,11 @@ namespace Seltalia.Crazytv.MadGui {
             	ItemPanel panel = new ItemPanel(Name + "_emptyPanel_"+i);
             	listPanel.AddControl(panel);
             }
-            emptyElements += capacity_diff;
+            for (; capacity_diff < 0 && emptyElements > 0; capacity_diff++) {
+                listPanel.RemoveLast(true);
+                emptyElements--;
+            }
+            emptyElements += Math.Max(capacity_diff, 0);
             maxElements = capacity;
             capacity_display.Max = maxElements;
         }
