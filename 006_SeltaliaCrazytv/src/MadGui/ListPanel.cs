@@ -181,9 +181,24 @@ namespace Seltalia.Crazytv.MadGui
                 throw new ArgumentNullException("control", "BaseControl cannot be null");
             }
             listPanel.SuspendLayout();
-            // Only controls after this one in the collection are shifted back to close the gap.
-            int index = listPanel.Controls.IndexOf(control);
-            ShiftLeft(index + 1, listPanel.Controls.Count - 1);
+            // Controls in cells after this one are shifted back one cell to close the gap.
+            int removedRow;
+            int removedColumn;
+            listPanel.LayoutSettings.GetCell(control, out removedRow, out removedColumn);
+            int removedPosition = removedRow * listPanel.ColumnCount + removedColumn;
+            foreach (BaseControl other in listPanel.Controls)
+            {
+                int row;
+                int column;
+                listPanel.LayoutSettings.GetCell(other, out row, out column);
+                int position = row * listPanel.ColumnCount + column;
+                if (position > removedPosition)
+                {
+                    listPanel.LayoutSettings.SetCell(other, (position - 1) / listPanel.ColumnCount, (position - 1) % listPanel.ColumnCount);
+                }
+            }
+            // An empty range only drops the last row when it has become empty.
+            ShiftLeft(0, -1);
             RemoveMouseWheel(control);
             listPanel.RemoveControl(control);
             listPanel.ResumeLayout();
@@ -290,10 +305,10 @@ namespace Seltalia.Crazytv.MadGui
                     listPanel.LayoutSettings.SetColumn(control, column + 1);
                 }
             }
-            // Called before the new control is added, so Count - 1 is one less than the count
-            // before insertion, not the count after it.
+            // Called before the new control is added, so Count is the count before insertion; a
+            // full last row or an empty list needs a new row.
             if (listPanel.ColumnCount == 1 ||
-                (listPanel.Controls.Count - 1) % listPanel.ColumnCount == 0)
+                listPanel.Controls.Count % listPanel.ColumnCount == 0)
             {
                 listPanel.RowCount += 1;
                 listPanel.RowStyles.Add(new Miyagi.Layout.TableLayoutStyle(Miyagi.Core.SizeType.Absolute, ElementHeight));
