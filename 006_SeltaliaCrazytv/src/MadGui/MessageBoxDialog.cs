@@ -60,6 +60,21 @@ namespace Seltalia.Crazytv.MadGui
 
             this.bottomPanel.Controls.Add(this.cancelButton);
 
+            this.okButton = new Button(name + "_OkButton", "Confirm_Ok", Constants.ICON_SIZE);
+
+            this.okButton.MouseClick += 
+                new System.EventHandler<MouseEventArgs>(
+                (sender, e) => 
+                    { 
+                        // Only the grabbing mouse button closes the dialog with OK.
+                        if (e.MouseButton == GuiManager.Singleton.InputManager.GrabbingMouseButton) 
+                            this.DialogResult = DialogResult.OK; 
+                    });
+
+            this.okButton.Visible = showOkButton;
+
+            this.bottomPanel.Controls.Add(this.okButton);
+
             this.Controls.Add(this.infoText);
             this.Controls.Add(this.bottomPanel);
 
