@@ -41,6 +41,10 @@ namespace Seltalia.Crazytv.MadGui
 			public bool IsAllowed(GameObject item, out string rejectionMotiveKey)
 			{
 				rejectionMotiveKey = string.Empty;
+				if(parent.Room.Production == null)
+				{
+					return false;
+				}
 				// Once production has started, the slots are frozen. This mirrors the guard in
 				// FillSnippetSlot.
 				if(parent.Room.Production.Points > 0 || parent.Room.Production.CurrentQuality > 0)
@@ -437,7 +441,7 @@ namespace Seltalia.Crazytv.MadGui
 		{
 			NewsSnippet snippet = data as NewsSnippet;
 			NewsProduction production = Room.Production as NewsProduction;
-			if(production.Points > 0 || production.CurrentQuality > 0)
+			if(production == null || production.Points > 0 || production.CurrentQuality > 0)
 			{
 				return;
 			}
