@@ -155,11 +155,13 @@ namespace Seltalia.Crazytv.MadGui
             base.BeforeDisplay();
 
             // Locked takes priority over unaffordable, so only one reason is shown. If the room is
-            // neither, the label is left as it was.
+            // neither, the label is cleared.
             if (Room.IsLocked (roomTypeId))
                 statusLabel.Text = GuiManager.Singleton.Loc ["overlay_rooms_locked"];
             else if (!Room.EnoughMoneyForRoom (roomTypeId))
                 statusLabel.Text = GuiManager.Singleton.Loc ["not_enough_money"];
+            else
+                statusLabel.Text = string.Empty;
         }
     }
 }
