@@ -316,9 +316,20 @@ namespace Seltalia.Crazytv.MadGui
             {
                 if (stationSelectionButtons[i].Checked)
                 {
-                    // Checkbox i maps to station i + 1. This holds only while the local player's
-                    // station is at index 0 of Stations.
-                    Station targetStation = ClientMain.App.gameState.Stations[i + 1];
+                    // Checkbox i maps to the i-th station in Stations order, skipping the local
+                    // player's station.
+                    Station localStation = ClientMain.App.gameState.GetLocalPlayer().Station;
+                    Station targetStation = null;
+                    for (int s = 0, rival = 0; s < ClientMain.App.gameState.Stations.Count; s++)
+                    {
+                        if (ClientMain.App.gameState.Stations[s] == localStation)
+                            continue;
+                        if (rival++ == i)
+                        {
+                            targetStation = ClientMain.App.gameState.Stations[s];
+                            break;
+                        }
+                    }
                     // Only the first checked rival is targeted. At most one sabotage message is
                     // sent per press.
                     Dispatcher.Dispatch(new TriggerSabotageSingleplayerMessage(sabotage.ObjectId, targetStation.ObjectId));
