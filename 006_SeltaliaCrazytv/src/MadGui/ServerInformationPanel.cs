@@ -60,7 +60,7 @@ namespace Seltalia.Crazytv.MadGui
             // A Panel container holding the different server information panels.
             Panel mainPanel = new Panel(name + "_mainPanel", string.Empty, MIN_SIZE);
             // Filling the row lets the left-docked columns take their set widths: 200 + 80 + 250 +
-            // 90 = 620.
+            // 58 = 588.
             mainPanel.Dock = DockStyle.Fill;
 
             serverNamePanel = LayoutUtils.CreateStandardContainer(mainPanel.Name + "_ServerNamePanel", false);
@@ -117,7 +117,7 @@ namespace Seltalia.Crazytv.MadGui
 
             // Unlike the other columns, this one is created with the flag set to true.
             pingPanel = LayoutUtils.CreateStandardContainer(mainPanel.Name + "_pingPanel", true);
-            pingPanel.Width = 90;
+            pingPanel.Width = WIDTH - 200 - 80 - 250;
             pingPanel.Dock = DockStyle.Left;
             pingPanel.Margin = Miyagi.Core.Padding.Zero;
             pingPanel.Padding = Miyagi.Core.Padding.Zero;
