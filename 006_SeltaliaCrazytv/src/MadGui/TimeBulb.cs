@@ -136,7 +136,7 @@ namespace Seltalia.Crazytv.MadGui
                 }
                 else
                 {
-                    index = (int)Math.Ceiling((double)difference / (double)Duration * (double)FILL_TEXTURES);
+                    index = System.Math.Min(FILL_TEXTURES - 1, (int)Math.Ceiling((double)difference / (double)Duration * (double)FILL_TEXTURES));
                 }
             }
             MaterialSchemeName = BASE_MATERIAL + index;
