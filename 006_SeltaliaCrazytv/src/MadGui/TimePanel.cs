@@ -110,9 +110,10 @@ namespace Seltalia.Crazytv.MadGui
             }
             else
             {
-                // Only hours 13 to 24 are pm, so 12 shows as "12 am" and 0 as "12 am". The hour is
+                // Hours 12 to 23 are pm, so 12 shows as "12 pm" and 0 as "12 am". The hour is
                 // taken mod 12, e.g. 15 becomes "03 pm".
-                string period = hour > 12 && hour < 25 ? "pm" : "am";
+                hour %= 24;
+                string period = hour >= 12 ? "pm" : "am";
                 hour %= 12;
                 if (hour == 0)
                 {
