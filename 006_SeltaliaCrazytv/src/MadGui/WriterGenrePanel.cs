@@ -121,12 +121,13 @@ namespace Seltalia.Crazytv.MadGui
 
 			genrePanel.AddControl(panel);
 
-			// Series and movie entries depend on the tech level; this runs after CheckButtonStatus
-			// and can reactivate an entry it disabled.
+			// Series and movie entries depend on the tech level; CheckButtonStatus runs again
+			// afterwards so an entry it disables stays inactive.
 			if (concept.Telecast.TopLevelCategory == TelecastType.Series)
 				panel.Active = (Game.Instance.GetLocalPlayer().Station.TechTree.getTechLevel(TechType.make_series_concept) > 0);
 			else if (concept.Telecast.TopLevelCategory == TelecastType.Movie)
 				panel.Active = (Game.Instance.GetLocalPlayer().Station.TechTree.getTechLevel(TechType.make_movie_concept) > 0);
+			CheckButtonStatus(panel);
 		}
 
 		private void RemoveConcept(Concept concept)
