@@ -443,11 +443,17 @@ namespace Seltalia.Crazytv.Rendering
                 }
                 else
                 {
-                    // The parent snapshot is cleared here too, so after detaching, WorldPosition
-                    // ignores parentSceneNode until the parent is assigned again.
+                    // The parent snapshot is restored from parentSceneNode, so after detaching,
+                    // WorldPosition follows the parent again.
                     if (parentSceneNode != null)
                     {
-                        parentChildWorldTransformProxy.ParentWorldTransform = null;
+                        MultiNodeTransformProxy world = new MultiNodeTransformProxy();
+
+                        world.Position = parentSceneNode._getDerivedPosition();
+                        world.Orientation = parentSceneNode._getDerivedOrientation();
+                        world.Scale = parentSceneNode._getDerivedScale();
+
+                        parentChildWorldTransformProxy.ParentWorldTransform = world;
                     }
                     activeWorldTransformKey = directWorldTransformProxy.Remove(activeWorldTransformKey);
                     activeWorldTransformKey = parentChildWorldTransformProxy.Add(activeWorldTransformProxy);
@@ -731,9 +737,9 @@ namespace Seltalia.Crazytv.Rendering
                 parentSceneNode.RemoveChild(localSceneNode);
             }
             localSceneNode.DetachAllObjects();
-            // Unlike _DestroyNonBatched, this does not set localSceneNode to null. The destroyed
-            // node stays referenced until the next registration replaces it.
+            // As in _DestroyNonBatched, localSceneNode is set to null once the node is destroyed.
             sceneManager.DestroySceneNode(localSceneNode);
+            localSceneNode = null;
 
             DoGeometryChangeUpdate();
         }
@@ -797,9 +803,10 @@ namespace Seltalia.Crazytv.Rendering
                 return;
             }
 
-            // Unlike _ClearInstancedEntity, the world key is not removed here, and the parent is
+            // As in _ClearInstancedEntity, both keys are removed here, and the parent is
             // detached by hand before the node is destroyed.
             localTransformKey = localTransformProxy.Remove(localTransformKey);
+            worldTransformKey = activeWorldTransformProxy.Remove(worldTransformKey);
 
             SceneManager sceneManager = manager.SceneManager;
 
