@@ -191,6 +191,7 @@ namespace Seltalia.Crazytv.Rendering
         {
             RemoveGeometryFromCell(entity);
             OnGeometryCleanup(entity);
+            entity.CurrentKey = null;
         }
 
         private void RemoveGeometryFromCell(Geometry entity)
