@@ -131,7 +131,7 @@ namespace Seltalia.Crazytv.Rendering {
 
             translation = vpos;
             scale = new Vector3(xaxis.Length, yaxis.Length, zaxis.Length);
-            rotation = new Quaternion(xaxis, yaxis, zaxis);
+            rotation = new Quaternion(xaxis / scale.x, yaxis / scale.y, zaxis / scale.z);
         }
 
         /// <summary>
