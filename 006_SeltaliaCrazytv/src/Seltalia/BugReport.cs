@@ -21,6 +21,7 @@ namespace Seltalia {
         private volatile bool runThrobber = true;
 
         private byte[] screenshotData;
+        private BugReportRequest request;
 
         private IContainer components;
         private Label shortdescLabel;
@@ -58,6 +59,7 @@ namespace Seltalia {
             // Subscribed before StartRequest, so a request that finishes at once still closes the
             // dialog.
             request.RequestFinished += this.RequestFinished;
+            this.request = request;
 
             // Set again here because a cancel or an earlier finish may have cleared it.
             this.runThrobber = true;
@@ -111,6 +113,9 @@ namespace Seltalia {
         private void cancelButton_Click (object sender, EventArgs e) {
             // Stops the spinner loop in case a send is in progress.
             this.runThrobber = false;
+            if (this.request != null) {
+                this.request.RequestFinished -= this.RequestFinished;
+            }
 
             this.Close();
         }
