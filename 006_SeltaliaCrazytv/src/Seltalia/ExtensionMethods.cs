@@ -28,7 +28,7 @@ namespace Seltalia
             }
 
             // After the shift, a range wider than a full turn contains every angle.
-            if (conterClockwiseRadian > 2f * (float)System.Math.PI)
+            if (conterClockwiseRadian - clockwiseRadian > 2f * (float)System.Math.PI)
             {
                 return true;
             }
