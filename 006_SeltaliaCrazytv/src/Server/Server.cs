@@ -110,7 +110,9 @@ namespace Seltalia.Crazytv.Server {
                     // the 200 ms wait keeps the loop responsive to serverEnd.
                     while(Paused) {
                         if(startingClients.Count > 0) {
-                            ReadAndHandleMessages();
+                            lock(gameState) {
+                                ReadAndHandleMessages();
+                            }
                         }
 
                         if(ClientMain.App.Multiplayer != null) {
@@ -274,10 +276,16 @@ namespace Seltalia.Crazytv.Server {
                 return;
             }
 
-            Message message = Dispatcher.DeserializeMessage(new BinaryReader(new MemoryStream(packet.Value.data)));
+            Message message;
+            try {
+                message = Dispatcher.DeserializeMessage(new BinaryReader(new MemoryStream(packet.Value.data)));
 
-            // The sender's player ID is taken from the connection, not from the message content.
-            message.PlayerId = clients[packet.Value.clientId].playerId;
+                // The sender's player ID is taken from the connection, not from the message content.
+                message.PlayerId = clients[packet.Value.clientId].playerId;
+            } catch(Exception e) {
+                Logging.Error(e);
+                return;
+            }
 
             inMessages.Enqueue(message);
         }
