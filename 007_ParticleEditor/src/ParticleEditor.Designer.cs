@@ -170,8 +170,7 @@ namespace ParticleEditor
                 CurrentPartSys = mAttachedToSceneManager.GetParticleSystem(args.EffectName);
                 CurrentParticleNode = CurrentPartSys.ParentSceneNode;
 
-                if (partSysSelected)            
-                    ReadEffectData();
+                ReadEffectData();
                 partSysSelected = true;
 
                 AddAffectorButton.Enabled = true;
@@ -198,7 +197,10 @@ namespace ParticleEditor
                     MessageBox.Show("Was not able to find PSys [" + CurrentPartSys.Name + "] in activePSysList", "Warning");
 
                
-                this.Text = "Particle Editor - " + ((PSysListNode)activePSysList.SelectedItem).TemplateName + " (" + ((PSysListNode)activePSysList.SelectedItem).ParticleSystemName + ")";
+                if (correctSelected)
+                    this.Text = "Particle Editor - " + ((PSysListNode)activePSysList.SelectedItem).TemplateName + " (" + ((PSysListNode)activePSysList.SelectedItem).ParticleSystemName + ")";
+                else
+                    this.Text = "Particle Editor - " + CurrentPartSys.Name;
             }
             else //deselected
             {
@@ -424,7 +426,7 @@ namespace ParticleEditor
         public void DoSceneQuery(Camera cam, MouseEventArgs e)
         {
             Vector3 cpos = cam.Position;
-            Ray MouseRay = cam.GetCameraToViewportRay((float)e.X / (float)this.Width, (float)e.Y / (float)this.Height);
+            Ray MouseRay = cam.GetCameraToViewportRay((float)e.X / (float)cam.Viewport.ActualWidth, (float)e.Y / (float)cam.Viewport.ActualHeight);
             
             RaySceneQuery raySceneQuery = mAttachedToSceneManager.CreateRayQuery(MouseRay);
             raySceneQuery.SetSortByDistance(true);
@@ -1037,6 +1039,8 @@ namespace ParticleEditor
                                 ctrl.Dispose();
                                 ParticleConfig.TabPages.Remove(page);
                             }
+                            else if (ctrl.Name == "EmitterTab" && ((EmitterTab)ctrl).EmitterIndex > args.EmitterIndex)
+                                ((EmitterTab)ctrl).EmitterIndex--;
                 }
                 else if (args.EmitterAttribute == "type")
                 {
@@ -1075,40 +1079,40 @@ namespace ParticleEditor
                                     ((EmitterTab)ctrl).SetPointEmitter();
                                 else if (args.value == "Box")
                                 {
-                                    float width = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("width"));
-                                    float height = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("height"));
-                                    float depth = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("depth"));
+                                    float width = PEUtil.ParseFloat(newEmi.GetParameter("width"));
+                                    float height = PEUtil.ParseFloat(newEmi.GetParameter("height"));
+                                    float depth = PEUtil.ParseFloat(newEmi.GetParameter("depth"));
 
                                     ((EmitterTab)ctrl).SetBoxEmitter(width, height, depth);
                                 }
                                 else if (args.value == "Cylinder")
                                 {
-                                    float width = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("width"));
-                                    float height = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("height"));
-                                    float depth = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("depth"));
+                                    float width = PEUtil.ParseFloat(newEmi.GetParameter("width"));
+                                    float height = PEUtil.ParseFloat(newEmi.GetParameter("height"));
+                                    float depth = PEUtil.ParseFloat(newEmi.GetParameter("depth"));
 
                                     ((EmitterTab)ctrl).SetCylinderEmitter(width, height, depth);
                                 }
                                 else if (args.value == "Ellipsoid")
                                 {
-                                    float width = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("width"));
-                                    float height = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("height"));
-                                    float depth = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("depth"));
+                                    float width = PEUtil.ParseFloat(newEmi.GetParameter("width"));
+                                    float height = PEUtil.ParseFloat(newEmi.GetParameter("height"));
+                                    float depth = PEUtil.ParseFloat(newEmi.GetParameter("depth"));
 
                                     ((EmitterTab)ctrl).SetEllipsoidEmitter(width, height, depth);
                                 }
                                 else if (args.value == "HollowEllipsoid")
                                 {
-                                    float width = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("inner_width"));
-                                    float height = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("inner_height"));
-                                    float depth = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("inner_depth"));
+                                    float width = PEUtil.ParseFloat(newEmi.GetParameter("inner_width"));
+                                    float height = PEUtil.ParseFloat(newEmi.GetParameter("inner_height"));
+                                    float depth = PEUtil.ParseFloat(newEmi.GetParameter("inner_depth"));
 
                                     ((EmitterTab)ctrl).SetHollowEllipsoidEmitter(width, height, depth);
                                 }
                                 else if (args.value == "Ring")
                                 {
-                                    float width = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("inner_width"));
-                                    float height = PEUtil.ParseFloat(CurrentPartSys.GetEmitter(args.EmitterIndex).GetParameter("inner_height"));
+                                    float width = PEUtil.ParseFloat(newEmi.GetParameter("inner_width"));
+                                    float height = PEUtil.ParseFloat(newEmi.GetParameter("inner_height"));
 
                                     ((EmitterTab)ctrl).SetRingEmitter(width, height);
                                 }
@@ -1242,7 +1246,16 @@ namespace ParticleEditor
             if (save.ShowDialog() == DialogResult.OK)
             {
                 FileInfo fso = new FileInfo(save.FileName);
-                SaveEffect(fso.Name);
+                string configuredDir = SaveDirectory;
+                SaveDirectory = fso.DirectoryName;
+                try
+                {
+                    SaveEffect(fso.Name);
+                }
+                finally
+                {
+                    SaveDirectory = configuredDir;
+                }
             }
             save.Dispose();
             save = null;
