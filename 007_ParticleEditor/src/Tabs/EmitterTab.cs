@@ -813,6 +813,7 @@ namespace ParticleEditor.Tabs
                     // With the type unchanged, the existing cube entity and its dimension-based
                     // scale are kept.
                     entityExists = true;
+                    entity = sceneMgr.GetEntity(EmitterNode.Name + "_entity");
                 }
                 current_emit_type = emit_type.ET_BOX;
             }
