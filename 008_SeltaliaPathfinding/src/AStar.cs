@@ -88,7 +88,7 @@ namespace Seltalia.Pathfinding
 			float cost;
             float GetLowest;
 
-            if (start.Position.x != _start_pos.x || start.Position.y != _start_pos.y)
+            if (start.Position.x != _start_pos.x || start.Position.z != _start_pos.z)
             {
                 float begin = NodeManager.Distance2D(_start_pos, pathStart.Position);
                 // The start time is moved forward by the time needed to reach the first node, with
@@ -175,7 +175,7 @@ namespace Seltalia.Pathfinding
                 tempPath.Add(currentNode);
                 currentNode = currentNode.Parent;
             }
-            if(tempPath.Count == 0)
+            if(tempPath.Count == 0 || currentNode == null)
             {
                 LogSystem.Logging.Warn("Did not find a path, that shouldn't happen like this.");
                 return null;
