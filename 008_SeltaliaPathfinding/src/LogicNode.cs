@@ -208,6 +208,9 @@ namespace Seltalia.Pathfinding
 		{
 			// Only the first match is removed. The array becomes null when it empties, which
 			// OwnerCount reports as 0.
+			if (owners == null)
+				return false;
+
 			int index = Array.IndexOf(owners, mesh);
 
 			// Verifico si el elem esta en la lista.
@@ -236,6 +239,9 @@ namespace Seltalia.Pathfinding
 		{
 			// This is a one-pass compaction. Each kept owner shifts left by the number of matches
 			// seen so far. For example, [a, b(match), c] becomes [a, c].
+			if (owners == null)
+				return false;
+
 			int removed = 0;
 
 			// Remuevo todos los elementos con ese nombre.
