@@ -24,11 +24,11 @@ namespace Seltalia.Pathfinding
 
 		private static unsafe void GetVertexDataFromMesh(Mogre.Mesh mesh, CachedMeshData meshData)
 		{
-			VertexData mesh_vertex_data = mesh.sharedVertexData;
+			List<Vector3> positions = new List<Vector3>();
+			foreach (VertexData mesh_vertex_data in GetVertexDatas(mesh))
 			using (HardwareVertexBufferSharedPtr buf = mesh_vertex_data.vertexBufferBinding.GetBuffer(0))
 			{
 				uint vertex_count = buf.Target.NumVertices;
-				meshData.vertex_positions = new Vector3[vertex_count];
 				VertexElement pos_elem = mesh_vertex_data.vertexDeclaration.FindElementBySemantic(VertexElementSemantic.VES_POSITION);
 				float* pointer;
 				uint vertex_size = buf.Target.VertexSize;
@@ -46,19 +46,28 @@ namespace Seltalia.Pathfinding
 						float z = (*pointer++);
 						// Every vertex is lifted 0.25 on the Y axis. Heights worked out later from
 						// these vertices carry the same offset.
-						meshData.vertex_positions[i] = new Vector3(x, y + 0.25f, z);
+						positions.Add(new Vector3(x, y + 0.25f, z));
 					}
 				}
 				buf.Unlock();
 			}
+			meshData.vertex_positions = positions.ToArray();
 		}
 
 		private static unsafe void GetIndexDataFromMesh(Mogre.Mesh mesh, CachedMeshData meshData)
 		{
 			meshData.indices = new List<uint[]>();
 			
+			uint vertex_offset = mesh.sharedVertexData != null ? GetVertexCount(mesh.sharedVertexData) : 0;
 			for (ushort s = 0; s < mesh.NumSubMeshes; s++)
 			{
+				SubMesh sub_mesh = mesh.GetSubMesh(s);
+				uint base_index = 0;
+				if (!sub_mesh.useSharedVertices)
+				{
+					base_index = vertex_offset;
+					vertex_offset += GetVertexCount(sub_mesh.vertexData);
+				}
 				IndexData mesh_index_data = mesh.GetSubMesh(s).indexData;
 				using (HardwareIndexBufferSharedPtr ibuf = mesh_index_data.indexBuffer)
 				{
@@ -76,11 +85,11 @@ namespace Seltalia.Pathfinding
 					{
 						// Because index_size is fixed at 2, i * index_size / 2 equals i. This just
 						// reads the i-th ushort.
-						index_list[i] = *((ushort*)(sourcePtr) + (i * index_size / 2));
+						index_list[i] = base_index + *((ushort*)(sourcePtr) + (i * index_size / 2));
 					}
 					ibuf.Unlock();
-					// Each submesh gets its own index array. The arrays index into the shared
-					// vertex buffer, not into per-submesh vertices.
+					// Each submesh gets its own index array. The arrays index into the combined
+					// vertex array, not into per-submesh vertices.
 					meshData.indices.Add(index_list);
 				}
 			}
@@ -98,16 +107,41 @@ namespace Seltalia.Pathfinding
 				vertex_positions[i] = orientation * meshData.vertex_positions[i] + translation;
 			}
 
-			// Only the two opposite corners are rotated. The box rebuilt from them is not always
-			// the true bound of the rotated mesh.
-			var min = orientation * meshData.bounds.Minimum + translation;
-			var max = orientation * meshData.bounds.Maximum + translation;
+			// All eight corners are rotated, so the box rebuilt from them encloses the
+			// rotated mesh.
+			var bmin = meshData.bounds.Minimum;
+			var bmax = meshData.bounds.Maximum;
+			var min = orientation * bmin + translation;
+			var max = min;
+			for (int c = 1; c < 8; c++)
+			{
+				var p = orientation * new Vector3((c & 1) == 0 ? bmin.x : bmax.x, (c & 2) == 0 ? bmin.y : bmax.y, (c & 4) == 0 ? bmin.z : bmax.z) + translation;
+				min = new Vector3(System.Math.Min(min.x, p.x), System.Math.Min(min.y, p.y), System.Math.Min(min.z, p.z));
+				max = new Vector3(System.Math.Max(max.x, p.x), System.Math.Max(max.y, p.y), System.Math.Max(max.z, p.z));
+			}
 
 			// Min and max are taken per axis because rotation can swap which corner holds the
 			// larger value.
 			aabb = new AxisAlignedBox(
 				System.Math.Min(min.x, max.x), System.Math.Min(min.y, max.y), System.Math.Min(min.z, max.z),
 				System.Math.Max(min.x, max.x), System.Math.Max(min.y, max.y), System.Math.Max(min.z, max.z));
+		}
+
+		private static List<VertexData> GetVertexDatas(Mogre.Mesh mesh)
+		{
+			List<VertexData> datas = new List<VertexData>();
+			if (mesh.sharedVertexData != null)
+				datas.Add(mesh.sharedVertexData);
+			for (ushort s = 0; s < mesh.NumSubMeshes; s++)
+				if (!mesh.GetSubMesh(s).useSharedVertices)
+					datas.Add(mesh.GetSubMesh(s).vertexData);
+			return datas;
+		}
+
+		private static uint GetVertexCount(VertexData data)
+		{
+			using (HardwareVertexBufferSharedPtr buf = data.vertexBufferBinding.GetBuffer(0))
+				return buf.Target.NumVertices;
 		}
 
 		public static void InitializeMesh(string fileName)
