@@ -201,6 +201,8 @@ namespace Seltalia.Pathfinding
 			node_debug_node.Scale(Vector3.UNIT_SCALE * 0.25f);
 			node_debug_node.Rotate(direction.GetRotationTo(Vector3.UNIT_Y));
 			node_debug_node.AttachObject(node_entity);
+			if (this.debugSceneNodes == null)
+				this.debugSceneNodes = new Dictionary<string, SceneNode>();
 			this.debugSceneNodes.Add(node_entity.Name, node_debug_node);
 		}
 
@@ -331,9 +333,9 @@ namespace Seltalia.Pathfinding
 						m[2, 0] -= det2 * m[2, 1];
 						m[1, 0] = 0;
 
-						x = m[2, 0];
+						x = m[2, 1];
 
-						g = m[2, 1];
+						g = m[2, 0];
 
 						float h = tri.vert1.y + g * (tri.vert2.y - tri.vert1.y) + x * (tri.vert3.y - tri.vert1.y);
 
