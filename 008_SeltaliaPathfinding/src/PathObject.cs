@@ -210,7 +210,7 @@ namespace Seltalia.Pathfinding
                     else
                     {
                         walking = false;
-                        q.Position = GetNodePosition(endNode);
+                        q.Position = endNode != null ? GetNodePosition(endNode) : GetRealPosition(Waypoints.First.Value.Position);
                         q.Direction = direction;
                         q.Rotation = Vector3.NEGATIVE_UNIT_X.GetRotationTo(lastDirection, Vector3.UNIT_Y);
                         q.Walking = false;
@@ -279,6 +279,7 @@ namespace Seltalia.Pathfinding
                                     q.Rotation = Vector3.UNIT_Z.GetRotationTo(lastDirection, Vector3.UNIT_Y);
                                     q.PathFinished = true;
                                     walking = false;
+                                    timeLeftOver = 0;
                                 }
                                 else
                                 {
@@ -408,7 +409,7 @@ namespace Seltalia.Pathfinding
             {
                 List<MeshTriangle> alltriangles = new List<MeshTriangle>();
                 if (startNode.m_nt == NodeType.WAITING)
-                    return GetHeight(startNode.Position);
+                    wpos = startNode.Position;
                 if (startNode.meshTriList != null)
                 {
                     foreach (MeshTriangle i in startNode.meshTriList)
@@ -516,8 +517,8 @@ namespace Seltalia.Pathfinding
                                 m[2, 0] -= (e * m[2, 1]);
                                 m[1, 0] = 0.0f;
 
-                                f = m[2, 0];
-                                g = m[2, 1];
+                                g = m[2, 0];
+                                f = m[2, 1];
 
                                 p = curr_triangle.vert1.y + g * (curr_triangle.vert2.y - curr_triangle.vert1.y) + f * (curr_triangle.vert3.y - curr_triangle.vert1.y);
                                 if (maxval <= p)
@@ -537,7 +538,7 @@ namespace Seltalia.Pathfinding
                                 + curr_triangle.vert2.y
                                 + curr_triangle.vert3.y) / 3;
                         }
-                        maxval = avg_height2 / alltriangles.Count;
+                        maxval = alltriangles.Count > 0 ? avg_height2 / alltriangles.Count : 0.0f;
                     }
                     return maxval;
                 }
