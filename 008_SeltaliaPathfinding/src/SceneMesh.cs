@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Mogre;
 using System;
+using System.Runtime.Serialization;
 
 namespace Seltalia.Pathfinding
 {
@@ -32,6 +33,15 @@ namespace Seltalia.Pathfinding
 			FileName = meshName;
 			this.Position = translation;
 			this.Orientation = orientation;
+		}
+
+		[OnDeserialized]
+		private void OnDeserialized(StreamingContext context)
+		{
+			if (MeshCounter <= MeshIndex)
+			{
+				MeshCounter = MeshIndex + 1;
+			}
 		}
 
 		#region IDisposable
