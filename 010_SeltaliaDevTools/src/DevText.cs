@@ -58,11 +58,12 @@ namespace Seltalia.DevTools
 		public Action<float> UpdateMethod
 		{
 			set { 
+				Action<float> previous = updateMethod;
 				updateMethod = value;
 				// Assigning null detaches Update from FrameStarted.
-				if (updateMethod != null)
+				if (updateMethod != null && previous == null)
 					Root.Singleton.FrameStarted += Update;
-				else
+				else if (updateMethod == null && previous != null)
 					Root.Singleton.FrameStarted -= Update;
 			}
 		}
