@@ -87,8 +87,8 @@ namespace Seltalia.MogreUtil.Application
 			// store framebuffer specification for fast-access
 			w = appData.Graphic_Framebuffer_resolution.Item1;
 			h = appData.Graphic_Framebuffer_resolution.Item2;
-			// The ratio is taken from the requested resolution once here; later changes to the
-			// resolution by the mode search or window clamping do not update w, h or this ratio.
+			// The ratio is taken from the requested resolution here; w, h and this ratio are set
+			// again below after the mode search and window clamping.
 			framebufferAspectRatio = (float)FramebufferWidth /
 				(float)FramebufferHeight;
 
@@ -211,6 +211,10 @@ namespace Seltalia.MogreUtil.Application
 					if(maxHeight < appData.Graphic_Framebuffer_height)
 						appData.Graphic_Framebuffer_resolution = new Tuple<uint,uint>(appData.Graphic_Framebuffer_width, maxHeight);
 				}
+
+				w = appData.Graphic_Framebuffer_resolution.Item1;
+				h = appData.Graphic_Framebuffer_resolution.Item2;
+				framebufferAspectRatio = (float)FramebufferWidth / (float)FramebufferHeight;
 
 				// The string must match the render system's mode format exactly, as parsed by the
 				// regex in EnsureDeviceSupportedResolution.
@@ -507,9 +511,12 @@ namespace Seltalia.MogreUtil.Application
 
 			// unload particle scripts
 			ParticleSystemManager.ParticleSystemTemplateIterator iterator = ParticleSystemManager.Singleton.GetTemplateIterator();
+			List<string> removed = new List<string>();
 			while (iterator.MoveNext())
 				if (iterator.Current.ResourceGroupName == name)
-					ParticleSystemManager.Singleton.RemoveTemplate(iterator.CurrentKey);
+					removed.Add(iterator.CurrentKey);
+			foreach (string key in removed)
+				ParticleSystemManager.Singleton.RemoveTemplate(key);
 		}
 
 		public void UnloadUnusedResources()
@@ -791,7 +798,7 @@ namespace Seltalia.MogreUtil.Application
 				PixelBox pb = new PixelBox(window.Width, window.Height, 1, pFormat, (IntPtr)pDestPtr);
 				window.CopyContentsToMemory(pb);
 				newImage = new Image();
-				newImage = newImage.LoadDynamicImage(pDestPtr, window.Width, window.Height, 1, pFormat, false, 1, 0);
+				newImage = newImage.LoadRawData(new DataStreamPtr(new MemoryDataStream(pDestPtr, (uint)pDest.Length, false)), window.Width, window.Height, pFormat);
 			}
 			return newImage;
 		}

@@ -25,7 +25,18 @@ namespace Mogre
     public partial class DataStreamPtr : DataStream
     {
         public DataStreamPtr(string name, byte[] data) : base(name, data) { }
+        public DataStreamPtr(DataStream stream) : base(stream.Name, stream.Stream is MemoryStream m ? m.ToArray() : new byte[0]) { }
         public DataStream Target { get { return this; } }
         public bool IsNull { get { return false; } }
+    }
+    public partial class MemoryDataStream : DataStream
+    {
+        public unsafe MemoryDataStream(void* pMem, uint size, bool freeOnClose) : base(null, Copy((byte*)pMem, size)) { }
+        static unsafe byte[] Copy(byte* pMem, uint size)
+        {
+            byte[] b = new byte[size];
+            for (uint i = 0; i < size; i++) b[i] = pMem[i];
+            return b;
+        }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Mogre renderer (not the real library): an image in memory (32-bit ARGB); files System.Drawing can read are loaded, others give a 1x1 white image.
 using System;
+using System.IO;
 using System.Runtime.InteropServices;
 namespace Mogre
 {
@@ -38,6 +39,11 @@ namespace Mogre
         }
         public unsafe Image LoadDynamicImage(byte* data, uint width, uint height, uint depth, PixelFormat format, bool autoDelete = false, uint numFaces = 1, uint numMipMaps = 0)
         { return LoadDynamicImage((IntPtr)data, width, height, depth, format, autoDelete, numFaces, numMipMaps); }
+        public unsafe Image LoadRawData(DataStreamPtr stream, uint width, uint height, PixelFormat format)
+        {
+            byte[] data = stream.Stream is MemoryStream m ? m.ToArray() : new byte[0];
+            fixed (byte* p = data) return LoadDynamicImage(data.Length > 0 ? (IntPtr)p : IntPtr.Zero, width, height, 1, format);
+        }
         public ColourValue GetColourAt(int x, int y, int z)
         {
             var c = new ColourValue();
