@@ -519,7 +519,7 @@ namespace Seltalia.MogreUtil
                 // the whole result becomes null.
                 var maxCount = (int) maxCountObj;
                 var result = new List<Tuple<string, long>>();
-                for (var i = 0; i < maxCount; ++i)
+                for (var i = 0; i <= maxCount; ++i)
                 {
                     var parentKeyObj = videoSubKey.GetValue(@"\Device\Video" + i);
                     if (parentKeyObj == null)
