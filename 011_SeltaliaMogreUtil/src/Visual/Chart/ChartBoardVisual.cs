@@ -109,6 +109,8 @@ namespace Seltalia.MogreUtil.Visual.Chart
                 lineData = raster.zeroAxis;
             else if (index == startIndex || index == endIndex)
                 lineData = raster.border;
+            else if (raster.lines.Count == 0)
+                lineData = default(ChartBoardVisualLine);
             else
                 lineData = raster.lines[(index * System.Math.Sign(index)) % raster.lines.Count];
         }
