@@ -110,7 +110,8 @@ namespace Seltalia.MogreUtil.Visual.Chart
 				// until ClearNode removes them.
 				foreach (MeshPtr meshPtr in meshPtrs)
 				{
-					meshPtr.Dispose();
+					if (meshPtr != null)
+						meshPtr.Dispose();
 				}
 			}
 			
@@ -136,8 +137,8 @@ namespace Seltalia.MogreUtil.Visual.Chart
 				{
 				    // The byte size of the position element is the offset where the texture
 				    // coordinate is written.
-				    VertexElement size = bp.AddElement(VertexElementType.VET_FLOAT2, VertexElementSemantic.VES_POSITION);
-				    bp.AddElement(VertexElementType.VET_FLOAT1, VertexElementSemantic.VES_TEXTURE_COORDINATES);
+				    VertexElement size = bp.AddElement(VertexElementType.VET_FLOAT3, VertexElementSemantic.VES_POSITION);
+				    bp.AddElement(VertexElementType.VET_FLOAT2, VertexElementSemantic.VES_TEXTURE_COORDINATES);
 				    bp.CreateVertexBuffer(4, HardwareBuffer.Usage.HBU_STATIC_WRITE_ONLY);
 					//Create Plane
 					bp.SetVertFloat(0, 0, min.x, min.y, height);
