@@ -177,8 +177,8 @@ namespace Seltalia.MogreUtil.Visual.Chart
                 uint vCount = (uint)(upper.Count + lower.Count);
                 using (MeshBuilderHelper _mbh = new MeshBuilderHelper(GetName(0), ResourceGroupManager.DEFAULT_RESOURCE_GROUP_NAME, false, 0, vCount))
                 {
-                    VertexElement size = _mbh.AddElement(VertexElementType.VET_FLOAT2, VertexElementSemantic.VES_POSITION);
-                    _mbh.AddElement(VertexElementType.VET_FLOAT1, VertexElementSemantic.VES_TEXTURE_COORDINATES);
+                    VertexElement size = _mbh.AddElement(VertexElementType.VET_FLOAT3, VertexElementSemantic.VES_POSITION);
+                    _mbh.AddElement(VertexElementType.VET_FLOAT2, VertexElementSemantic.VES_TEXTURE_COORDINATES);
                     _mbh.CreateVertexBuffer(vCount, HardwareBuffer.Usage.HBU_STATIC_WRITE_ONLY);
 
                     //make the vertices
