@@ -79,8 +79,8 @@ namespace Seltalia.MogreUtil.Visual.Chart
 		
 		public void SetUpperBound(IntervallStepper<TVertical> maxUpperStep)
 		{
-			// The new max x is taken from min, not the current max.
-			max = new Vector2(min.x, maxUpperStep.AccurateStep * stepHeight);
+			// The current max x is kept; only the vertical bound changes.
+			max = new Vector2(max.x, maxUpperStep.AccurateStep * stepHeight);
 			vAutoresize = false;
 		}
 		
