@@ -86,6 +86,7 @@ namespace Seltalia.Util.Calculation.Animation
 						// Reset recomputes the start value while not yet paused, and only then
 						// pauses.
 						this.Reset();
+						lerpValue = 0;
 						this.Pause();
 						this.OnEndOfAnimation();
 						break;
