@@ -78,7 +78,7 @@ namespace Seltalia.Util.Calculation
 			if (halbdeltax2 >= 0f && t2plust3halbe > halbdeltax2 ||
 				halbdeltax2 <= 0f && t2plust3halbe < halbdeltax2)
 			{
-				float t3 = (float) Math.Sqrt((double) (halbdeltax2*2f*acc0 + vstartMul*vstartMul)) / accabs;
+				float t3 = ((float) Math.Sqrt((double) (halbdeltax2*2f*acc0 + vstartMul*vstartMul)) - vstartMul) / accabs;
 
                 if (invert)
                 {
