@@ -273,7 +273,11 @@ namespace Seltalia.Util.Configuration
 		/// </summary>
 		public void Save(HashSet<string> forceWriteKeys)
 		{
-			Directory.CreateDirectory(Path.GetDirectoryName(userConfigFile));
+			string userConfigDirectory = Path.GetDirectoryName(userConfigFile);
+			if (userConfigDirectory != string.Empty)
+			{
+				Directory.CreateDirectory(userConfigDirectory);
+			}
 
 			using (StreamWriter writer = new StreamWriter(userConfigFile, false, Encoding.UTF8))
 			{
