@@ -481,15 +481,15 @@ namespace Seltalia.Util.IO
         internal int GetIndex(string columnName, string rowName)
         {
             // Finds the column by scanning cell text for columnName and the row by scanning for
-            // rowName. It stops at the second hit. If either name is never found, its coordinate
-            // stays 0.
+            // rowName, using the same fallback names as SetStringIDs for empty name cells. It
+            // stops at the second hit. If either name is never found, its coordinate stays 0.
             int column = 0, row = 0;
 
             bool found = false;
 
             for (int i = 0; i < cells.Length; i++)
             {
-                if (cells[i].ToString() == columnName)
+                if (ColumnNameAt(i) == columnName)
                 {
                     // Integer division gives the column of cell i. For 3 rows, i = 7 gives (7-1)/3
                     // = 2.
@@ -498,7 +498,7 @@ namespace Seltalia.Util.IO
                     found = true;
                 }
 
-                if (cells[i].ToString() == rowName)
+                if (RowNameAt(i) == rowName)
                 {
                     // This gives the row only for a hit inside the string-id column. For 3 rows
                     // and stringIDColumn 0, i = 2 gives row 2.
@@ -509,6 +509,26 @@ namespace Seltalia.Util.IO
             }
 
             return GetIndex(column, row);
+        }
+
+        private string ColumnNameAt(int i)
+        {
+            string name = cells[i].ToString();
+            if (name.Length == 0 && i % rows == stringIDRow)
+            {
+                name = "column" + (i / rows);
+            }
+            return name;
+        }
+
+        private string RowNameAt(int i)
+        {
+            string name = cells[i].ToString();
+            if (name.Length == 0 && i / rows == stringIDColumn)
+            {
+                name = "row" + (i % rows);
+            }
+            return name;
         }
 
         /// <summary>
