@@ -31,6 +31,7 @@ namespace Seltalia.Util
 		long first;
 
 		long lastMs;
+		long last;
 
         static Timer()
 		{
@@ -54,6 +55,7 @@ namespace Seltalia.Util
 		{
 			QueryPerformanceCounter(out first);
 			lastMs=0;
+			last=first;
 		}
 
 		/// <summary>
@@ -64,8 +66,8 @@ namespace Seltalia.Util
 			long result;
 			QueryPerformanceCounter(out result);
 			long now=(1000*(result-first))/frequency;
-			long time=now-lastMs;
-			lastMs=now;
+			long time=now-(1000*(last-first))/frequency;
+			last=result;
 			return time;
 		}
 
@@ -74,8 +76,8 @@ namespace Seltalia.Util
 			long result;
 			QueryPerformanceCounter(out result);
 			long now = (1000000 * (result - first)) / frequency;
-			long time=now-lastMs;
-			lastMs=now;
+			long time=now-(1000000*(last-first))/frequency;
+			last=result;
 			return time;
 		}
 	}
