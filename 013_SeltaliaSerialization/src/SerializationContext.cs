@@ -97,6 +97,7 @@ namespace Seltalia.Serialization
             _NextId = 1;
             _TypeIdLookup.Clear();
             _IdTypeLookup.Clear();
+            _DepthSerialized.Clear();
         }
 
         /// <summary>
