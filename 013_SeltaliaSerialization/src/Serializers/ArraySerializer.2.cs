@@ -59,9 +59,9 @@ namespace Seltalia.Serialization.Serializers
 			if (DeserializeRefXml(ref inoutValue, rootNode, null, context))
 				return;
 
-			// An array already assigned is kept as is and its children are not read.
+			// An array already assigned is replaced by the stored elements.
 			if (inoutValue != null)
-				return;
+				inoutValue = null;
 
 			List<T> list = new List<T>();
 			foreach (XmlEditorNode node in rootNode.Children)
