@@ -10,9 +10,10 @@ namespace Seltalia.Serialization.Serializers
     {
         public static Type GetSerializerType(Type toSerialize)
         {
-            if (toSerialize.GetInterface(typeof(ISelfSerializing<>).GetGenericTypeDefinition().Name) == typeof(ISelfSerializing<>))
+            Type selfSerializingInterface = toSerialize.GetInterface(typeof(ISelfSerializing<>).GetGenericTypeDefinition().Name);
+            if (selfSerializingInterface == typeof(ISelfSerializing<>).MakeGenericType(toSerialize))
             {
-                return typeof(SelfSerializer<>);
+                return typeof(SelfSerializer<>).MakeGenericType(toSerialize);
             }
             return null;
         }
