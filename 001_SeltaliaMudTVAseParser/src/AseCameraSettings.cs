@@ -34,16 +34,16 @@ namespace Seltalia.MudTV.AseParser
                         timeValue = int.Parse(keyValue[1]);
                         break;
                     case "*CAMERA_NEAR":
-                        cameraNear = float.Parse(keyValue[1]);
+                        cameraNear = float.Parse(keyValue[1], System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case "*CAMERA_FAR":
-                        cameraFar = float.Parse(keyValue[1]);
+                        cameraFar = float.Parse(keyValue[1], System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case "*CAMERA_FOV":
-                        cameraFOV = float.Parse(keyValue[1]);
+                        cameraFOV = float.Parse(keyValue[1], System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case "*CAMERA_TDIST":
-                        cameraTDIST = float.Parse(keyValue[1]);
+                        cameraTDIST = float.Parse(keyValue[1], System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     default:
                         if (AseFile.DebugPrintWarnings)

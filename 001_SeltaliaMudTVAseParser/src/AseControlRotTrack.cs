@@ -34,7 +34,7 @@ namespace Seltalia.MudTV.AseParser
                         int time = int.Parse(tokens[0]);
                         // Y and Z are swapped and the new Z negated to change the axis convention;
                         // W is taken as exported.
-                        Vector4 rot = new Vector4(float.Parse(tokens[1]), float.Parse(tokens[3]), -float.Parse(tokens[2]), float.Parse(tokens[4]));
+                        Vector4 rot = new Vector4(float.Parse(tokens[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(tokens[3], System.Globalization.CultureInfo.InvariantCulture), -float.Parse(tokens[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(tokens[4], System.Globalization.CultureInfo.InvariantCulture));
                         controlRotSample.Add(time, rot);
                         break;
 

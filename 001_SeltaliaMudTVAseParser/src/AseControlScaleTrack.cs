@@ -32,7 +32,7 @@ namespace Seltalia.MudTV.AseParser
                             float[] value = new float[7];
                             for (int i = 0; i < 7; i++)
                             {
-                                value[i] = float.Parse(items[i+1]);
+                                value[i] = float.Parse(items[i+1], System.Globalization.CultureInfo.InvariantCulture);
                             }
 
                             controlScaleSample.Add(keyframe, value);

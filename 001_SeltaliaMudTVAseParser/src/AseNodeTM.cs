@@ -35,10 +35,10 @@ namespace Seltalia.MudTV.AseParser
                     case "*NODE_NAME": nodeName = keyValue[1].Trim('"').ToUpper(); break;
                     case "*TM_POS": tmPos = ParseVector(keyValue[1], true); break;
                     case "*TM_ROTAXIS": tmRotAxis = ParseVector(keyValue[1], true); break;
-                    case "*TM_ROTANGLE": tmRotAngle = float.Parse(keyValue[1]); break;
+                    case "*TM_ROTANGLE": tmRotAngle = float.Parse(keyValue[1], System.Globalization.CultureInfo.InvariantCulture); break;
                     case "*TM_SCALE": tmScale = ParseVector(keyValue[1], false); break;
                     case "*TM_SCALEAXIS": tmScaleAxis = ParseVector(keyValue[1], true); break;
-                    case "*TM_SCALEAXISANG": tmScaleAxisAng = float.Parse(keyValue[1]); break;
+                    case "*TM_SCALEAXISANG": tmScaleAxisAng = float.Parse(keyValue[1], System.Globalization.CultureInfo.InvariantCulture); break;
                     default:
                         if (AseFile.DebugPrintWarnings) Logging.Warn("Warning: unhandled key: " + keyValue[0] + " (whole line: " + line + ")");
                         if (line.Contains('{')) Logging.Error("Error: unhandled '{'");
@@ -50,7 +50,7 @@ namespace Seltalia.MudTV.AseParser
         static Vector3 ParseVector(string value, bool negateNewZ)
         {
             string[] v = value.Split(" \t".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-            return new Vector3(float.Parse(v[0]), float.Parse(v[2]), (negateNewZ ? -1 : 1) * float.Parse(v[1]));
+            return new Vector3(float.Parse(v[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(v[2], System.Globalization.CultureInfo.InvariantCulture), (negateNewZ ? -1 : 1) * float.Parse(v[1], System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 }
