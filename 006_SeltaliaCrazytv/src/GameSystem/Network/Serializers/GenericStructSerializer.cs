@@ -50,7 +50,8 @@ namespace Seltalia.Crazytv.GameSystem.Network.Serializers
             {
                 object value = null;
                 serializers[i].Deserialize(ref value, inStream);
-                fields[i].SetValue(boxed, value);
+                if (!fields[i].IsStatic)
+                    fields[i].SetValue(boxed, value);
             }
             inoutValue = (T)boxed;
         }
