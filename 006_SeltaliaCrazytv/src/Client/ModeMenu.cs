@@ -67,7 +67,7 @@ namespace Seltalia.Crazytv.Client
             {
                 if (pathObject != null && pathObject.Waypoints.Count > 0)
                 {
-                    return pathObject.Waypoints.Select(w => w.Position);
+                    return pathObject.Waypoints.Select(w => w.Position).ToList();
                 }
                 return new[] { target };
             }
