@@ -5,41 +5,50 @@ using Seltalia.Crazytv.GameState;
 namespace Seltalia.Crazytv.GameSystem.Network
 {
     /// <summary>
-    /// Action with two arguments that a client forwards to the server as a message. The server
-    /// invokes it locally.
+    /// Action without arguments that runs on the server. A client only dispatches a message
+    /// referencing this object.
     /// </summary>
     [Serializable]
-    public abstract class ClientToServerDelegate<T1, T2> : GenericGameObject
+    public class ClientToServerDelegate : GameObject
     {
-        private Action<T1, T2> delegation;
-        public Action<T1, T2> Delegation { get { return delegation; } }
+        private Action delegation;
+        public Action Delegation { get { return delegation; } }
 
-        public ClientToServerDelegate(int objectId) : base(objectId)
-        { }
+        /// <summary>
+        /// Objects built from an id carry no delegate. Handle ignores the call when no delegate is
+        /// set.
+        /// </summary>
+        public ClientToServerDelegate(int objectId)
+            : base(objectId)
+        {
+        }
 
-        public ClientToServerDelegate(Action<T1, T2> method, bool register)
-            : base(register)
+        public ClientToServerDelegate(Action method)
         {
             this.delegation = method;
         }
 
         /// <summary>
-        /// On a client the delegate is never called locally. Only the message carries the call,
-        /// identified by this object.
+        /// The client sends only this object's identity. The server-side object must hold the
+        /// delegate for anything to run.
         /// </summary>
-        public void Handle(T1 value1, T2 value2)
+        public void Handle()
         {
             if (Game.Instance.IsClient)
             {
-                ClientToServerDelegateMessage<T1, T2> message = new ClientToServerDelegateMessage<T1, T2>(this, value1, value2);
+                ClientToServerDelegateMessage message = new ClientToServerDelegateMessage(this);
                 Dispatcher.Dispatch(message);
             }
             else
             {
-                // Objects built from an id have no delegate, so the call is ignored here.
                 if (Delegation != null)
-                    Delegation(value1, value2);
+                    Delegation();
             }
+        }
+
+        protected override void Dispose(bool isDisposing)
+        {
+            base.Dispose(isDisposing);
         }
     }
 }
