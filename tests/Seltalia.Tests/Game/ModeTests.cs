@@ -197,6 +197,14 @@ namespace Seltalia.Tests.Game
                         throw new Exception("no place for a kitchen");
                     });
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Steam() != null && Steam().NumParticles > 0), "the kitchen's steam", 20000);
+                    // The kitchen's visual, steam and all, is made again on the first update of its mesh
+                    // after it was made; the pick waits for a steam that lasts 60 frames.
+                    GameDriver.WaitFor(() =>
+                    {
+                        ParticleSystem steam = GameDriver.OnGameThread(() => Steam());
+                        GameDriver.Frames(60);
+                        return GameDriver.OnGameThread(() => ReferenceEquals(Steam(), steam) && steam.NumParticles > 0);
+                    }, "the kitchen's steam to stay", 20000);
                     string table = EffectTable();
                     string original = File.ReadAllText(table);
                     try
