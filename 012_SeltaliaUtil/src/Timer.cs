@@ -30,7 +30,6 @@ namespace Seltalia.Util
 		static long frequency;
 		long first;
 
-		long lastMs;
 		long last;
 
         static Timer()
@@ -54,7 +53,6 @@ namespace Seltalia.Util
 		public Timer()
 		{
 			QueryPerformanceCounter(out first);
-			lastMs=0;
 			last=first;
 		}
 
