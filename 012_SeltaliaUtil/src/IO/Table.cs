@@ -551,23 +551,13 @@ namespace Seltalia.Util.IO
             {
                 SortedList<string, TableItem> rowItems = new SortedList<string, TableItem>();
 
-                string currentColumnName = cells[GetIndex(col, row)].ToString();
                 // An empty header falls back to "column<n>" and an empty row name to "row<n>", so
                 // unnamed cells still get keys. A duplicate name makes the Add calls throw.
-                if (currentColumnName.Length == 0)
-                {
-                    currentColumnName = "column" + col;
-                }
+                string currentColumnName = ColumnNameAt(GetIndex(col, row));
 
                 for (int r = 0; r < rows; r++)
                 {
-                    string currentRowName = cells[GetIndex(column, r)].ToString();
-                    if (currentRowName.Length == 0)
-                    {
-                        currentRowName = "row" + r;
-                    }
-                    
-                    rowItems.Add(currentRowName, cells[GetIndex(col, r)]);
+                    rowItems.Add(RowNameAt(GetIndex(column, r)), cells[GetIndex(col, r)]);
                 }
                 items.Add(currentColumnName, rowItems);
             }
