@@ -117,7 +117,7 @@ namespace Seltalia.Crazytv.MadGui
 
             // Unlike the other columns, this one is created with the flag set to true.
             pingPanel = LayoutUtils.CreateStandardContainer(mainPanel.Name + "_pingPanel", true);
-            pingPanel.Width = WIDTH - 200 - 80 - 250;
+            pingPanel.Width = WIDTH - serverNamePanel.Width - playersPanel.Width - conditionPanel.Width;
             pingPanel.Dock = DockStyle.Left;
             pingPanel.Margin = Miyagi.Core.Padding.Zero;
             pingPanel.Padding = Miyagi.Core.Padding.Zero;
