@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Miyagi.Controls;
 using Miyagi.Core;
 using Miyagi.Events;
@@ -319,17 +320,7 @@ namespace Seltalia.Crazytv.MadGui
                     // Checkbox i maps to the i-th station in Stations order, skipping the local
                     // player's station.
                     Station localStation = ClientMain.App.gameState.GetLocalPlayer().Station;
-                    Station targetStation = null;
-                    for (int s = 0, rival = 0; s < ClientMain.App.gameState.Stations.Count; s++)
-                    {
-                        if (ClientMain.App.gameState.Stations[s] == localStation)
-                            continue;
-                        if (rival++ == i)
-                        {
-                            targetStation = ClientMain.App.gameState.Stations[s];
-                            break;
-                        }
-                    }
+                    Station targetStation = ClientMain.App.gameState.Stations.Where(s => s != localStation).ElementAt(i);
                     // Only the first checked rival is targeted. At most one sabotage message is
                     // sent per press.
                     Dispatcher.Dispatch(new TriggerSabotageSingleplayerMessage(sabotage.ObjectId, targetStation.ObjectId));
