@@ -359,6 +359,20 @@ namespace Seltalia.Crazytv.Rendering
         }
 
         /// <summary>
+        /// A snapshot of the node's derived position, orientation and scale.
+        /// </summary>
+        private static MultiNodeTransformProxy DerivedTransformOf(SceneNode node)
+        {
+            MultiNodeTransformProxy world = new MultiNodeTransformProxy();
+
+            world.Position = node._getDerivedPosition();
+            world.Orientation = node._getDerivedOrientation();
+            world.Scale = node._getDerivedScale();
+
+            return world;
+        }
+
+        /// <summary>
         /// The parent scene node. Used for non-attached objects; can be used all the time to build up
         /// a graphical hierarchy (eg. a weapon mesh can be attached to a mamba's head mesh)
         ///
@@ -380,13 +394,7 @@ namespace Seltalia.Crazytv.Rendering
                 {
                     if (value != null)
                     {
-                        MultiNodeTransformProxy world = new MultiNodeTransformProxy();
-
-                        world.Position = value._getDerivedPosition();
-                        world.Orientation = value._getDerivedOrientation();
-                        world.Scale = value._getDerivedScale();
-
-                        parentChildWorldTransformProxy.ParentWorldTransform = world;
+                        parentChildWorldTransformProxy.ParentWorldTransform = DerivedTransformOf(value);
                     }
                     else
                     {
@@ -447,13 +455,7 @@ namespace Seltalia.Crazytv.Rendering
                     // WorldPosition follows the parent again.
                     if (parentSceneNode != null)
                     {
-                        MultiNodeTransformProxy world = new MultiNodeTransformProxy();
-
-                        world.Position = parentSceneNode._getDerivedPosition();
-                        world.Orientation = parentSceneNode._getDerivedOrientation();
-                        world.Scale = parentSceneNode._getDerivedScale();
-
-                        parentChildWorldTransformProxy.ParentWorldTransform = world;
+                        parentChildWorldTransformProxy.ParentWorldTransform = DerivedTransformOf(parentSceneNode);
                     }
                     activeWorldTransformKey = directWorldTransformProxy.Remove(activeWorldTransformKey);
                     activeWorldTransformKey = parentChildWorldTransformProxy.Add(activeWorldTransformProxy);
