@@ -30,8 +30,19 @@ namespace Seltalia.Crazytv.GameActions.ClientToServer
 
             GameObject item = gameState.GetObject(this.ItemId);
             var toBuilding = (INamedSlotContainer)gameState.GetObject(ToId.ownerId);
+            var fromBuilding = this.FromId == null ? null : gameState.GetObject(FromId.ownerId);
+            // No copy comes from or goes into another player's station or avatar, and one from the
+            // player's own must name an item that its slot holds.
+            if (IsOtherPlayers(toBuilding, station, avatar) || IsOtherPlayers(fromBuilding, station, avatar)
+                || ((fromBuilding is Station || fromBuilding is Avatar) && !((INamedSlotContainer)fromBuilding).GetSlot(FromId.dragDropName).ToObjectIdCollection().Contains(this.ItemId)))
+                return;
             var toContainer = toBuilding.GetSlot(ToId.dragDropName);
             bool added = this.AddToDestination(toContainer, item);
+        }
+
+        private static bool IsOtherPlayers(object owner, Station station, Avatar avatar)
+        {
+            return (owner is Station && owner != station) || (owner is Avatar && owner != avatar);
         }
 
         protected bool AddToDestination(IGameObjectContainer to, GameObject item)
