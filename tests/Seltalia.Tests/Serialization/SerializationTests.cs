@@ -34,6 +34,7 @@ namespace Seltalia.Tests.Serialization
         public Quaternion Orientation;
         public Slot Slot;
         public double Budget; // double has no serializer of its own: GenericSerializer takes it
+        public Tuple<string, int> Top;
         public object Anything;
         public Action OnChanged;
         [NonSerialized] public int Loaded;
@@ -93,6 +94,7 @@ namespace Seltalia.Tests.Serialization
                 Orientation = new Quaternion(0.5f, 0.5f, -0.5f, 0.5f),
                 Slot = new Slot { Hour = 20, Channel = Channel.Sports, Pos = new Vector3(4, 5, 6) },
                 Budget = 1234.5, Anything = new Boss { Name = "Cy", Salary = 99.5, Friend = writer },
+                Top = Tuple.Create("news", 3),
             };
             s.OnChanged = owner.Greet;
 
@@ -110,6 +112,7 @@ namespace Seltalia.Tests.Serialization
             Assert.Equal(s.Orientation, r.Orientation);
             Assert.Equal(s.Slot, r.Slot);
             Assert.Equal(1234.5, r.Budget);
+            Assert.Equal(Tuple.Create("news", 3), r.Top);
             Assert.Null(r.Nobody);
             Boss boss = Assert.IsType<Boss>(r.Anything);
             Assert.Equal(99.5, boss.Salary);
@@ -128,6 +131,7 @@ namespace Seltalia.Tests.Serialization
             Assert.Null(r.Staff);
             Assert.Null(r.Ratings);
             Assert.Null(r.Anything);
+            Assert.Null(r.Top);
             Assert.Null(r.OnChanged);
             Assert.Null(RoundTrip<Station>(null, form));
         }
