@@ -98,11 +98,11 @@ namespace Seltalia.Crazytv.GameState
             float maxChange = table.GetFloat( "max_change", id );
             DailyEvent daily = new DailyEvent( id, table.GetFloat( "min_change", id ), maxChange, cats );
 
-            // Keeps the highest max_change across all events. It is static, so it is shared by all
-            // managers and is never lowered.
-            if ( maxChange > maxMultiplier )
+            // Keeps the highest multiplier an event can roll, 1 plus its max_change, across all
+            // events. It is static, so it is shared by all managers and is never lowered.
+            if ( 1f + maxChange > maxMultiplier )
             {
-               maxMultiplier = maxChange;
+               maxMultiplier = 1f + maxChange;
             }
 
             this.allEvents.Add( table.GetInt( "weight", id ), daily );
@@ -170,8 +170,8 @@ namespace Seltalia.Crazytv.GameState
       {
          if ( useMaxMultiplier )
          {
-            // Uses the largest max_change as the whole factor, e.g. 0.5 times 200 gives 100, not
-            // 1.5 times.
+            // Uses the largest multiplier any event can roll, e.g. a max_change of 0.5 gives 1.5
+            // times 200, 300.
             data[techLevelIndex, ac] = (int)( count * maxMultiplier );
             return;
          }

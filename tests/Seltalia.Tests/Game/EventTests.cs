@@ -150,6 +150,15 @@ namespace Seltalia.Tests.Game
                     Click(c => c.Name != null && c.Name.EndsWith("_CloseButton") && c.TopLevelControl == ClientMain.ModeGame.BalanceSheet);
                     True(GameDriver.OnGameThread(() => !ClientMain.ModeGame.BalanceSheet.Visible), "the balance sheet closed by its button");
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Seltalia.Crazytv.GameState.Game.Instance.DailyEvents.TodaysEvent.StringID.StartsWith("daily_event_")), "a daily event of the table");
+                    // The schedule slot overlay's pool at the largest daily-event boost is no smaller than today's.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        WatchData max = new WatchData(), today = new WatchData();
+                        Seltalia.Crazytv.GameState.Game.Instance.DailyEvents.ResetWatcherPool(max, true);
+                        Seltalia.Crazytv.GameState.Game.Instance.DailyEvents.ResetWatcherPool(today);
+                        foreach (AudienceCategory ac in Seltalia.Crazytv.GameState.Game.Instance.DailyEvents.TodaysEvent.Audiences)
+                            True(max.GetCountOf(0, ac) >= today.GetCountOf(0, ac), ac + " at the largest boost");
+                    });
 
                     // Mission win "rise(money 1500000)", parsed by ConditionParser from
                     // init_level_conditions: money given as the game's debug cheat sends it, at
