@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using Seltalia.Crazytv.GameState.GameEvents.Parameters;
+using Seltalia.Crazytv.GameSystem.Network.Serializers;
 
 namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 {
@@ -60,6 +62,18 @@ namespace Seltalia.Crazytv.GameState.GameEvents.Conditions
 		{
 			return ( workerCount == 255 || workerCount == ( condition as Condition_Employ ).workerCount ) &&
 				   base.CheckCondition( condition );
+		}
+
+		protected override void Serializing( BinaryWriter outStream )
+		{
+			Factory<byte>.Get().SerializeComplete( workerCount, outStream );
+			base.Serializing( outStream );
+		}
+
+		protected override void Deserializing( BinaryReader inStream )
+		{
+			workerCount = Factory<byte>.Get().Deserialize( inStream );
+			base.Deserializing( inStream );
 		}
 	}
 }
