@@ -41,8 +41,6 @@ namespace Seltalia.Crazytv.GameState.Pathfinding
             {
                 path.Serialize(outStream);
             }
-            // Writers put the path before the base data, but the reader takes the base data first.
-            // Both orders must stay as they are together.
             base.NetClass_SerializeComplete(outStream);
         }
 
@@ -60,7 +58,6 @@ namespace Seltalia.Crazytv.GameState.Pathfinding
 
         protected override void NetClass_Deserialize(BinaryReader inStream)
         {
-            base.NetClass_Deserialize(inStream);
             byte isNull = GameSystem.Network.Serializers.Factory<byte>.Get().Deserialize(inStream);
             if (isNull == 1)
             {
@@ -70,6 +67,7 @@ namespace Seltalia.Crazytv.GameState.Pathfinding
             {
                 path = new PathObject(inStream);
             }
+            base.NetClass_Deserialize(inStream);
         }
     }
 }
