@@ -202,11 +202,11 @@ namespace Seltalia.Crazytv.MadGui
 
 			if (e.Effects == DragDropEffects.None)
 			{
-				GuiManager.Singleton.Cursor.ActiveCursor = CursorType.Move;
+				GuiManager.Singleton.Cursor.ActiveCursor = CursorType.ForbiddenMove;
 			}
 			else
 			{
-				GuiManager.Singleton.Cursor.ActiveCursor = CursorType.ForbiddenMove;
+				GuiManager.Singleton.Cursor.ActiveCursor = CursorType.Move;
 			}
 		}
 		/// <summary>

@@ -31,8 +31,8 @@ namespace Seltalia.Crazytv.MadGui
         }
 
         /// <summary>
-        /// Back to the cursor of a drag that is over no target (as DragDropData.Enter sets for a
-        /// refused target).
+        /// Back to the cursor of a drag that is over no target (as DragDropData.Enter sets for an
+        /// accepted target).
         /// </summary>
         public static void DragLeave_RestoreCursor()
         {

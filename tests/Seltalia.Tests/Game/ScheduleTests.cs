@@ -69,8 +69,8 @@ namespace Seltalia.Tests.Game
         }
 
         // Drags from one control onto another (at a fraction of its height) through the window's mouse
-        // handlers, as the form hands them on.
-        private static void Drag(Func<BaseControl> from, Func<BaseControl> to, float down = 0.5f)
+        // handlers, as the form hands them on; a given cursor is checked over the target before the release.
+        private static void Drag(Func<BaseControl> from, Func<BaseControl> to, float down = 0.5f, CursorType? cursor = null)
         {
             GameDriver.OnGameThread(() =>
             {
@@ -80,6 +80,8 @@ namespace Seltalia.Tests.Game
                 ClientMain.ModeProxy.MouseMove(at(a, MouseButtons.None, 0.5f), 0, 0);
                 ClientMain.ModeProxy.MouseDown(at(a, MouseButtons.Left, 0.5f));
                 ClientMain.ModeProxy.MouseMove(at(b, MouseButtons.Left, down), 0, 0);
+                if (cursor != null)
+                    Is(cursor, GuiManager.Singleton.Cursor.ActiveCursor, "the cursor over the target");
                 ClientMain.ModeProxy.MouseUp(at(b, MouseButtons.Left, down));
             });
             GameDriver.Frames(3);
@@ -163,9 +165,11 @@ namespace Seltalia.Tests.Game
                     // the archive onto free slots at 14:00 and 16:00, the ad onto the movie.
                     GameDriver.OnGameThread(() => ClientMain.ModeGame.ShowRoomPopup(Mine.Floor.GetRandomRoom("executive"), false));
                     GameDriver.Frames(2);
-                    Drag(Archived<Movie>, () => Named("_EmptySlot0"));
+                    Drag(Archived<Movie>, () => Named("_EmptySlot0"), cursor: CursorType.Move);
                     Drag(Archived<Show>, () => Named("_EmptySlot4"));
                     GameDriver.WaitFor(() => Scheduled() == "0 4 Movie ;4 3 Show ", "the movie and the show in the schedule");
+                    // The archive refuses a scheduled telecast dragged back onto it.
+                    Drag(() => Named("_Scheduled_Icon"), Archived<Series>, cursor: CursorType.ForbiddenMove);
                     Click(c => c.Name != null && c.Name.EndsWith("_ArchivePanel_MenubarUp_ArrowRight"));
                     Drag(() => Named("ArchivePanel" + Mine.ArchiveAdvertisingContracts[0].ObjectId + "_Icon"), () => Named("_" + Mine.ArchiveTelecasts.First(t => t is Movie).ObjectId + "_Scheduled_PublicityIcon"));
                     GameDriver.WaitFor(() => Scheduled() == "0 4 Movie ad_category_1;4 3 Show ", "the movie with the ad and the show in the schedule");
