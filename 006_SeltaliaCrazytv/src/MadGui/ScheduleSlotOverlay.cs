@@ -244,10 +244,10 @@ namespace Seltalia.Crazytv.MadGui
                 Text = Loc.ConstructedLocaleText("overlay_audience_{0}_name", category.ToString())
             };
 
-            // valuePanel and iconPanel are added before the Fill label, whichever order the layout
-            // applies.
-            audiencePanel.Controls.Add(valuePanel);
+            // The Fill label is added before valuePanel and iconPanel; docking runs from the last
+            // added, so the label takes only the room the two leave between them.
             audiencePanel.Controls.Add(audienceName);
+            audiencePanel.Controls.Add(valuePanel);
             audiencePanel.Controls.Add(iconPanel);
             return audiencePanel;
         }

@@ -173,6 +173,18 @@ namespace Seltalia.Tests.Game
                     Click(c => c.Name != null && c.Name.EndsWith("_ArchivePanel_MenubarUp_ArrowRight"));
                     Drag(() => Named("ArchivePanel" + Mine.ArchiveAdvertisingContracts[0].ObjectId + "_Icon"), () => Named("_" + Mine.ArchiveTelecasts.First(t => t is Movie).ObjectId + "_Scheduled_PublicityIcon"));
                     GameDriver.WaitFor(() => Scheduled() == "0 4 Movie ad_category_1;4 3 Show ", "the movie with the ad and the show in the schedule");
+                    // The mouse on the show's time bulb shows the slot's overlay, where each audience row's
+                    // name lies between its icon and its values.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        var r = Named("_TimeBulb4").Rectangle;
+                        GameDriver.MouseMove(ClientMain.ModeProxy, r.X + r.Width / 2, r.Y + r.Height / 2);
+                        var overlay = GuiManager.Singleton.Guis.Where(g => g.ToolTip != null && g.ToolTip.Window.Visible).SelectMany(g => g.ToolTip.Window.Controls).OfType<ScheduleSlotOverlay>().Single();
+                        Func<BaseControl, string, BaseControl> part = (row, end) => row.Controls.First(c => c.Name.EndsWith(end));
+                        Func<BaseControl, bool> isRow = c => c.Controls.Any(p => p.Name.EndsWith("_values"));
+                        True(Count(overlay, isRow) > 8, "audience rows in the overlay");
+                        Is(0, Count(overlay, row => isRow(row) && !(part(row, "_Icon").Rectangle.Right <= part(row, "_Title").Rectangle.X && part(row, "_Title").Rectangle.Right <= part(row, "_values").Rectangle.X)), "audience rows whose name overlaps its icon or values");
+                    });
                     Click(c => c.Name != null && c.Name.EndsWith("_ArchivePanel_MenubarUp_ArrowLeft"));
 
                     // On air at 14:00: the TV shows the movie with its audience.
