@@ -8,19 +8,18 @@ namespace Seltalia.Crazytv.MadGui
 {
     public class SharePopup : Popup
     {
+        private static readonly Padding TEXTPANEL_PADDING = new Padding(10);
         /// <summary>
         /// 215 pixels of content, plus the popup and text-panel horizontal paddings.
         /// </summary>
         private static readonly int WIDTH = 215+Popup.PADDING.Horizontal + TEXTPANEL_PADDING.Horizontal;
         /// <summary>
         /// 13 rows of 24 pixels, plus vertical paddings. Static initialisers run in textual order,
-        /// so TEXTPANEL_PADDING, declared below, is still default when WIDTH and HEIGHT are
-        /// computed.
+        /// so TEXTPANEL_PADDING is declared above WIDTH and HEIGHT.
         /// </summary>
         private static readonly int HEIGHT = 24*13+Popup.PADDING.Vertical + TEXTPANEL_PADDING.Vertical;
         private static readonly Size SIZE = new Size(WIDTH,HEIGHT);
 
-        private static readonly Padding TEXTPANEL_PADDING = new Padding(10);
         private const int TEXTPANEL_HEIGHT = 24;
 
         private const int TEXTPANEL_PADDING_ALL = 10;

@@ -136,6 +136,8 @@ namespace Seltalia.Tests.Game
                             True(label != null, "share label " + i++ + " of " + popup.Name + " " + string.Join(",", popup.Controls.Select(c => c.Name)));
                             Is(NumberUtils.FormatPercentage(s.Stats.MarketShare[1]), label.Text, "share of " + s.NameId);
                         }
+                        // The table's two columns share the 215 pixels of content that the popup is sized for.
+                        Is(215, Find(c => c.Name == popup.Name + "_player1").Width + Find(c => c.Name == popup.Name + "_yesterdayShare1").Width, "width of the share table's columns");
                     });
                     foreach (var shown in new[] { Tuple.Create(StatsPopupEnum.WatcherStats, typeof(WatchStatPopup)), Tuple.Create(StatsPopupEnum.MoneyStats, typeof(MoneyStatsPopup)), Tuple.Create(StatsPopupEnum.ImageStats, typeof(ImageStatsPopup)) })
                     {
