@@ -1344,10 +1344,8 @@ namespace Seltalia.Crazytv.MadGui
                 if (shownChannel.CurrentProgramDisregardingJammer != null)
                 {
                     var audiences = shownChannel.CurrentProgramDisregardingJammer.Telecast.TargetAudiences;
-                    // Walks every target audience of the programme with no cap, while
-                    // audience_labels holds only 3. A programme with more than 3 audiences would
-                    // index past the array; RefreshBottomBar caps its loop at the array length.
-                    for (int i = 0; i < audiences.Count; i++)
+                    // Only the first audiences that have a label are shown, as in RefreshBottomBar.
+                    for (int i = 0; i < Math.Min(audience_labels.Length, audiences.Count); i++)
                         audience_labels[i].Text = NumberUtils.FormatSpectators(
                             watchStats.GetCount(Game.Instance.Time.GetCurrentDayTimeData(), audiences[i]));
                 }

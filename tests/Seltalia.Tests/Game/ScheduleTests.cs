@@ -199,6 +199,15 @@ namespace Seltalia.Tests.Game
                         True(sound != null && sound.Playing && sound.Category == "tv", "the film's TV sound plays");
                         True(((Mogre.Camera)Field(Field(ClientMain.ModeGame.Tv, "sceneDisplay"), "camera")).Position != Mogre.Vector3.ZERO, "the film's camera on its track");
                     });
+                    // A programme with four target audiences: the TV's minute update fills its three labels.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        var audiences = Mine.Channels[0].CurrentProgram.Telecast.TargetAudiences;
+                        var added = Enum.GetValues(typeof(AudienceCategory)).Cast<AudienceCategory>().Where(c => !audiences.Contains(c)).Take(4 - audiences.Count).ToList();
+                        added.ForEach(audiences.Add);
+                        ClientMain.ModeGame.Tv.Update();
+                        added.ForEach(c => audiences.Remove(c));
+                    });
                     // A drop onto the running slot (the movie's first) is refused.
                     Drag(Archived<Series>, () => InPopup(c => c is ScheduledMovie), 0.1f);
                     GameDriver.Frames(5);
