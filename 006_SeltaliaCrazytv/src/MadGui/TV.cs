@@ -1138,11 +1138,13 @@ namespace Seltalia.Crazytv.MadGui
             genre.Visible = true;
             static_panel.MaterialSchemeName = STATIC_MATERIAL;
             awardsShowStarted = false;
-            // Disposes the awards film; programChanged then loads the regular film on a later
-            // update because lastProgram is unchanged.
+            // Disposes the awards film; programChanged then loads the film of the programme on
+            // air, which may be the same one as before the show.
             if (film != null)
                 film.Dispose();
             film = null;
+            if (lastChannel != null)
+                programChanged(lastChannel.CurrentProgramDisregardingJammer);
         }
 
         private void startNewsticker()

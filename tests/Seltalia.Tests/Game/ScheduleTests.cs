@@ -208,6 +208,12 @@ namespace Seltalia.Tests.Game
                         ClientMain.ModeGame.Tv.Update();
                         added.ForEach(c => audiences.Remove(c));
                     });
+                    // The awards show ends while the movie runs on: the TV plays the movie's film again.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        typeof(TV).GetMethod("endAwardsShow", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ClientMain.ModeGame.Tv, null);
+                        True(Field(ClientMain.ModeGame.Tv, "film") != null, "the movie's film after the awards show");
+                    });
                     // A drop onto the running slot (the movie's first) is refused.
                     Drag(Archived<Series>, () => InPopup(c => c is ScheduledMovie), 0.1f);
                     GameDriver.Frames(5);
