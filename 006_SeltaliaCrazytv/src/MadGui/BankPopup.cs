@@ -124,9 +124,8 @@ namespace Seltalia.Crazytv.MadGui
                 }
                 else
                 {
-                    // An increase reports the whole new next-period volume, not the difference,
-                    // with the flag false.
-                    message = new CallConditionEventMessage(new GameState.GameEvents.Conditions.Condition_Borrow(Game.Instance.GetLocalPlayer().Station.NextCreditVolume, false));
+                    // An increase reports the amount newly borrowed with the flag false.
+                    message = new CallConditionEventMessage(new GameState.GameEvents.Conditions.Condition_Borrow(Game.Instance.GetLocalPlayer().Station.NextCreditVolume - this.previousCreditVolume, false));
                 }
                 Dispatcher.Dispatch(message);
             }

@@ -1,12 +1,15 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Miyagi.Controls;
 using Miyagi.Core;
 using Seltalia.Crazytv;
 using Seltalia.Crazytv.Client;
 using Seltalia.Crazytv.GameActions.ClientToServer;
 using Seltalia.Crazytv.GameState;
+using Seltalia.Crazytv.GameState.GameEvents;
+using Seltalia.Crazytv.GameState.GameEvents.Conditions;
 using Seltalia.Crazytv.MadGui;
 using Xunit;
 using G = Seltalia.Crazytv.GameState.Game;
@@ -271,6 +274,28 @@ namespace Seltalia.Tests.Game
                     RunToDay(3);
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Station.CurrentInvestmentVolume) == 0, "the investment back");
                     Assert.Equal(investment / 50, GameDriver.OnGameThread(() => Station.Stats.StatsOfToday.Income[MoneyIncreaseReason.InterestYield]));
+
+                    // More credit on top of the first: closing the popup reports only the amount newly borrowed.
+                    int borrowed = 0;
+                    ConditionCollection probe;
+                    ConditionParser.TryParse("borrow()", out probe);
+                    probe.StatusChanged += (c, a) => borrowed = a.ConditionCompareObject.Info.Value;
+                    var events = (System.Collections.Generic.List<ConditionCollection>)typeof(ConditionListener).GetField("conditions", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .GetValue(typeof(GameEventManager.ServerEventManager).GetField("defaultEvents", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameEventManager.ServerInstance));
+                    GameDriver.OnGameThread(() => { lock (ClientMain.App.Server.gameState) events.Add(probe); });
+                    OpenRoom("bank");
+                    GameDriver.OnGameThread(() =>
+                    {
+                        Rectangle r = Find(c => c.Name.EndsWith("credit_bottomPanelcreditSlider_ProgressBar")).Rectangle;
+                        GuiManager.Singleton.InputManager.Click(r.X + r.Width * 3 / 4, r.Y + r.Height / 2);
+                    });
+                    GameDriver.Frames(2);
+                    Click(c => c.Name.EndsWith("credit_bottomPanel_cashRegister"));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Station.NextCreditVolume) > credit, "more credit");
+                    Click(c => c.Name.EndsWith("_CloseButton") && Under<BankPopup>(c));
+                    GameDriver.WaitFor(() => borrowed != 0, "the borrow event");
+                    GameDriver.OnGameThread(() => { lock (ClientMain.App.Server.gameState) events.Remove(probe); });
+                    Assert.Equal(GameDriver.OnGameThread(() => Station.NextCreditVolume) - credit, borrowed);
                 });
                 AssertLogClean(host);
             }
