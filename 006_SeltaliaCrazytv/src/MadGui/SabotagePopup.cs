@@ -264,6 +264,7 @@ namespace Seltalia.Crazytv.MadGui
             sabotage = (Sabotage)obj;
             sabotageIcon.MaterialSchemeName = sabotage.LogoMaterial;
             sabotageTitle.Text = sabotage.Title;
+            priceLabel.Text = NumberUtils.FormatMoney(sabotage.Price);
             // The effect duration and the defuse time go into the same TimeData slot. Both are
             // shown as minutes.
             duration.Time = new TimeData(0, sabotage.EffectDuration);

@@ -197,6 +197,7 @@ namespace Seltalia.Tests.Game
                         Drag(a, b);
                     });
                     GameDriver.Frames(2);
+                    GameDriver.OnGameThread(() => Is(NumberUtils.FormatMoney(Carried.Price), ((Label)Find(ClientMain.ModeGame.CurrentPopup, c => c.Name != null && c.Name.EndsWith("_priceLabel"))).Text, "the price in the slot"));
                     GameDriver.OnGameThread(() =>
                     {
                         Func<BaseControl, BaseControl> play = null;
