@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Seltalia.Util.Xml
 {
@@ -63,9 +64,9 @@ namespace Seltalia.Util.Xml
         public static float GetNodeValue(this XmlEditorNode node, float defaultValue)
         {
             float result;
-            // Inner text is parsed as-is, so surrounding whitespace handling follows TryParse in
-            // the current culture.
-            return float.TryParse(node.InnerText, out result) ? result : defaultValue;
+            // Inner text is parsed as-is with the invariant culture, so a dot is the decimal
+            // separator on every machine.
+            return float.TryParse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
         }
 
         public static int GetNodeValue(this XmlEditorNode node, int defaultValue)

@@ -126,6 +126,27 @@ namespace Seltalia.Tests.Util
         }
 
         [Fact]
+        public void StoredLocationReadsTheSameUnderADecimalCommaCulture()
+        {
+            var editor = new XmlEditor();
+            editor.LoadXml("<Location><Position>1.5,0,-2.25</Position><Orientation>3.1416</Orientation></Location>");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Mogre.Vector3 position = Mogre.Vector3.ZERO;
+                Mogre.Radian orientation = new Mogre.Radian(0);
+                editor.RootNode.GetContainedPositionAndOrientation(ref position, ref orientation);
+                Assert.Equal(new Mogre.Vector3(1.5f, 0, -2.25f), position);
+                Assert.Equal(3.1416f, orientation.ValueRadians);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void TimerMeasuresElapsedTime()
         {
             var timer = new Timer();

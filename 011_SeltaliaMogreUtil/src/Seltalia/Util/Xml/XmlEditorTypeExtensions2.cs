@@ -1,3 +1,4 @@
+using System.Globalization;
 using Mogre;
 using Seltalia.Util.Data;
 using Seltalia.Util.Xml;
@@ -36,17 +37,17 @@ namespace Seltalia.Util.Xml
         return defaultValue;
 
       float x;
-      // TryParse uses the current culture, so a comma decimal separator would clash with the comma
-      // split.
-      if (!float.TryParse(parts[0], out x))
+      // The parts are read with the invariant culture, so a dot is always the decimal separator
+      // and cannot clash with the comma split.
+      if (!float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x))
         return defaultValue;
 
       float y;
-      if (!float.TryParse(parts[1], out y))
+      if (!float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
         return defaultValue;
 
       float z;
-      if (!float.TryParse(parts[2], out z))
+      if (!float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z))
         return defaultValue;
 
       return new Vector3(x, y, z);
