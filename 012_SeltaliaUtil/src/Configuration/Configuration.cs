@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.IO;
 using System.Drawing;
+using System.Globalization;
 using System.Text;
 using Seltalia.Util.Text;
 using Seltalia.Util.LogSystem;
@@ -102,8 +103,8 @@ namespace Seltalia.Util.Configuration
 				}
 				set
 				{
-					// With no serializer, ToString uses the current culture, as do int.Parse and
-					// float.Parse, so values round-trip on the same machine.
+					// With no serializer, ToString uses the current culture, as does int.Parse, so
+					// values round-trip on the same machine.
 					parent[key] = serializer != null ? serializer(value) : value.ToString();
 				}
 			}
@@ -619,7 +620,7 @@ namespace Seltalia.Util.Configuration
 
 		public IConfigurationTypeAccessor<float> Float
 		{
-			get { return As(float.Parse, null); }
+			get { return As(s => float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture), f => f.ToString(CultureInfo.InvariantCulture)); }
 		}
 
 		public IConfigurationTypeAccessor<bool> Bool
@@ -712,9 +713,9 @@ namespace Seltalia.Util.Configuration
 
 		private static string IntArraySerializer(int[] p) { return TextUtil.ArraySerializer(p, VALUE_SEPERATOR_JOIN_STRING, i => i.ToString()); }
 
-		private static float[] FloatArrayParser(string value) { return TextUtil.ArrayParser(value, VALUE_SEPERATOR_CHARS, float.Parse); }
+		private static float[] FloatArrayParser(string value) { return TextUtil.ArrayParser(value, VALUE_SEPERATOR_CHARS, s => float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture)); }
 
-		private static string FloatArraySerializer(float[] p) { return TextUtil.ArraySerializer(p, VALUE_SEPERATOR_JOIN_STRING, f => f.ToString()); }
+		private static string FloatArraySerializer(float[] p) { return TextUtil.ArraySerializer(p, VALUE_SEPERATOR_JOIN_STRING, f => f.ToString(CultureInfo.InvariantCulture)); }
 
 		public delegate T Parser<T>(string s);
 

@@ -50,6 +50,27 @@ namespace Seltalia.Tests.Util
         }
 
         [Fact]
+        public void ConfigurationFloatsReadAndRoundTripTheSameUnderADecimalCommaCulture()
+        {
+            string main = Write("main.cfg", "Audio.Volume.master = 0.5\n");
+            string user = Path.Combine(dir, "user.cfg");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var config = new Configuration(main, user);
+                Assert.Equal(0.5f, config.Float["Audio.Volume.master"]);
+                config.Float["Audio.Volume.master"] = 0.25f;
+                config.Save();
+                Assert.Equal(0.25f, new Configuration(main, user).Float["Audio.Volume.master"]);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void TableLoadsTypedCellsByNameAndRefusesAMalformedLine()
         {
             string csv = Write("rooms.csv", "id,cost,factor,enabled,label\nstudio,100,1.5,true,\"a, b\"\n\noffice,20,2,false,\n");
