@@ -225,12 +225,12 @@ namespace Seltalia.Util.Text
                 }
                 // The map is copied and swapped in under the lock rather than changed in place.
                 // Readers doing TryGetValue without the lock therefore always see a complete
-                // dictionary. If another thread cached the same pattern first, map.Add throws on
-                // the duplicate key.
+                // dictionary. If another thread cached the same pattern first, its equal list is
+                // replaced.
                 lock (SYNCH)
                 {
                     Dictionary<string, List<string>> map = new Dictionary<string, List<string>>(regexpatternToKeys);
-                    map.Add(regexPattern, allKeys);
+                    map[regexPattern] = allKeys;
                     System.Threading.Thread.MemoryBarrier();
                     regexpatternToKeys = map;
                 }

@@ -110,6 +110,33 @@ namespace Seltalia.Tests.Util
         }
 
         [Fact]
+        public void LocalizationDrawsTheSameNewPatternFromManyThreadsAtOnce()
+        {
+            var loc = new Localization("en");
+            loc.Load(Write("texts-en.csv", "ID,en\nname_1,Anna\nname_2,Bob\n"));
+            var failures = new System.Collections.Concurrent.ConcurrentBag<Exception>();
+            for (int round = 0; round < 20; round++)
+            {
+                string pattern = "^name_\\d+$|^round" + round;
+                var start = new System.Threading.Barrier(8);
+                var threads = new List<System.Threading.Thread>();
+                for (int t = 0; t < 8; t++)
+                {
+                    var thread = new System.Threading.Thread(() =>
+                    {
+                        start.SignalAndWait();
+                        try { loc.GetRandom(pattern); }
+                        catch (Exception e) { failures.Add(e); }
+                    });
+                    threads.Add(thread);
+                    thread.Start();
+                }
+                threads.ForEach(thread => thread.Join());
+            }
+            Assert.Empty(failures);
+        }
+
+        [Fact]
         public void LogLinesReachAWriterUpToItsLevel()
         {
             var writer = new StringWriter();
