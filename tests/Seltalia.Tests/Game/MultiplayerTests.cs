@@ -187,6 +187,28 @@ namespace Seltalia.Tests.Game
 
         private static long ServerTime() { return GameDriver.OnGameThread(() => ClientMain.App.Server.gameState.Time.GameTime); }
 
+        // A message in the formatter's form is read with the game's own types only: an object of another type is not built.
+        [Fact]
+        public void TheServerBuildsNoOtherObjectFromAFormatterMessage()
+        {
+            using (var host = new GameHost())
+            {
+                host.Run(() =>
+                {
+                    GameDriver.OnGameThread(() => ClientMain.App.StartSingleplayerGame(new Seltalia.Crazytv.GameState.GameSettings("tutorial_0", Seltalia.Crazytv.GameState.GameSettings.DifficultyEnum.Easy)));
+                    GameDriver.WaitFor(InGame, "ModeGame");
+                    int built = Seltalia.Tests.Serialization.Stranger.Built;
+                    var stream = new MemoryStream();
+                    stream.WriteByte((byte)MessageIDEnum.NetSerialized);
+                    new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new Seltalia.Tests.Serialization.Stranger());
+                    GameDriver.OnGameThread(() => ClientMain.App.SendToServer(stream.ToArray()));
+                    Send(new ChangeSpeedMessage(3));
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.Server.gameState.Time.ScaleFactor) == 3f, "the next message");
+                    Assert.Equal(built, Seltalia.Tests.Serialization.Stranger.Built);
+                });
+            }
+        }
+
         [Fact]
         public void TheKitchenSpeedsUpBothAndADroppedPlayerPausesTheGameUntilHeRejoins()
         {

@@ -54,6 +54,14 @@ namespace Seltalia.Tests.Serialization
         public override void DeserializeXml(ref Token inoutValue, XmlEditorNode rootNode, SerializationContext context) { DeserializeRefXml(ref inoutValue, rootNode, context); }
     }
 
+    // Not one of the game's types: each copy that a formatter builds counts in Built.
+    [Serializable]
+    public class Stranger
+    {
+        public static int Built;
+        [System.Runtime.Serialization.OnDeserialized] private void Counted(System.Runtime.Serialization.StreamingContext context) { Built++; }
+    }
+
     public class SerializationTests
     {
         // As SaveGameManager.SaveXml/LoadXml: one context with references on, gzip file in between.

@@ -1,6 +1,8 @@
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using Seltalia.Crazytv.GameSystem.Network.Serializers;
+using Seltalia.Util.Collections;
+using Seltalia.Util.Reflection;
 
 namespace Seltalia.Crazytv.GameActions.ClientToServer
 {
@@ -33,6 +35,7 @@ namespace Seltalia.Crazytv.GameActions.ClientToServer
                 case MessageIDEnum.NetSerialized:
                     {
                         BinaryFormatter formatter = new BinaryFormatter();
+                        formatter.Binder = new AssemblyTypesBinder(false, typeof(Message).Assembly, typeof(PackedBytes64).Assembly);
                         return (Message)formatter.Deserialize(inStream.BaseStream);
                     }
 				case MessageIDEnum.AbortResearch: return Factory<AbortResearchMessage>.Get().Deserialize(inStream);
