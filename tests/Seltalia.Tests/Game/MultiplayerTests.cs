@@ -187,6 +187,26 @@ namespace Seltalia.Tests.Game
 
         private static long ServerTime() { return GameDriver.OnGameThread(() => ClientMain.App.Server.gameState.Time.GameTime); }
 
+        // The popup type that the server sends reads back; a value of another type in its place is not built.
+        [Fact]
+        public void AClosePopupMessageReadsAPopupTypeAndBuildsNoOtherValue()
+        {
+            int built = Seltalia.Tests.Serialization.Stranger.Built;
+            var stream = new MemoryStream();
+            new Seltalia.Crazytv.GameActions.ServerToClient.ClosePopupMessage(typeof(ElevatorPopup)).Serialize(new BinaryWriter(stream));
+            stream.Position = 0;
+            new Seltalia.Crazytv.GameActions.ServerToClient.ClosePopupMessage().Deserialize(new BinaryReader(stream));
+            var payload = new MemoryStream();
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(payload, new Seltalia.Tests.Serialization.Stranger());
+            stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write((int)payload.Length);
+            writer.Write(payload.ToArray());
+            stream.Position = 0;
+            Assert.ThrowsAny<Exception>(() => new Seltalia.Crazytv.GameActions.ServerToClient.ClosePopupMessage().Deserialize(new BinaryReader(stream)));
+            Assert.Equal(built, Seltalia.Tests.Serialization.Stranger.Built);
+        }
+
         // A message in the formatter's form is read with the game's own types only: an object of another type is not built.
         [Fact]
         public void TheServerBuildsNoOtherObjectFromAFormatterMessage()

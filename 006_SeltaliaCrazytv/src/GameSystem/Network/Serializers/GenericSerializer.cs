@@ -1,6 +1,8 @@
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using Seltalia.Util;
+using Seltalia.Util.Collections;
+using Seltalia.Util.Reflection;
 
 namespace Seltalia.Crazytv.GameSystem.Network.Serializers
 {
@@ -22,6 +24,7 @@ namespace Seltalia.Crazytv.GameSystem.Network.Serializers
         public override void Deserialize(ref T inoutValue, BinaryReader inStream)
         {
             BinaryFormatter b = new BinaryFormatter();
+            b.Binder = new AssemblyTypesBinder(typeof(T) == typeof(System.Type), typeof(GenericSerializer<T>).Assembly, typeof(PackedBytes64).Assembly);
             byte[] data = inStream.ReadBytes(inStream.ReadInt32());
 
             MemoryStream ms = new MemoryStream(data);
