@@ -448,6 +448,7 @@ namespace Seltalia.MudTV.AseParser
             using (var outStream = new FileStream(filename, FileMode.Open, FileAccess.Read))
             {
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
+                binaryFormatter.Binder = new Person.PersonInfoBinder();
 
                 filmInfo = (FilmInfo)binaryFormatter.Deserialize(outStream);
             }

@@ -1512,8 +1512,8 @@ namespace Seltalia.MudTV.AseParser
 			return personInfo;
 		}
 
-		// Only lets the person description types through when reading binary files
-		private sealed class PersonInfoBinder : SerializationBinder
+		// Only lets the person and produced-film description types through when reading binary files
+		internal sealed class PersonInfoBinder : SerializationBinder
 		{
 			public override Type BindToType(string assemblyName, string typeName)
 			{
@@ -1529,7 +1529,7 @@ namespace Seltalia.MudTV.AseParser
 			{
 				if (type.IsArray)
 					return IsAllowed(type.GetElementType());
-				if (type.IsPrimitive || type == typeof(string) || type == typeof(PersonInfo))
+				if (type.IsPrimitive || type == typeof(string) || type == typeof(PersonInfo) || type == typeof(Film.FilmInfo) || type == typeof(Film.FilmSceneInfo))
 					return true;
 				if (type.IsEnum)
 					return type.DeclaringType == typeof(PersonManager);

@@ -262,5 +262,17 @@ namespace Seltalia.Tests.AseParser
             Array.Copy(data, start, r, 0, length);
             return r;
         }
+
+        // A produced-film file is read as the film description only: an object of another type is not built.
+        [Fact]
+        public void ProducedFilmFileBuildsNoOtherObject()
+        {
+            int built = Seltalia.Tests.Serialization.Stranger.Built;
+            string path = Path.Combine(folder, "other.producedfilm");
+            using (var stream = File.Create(path))
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new Seltalia.Tests.Serialization.Stranger());
+            Assert.ThrowsAny<Exception>(() => Film.loadProducedFilmInfo(path, true, false));
+            Assert.Equal(built, Seltalia.Tests.Serialization.Stranger.Built);
+        }
     }
 }
