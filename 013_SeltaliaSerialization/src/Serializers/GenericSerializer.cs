@@ -2,6 +2,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using Seltalia.Serialization.Engine;
 using Seltalia.Serialization;
+using Seltalia.Util.Reflection;
 using Seltalia.Util.Xml;
 
 namespace Seltalia.Serialization.Serializers
@@ -24,6 +25,7 @@ namespace Seltalia.Serialization.Serializers
         public override void Deserialize(ref T inoutValue, BinaryReader inStream, SerializationContext context)
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new AssemblyTypesBinder(false);
             byte[] buffer = inStream.ReadBytes(inStream.ReadInt32());
             MemoryStream memoryStream = new MemoryStream(buffer);
 
@@ -50,6 +52,7 @@ namespace Seltalia.Serialization.Serializers
                 return;
             }
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new AssemblyTypesBinder(false);
             MemoryStream memoryStream = new MemoryStream(System.Convert.FromBase64String(value));
             inoutValue = (T)formatter.Deserialize(memoryStream);
         }

@@ -144,6 +144,25 @@ namespace Seltalia.Tests.Serialization
             Assert.Null(RoundTrip<Station>(null, form));
         }
 
+        // double goes through the binary formatter; a value of another type in its place is not built.
+        [Fact]
+        public void FormatterValueOfAnotherTypeIsNotBuilt()
+        {
+            int built = Stranger.Built;
+            var payload = new MemoryStream();
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(payload, new Stranger());
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write((int)payload.Length);
+            writer.Write(payload.ToArray());
+            stream.Position = 0;
+            Assert.ThrowsAny<Exception>(() => Factory<double>.Get().Deserialize(new BinaryReader(stream), new SerializationContext("Load")));
+            XmlEditorNode node = new XmlEditorNode("Budget", null);
+            node.AppendAttribute(new XmlEditorAttribute("V", Convert.ToBase64String(payload.ToArray())));
+            Assert.ThrowsAny<Exception>(() => Factory<double>.Get().DeserializeXml(node, new SerializationContext("Load")));
+            Assert.Equal(built, Stranger.Built);
+        }
+
         [Fact]
         public void XmlOnlyCustomSerializerKeepsSharingAndRefusesBinary()
         {
