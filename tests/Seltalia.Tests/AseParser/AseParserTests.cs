@@ -269,8 +269,7 @@ namespace Seltalia.Tests.AseParser
         {
             int built = Seltalia.Tests.Serialization.Stranger.Built;
             string path = Path.Combine(folder, "other.producedfilm");
-            using (var stream = File.Create(path))
-                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new Seltalia.Tests.Serialization.Stranger());
+            File.WriteAllBytes(path, Seltalia.Tests.Serialization.Stranger.Formatted());
             Assert.ThrowsAny<Exception>(() => Film.loadProducedFilmInfo(path, true, false));
             Assert.Equal(built, Seltalia.Tests.Serialization.Stranger.Built);
         }

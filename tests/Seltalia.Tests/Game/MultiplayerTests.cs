@@ -196,14 +196,7 @@ namespace Seltalia.Tests.Game
             new Seltalia.Crazytv.GameActions.ServerToClient.ClosePopupMessage(typeof(ElevatorPopup)).Serialize(new BinaryWriter(stream));
             stream.Position = 0;
             new Seltalia.Crazytv.GameActions.ServerToClient.ClosePopupMessage().Deserialize(new BinaryReader(stream));
-            var payload = new MemoryStream();
-            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(payload, new Seltalia.Tests.Serialization.Stranger());
-            stream = new MemoryStream();
-            var writer = new BinaryWriter(stream);
-            writer.Write((int)payload.Length);
-            writer.Write(payload.ToArray());
-            stream.Position = 0;
-            Assert.ThrowsAny<Exception>(() => new Seltalia.Crazytv.GameActions.ServerToClient.ClosePopupMessage().Deserialize(new BinaryReader(stream)));
+            Assert.ThrowsAny<Exception>(() => new Seltalia.Crazytv.GameActions.ServerToClient.ClosePopupMessage().Deserialize(new BinaryReader(Seltalia.Tests.Serialization.Stranger.Framed())));
             Assert.Equal(built, Seltalia.Tests.Serialization.Stranger.Built);
         }
 
@@ -218,10 +211,8 @@ namespace Seltalia.Tests.Game
                     GameDriver.OnGameThread(() => ClientMain.App.StartSingleplayerGame(new Seltalia.Crazytv.GameState.GameSettings("tutorial_0", Seltalia.Crazytv.GameState.GameSettings.DifficultyEnum.Easy)));
                     GameDriver.WaitFor(InGame, "ModeGame");
                     int built = Seltalia.Tests.Serialization.Stranger.Built;
-                    var stream = new MemoryStream();
-                    stream.WriteByte((byte)MessageIDEnum.NetSerialized);
-                    new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new Seltalia.Tests.Serialization.Stranger());
-                    GameDriver.OnGameThread(() => ClientMain.App.SendToServer(stream.ToArray()));
+                    byte[] message = new[] { (byte)MessageIDEnum.NetSerialized }.Concat(Seltalia.Tests.Serialization.Stranger.Formatted()).ToArray();
+                    GameDriver.OnGameThread(() => ClientMain.App.SendToServer(message));
                     Send(new ChangeSpeedMessage(3));
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => ClientMain.App.Server.gameState.Time.ScaleFactor) == 3f, "the next message");
                     Assert.Equal(built, Seltalia.Tests.Serialization.Stranger.Built);

@@ -60,6 +60,26 @@ namespace Seltalia.Tests.Serialization
     {
         public static int Built;
         [System.Runtime.Serialization.OnDeserialized] private void Counted(System.Runtime.Serialization.StreamingContext context) { Built++; }
+
+        // A Stranger in the binary formatter's bytes.
+        public static byte[] Formatted()
+        {
+            var payload = new MemoryStream();
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(payload, new Stranger());
+            return payload.ToArray();
+        }
+
+        // As the formatter fallback serializers write a value: its length, then the formatter's bytes.
+        public static MemoryStream Framed()
+        {
+            byte[] payload = Formatted();
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write(payload.Length);
+            writer.Write(payload);
+            stream.Position = 0;
+            return stream;
+        }
     }
 
     public class SerializationTests
@@ -149,16 +169,9 @@ namespace Seltalia.Tests.Serialization
         public void FormatterValueOfAnotherTypeIsNotBuilt()
         {
             int built = Stranger.Built;
-            var payload = new MemoryStream();
-            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(payload, new Stranger());
-            var stream = new MemoryStream();
-            var writer = new BinaryWriter(stream);
-            writer.Write((int)payload.Length);
-            writer.Write(payload.ToArray());
-            stream.Position = 0;
-            Assert.ThrowsAny<Exception>(() => Factory<double>.Get().Deserialize(new BinaryReader(stream), new SerializationContext("Load")));
+            Assert.ThrowsAny<Exception>(() => Factory<double>.Get().Deserialize(new BinaryReader(Stranger.Framed()), new SerializationContext("Load")));
             XmlEditorNode node = new XmlEditorNode("Budget", null);
-            node.AppendAttribute(new XmlEditorAttribute("V", Convert.ToBase64String(payload.ToArray())));
+            node.AppendAttribute(new XmlEditorAttribute("V", Convert.ToBase64String(Stranger.Formatted())));
             Assert.ThrowsAny<Exception>(() => Factory<double>.Get().DeserializeXml(node, new SerializationContext("Load")));
             Assert.Equal(built, Stranger.Built);
         }

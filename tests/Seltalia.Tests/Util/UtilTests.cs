@@ -54,15 +54,24 @@ namespace Seltalia.Tests.Util
         {
             string main = Write("main.cfg", "Audio.Volume.master = 0.5\n");
             string user = Path.Combine(dir, "user.cfg");
-            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-            try
+            UnderDecimalComma(() =>
             {
                 var config = new Configuration(main, user);
                 Assert.Equal(0.5f, config.Float["Audio.Volume.master"]);
                 config.Float["Audio.Volume.master"] = 0.25f;
                 config.Save();
                 Assert.Equal(0.25f, new Configuration(main, user).Float["Audio.Volume.master"]);
+            });
+        }
+
+        // Runs the body under a culture whose decimal separator is a comma and group separator a dot.
+        private static void UnderDecimalComma(Action body)
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                body();
             }
             finally
             {
@@ -178,20 +187,14 @@ namespace Seltalia.Tests.Util
         {
             var editor = new XmlEditor();
             editor.LoadXml("<Location><Position>1.5,0,-2.25</Position><Orientation>3.1416</Orientation></Location>");
-            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-            try
+            UnderDecimalComma(() =>
             {
                 Mogre.Vector3 position = Mogre.Vector3.ZERO;
                 Mogre.Radian orientation = new Mogre.Radian(0);
                 editor.RootNode.GetContainedPositionAndOrientation(ref position, ref orientation);
                 Assert.Equal(new Mogre.Vector3(1.5f, 0, -2.25f), position);
                 Assert.Equal(3.1416f, orientation.ValueRadians);
-            }
-            finally
-            {
-                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-            }
+            });
         }
 
         [Fact]
