@@ -54,6 +54,13 @@ namespace Seltalia.Crazytv.MadGui
 		/// calls Dictionary.Add, so registering the same target twice without ClearDrop throws.
 		/// </summary>
 		private static Dictionary<BaseControl, EventHandler<MouseEventArgs>> dropRegistry = new Dictionary<BaseControl, EventHandler<MouseEventArgs>>();
+		/// <summary>
+		/// Maps each drop target to the DragEnter, DragLeave and DragDrop handlers that an Enable*
+		/// method attached, so ClearDrop can detach them too.
+		/// </summary>
+		private static Dictionary<BaseControl, EventHandler<DragEventArgs>> enterRegistry = new Dictionary<BaseControl, EventHandler<DragEventArgs>>();
+		private static Dictionary<BaseControl, EventHandler<DragEventArgs>> leaveRegistry = new Dictionary<BaseControl, EventHandler<DragEventArgs>>();
+		private static Dictionary<BaseControl, EventHandler<DragEventArgs>> dragDropRegistry = new Dictionary<BaseControl, EventHandler<DragEventArgs>>();
 		
 		/// <summary>
 		/// Runs on mouse release over a drop target. It shows the refusal reason from the last
@@ -228,14 +235,14 @@ namespace Seltalia.Crazytv.MadGui
 
 		/// <summary>
 		/// Hands the dropped game object to the process callback and sends no network message.
-		/// Every Enable* method adds handlers without removing old ones, so calling it twice on a
-		/// target stacks handlers and the second RegisterDrop throws.
+		/// Every Enable* method adds handlers without removing old ones, so a target is cleared
+		/// with ClearDrop before it is enabled again; without that the second RegisterDrop throws.
 		/// </summary>
 		public static void EnableDrop(BaseControl target, Action<object> process, IPreCheck checker, params System.Type[] requiredTypes)
 		{
 			RegisterDrop(target);
 			target.AllowDrop = true;
-			target.DragEnter += new EventHandler<DragEventArgs>
+			target.DragEnter += enterRegistry[target] = new EventHandler<DragEventArgs>
 				(
 					(object sender, DragEventArgs e) =>
 					{
@@ -243,7 +250,7 @@ namespace Seltalia.Crazytv.MadGui
 					}
 				);
 
-			target.DragLeave += new EventHandler<DragEventArgs>
+			target.DragLeave += leaveRegistry[target] = new EventHandler<DragEventArgs>
 			(
 				(object sender, DragEventArgs e) =>
 				{
@@ -251,7 +258,7 @@ namespace Seltalia.Crazytv.MadGui
 				}
 			);
 
-			target.DragDrop += new EventHandler<DragEventArgs>
+			target.DragDrop += dragDropRegistry[target] = new EventHandler<DragEventArgs>
 			(
 				(object sender, DragEventArgs e) =>
 				{
@@ -267,7 +274,7 @@ namespace Seltalia.Crazytv.MadGui
 		{
 			RegisterDrop(target);
 			target.AllowDrop = true;
-			target.DragEnter += new EventHandler<DragEventArgs>
+			target.DragEnter += enterRegistry[target] = new EventHandler<DragEventArgs>
 				(
 					(object sender, DragEventArgs e) =>
 					{
@@ -275,7 +282,7 @@ namespace Seltalia.Crazytv.MadGui
 					}
 				);
 
-			target.DragLeave += new EventHandler<DragEventArgs>
+			target.DragLeave += leaveRegistry[target] = new EventHandler<DragEventArgs>
 			(
 				(object sender, DragEventArgs e) =>
 				{
@@ -284,7 +291,7 @@ namespace Seltalia.Crazytv.MadGui
 			);
 
 
-			target.DragDrop += new EventHandler<DragEventArgs>
+			target.DragDrop += dragDropRegistry[target] = new EventHandler<DragEventArgs>
 			(
 				(object sender, DragEventArgs e) =>
 				{
@@ -302,7 +309,7 @@ namespace Seltalia.Crazytv.MadGui
 		{
 			RegisterDrop(target);
 			target.AllowDrop = true;
-			target.DragEnter += new EventHandler<DragEventArgs>
+			target.DragEnter += enterRegistry[target] = new EventHandler<DragEventArgs>
 				(
 					(object sender, DragEventArgs e) =>
 					{
@@ -310,7 +317,7 @@ namespace Seltalia.Crazytv.MadGui
 					}
 				);
 
-			target.DragLeave += new EventHandler<DragEventArgs>
+			target.DragLeave += leaveRegistry[target] = new EventHandler<DragEventArgs>
 			(
 				(object sender, DragEventArgs e) =>
 				{
@@ -319,7 +326,7 @@ namespace Seltalia.Crazytv.MadGui
 			);
 
 
-			target.DragDrop += new EventHandler<DragEventArgs>
+			target.DragDrop += dragDropRegistry[target] = new EventHandler<DragEventArgs>
 			(
 				(object sender, DragEventArgs e) =>
 				{
@@ -346,8 +353,8 @@ namespace Seltalia.Crazytv.MadGui
 		}
 
 		/// <summary>
-		/// Null is ignored. Only the release handler and AllowDrop are undone here, and the
-		/// DragEnter, DragLeave and DragDrop lambdas stay attached.
+		/// Null is ignored. Undoes AllowDrop, the release handler and the DragEnter, DragLeave and
+		/// DragDrop handlers that an Enable* method attached; handlers added elsewhere stay.
 		/// </summary>
 		public static void ClearDrop(BaseControl target)
 		{
@@ -359,6 +366,13 @@ namespace Seltalia.Crazytv.MadGui
 				dropRegistry.Remove(target);
 				target.MouseReleased -= generated;
 			}
+			EventHandler<DragEventArgs> handler;
+			if (enterRegistry.TryGetValue(target, out handler)) target.DragEnter -= handler;
+			if (leaveRegistry.TryGetValue(target, out handler)) target.DragLeave -= handler;
+			if (dragDropRegistry.TryGetValue(target, out handler)) target.DragDrop -= handler;
+			enterRegistry.Remove(target);
+			leaveRegistry.Remove(target);
+			dragDropRegistry.Remove(target);
 		}
 		public static void EnableDrag(BaseControl source, GameObject data, DragDropId fromId, DragDropEffects allowedEffects)
 		{

@@ -240,7 +240,7 @@ namespace Seltalia.Crazytv.MadGui
                 // AddWorker. Afterwards the drop target is rebuilt for the new list's
                 // CollectionId, so drops always go to the current collection.
                 CollectionUtils.SetCollection<Worker>(ref employeesList, value, AddWorker, RemoveWorker);
-                DragDropData.ClearDrop(this);
+                DragDropData.ClearDrop(employeesPanel);
                 DragDropData.EnableDropAtConfirmation(
                     employeesPanel,
                     employeesList.CollectionId,

@@ -240,6 +240,16 @@ namespace Seltalia.Tests.Game
                     // Back: a drag out of the archive copies the telecast into the inventory.
                     GameDriver.OnGameThread(() => Move(Station.ArchiveTelecasts[0], Station.ArchiveTelecasts.CollectionId, Inventory.CollectionId, true));
                     GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Inventory.OfType<Telecast>().Count()) == 1, "the telecast back in the inventory");
+
+                    // The inventory's list set again (its setter clears the drop target and enables it anew): a drag
+                    // of the archived telecast onto it copies the telecast once.
+                    Click(c => c.Name == "Inventory" && Under<PDA>(c));
+                    GameDriver.OnGameThread(() => ((InventoryPanel)Find(c => c is InventoryPanel)).Elements = Inventory);
+                    Mouse(c => c.Name.EndsWith(Station.ArchiveTelecasts[0].ObjectId + "_Icon") && Under<ArchivePopup>(c), (im, x, y) => { im.InjectMouseMoved(x, y, false); im.InjectMousePressed(MouseButton.Left); });
+                    Mouse(c => c is InventoryPanel, (im, x, y) => { im.InjectMouseMoved(x, y, true); im.InjectMouseReleased(MouseButton.Left); });
+                    GameDriver.WaitFor(() => GameDriver.OnGameThread(() => Inventory.OfType<Telecast>().Count()) >= 2, "the telecast copied again");
+                    GameDriver.Frames(5);
+                    Assert.Equal(2, GameDriver.OnGameThread(() => Inventory.OfType<Telecast>().Count()));
                 });
                 AssertLogClean(host);
             }
