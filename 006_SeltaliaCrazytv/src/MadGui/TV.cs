@@ -1097,6 +1097,9 @@ namespace Seltalia.Crazytv.MadGui
                 return;
             }
 
+            ClearSounds();
+            if (film != null)
+                film.Dispose();
             film = new Film(filmlet, true, false);
             sceneDisplay.Run(film);
 

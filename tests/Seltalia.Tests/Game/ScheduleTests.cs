@@ -208,6 +208,19 @@ namespace Seltalia.Tests.Game
                         ClientMain.ModeGame.Tv.Update();
                         added.ForEach(c => audiences.Remove(c));
                     });
+                    // The awards show starts while the movie runs (yesterday's movie award won by this station):
+                    // the movie's film is disposed and its sounds are stopped.
+                    GameDriver.OnGameThread(() =>
+                    {
+                        var media = ClientMain.App.gameState.MediaManager;
+                        object movieFilm = Field(ClientMain.ModeGame.Tv, "film");
+                        ((Seltalia.Crazytv.GameSystem.Network.NetworkVar<MediaCategory>)Field(media, "yesterdaysAwardCategory")).Set(new MediaCategory { topLevelCategory = TelecastType.Movie });
+                        media.AwardRanking.Add(Mine);
+                        typeof(TV).GetMethod("startAwardsShow", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ClientMain.ModeGame.Tv, null);
+                        media.AwardRanking.Clear();
+                        Is(0, ((System.Collections.ICollection)Field(movieFilm, "filmsceneList")).Count, "scenes of the movie's film after the awards show starts");
+                        Is(0, ((System.Collections.ICollection)Field(ClientMain.ModeGame.Tv, "sounds")).Count, "sounds after the awards show starts");
+                    });
                     // The awards show ends while the movie runs on: the TV plays the movie's film again.
                     GameDriver.OnGameThread(() =>
                     {
