@@ -92,6 +92,7 @@ namespace Seltalia.Crazytv.MadGui
         private bool sizeDirty;
         private bool keepRatio;
         private bool minimized;
+        private Size maximizedSize;
 
         // components
         /// <summary>
@@ -815,6 +816,7 @@ namespace Seltalia.Crazytv.MadGui
             ResizeMode = ResizeModes.None;
             keepRatio = false;
             minimized = true;
+            maximizedSize = Size;
             Size = MIN_SIZE;
             ResumeLayout();
             Client.AudioManager.PlayEffect("minimize");
@@ -828,7 +830,8 @@ namespace Seltalia.Crazytv.MadGui
             if (!Visible || !minimized)
                 return;
             SuspendLayout();
-            // Size is not restored here; only resizing and the ratio lock are turned back on.
+            // The size is restored while the ratio lock is still off, so it is not changed again.
+            Size = maximizedSize;
             Top = Top - (ClientSize.Height - menubar_up.Height);
             ResizeMode = ResizeModes.HorizontalAndVertical;
             keepRatio = true;

@@ -243,6 +243,15 @@ namespace Seltalia.Tests.Game
                     Click(c => c.Name != null && c.Name.EndsWith("_TelecastFilter_MovieContainer_MovieFilter") && c.Name.StartsWith("ArchiveWindow"));
                     GameDriver.OnGameThread(() => { var w = ClientMain.ModeGame.ArchiveWindow; Is(1, Count(w, c => c is ProgramPanel && w.Rectangle.Contains(c.Rectangle.Right - 1, c.Rectangle.Bottom - 1)), "programmes inside the archive window"); });
 
+                    // The TV, made larger by the user, comes back at that size and place when its minimize
+                    // button is clicked twice.
+                    Func<string> tvBounds = () => GameDriver.OnGameThread(() => ClientMain.ModeGame.Tv.Size + " " + ClientMain.ModeGame.Tv.Position);
+                    GameDriver.OnGameThread(() => { var tv = ClientMain.ModeGame.Tv; tv.Size = new Size(tv.Width + 200, tv.Height + 100); tv.Top = GuiManager.Singleton.ScreenResolutionY - tv.Height; });
+                    string resized = tvBounds();
+                    Click(c => c.Name == "TV_Minimize");
+                    Click(c => c.Name == "TV_Minimize");
+                    Is(resized, tvBounds(), "the TV's size and place after minimize and maximize");
+
                     RunToDayEnd();
                     // The ad is paid for its one break in the movie and the show earns by its
                     // audience; the balance sheet shows the money and viewers of the day.
